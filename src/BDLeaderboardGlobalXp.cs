@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using Parse;
+using Velrilix.Library.Analytics;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public class BDLeaderboardGlobalXp : ButtonDelegate
+{
+	public override void OnClick()
+	{
+		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		{
+			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
+			return;
+		}
+
+		if (BingoPop.Get().tutorialController.ShouldLockActionsOnLobbyScreen())
+		{
+			BingoPop.Get().tutorialController.ShowFinishTutorialPopup();
+			return;
+		}
+
+		BingoPop.Get().analytics.SendLegacyLog(GameLogType.Lobby, "leaderboard_open");
+
+		// The global XP board needs Facebook; without it, a login dialog is shown first.
+		if (BingoPop.Get().authenticator.IsFacebookConnected())
+		{
+			BingoPop.Get().networkDataController.leaderboards.GetLeaderboardData("global:xp", new List<string>() { LeaderboardsWindowState.Board.Alltime.ToString().ToLower() }, LeaderboardDataReady, true, true);
+		}
+		else
+		{
+			ShowFacebookLogin();
+		}
+	}
+
+	/// <summary>
+	/// Login dialog whose confirm button performs the Facebook login; once it completes, the board
+	/// is requested only if the login succeeded.
+	/// </summary>
+	private void ShowFacebookLogin()
+	{
+		const string message = "Connect your Facebook account to access leaderboards.";
+		var dialogController = (GenericWindowView)InstantiateWindowController(GenericWindowView.windowViewGenericPrefab);
+		dialogController.Setup(message, "Sprites/Icons/iconFacebook", false, "Connect", null, "Cancel", null, false);
+
+		dialogController.confirmButton.SetBackgroundColor(BPButtonColor.BPButtonColors.Blue);
+		Text connectText = dialogController.confirmButton.text.GetTextComponent();
+		// Resets the connect label's scale to one.
+		connectText.transform.localScale = Vector3.one;
+
+		dialogController.SetAutoCloseOnReject(true);
+
+		var fbLogin = dialogController.AddConfirmButtonComponent<FacebookLogin>();
+		fbLogin.dialogController = dialogController;
+		fbLogin.content = dialogController.transform.parent.gameObject;
+		fbLogin.completion = () =>
+		{
+			dialogController.Hide();
+			if (BingoPop.Get().authenticator.IsFacebookConnected())
+			{
+				BingoPop.Get().networkDataController.leaderboards.GetLeaderboardData("global:xp", new List<string>() { LeaderboardsWindowState.Board.Alltime.ToString().ToLower() }, LeaderboardDataReady, true, true);
+			}
+		};
+		dialogController.Show();
+	}
+
+	private void LeaderboardDataReady(LeaderboardData leaderboard)
+	{
+		if (leaderboard == null)
+		{
+			Debug.LogWarning("There was an error trying to load the global XP Leaderboard data!");
+			return;
+		}
+
+		var dialogController = (LeaderboardController)InstantiateWindowController(LeaderboardController.LeaderboardWindowPrefab, -1, WindowView.WindowTheme.Green);
+		dialogController.Setup();
+		dialogController.Show();
+
+		// The first window state is cast to the leaderboard state, so the prefab must keep that
+		// state at index 0.
+		var state = ((LeaderboardsWindowState)dialogController.windowStateController.windowStates[0].windowState);
+		state.isStageLeaderboard = false;
+		state.leaderboard = leaderboard;
+		state.SetBoard(LeaderboardsWindowState.Board.Alltime);
+	}
+}

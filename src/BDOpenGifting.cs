@@ -1,0 +1,43 @@
+public class BDOpenGifting : ButtonDelegate
+{
+	public LobbySceneController lobbySceneController;
+
+	void Awake()
+	{
+		// Guards for when the game object does not exist yet; the button then stays visible.
+		if (BingoPop.Get() != null)
+		{
+			if (!BingoPop.Get().features.GetValue("unity_gifting_enabled"))
+			{
+				gameObject.SetActive(false);
+			}
+		}
+	}
+
+	public override void OnClick()
+	{
+		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		{
+			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
+			return;
+		}
+
+		if (BingoPop.Get().tutorialController.ShouldLockActionsOnLobbyScreen())
+		{
+			BingoPop.Get().tutorialController.ShowFinishTutorialPopup();
+			return;
+		}
+
+		GiftingWindowController view = (GiftingWindowController)InstantiateWindowController(GiftingWindowController.GiftingWindowPrefab);
+		view.Setup(lobbySceneController);
+		// When the gifting window starts hiding, unredeemed goals are triggered.
+		view.OnHideStarted_Event.AddListener(OnWindowHideStart);
+		view.Show();
+	}
+
+	void OnWindowHideStart()
+	{
+		NDGoals goals = BingoPop.Get().networkDataController.goals;
+		goals.GetActiveStore().TriggerUnredeemedGoals();
+	}
+}

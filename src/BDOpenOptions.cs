@@ -1,0 +1,12 @@
+/// <summary>
+/// Opens the options window.
+/// </summary>
+public class BDOpenOptions : ButtonDelegate
+{
+	public override void OnClick()
+	{
+		OptionsWindowView dialogController = (OptionsWindowView)InstantiateWindowController(OptionsWindowView.PrefabPath);
+		dialogController.Setup();
+		dialogController.Show();
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+public class BDPlayButtonPowerupCard : ButtonDelegate
+{
+    public PowerCardsView powerupCardView;
+
+    public override void OnClick()
+    {
+        powerupCardView.PlayButtonClicked();
+    }
+}

@@ -1,0 +1,8 @@
+using StyleTableData;
+using Velrilix.Core;
+using UnityEngine;
+using UnityEngine.UI;
+
+public partial class BDToggleSwap : BDToggleButtonNew
+{
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using Velrilix.Library.Settings;
+
+/// <summary>
+/// ScriptableObject that declares no fields or members beyond its constructor.
+/// </summary>
+public class BPVelrilixSettings : ScriptableObject
+{
+    public BPVelrilixSettings ()
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Velrilix.Framework.Events;
+using Velrilix.Core;
+using Velrilix.Core.Tracking;
+using Velrilix.Library.Animation;
+
+/// <summary>
+/// Holds only the label reference for a per-card bet display.
+/// </summary>
+public class BetPerCardCount : MonoBehaviour
+{
+	public BPText text;
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using Velrilix.Library.NetworkData;
+using MiniJSON;
+using Velrilix.Library.Extensions;
+
+namespace Bingo.Deprecated
+{
+    public class NDCollectionsStore : NetworkDataStore
+    {
+        /// <summary>
+        /// Maps each collection key to its classic collection data.
+        /// </summary>
+        public Dictionary<string, ClassicCollectionData> collections = new Dictionary<string, ClassicCollectionData>();
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class BundleLoadTest : MonoBehaviour {
+
+	public SpriteRenderer spriteRenderer;
+
+	/// <summary>
+	/// Loads a bundle from a local file and shows its first sprite. Returns early if the request
+	/// reports an error.
+	/// </summary>
+	void Start () {
+		WWW www = new WWW("file://localhost/Users/devuser/Development/GameProject/BuiltBundles.and/Resources/Sprites/Stages/Themes/stage2/backgroundGame.jpg.and.unity3d");
+
+		if (!string.IsNullOrEmpty(www.error))
+			return;
+
+		AssetBundle bundle = www.assetBundle;
+
+		Debug.Log ("loaded bundle " + bundle);
+		Object[] allOfThem = bundle.LoadAllAssets();
+		foreach(Object obj in allOfThem)
+		{
+			Debug.Log ("loaded asset " + obj.name + " of type " + obj.GetType());
+		}
+		// Takes the first sprite found, so the bundle must hold at least one.
+		this.spriteRenderer.sprite = bundle.LoadAllAssets(typeof(Sprite))[0] as Sprite;
+	}
+}

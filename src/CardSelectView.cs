@@ -1,0 +1,35 @@
+using UnityEngine;
+using Bingo.Stats;
+using Bingo;
+
+/// <summary>
+/// Card select window for the lobby's current stage.
+/// </summary>
+public class CardSelectView : BaseCardSelectView
+{
+	public static string CardSelectPrefab = "Prefabs/LobbyView/CardSelectView";
+	public CardSelectLeaderboardSection stageLeaderboard;
+	public CardSelectBottomRowView stageBottomRowView;
+	
+	public override void Setup()
+	{
+		base.Setup ();
+		
+		// Setup relies on base.Setup having filled m_stageData.
+		stageLeaderboard.Setup(m_stageData);
+		
+		stageBottomRowView.SetStage(m_stageData);
+		SetTitleActive(false);
+		
+		AddStateControllerComponentToBackButton().Setup(windowStateController);
+		AddToForeground(titleBubble.gameObject);
+		// The theme is set last, after the sections are configured; each section rebuilds itself
+		// from it.
+		SetTheme(BingoPop.Get().lobbyController.currentStage.stageTheme);
+	}
+	
+	protected override void OnHideComplete()
+	{
+		base.OnHideComplete ();
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace GARTARA
+{
+	/// <summary>
+	/// Marked Obsolete, so every use raises a build warning.
+	/// </summary>
+	[Obsolete]
+	public interface INotifyCollectionChanged
+	{
+		event NotifyCollectionChangedEventHandler CollectionChanged;
+	}
+}

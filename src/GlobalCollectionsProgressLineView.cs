@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class GlobalCollectionsProgressLineView : ProgressLineView
+{
+    public void  UpdateProgressForCollection(float dotCompletion, int achievedDots, bool animated)
+    {
+        UpdateProgress(achievedDots, dotCompletion, animated);
+    }
+
+    /// <summary>
+    /// Each dot is an equal share: with 4 dots, 2 reached and 0.5 progress gives 0.625.
+    /// </summary>
+    public void UpdateProgress(int nodeCount, float nodeProgress, bool animated)
+    {
+        float dotSize = 1f / fillDots.Length;
+        float remainingProgress = 0;
+        for (int i = 0; i < fillDots.Length; i++)
+        {
+            if (i < nodeCount)
+            {
+                remainingProgress += dotSize;
+            }
+            else if (i == nodeCount)
+            {
+                // Progress above 1 counts the current dot fully and forces it active.
+                if (nodeProgress > 1)
+                {
+                    remainingProgress += dotSize;
+                }
+                else {
+                    remainingProgress += dotSize * nodeProgress;
+                }
+            }
+        }
+
+        UpdateProgressBar(remainingProgress, nodeCount, animated);
+
+        for (int i = 0; i < fillDots.Length; i++)
+        {
+            if (i == nodeCount && nodeProgress > 1)
+            {
+                fillDots[i].SetActive(true);
+            }
+        }
+    }
+}

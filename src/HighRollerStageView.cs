@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DragonPlus;
+
+public class HighRollerStageView : StageView
+{
+
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using Bingo.Logger;
+using Velrilix.Framework.UI.Views;
+using Velrilix.Library.IAP;
+using Velrilix.Library;
+using Bingo.ReferenceData;
+
+/// <summary>
+/// Has no behaviour; both members are empty.
+/// </summary>
+public class RelaunchGame : MonoBehaviour {
+
+    	public RelaunchGame()
+	{
+	}
+
+    void OnLevelWasLoaded(int id)
+	{
+	}
+}

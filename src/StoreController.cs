@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty component with no fields or methods.
+/// </summary>
+public class StoreController : MonoBehaviour
+{
+}

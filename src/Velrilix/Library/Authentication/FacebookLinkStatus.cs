@@ -1,0 +1,21 @@
+using Velrilix.Core;
+using Velrilix.Core.Storage;
+using Velrilix.Framework.Casual;
+using Velrilix.Library.Camera;
+using Velrilix.Library.Common;
+using Facebook.MiniJSON;
+using UnityEngine;
+using Facebook.Unity;
+
+namespace Velrilix.Library.Authentication 
+{
+	/// <summary>
+	/// Two failure states tell a general error from an already linked account.
+	/// </summary>
+	public enum FacebookLinkStatus
+	{
+		Linked,
+		NotLinked_Error,
+		NotLinked_AccountAlreadyLinked
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Velrilix.Library.Localization {
+	/// <summary>
+	/// Delegate declarations used in the Localization namespace.
+	/// </summary>
+	public delegate void LoadCompletedFunc( bool bSucces, object Data );		
+}

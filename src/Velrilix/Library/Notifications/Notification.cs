@@ -1,0 +1,19 @@
+using fastJSON;
+using Velrilix.Core.Extensions;
+using Velrilix.Util;
+
+namespace Velrilix.Library.Notifications
+{
+  /// <summary>
+  /// Plain record pairing a reference string with a numeric notification ID.
+  /// </summary>
+  public class Notification
+  {
+    public string reference;
+    public int notificationID;
+
+    public Notification()
+    {
+    }
+  }
+}

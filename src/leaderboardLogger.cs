@@ -1,0 +1,10 @@
+/// <summary>
+/// Logging currently does nothing here.
+/// </summary>
+public class LeaderboardLogger
+{
+
+    public void LogOpen(Stage stage)
+    {
+    }
+}

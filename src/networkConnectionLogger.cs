@@ -1,0 +1,30 @@
+using Velrilix.Core;
+using BingoCore;
+
+[System.Obsolete]
+public class NetworkConnectionLogger
+{
+    bool lostConnection = false;
+
+    /// <summary>
+    /// The flag lets each state change be sent only once, so repeated lost or restored calls don't
+    /// flood the analytics.
+    /// </summary>
+    public void LogLostConnection()
+    {
+        if (!lostConnection)
+        {
+            BingoPop.Get().analytics.SendLegacyLog("connection", "connection_lost", null);
+            lostConnection = true;
+        }
+    }
+
+    public void LogRestoredConnection()
+    {
+        if (lostConnection)
+        {
+            BingoPop.Get().analytics.SendLegacyLog("connection", "connection_restored", null);
+            lostConnection = false;
+        }
+    }
+}
