@@ -258,7 +258,7 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 				}
 			}
 
-            RewardGroup rewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup(rewardTiers[i].rewardGroup);
+            RewardGroup rewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(rewardTiers[i].rewardGroup);
             Reward rewardData = rewardGroup.GetRewards()[0];
 
             string spritePath = string.Empty;

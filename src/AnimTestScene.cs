@@ -1,7 +1,6 @@
 using UnityEngine;
 using Velrilix.Library.Animation;
 using System.Collections.Generic;
-using Velrilix.Library.Animation.Extensions;
 
 public class AnimTestScene : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Velrilix.Core;
-using Velrilix.Core.Logging;
 using Velrilix.Core.Extensions;
 using Velrilix.Library.Web;
 

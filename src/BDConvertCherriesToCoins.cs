@@ -11,7 +11,7 @@ public class BDConvertCherriesToCoins : ButtonDelegate
 	/// </summary>
 	public override void OnClick()
 	{
-		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		if (!BingoPop.Get().m_networkStatus.IsNetworkAvailable())
 		{
 			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!", true);
 			return;

@@ -6,13 +6,13 @@ public class BDDailyBonusCollect : ButtonDelegate
 	{
 		// Offline shows a message; online with an invalid time forces a user reload; a locked
 		// tutorial shows its popup.
-		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		if (!BingoPop.Get().m_networkStatus.IsNetworkAvailable())
 		{
 			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
 			return;
 		}
 
-		if (!BingoPop.Get().networkStatusCentre.IsOnlineAndTimeValid())
+		if (!BingoPop.Get().m_networkStatus.IsOnlineAndTimeValid())
 		{
 			UserController.ForceUserReload();
 			return;

@@ -61,9 +61,9 @@ public class BDDauberListViewItem : ButtonDelegate
                 // When coins are short and the device is online, the impulse store opens at the
                 // dauber's cost. Offline, a warning shows instead. Either way the item returns to
                 // BuyCoins.
-                if (BingoPop.Get().networkDataController.Inventory.Coins < item.Dauber.cost)
+                if (BingoPop.Get().Inventory.Coins < item.Dauber.cost)
                 {
-                    if (BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+                    if (BingoPop.Get().m_networkStatus.IsNetworkAvailable())
                     {
                         int cost = (int)item.Dauber.cost;
 

@@ -20,7 +20,7 @@ public class BDHudProfile : BDHudItem
          name = LM.Text("BP#Guest");
       }
 
-      int xp = BingoPop.Get().networkDataController.Inventory.Xp;
+      int xp = BingoPop.Get().Inventory.Xp;
       int level = BingoPop.Get().levelRequirements.LevelForXp(xp);
       // Shows XP against the threshold of the next level. For example, 250 XP at level 3 displays
       // "250/<XP for level 4>".

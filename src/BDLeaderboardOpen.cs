@@ -15,7 +15,7 @@ public class BDLeaderboardOpen : ButtonDelegate
 		AnalyticsEventLog eventLog = BPAnalyticsLogger.Get().Create("stage", "open_leaderboard");
 		eventLog.Send();
 		
-		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		if (!BingoPop.Get().m_networkStatus.IsNetworkAvailable())
 		{
 			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
 			return;

@@ -17,7 +17,7 @@ public class BDLikeButton : ButtonDelegate
 
 	public override void OnClick()
 	{
-		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		if (!BingoPop.Get().m_networkStatus.IsNetworkAvailable())
 		{
 			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
 			return;

@@ -9,7 +9,7 @@ public class BDOpenCherryConverter : ButtonDelegate
 	/// </summary>
 	public override void OnClick()
 	{
-		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		if (!BingoPop.Get().m_networkStatus.IsNetworkAvailable())
 		{
 			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!", true);
 			return;

@@ -20,7 +20,7 @@ public class BDOpenCollectionLeaderboard : ButtonDelegate
 			return;
 		}
 
-		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		if (!BingoPop.Get().m_networkStatus.IsNetworkAvailable())
 		{
 			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
 			return;

@@ -14,7 +14,7 @@ public class BDOpenFeedback : ButtonDelegate
 	public override void OnClick()
 	{
         // check for internet
-        if( !BingoPop.Get().networkStatusCentre.IsNetworkAvailable() )
+        if( !BingoPop.Get().m_networkStatus.IsNetworkAvailable() )
         {
             OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
             return;

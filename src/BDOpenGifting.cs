@@ -16,7 +16,7 @@ public class BDOpenGifting : ButtonDelegate
 
 	public override void OnClick()
 	{
-		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		if (!BingoPop.Get().m_networkStatus.IsNetworkAvailable())
 		{
 			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
 			return;

@@ -21,7 +21,7 @@ public class BDPurchaseProduct : ButtonDelegate
         button.state = BPButton.State.Disabled;
 
         var purchasePendingWindow = GenericWindowView.ShowTransactionResult(VelrilixPurchaseResult.Started);
-        BingoPop.Get().purchaseProvider.BingoLegacyPurchase(listViewItem.Product.vendorProductId,
+        BingoPop.Get().m_paymentProvider.BingoLegacyPurchase(listViewItem.Product.vendorProductId,
             listViewItem.Product.rewardGroupName,
 			(result, product) => {
                 // The pending window is hidden before the result dialog is shown, so the two never

@@ -12,7 +12,7 @@ public class BDRateUs : ButtonDelegate
 	public override void OnClick()
 	{
         // check for internet
-        if( !BingoPop.Get().networkStatusCentre.IsNetworkAvailable() )
+        if( !BingoPop.Get().m_networkStatus.IsNetworkAvailable() )
         {
             OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
             return;

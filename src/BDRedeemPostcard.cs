@@ -36,9 +36,9 @@ public class BDRedeemPostcard : ButtonDelegate
     public static bool HasMergedEnoughToRedeemPostcard(Stage stageData)
     {
         int mergedPieces
-            = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(ItemConstants.Puzzle.Merged(stageData.stageRef));
+            = BingoPop.Get().Inventory.QuantityOfItem(ItemConstants.Puzzle.Merged(stageData.stageRef));
         int completedPuzzles
-            = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(ItemConstants.Puzzle.Complete(stageData.stageRef));
+            = BingoPop.Get().Inventory.QuantityOfItem(ItemConstants.Puzzle.Complete(stageData.stageRef));
 
         // A zero total count means there are no puzzles to redeem, so the result is false.
         if (stageData.m_totalPuzzleCount == 0)

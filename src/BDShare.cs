@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using Bingo.ReferenceData;
-using Velrilix.Library.Parsers;
 
 /// <summary>
 /// The delegate called when the share button is clicked.

@@ -33,13 +33,13 @@ public static class BPAnalyticsLoggerConfig
     {
         // The Inventory check guards the inventory lookups below; userController is read again
         // further down without a check.
-        if (BingoPop.Get().userController != null && BingoPop.Get().networkDataController.Inventory != null)
+        if (BingoPop.Get().userController != null && BingoPop.Get().Inventory != null)
         {
-            log.ContextData("level", BingoPop.Get().networkDataController.Inventory.Level);
-            log.ContextData("cash", BingoPop.Get().networkDataController.Inventory.Coins);
-            log.ContextData("tokens", BingoPop.Get().networkDataController.Inventory.Tokens);
-            log.ContextData("xp", BingoPop.Get().networkDataController.Inventory.Xp);
-            log.ContextData("default_inventory", BingoPop.Get().networkDataController.Inventory.usingDefaultInventory.ToString());
+            log.ContextData("level", BingoPop.Get().Inventory.Level);
+            log.ContextData("cash", BingoPop.Get().Inventory.Coins);
+            log.ContextData("tokens", BingoPop.Get().Inventory.Tokens);
+            log.ContextData("xp", BingoPop.Get().Inventory.Xp);
+            log.ContextData("default_inventory", BingoPop.Get().Inventory.usingDefaultInventory.ToString());
         }
         if (BingoPop.Get().velrilixDevice != null)
         {
@@ -58,10 +58,10 @@ public static class BPAnalyticsLoggerConfig
             }
             log.ContextData("platform", text);
         }
-        if (BingoPop.Get().networkStatusCentre != null)
+        if (BingoPop.Get().m_networkStatus != null)
         {
             // Inverted so the field is true when no network is available.
-            log.ContextData("offline", !BingoPop.Get().networkStatusCentre.IsNetworkAvailable());
+            log.ContextData("offline", !BingoPop.Get().m_networkStatus.IsNetworkAvailable());
         }
         if (BingoPop.Get().velrilixDevice != null)
         {
@@ -84,15 +84,15 @@ public static class BPAnalyticsLoggerConfig
         {
             log.ContextData("facebook_id", facebookId);
         }
-        if (BingoPop.Get().networkDataController.Inventory != null)
+        if (BingoPop.Get().Inventory != null)
         {
-            log.ContextData("bingo_scratcher_purchased", BingoPop.Get().networkDataController.Inventory.QuantityOfItem("bingo_scratcher"));
-            log.ContextData("bingo_scratcher_free", BingoPop.Get().networkDataController.Inventory.QuantityOfItem("bingo_scratcher_free"));
+            log.ContextData("bingo_scratcher_purchased", BingoPop.Get().Inventory.QuantityOfItem("bingo_scratcher"));
+            log.ContextData("bingo_scratcher_free", BingoPop.Get().Inventory.QuantityOfItem("bingo_scratcher_free"));
         }
         log.ContextData("app_version", VelrilixSettings.BuildVersion);
         // event_id is a millisecond timestamp, so two events in the same millisecond share it;
         // insert_id is the per-event unique value.
-        log.ContextData("event_id", BingoPop.Get().time.UnixMillisecondsSinceEpoch());
+        log.ContextData("event_id", BingoPop.Get().m_time.UnixMillisecondsSinceEpoch());
         log.ContextData("session_id", BingoPop.Get().session_id);
         log.ContextData("insert_id", Guid.NewGuid().ToString());
         // Incremented and saved before being logged, so the first event ever gets 1 and the count

@@ -32,11 +32,11 @@ public class BPBankableItem
 
 	private static InventoryController GetInventory()
 	{
-		if (BingoPop.Get() == null || BingoPop.Get().networkDataController == null)
+		if (BingoPop.Get() == null || BingoPop.Get().Inventory == null)
 		{ 
 			return null;
 		}
-		return BingoPop.Get().networkDataController.Inventory;
+		return BingoPop.Get().Inventory;
 	}
 
 	private static MetadataItem GetMetadataItem()

@@ -1,5 +1,4 @@
 using Velrilix.Framework.Casual;
-using Velrilix.Framework.Casual.Config.DGCSV;
 
 /// <summary>
 /// A single bingo cell's prize: wraps one Reward in a RewardGroup and carries the names, icons and

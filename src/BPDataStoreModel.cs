@@ -7,6 +7,8 @@ using Velrilix.Framework.Casual.Goals;
 using Velrilix.Framework.Casual.Sales;
 using Velrilix.Framework.Casual.UserProfilers;
 using Velrilix.Library.ReferenceData;
+using RDRewardGroup = Velrilix.Framework.Casual.RDRewardGroup;
+using RDCollectionEventData = Velrilix.Framework.Casual.RDCollectionEventData;
 
 /// <summary>
 /// The data store for the bingo game. Each reference table lives in a public DepotEntity field and

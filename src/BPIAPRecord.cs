@@ -39,9 +39,9 @@ public class BPIAPRecord : BaseIAPRecord
 		{
 			return m_recordItem;
 		}
-		// This throws if BingoPop or its networkDataController is null; only a null inventory is
+		// This throws if BingoPop is null; only a null inventory is
 		// handled.
-		InventoryController inventory = BingoPop.Get().networkDataController.Inventory;
+		InventoryController inventory = BingoPop.Get().Inventory;
 		if (inventory == null)
 		{
 			return null;

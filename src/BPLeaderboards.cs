@@ -13,7 +13,7 @@ using Bingo.ReferenceData;
 /// Leaderboard controller that shows Facebook names and dauber images from per-entity CSV data. It
 /// also queues prize commands for the server.
 /// </summary>
-public class BPLeaderboards : LeaderboardController
+public class BPLeaderboards : Velrilix.Framework.Casual.Leaderboards.LeaderboardController
 {
     public class BPUserData
     {

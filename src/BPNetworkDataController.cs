@@ -29,31 +29,31 @@ public class BPNetworkDataController : NetworkDataController
 	/// </summary>
 	public BPNetworkDataController() : base()
 	{
-		RegisterNetworkObject((int)BPNetworkDataType.Features,                 new NDFeatures(),                 true,   Velrilix.Core.Web.VelrilixRequestType.POST);
-		RegisterNetworkObject((int)BPNetworkDataType.LevelRequirements,        new NDLevelRequirements(),        true,   Velrilix.Core.Web.VelrilixRequestType.POST);
-		RegisterNetworkObject((int)BPNetworkDataType.RewardGroups,             new NDRewardGroups(),             true,   Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.GameSettings,             new NDGameSettings(),             true,   Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.Collections,              new NDCollections(),              false,  Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.PurchaseScales,           new NDPurchaseScales(),           true,   Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.PowerupCards,             new NDPowerupCardSlotMachines(),  true,   Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.CultureFunnel,            new NDCultureFunnel(),            true,   Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.LimitedTimeOffers,        new NDDynamicLimitedOffer(),      false,  Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.LevelBonuses,             new NDLevelBonuses(),             false,  Velrilix.Core.Web.VelrilixRequestType.POST); 
-		RegisterNetworkObject((int)BPNetworkDataType.FacebookShareImages,      new NDFacebookShareImages(),      false,  Velrilix.Core.Web.VelrilixRequestType.POST);
-		RegisterNetworkObject((int)BPNetworkDataType.SimpleBotTimings,         new NDSimpleBotTimings(),         false,  Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.CherryConverter,          new NDCherryConverter(),          false,  Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.RewardDistributors,       new NDRewardDistributors(),       false,  Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.RiggedGames,              new NDRiggedGames(),              false,  Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.Stores,                   new NDStores(),                   false,  Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.Jackpots,                 new NDJackpotEvents(),            false,  Velrilix.Core.Web.VelrilixRequestType.POST);
-		RegisterNetworkObject((int)BPNetworkDataType.ItemCatalogue,            new NDItemCatalogue(),            true,  Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.FarmCollections,          new NDFarmCollections(),          false,  Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.HudIcons,          		new NDHudIcons(),          		  false,  Velrilix.Core.Web.VelrilixRequestType.GET);
-		RegisterNetworkObject((int)BPNetworkDataType.Modes, 		  		  new NDModes(),          			  true,   Velrilix.Core.Web.VelrilixRequestType.POST);
-		RegisterNetworkObject((int)BPNetworkDataType.LocalNotifications, 	  new NDLocalNotifications(),         false,  Velrilix.Core.Web.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.Features,                 new NDFeatures(),                 true,   Velrilix.Core.VelrilixRequestType.POST);
+		RegisterNetworkObject((int)BPNetworkDataType.LevelRequirements,        new NDLevelRequirements(),        true,   Velrilix.Core.VelrilixRequestType.POST);
+		RegisterNetworkObject((int)BPNetworkDataType.RewardGroups,             new NDRewardGroups(),             true,   Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.GameSettings,             new NDGameSettings(),             true,   Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.Collections,              new NDCollections(),              false,  Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.PurchaseScales,           new NDPurchaseScales(),           true,   Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.PowerupCards,             new NDPowerupCardSlotMachines(),  true,   Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.CultureFunnel,            new NDCultureFunnel(),            true,   Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.LimitedTimeOffers,        new NDDynamicLimitedOffer(),      false,  Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.LevelBonuses,             new NDLevelBonuses(),             false,  Velrilix.Core.VelrilixRequestType.POST); 
+		RegisterNetworkObject((int)BPNetworkDataType.FacebookShareImages,      new NDFacebookShareImages(),      false,  Velrilix.Core.VelrilixRequestType.POST);
+		RegisterNetworkObject((int)BPNetworkDataType.SimpleBotTimings,         new NDSimpleBotTimings(),         false,  Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.CherryConverter,          new NDCherryConverter(),          false,  Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.RewardDistributors,       new NDRewardDistributors(),       false,  Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.RiggedGames,              new NDRiggedGames(),              false,  Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.Stores,                   new NDStores(),                   false,  Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.Jackpots,                 new NDJackpotEvents(),            false,  Velrilix.Core.VelrilixRequestType.POST);
+		RegisterNetworkObject((int)BPNetworkDataType.ItemCatalogue,            new NDItemCatalogue(),            true,  Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.FarmCollections,          new NDFarmCollections(),          false,  Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.HudIcons,          		new NDHudIcons(),          		  false,  Velrilix.Core.VelrilixRequestType.GET);
+		RegisterNetworkObject((int)BPNetworkDataType.Modes, 		  		  new NDModes(),          			  true,   Velrilix.Core.VelrilixRequestType.POST);
+		RegisterNetworkObject((int)BPNetworkDataType.LocalNotifications, 	  new NDLocalNotifications(),         false,  Velrilix.Core.VelrilixRequestType.GET);
 
 		// Stages is registered after every other type, so it is the last key added.
-		RegisterNetworkObject((int)BPNetworkDataType.Stages,                   new NDStages(),                   true,   Velrilix.Core.Web.VelrilixRequestType.POST);
+		RegisterNetworkObject((int)BPNetworkDataType.Stages,                   new NDStages(),                   true,   Velrilix.Core.VelrilixRequestType.POST);
     }
 
 	/// <summary>
@@ -502,7 +502,7 @@ public class BPNetworkDataController : NetworkDataController
 		// returns another type throws when ValidateReceipt is set.
 		if (Endpoints.ValidateReceipt != null)
 		{
-			BPPaymentValidator validator = BingoPop.Get().purchaseProvider.GetPaymentValidator() as BPPaymentValidator;
+			BPPaymentValidator validator = BingoPop.Get().m_paymentProvider.GetPaymentValidator() as BPPaymentValidator;
 			validator.SetPaymentValidationURL(Endpoints.ValidateReceipt);
 		}
 
@@ -517,7 +517,7 @@ public class BPNetworkDataController : NetworkDataController
 
         // Goals are set up outside the registered sources. If the table lacks a Goals entry, the
         // URL passed is null.
-        this.goals.Configure(false, Velrilix.Core.Web.VelrilixRequestType.GET);
+        this.goals.Configure(false, Velrilix.Core.VelrilixRequestType.GET);
         this.goals.UpdateUserID(userID);
         string goalsURL = (Endpoints.networkDataEndpoints != null && Endpoints.networkDataEndpoints.ContainsKey(BPNetworkDataType.Goals)) ? Endpoints.networkDataEndpoints[BPNetworkDataType.Goals] : null;
         this.goals.ConfigureURL(goalsURL);

@@ -27,7 +27,7 @@ public class BPSound : VelrilixSoundController
         base.Initialize(resourceLoader);
     }
 
-    public void FireSoundEvent(BPSoundEvents.EventKey eventKey, int value, SoundCategory category = SoundCategory.SFX)
+    public void FireSoundEvent(BPSoundEvents.EventKey eventKey, int value = -1, SoundCategory category = SoundCategory.SFX)
     {
         // The sound setting gates SFX only. Music and Visual events still fire when sound is off.
         if (category == SoundCategory.SFX && 

@@ -1,7 +1,5 @@
 using Velrilix.Library.Audio;
 using System.Collections.Generic;
-using Velrilix.Library.Extensions;
-using Velrilix.Library.Core;
 
 /// <summary>
 /// Registers this game's sound event names on top of the base bank; each enum's member names become

@@ -5,6 +5,7 @@ using LeaderboardData;
 using MiniJSON;
 using UnityEngine;
 using Velrilix.Core.Extensions;
+using Velrilix.Core;
 using Velrilix.Core.Web;
 
 /// <summary>
@@ -303,7 +304,7 @@ public class BPStageLeaderboards {
         }
 
         if (node.ContainsKeyAndValueNotNull("end_date")) {
-            board.endTime = BingoPop.Get().time.UnixSecondsSinceEpochToDateTime(Convert.ToDouble(node["end_date"]));
+            board.endTime = BingoPop.Get().m_time.UnixSecondsSinceEpochToDateTime(Convert.ToDouble(node["end_date"]));
         }
     }
 

@@ -1,17 +1,18 @@
 using System;
 using Velrilix.Core.Web;
+using Velrilix.Library.Web;
 
 public class BPWebConfig : IVelrilixWebConfig
 {
 	// interface methods
 	public string Host {get {
-			return BingoPop.Get().environment.serverBaseUrl;
+			return BingoPop.Get().BingoEnvironment.serverBaseUrl;
 		}
 	}
 
 	// interface methods
 	public string NetworkStatusUrl {get {
-			return BingoPop.Get().environment.networkStatusUrl;
+			return BingoPop.Get().BingoEnvironment.networkStatusUrl;
 		}
 	}
 
@@ -35,7 +36,7 @@ public class BPWebConfig : IVelrilixWebConfig
 			// Each call to the getter builds a new delegate that reports network health and then
 			// checks the server version headers.
 			return delegate(VelrilixRequest request) {
-				BingoPop.Get().networkStatusCentre.ReportSuccessfulRequest();
+				BingoPop.Get().m_networkStatus.ReportSuccessfulRequest();
 				BingoPop.Get().serverVersionMonitor.CheckResponseHeaders(request);
 			};
 		}

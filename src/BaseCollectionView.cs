@@ -25,13 +25,13 @@ public class BaseCollectionView : WindowController{
 	public override void Hide (float delay = 0){
 		// Removes the handler that Show added, so a hidden window gets no more network updates.
 		// Show and Hide must stay paired.
-		BingoPop.Get().networkStatusCentre.statusObservers -= NetworkStatusChanged;
+		BingoPop.Get().m_networkStatus.statusObservers -= NetworkStatusChanged;
 
 		base.Hide (delay);
 	}
 	
 	public override void Show (float delay = 0){
-		BingoPop.Get().networkStatusCentre.statusObservers += NetworkStatusChanged;
+		BingoPop.Get().m_networkStatus.statusObservers += NetworkStatusChanged;
 		
 		base.Show (delay);
 

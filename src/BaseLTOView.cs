@@ -124,11 +124,11 @@ public abstract class BaseLTOView : WindowController
 		{
           	if(reward.ItemName == "tokens" && icon.Type == mc_sTokenIconType)
 			{
-               	accumulator += reward.GetQuantity() *  BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().networkDataController.Inventory.Level).cherryMultiplier;
+               	accumulator += reward.GetQuantity() *  BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().Inventory.Level).cherryMultiplier;
           	}
 			else if(reward.ItemName == "cash" && icon.Type == mc_sCashIconType)
 			{
-               	accumulator += reward.GetQuantity() *  BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().networkDataController.Inventory.Level).coinMultiplier;
+               	accumulator += reward.GetQuantity() *  BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().Inventory.Level).coinMultiplier;
           	}
        	}
        	return Convert.ToInt32(accumulator * icon.multiplier);

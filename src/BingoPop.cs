@@ -563,7 +563,7 @@ public class BingoPop : CasualGame
         }
     }
 
-    public override LeaderboardController CreateLeaderboards()
+    public override Velrilix.Framework.Casual.Leaderboards.LeaderboardController CreateLeaderboards()
     {
         return new BPLeaderboards(m_scoreboards, m_leaderboardConfigs, m_time, m_userProfiler);
     } 
@@ -748,7 +748,8 @@ public class BingoPop : CasualGame
             0,
             0,
             device.UserAgent,
-            device.Native.LocaleIdentifier
+            device.Native.LocaleIdentifier,
+            null, null, null, null
         );
 
         return context;
@@ -1382,12 +1383,12 @@ public class BingoPop : CasualGame
         System.DateTime now = System.DateTime.UtcNow;
         if (paused)
         {
-            this.analytics.SendLegacyLog("application", "app_pause", null);
+            this.analytics.SendLegacyLog("application", "app_pause");
             m_time.lastPauseDate = now;
         }
         else
         {
-            this.analytics.SendLegacyLog("application", "app_resume", null);
+            this.analytics.SendLegacyLog("application", "app_resume");
             System.DateTime utcNowAfterPause = System.DateTime.UtcNow;
             System.TimeSpan pauseTimeSpan = utcNowAfterPause - BingoPop.Get().m_time.lastPauseDate;
             if (pauseTimeSpan.TotalSeconds >= BingoPop.Get().m_time.minPauseTimeToQuery)
@@ -1431,7 +1432,7 @@ public class BingoPop : CasualGame
     protected override void OnGameQuit()
     {
         PlayerPrefs.SetInt("GracefulQuit", 1);
-        BingoPop.Get().analytics.SendLegacyLog("application", "app_quit", null);
+        BingoPop.Get().analytics.SendLegacyLog("application", "app_quit");
         BingoPop.Get().analytics.OnGameQuit();
     }
 

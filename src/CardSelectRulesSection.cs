@@ -1,4 +1,3 @@
-using Velrilix.Framework.Analytics;
 using Velrilix.Library.Animation;
 using Velrilix.Library.iOS;
 using Velrilix.Library.Notifications;

@@ -76,7 +76,7 @@ public class CherryConverterView : WindowController
 
     public override void Hide(float delay)
     {
-        BingoPop.Get().analytics.SendLegacyLog(Velrilix.Framework.Analytics.GameLogType.Lobby, "cherry_converter_close");
+        BingoPop.Get().analytics.SendLegacyLog(GameLogType.Lobby, "cherry_converter_close");
         base.Hide(delay);
     }
 

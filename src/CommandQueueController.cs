@@ -8,7 +8,6 @@ using fastJSON;
 
 using Velrilix.Core;
 using Velrilix.Core.Extensions;
-using Velrilix.Core.Utility;
 
 using Velrilix.Library.Web;
 

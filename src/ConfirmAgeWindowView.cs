@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Velrilix.Core;
 using Velrilix.Core.Web;
 
 /// <summary>
@@ -74,7 +75,7 @@ public class ConfirmAgeWindowView : WindowController
 
     public override void Start()
     {
-        double currentTime = BingoPop.Get().time.UnixSecondsSinceEpoch();
+        double currentTime = BingoPop.Get().m_time.UnixSecondsSinceEpoch();
         double firstSeen = BingoPop.Get().googlePlayFileController.GetTimeFirstSeen();
         // Locked out only if both within 4 hours of first sight and the gate has been seen twice.
         if (currentTime - firstSeen < fourHoursInSeconds && BingoPop.Get().googlePlayFileController.HasSeenAgeGateTwice())

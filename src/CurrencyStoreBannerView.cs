@@ -26,8 +26,8 @@ public class CurrencyStoreBannerView : MonoBehaviour
 		{
 			// currentStore is dereferenced below and must exist for the player's level. nextStore
 			// is null at the top tier.
-			RDPurchaseScale currentStore = BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().networkDataController.Inventory.Level);
-			RDPurchaseScale nextStore = BingoPop.Get().purchaseScales.GetNextPurchaseScale(BingoPop.Get().networkDataController.Inventory.Level);
+			RDPurchaseScale currentStore = BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().Inventory.Level);
+			RDPurchaseScale nextStore = BingoPop.Get().purchaseScales.GetNextPurchaseScale(BingoPop.Get().Inventory.Level);
 			
 			float currentScale;
 			float nextScale = 0f;

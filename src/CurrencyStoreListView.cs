@@ -102,7 +102,7 @@ public class CurrencyStoreListView : ListView
 
             // Prices are refreshed from the purchase provider each time the list is filtered, so
             // they follow the store's current localisation.
-            item.formattedPrice = BingoPop.Get().purchaseProvider.GetFormattedPrice(item.vendorProductId);
+            item.formattedPrice = BingoPop.Get().m_paymentProvider.GetFormattedPrice(item.vendorProductId);
         }
 
         return filteredList;

@@ -60,7 +60,7 @@ public class CurrencyStoreView : WindowController
         hasScaledPurchases = true;
 
         // The scale is chosen by player level, and rows read it when they start.
-        scaleData = BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().networkDataController.Inventory.Level);
+        scaleData = BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().Inventory.Level);
 
         OfflineWarningHelper.RegisterOnlineOnlyWindow(this);
         this.calledFromGame = setCalledFromGame;

@@ -43,7 +43,7 @@ public class DauberListView : MonoBehaviour
             // and the rest go to the end.
             foreach (StoreItem fragment in fragments)
             {
-                if (BingoPop.Get().networkDataController.Inventory.QuantityOfItem(fragment.inventoryName) > 0)
+                if (BingoPop.Get().Inventory.QuantityOfItem(fragment.inventoryName) > 0)
                 {
                     products.Insert(0, fragment);
                 }
@@ -116,6 +116,6 @@ public class DauberListView : MonoBehaviour
     /// </summary>
     bool ShouldHideDauber(StoreItem dauber)
     {
-        return dauber.currencyCode == "USD" || dauber.currency == "locked" && !BingoPop.Get().networkDataController.Inventory.HasItem(dauber.inventoryName);
+        return dauber.currencyCode == "USD" || dauber.currency == "locked" && !BingoPop.Get().Inventory.HasItem(dauber.inventoryName);
     }
 }

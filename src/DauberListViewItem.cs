@@ -117,7 +117,7 @@ public class DauberListViewItem : MonoBehaviour, IStoreProductView
     {
         if ( dauberInventoryItem == null)
         {
-            dauberInventoryItem = BingoPop.Get().networkDataController.Inventory.GetItem(Dauber.inventoryName) as DauberItem;
+            dauberInventoryItem = BingoPop.Get().Inventory.GetItem(Dauber.inventoryName) as DauberItem;
         }
 
         if (dauberInventoryItem != null && dauberInventoryItem.Quantity > 0)

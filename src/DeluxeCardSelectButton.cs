@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Velrilix.Framework.Analytics;
 using UnityEngine;
 
 public class DeluxeCardSelectButton : MonoBehaviour

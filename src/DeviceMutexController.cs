@@ -3,7 +3,6 @@ using UnityEngine;
 using Velrilix.Core.Extensions;
 
 using Velrilix.Core;
-using Velrilix.Core.Utility;
 
 using Velrilix.Library.Web;
 

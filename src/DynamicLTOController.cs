@@ -131,7 +131,7 @@ public class DynamicLTOController : VelrilixController {
 		// The pending window is hidden in the purchase callback before the result window is shown,
 		// so the two never stack.
 		var purchasePendingWindow = GenericWindowView.ShowTransactionResult(VelrilixPurchaseResult.Started);
-		BingoPop.Get().purchaseProvider.Purchase(
+		BingoPop.Get().m_paymentProvider.Purchase(
 			vendorId,
 			offer.rewardGroupName,
 			(VelrilixPurchaseResult result, VelrilixPaymentProduct purchasedProduct) => 

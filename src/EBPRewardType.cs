@@ -25,4 +25,10 @@ public enum EBPRewardType
     SpecialObjectPayout = 117,
     MapPayout = 118,
     QuickDaub = 119,
+    UnknownReward = 120,
+    // Names the summary views use for the rewards of these tiles.
+    CollectionStar = CollectionTile,
+    SpecialObject = SpecialTile,
+    MapPiece = MapTile,
+    SpecialPayout = SpecialObjectPayout,
 }

@@ -15,7 +15,7 @@ public class FacebookLogin : ButtonDelegate
 
    public override void OnClick()
    {
-      if(BingoPop.Get().networkStatusCentre.IsOnlineAndTimeValid())
+      if(BingoPop.Get().m_networkStatus.IsOnlineAndTimeValid())
       {
          if (BingoPop.Get().authenticator.authenticationStatus != Authenticator.AuthenticationStatus.FacebookAuthenticated)
          {

@@ -125,7 +125,7 @@ public class FancyLTOView : BaseLTOView
 		if(offer.icons != null && this.offer.icons.Count > 0)
 		{
 			RDDynamicLimitedOffer.DynamicIcon icon = offer.icons[0];
-			RewardGroup group = BingoPop.Get().rewardGroups.GetRewardGroup(this.offer.rewardGroupName);
+			RewardGroup group = BingoPop.Get().m_rewardGroups.GetRewardGroup(this.offer.rewardGroupName);
 			// A quantity of 0 leaves the prefab's text as it is instead of showing "0".
 			int numResources = GetQuantityForCherryOrCoinIcon(this.offer.icons[0], m_purchaseScales, group);
 			if(numResources > 0)
@@ -151,12 +151,12 @@ public class FancyLTOView : BaseLTOView
 		}
 		// Losing the network or passing the end time hides the window, but the countdown is still
 		// set this frame.
-		if(!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		if(!BingoPop.Get().m_networkStatus.IsNetworkAvailable())
 		{
 			Hide(0);
 		}
 		
-		TimeSpan ts = offer.userEnd - BingoPop.Get().time.UtcNow();
+		TimeSpan ts = offer.userEnd - BingoPop.Get().m_time.UtcNow();
 		if(ts.TotalHours < 0)
 		{
 			Hide (0);
@@ -167,15 +167,15 @@ public class FancyLTOView : BaseLTOView
 		// otherwise minutes and seconds.
 		if(ts.TotalHours > 48)
 		{
-			s = BingoPop.Get().time.TimeSpanToDaysHoursString(ts);
+			s = BingoPop.Get().m_time.TimeSpanToDaysHoursString(ts);
 		}
 		else if(ts.TotalHours <= 48 && ts.TotalHours > 1)
 		{
-			s = BingoPop.Get ().time.TimeSpanToHoursMinutesSecondsString (ts);
+			s = BingoPop.Get ().m_time.TimeSpanToHoursMinutesSecondsString (ts);
 		}
 		else
 		{
-			s = BingoPop.Get().time.TimeSpanToMinutesSecondsString(ts);
+			s = BingoPop.Get().m_time.TimeSpanToMinutesSecondsString(ts);
 		}
 
 		m_TimeRemainingText.SetText (s, false, false);

@@ -36,7 +36,7 @@ public class FragmentDauberListViewItem : DauberListViewItem
 
         if (this.dauberInventoryItem == null)
         {
-            this.dauberInventoryItem = (BingoPop.Get().networkDataController.Inventory.GetItem(Dauber.inventoryName) as DauberItem);
+            this.dauberInventoryItem = (BingoPop.Get().Inventory.GetItem(Dauber.inventoryName) as DauberItem);
         }
 
         // Stores the starting fill so that UpdateState can detect when the dauber is first

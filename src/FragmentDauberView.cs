@@ -20,7 +20,7 @@ public class FragmentDauberView : MonoBehaviour
 
     public void Initialize(string inventoryRef)
     {
-        var inventory = BingoPop.Get().networkDataController.Inventory;
+        var inventory = BingoPop.Get().Inventory;
         m_inventoryItem = inventory.GetItem(inventoryRef) as DauberItem;
         m_catalogueItem = BingoPop.Get().Catalogs.GetDauberItem(inventoryRef);
         // The fill starts at the last-seen amount and not the current one.

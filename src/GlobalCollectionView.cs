@@ -46,10 +46,10 @@ public class GlobalCollectionView : WindowController
     {
         bool isReadyToCollect = false;
 
-        List<Reward> collectibleRewards = BingoPop.Get().rewardGroups.GetRewardGroup(m_collection.CollectiblesRewardGroupName).Rewards;
+        List<Reward> collectibleRewards = BingoPop.Get().m_rewardGroups.GetRewardGroup(m_collection.CollectiblesRewardGroupName).Rewards;
         for (int i = 0; i < collectibleRewards.Count; i++)
         {
-			int quantity = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(collectibleRewards[i].ItemName);
+			int quantity = BingoPop.Get().Inventory.QuantityOfItem(collectibleRewards[i].ItemName);
 			// Index i must match the order of collectibleImages built in Setup, which skips
 			// rewards with no catalogue item; a skipped item shifts this mapping.
 			if(quantity == 0) continue;
@@ -136,7 +136,7 @@ public class GlobalCollectionView : WindowController
         titleText.SetText(m_collection.DisplayName);
         helpButton.url = m_collection.PopupWindow;
 
-        List<Reward> collectibleRewards = BingoPop.Get().rewardGroups.GetRewardGroup(m_collection.CollectiblesRewardGroupName).Rewards;
+        List<Reward> collectibleRewards = BingoPop.Get().m_rewardGroups.GetRewardGroup(m_collection.CollectiblesRewardGroupName).Rewards;
 		collectibleImages = new List<CollectionImageView>();
         foreach (Reward reward in collectibleRewards)
         {
@@ -288,7 +288,7 @@ public class GlobalCollectionView : WindowController
 		}
 
 		foreach(CollectionImageView iv in collectibleImages) {
-			int itemQuantity = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(iv.setData.ItemName);
+			int itemQuantity = BingoPop.Get().Inventory.QuantityOfItem(iv.setData.ItemName);
 			iv.numOwnedText.SetText(itemQuantity.ToString());
         }
 

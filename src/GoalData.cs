@@ -142,7 +142,7 @@ public class GoalData
 		if (m_inventory == null)
 			return false;
 		
-		double now = BingoPop.Get().time.UnixSecondsSinceEpoch();
+		double now = BingoPop.Get().m_time.UnixSecondsSinceEpoch();
 		
 		double oldGoalExpiryTimeStamp = expiryTimestamp;
 		double newExpiryTime = Convert.ToDouble(newGoalExpiryTimeStamp);
@@ -214,7 +214,7 @@ public class GoalData
 		}
 
 		Dictionary<string, int> rewardItems = new Dictionary<string, int>();
-		RewardGroup rewards = BingoPop.Get().rewardGroups.GetRewardGroup(rewardGroupName);
+		RewardGroup rewards = BingoPop.Get().m_rewardGroups.GetRewardGroup(rewardGroupName);
 		foreach(var reward in rewards.Rewards) {
 			// Amounts are scaled per item and then rounded, e.g. 15 x 1.5 = 22.5, which rounds to
 			// 22 with banker's rounding.

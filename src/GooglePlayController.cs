@@ -3,8 +3,6 @@ using System;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using Velrilix.Core;
-using Velrilix.Inventory;
-using GooglePlayGames.BasicApi.Multiplayer;
 
 public class GooglePlayController : VelrilixController
 {

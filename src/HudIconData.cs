@@ -41,10 +41,10 @@ public class HudIconData
         AnimTrigger = animTrigger.ToEnum<HudAnimTrigger>(HudAnimTrigger.Invalid);
 
         string start = jsonNode.AsString("start", string.Empty);
-        Start = BingoPop.Get().time.StringToDateTime(start, DateTime.MaxValue);
+        Start = BingoPop.Get().m_time.StringToDateTime(start, DateTime.MaxValue);
 
         string end = jsonNode.AsString("end", string.Empty);
-        End = BingoPop.Get().time.StringToDateTime(end, DateTime.MinValue);
+        End = BingoPop.Get().m_time.StringToDateTime(end, DateTime.MinValue);
 
         // Defaults to int.MaxValue, so an icon without a sort order is placed after ordered icons
         // in an ascending sort.
@@ -83,7 +83,7 @@ public class HudIconData
 
     public bool IsActive()
     {
-        DateTime now = BingoPop.Get().time.UtcNow();
+        DateTime now = BingoPop.Get().m_time.UtcNow();
         // The window stays open for one extra second past End. IsExpired is its exact complement.
         bool isActive = now >= Start && now <= End.AddSeconds(1) && Active;
         return isActive;
@@ -91,7 +91,7 @@ public class HudIconData
 
     public bool IsExpired()
     {
-        DateTime now = BingoPop.Get().time.UtcNow();
+        DateTime now = BingoPop.Get().m_time.UtcNow();
         bool isExpired = now < Start || now >= End.AddSeconds(1) || ! Active;
         return isExpired;
     }

@@ -42,6 +42,6 @@ public class LTOFactory
 		BingoPop bingoPop = BingoPop.Get();
 
         // Setup starts the image downloads; the window appears only when they are done, not here.
-        ltoView.Setup(ltoOffer, bingoPop.purchaseProvider, BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().networkDataController.Inventory.Level), source);
+        ltoView.Setup(ltoOffer, bingoPop.purchaseProvider, BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().Inventory.Level), source);
 	}
 }

@@ -168,7 +168,7 @@ public class LTOView : BaseLTOView
 				if (offer.icons[i].Type == mc_sTokenIconType  ||
 				    offer.icons[i].Type == mc_sCashIconType)
 				{
-					RewardGroup rewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup(offer.rewardGroupName);
+					RewardGroup rewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(offer.rewardGroupName);
 					int rewardQuantity = GetQuantityForCherryOrCoinIcon(offer.icons[i], m_purchaseScales, rewardGroup);
 					if (rewardQuantity > 0)
 					{
@@ -197,7 +197,7 @@ public class LTOView : BaseLTOView
 	/// </summary>
 	public int GetQuantityForCherryOrCoinIcon(RDDynamicLimitedOffer.DynamicIcon icon)
 	{
-		var group = BingoPop.Get().rewardGroups.GetRewardGroup(offer.rewardGroupName);
+		var group = BingoPop.Get().m_rewardGroups.GetRewardGroup(offer.rewardGroupName);
 		
 		if (group != null)
 		{
@@ -206,11 +206,11 @@ public class LTOView : BaseLTOView
 			{
 				if (item.ItemName == "tokens" && icon.Type == mc_sTokenIconType)
 				{
-					quant += item.GetQuantity() * BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().networkDataController.Inventory.Level).cherryMultiplier;
+					quant += item.GetQuantity() * BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().Inventory.Level).cherryMultiplier;
 				}
 				else if (item.ItemName == "cash" && icon.Type == mc_sCashIconType)
 				{
-					quant += item.GetQuantity() * BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().networkDataController.Inventory.Level).coinMultiplier;
+					quant += item.GetQuantity() * BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().Inventory.Level).coinMultiplier;
 				}
 			}
 
@@ -287,13 +287,13 @@ public class LTOView : BaseLTOView
 
 	private void UpdateTimer()
 	{
-		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		if (!BingoPop.Get().m_networkStatus.IsNetworkAvailable())
 		{
 			Hide();
 		}
 
 		// Hiding does not return early, so the countdown text is still updated on the same tick.
-		TimeSpan timeRemaining = (offer.userEnd - BingoPop.Get().time.UtcNow());
+		TimeSpan timeRemaining = (offer.userEnd - BingoPop.Get().m_time.UtcNow());
 		if (timeRemaining.TotalHours < 0)
 		{
 			DestroyTimer();
@@ -304,15 +304,15 @@ public class LTOView : BaseLTOView
 		// otherwise minutes and seconds; a negative span falls into the last case.
 		if (timeRemaining.TotalHours > 48)
 		{
-			TimeRemainingString = BingoPop.Get().time.TimeSpanToDaysHoursString(timeRemaining);
+			TimeRemainingString = BingoPop.Get().m_time.TimeSpanToDaysHoursString(timeRemaining);
 		}
 		else if (timeRemaining.TotalHours <= 48 && timeRemaining.TotalHours > 1)
 		{
-			TimeRemainingString = BingoPop.Get().time.TimeSpanToHoursMinutesSecondsString(timeRemaining);
+			TimeRemainingString = BingoPop.Get().m_time.TimeSpanToHoursMinutesSecondsString(timeRemaining);
 		}
 		else
 		{
-			TimeRemainingString = BingoPop.Get().time.TimeSpanToMinutesSecondsString(timeRemaining);
+			TimeRemainingString = BingoPop.Get().m_time.TimeSpanToMinutesSecondsString(timeRemaining);
 		}
 
 		// The countdown is written through the offer's time text, so the remaining time appears

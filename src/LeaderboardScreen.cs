@@ -114,23 +114,23 @@ public class LeaderboardScreen : MonoBehaviour {
     }
 
     private void UpdateTimer(System.DateTime endTime) {
-        var timeSpan = endTime - BingoPop.Get().time.UtcNow();
+        var timeSpan = endTime - BingoPop.Get().m_time.UtcNow();
 
         // A passed end time shows zero rather than a negative value.
         if (timeSpan.TotalSeconds < 0) {
-            this.countdownTimer.SetText("Refreshes in: " + BingoPop.Get().time.TimeSpanToMinutesSecondsString(new System.TimeSpan(0)));
+            this.countdownTimer.SetText("Refreshes in: " + BingoPop.Get().m_time.TimeSpanToMinutesSecondsString(new System.TimeSpan(0)));
         }
         else {
             // More than 48 hours shows days and hours, more than 1 hour shows hours and minutes,
             // and anything else shows minutes and seconds.
             if (timeSpan.TotalHours > 48) {
-                this.countdownTimer.SetText("Refreshes in: " + BingoPop.Get().time.TimeSpanToDaysHoursString(timeSpan));
+                this.countdownTimer.SetText("Refreshes in: " + BingoPop.Get().m_time.TimeSpanToDaysHoursString(timeSpan));
             }
             else if (timeSpan.TotalHours <= 48 && timeSpan.TotalHours > 1) {
-                this.countdownTimer.SetText("Refreshes in: " + BingoPop.Get().time.TimeSpanToHoursMinutesString(timeSpan));
+                this.countdownTimer.SetText("Refreshes in: " + BingoPop.Get().m_time.TimeSpanToHoursMinutesString(timeSpan));
             }
             else {
-                this.countdownTimer.SetText("Refreshes in: " + BingoPop.Get().time.TimeSpanToMinutesSecondsString(timeSpan));
+                this.countdownTimer.SetText("Refreshes in: " + BingoPop.Get().m_time.TimeSpanToMinutesSecondsString(timeSpan));
             }
         }
     }

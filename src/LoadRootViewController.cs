@@ -1,6 +1,5 @@
 using Velrilix.Core;
 using Velrilix.Library.Animation;
-using Velrilix.Library.Cameras;
 using UnityEngine;
 
 public class LoadRootViewController : StackableViewController

@@ -48,7 +48,7 @@ public class MigrationController
         // Completion is recorded only on success, so a failed run is retried on the next call.
         if (migration.Run(m_inventoryController))
         {
-          m_inventoryController.SetItemTrait(inventoryMigrationTemplate.Ref, migration.reference(), BingoPop.Get().time.UtcNow().ToString());
+          m_inventoryController.SetItemTrait(inventoryMigrationTemplate.Ref, migration.reference(), BingoPop.Get().m_time.UtcNow().ToString());
         }
         else
         {
@@ -59,7 +59,7 @@ public class MigrationController
       {
         // A migration that throws is still marked done, so it will not throw again on every later
         // run.
-        m_inventoryController.SetItemTrait(inventoryMigrationTemplate.Ref, migration.reference(), BingoPop.Get().time.UtcNow().ToString());
+        m_inventoryController.SetItemTrait(inventoryMigrationTemplate.Ref, migration.reference(), BingoPop.Get().m_time.UtcNow().ToString());
         logError(migration.reference() + " - " + e.Message);
       }
     }

@@ -123,9 +123,9 @@ public class ModeData
     {
       if( hiddenObject.type == item
         && !string.IsNullOrEmpty(hiddenObject.finderItem)
-        && BingoPop.Get().networkDataController.Inventory.HasItem( hiddenObject.finderItem ) )
+        && BingoPop.Get().Inventory.HasItem( hiddenObject.finderItem ) )
       {
-        UserInventoryItem item2 = BingoPop.Get().networkDataController.Inventory.GetItem( hiddenObject.finderItem ) as UserInventoryItem;
+        UserInventoryItem item2 = BingoPop.Get().Inventory.GetItem( hiddenObject.finderItem ) as UserInventoryItem;
         if( item2.ExpiresIn() > 0 )
           return true;
       }

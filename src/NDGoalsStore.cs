@@ -29,7 +29,7 @@ public class NDGoalsStore : NetworkDataStore
     {
         // Progress is recorded only when the goals feature is on and the device is online with a
         // valid time; otherwise the update is dropped, not queued.
-        if (!BingoPop.Get().features.GetValue("goals_system") || !BingoPop.Get().networkStatusCentre.IsOnlineAndTimeValid())
+        if (!BingoPop.Get().features.GetValue("goals_system") || !BingoPop.Get().m_networkStatus.IsOnlineAndTimeValid())
             return;
 
         m_inventory.Transaction(metadataName, delta, "goal_progress", "goal");
@@ -37,7 +37,7 @@ public class NDGoalsStore : NetworkDataStore
 
     public void TrackEventTotal(string metadataName, int total)
     {
-        if (!BingoPop.Get().features.GetValue("goals_system") || !BingoPop.Get().networkStatusCentre.IsOnlineAndTimeValid())
+        if (!BingoPop.Get().features.GetValue("goals_system") || !BingoPop.Get().m_networkStatus.IsOnlineAndTimeValid())
             return;
 
         var itemTotal = m_inventory.QuantityOfItem(metadataName);
@@ -50,7 +50,7 @@ public class NDGoalsStore : NetworkDataStore
 
     public void CheckExpiredGoals(Action<bool, int> onComplete = null)
     {
-        double currentTime = BingoPop.Get().time.UnixSecondsSinceEpoch();
+        double currentTime = BingoPop.Get().m_time.UnixSecondsSinceEpoch();
         bool requestNewGoals = false;
         // An empty goal list always triggers a fetch.
         if (m_goals.Count == 0)

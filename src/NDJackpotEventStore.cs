@@ -71,9 +71,9 @@ public class NDJackpotEventStore : NetworkDataStore {
 	/// </summary>
 	public Reward GetWinRewardAndReportJackpot(Bingo.Deprecated.JackpotEventData jackpot) {
 		int winAmount = jackpot.GetCurrentJackpotValueAndUpdateJackpotBotWinner ();
-		DateTime winTime = BingoPop.Get().time.UtcNow();
+		DateTime winTime = BingoPop.Get().m_time.UtcNow();
 		jackpot.lastWinTime = winTime;
-		double unixWinTime = BingoPop.Get().time.UnixSecondsSinceEpoch(winTime);
+		double unixWinTime = BingoPop.Get().m_time.UnixSecondsSinceEpoch(winTime);
 		
 		// Falls back to a guest label. With Facebook connected, the first name and last initial
 		// are used, for example "Ann B.".
@@ -113,7 +113,7 @@ public class NDJackpotEventStore : NetworkDataStore {
 		if (!string.IsNullOrEmpty(BingoPop.Get().userController.facebookId)) {
 			request["facebook_id"] = BingoPop.Get().userController.facebookId;
 		}
-		Velrilix.Core.Web.VelrilixWebController.Get().Send(BingoPop.Get().userController.Endpoints.ReportJackpotWin, Velrilix.Core.Web.VelrilixRequestType.POST, request);
+		Velrilix.Core.Web.VelrilixWebController.Get().Send(BingoPop.Get().userController.Endpoints.ReportJackpotWin, Velrilix.Core.VelrilixRequestType.POST, request);
 	}
 
 	public void TryToMakeJackpotEventQuery() {
@@ -130,7 +130,7 @@ public class NDJackpotEventStore : NetworkDataStore {
 		// The next check is scheduled before the scan, so at most one query goes out per interval
 		// even if none is needed.
 		nextQueryTime = UnityEngine.Time.realtimeSinceStartup + QueryCheckInterval;
-		DateTime now = BingoPop.Get().time.UtcNow();
+		DateTime now = BingoPop.Get().m_time.UtcNow();
 		// Loop through the data and see if we need to query
 		foreach (var jackpotEventsByStage in jackpotEvents.Values)
 		{

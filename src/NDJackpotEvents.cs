@@ -71,7 +71,7 @@ public class NDJackpotEvents : BPNetworkData {
 
 	private Bingo.Deprecated.JackpotEventData ParseJackpotEventData(Dictionary<string, object> node) {
 		Bingo.Deprecated.JackpotEventData data = DefaultJackpotEventData();
-		VelrilixTimeController timeController = BingoPop.Get().time;
+		VelrilixTimeController timeController = BingoPop.Get().m_time;
 		data.stageId = node.AsString("stage_id", string.Empty);
 		// An event without a stage id is dropped, because it could not be grouped.
 		if (string.IsNullOrEmpty (data.stageId)) {

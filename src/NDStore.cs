@@ -61,7 +61,7 @@ public class NDStoreItem
     {
         if (localized && !string.IsNullOrEmpty(nameLocalized))
         {
-            return BingoPop.Get().m_localizationManager.GetTextTranslation(nameLocalized, name);
+            return BingoPop.Get().m_localization.GetTextTranslation(nameLocalized, name);
         }
         else
         {
@@ -78,7 +78,7 @@ public class NDStoreItem
     {
         if (localized && !string.IsNullOrEmpty(bannerTextLocalized))
         {
-            return BingoPop.Get().m_localizationManager.GetTextTranslation(bannerTextLocalized, bannerText);
+            return BingoPop.Get().m_localization.GetTextTranslation(bannerTextLocalized, bannerText);
         }
         else
         {

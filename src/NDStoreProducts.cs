@@ -90,7 +90,7 @@ public class StoreOLDProductData : AbstractOLDProductData
 	{
 		// The store price is preferred; the raw cost plus currency code is the fallback when the
 		// provider has none.
-		string retVal = BingoPop.Get().purchaseProvider.GetFormattedPrice(vendorProductId);
+		string retVal = BingoPop.Get().m_paymentProvider.GetFormattedPrice(vendorProductId);
 		if (String.IsNullOrEmpty(retVal))
 		{
 			retVal = cost + " " + currencyCode;
@@ -154,7 +154,7 @@ public class DauberOLDProductData : AbstractOLDProductData
 
 	public override string GetFormattedPrice()
 	{
-		string retVal = BingoPop.Get().purchaseProvider.GetFormattedPrice(vendorProductId);
+		string retVal = BingoPop.Get().m_paymentProvider.GetFormattedPrice(vendorProductId);
 		if (String.IsNullOrEmpty(retVal))
 		{
 			retVal = cost + " " + currencyCode;

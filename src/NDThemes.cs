@@ -54,13 +54,13 @@ public class NDThemes : BPNetworkData
 		{
 			// An unparsable start falls back to DateTime.MaxValue so the theme never becomes
 			// active.
-			theme.start = BingoPop.Get().time.StringToDateTime(node["start"].ToString(), DateTime.MaxValue);
+			theme.start = BingoPop.Get().m_time.StringToDateTime(node["start"].ToString(), DateTime.MaxValue);
 		}
 		if (node.ContainsKeyAndValueNotNull("end"))
 		{
 			// An unparsable end falls back to DateTime.MinValue, which also keeps the theme
 			// inactive.
-			theme.end = BingoPop.Get().time.StringToDateTime(node["end"].ToString(), DateTime.MinValue);
+			theme.end = BingoPop.Get().m_time.StringToDateTime(node["end"].ToString(), DateTime.MinValue);
 		}
 
 		theme.themeDictionary = new Dictionary<string, string>();
@@ -82,7 +82,7 @@ public class NDThemes : BPNetworkData
 
 	public List<ThemeData> GetActiveThemes()
 	{
-		DateTime utcNow = BingoPop.Get().time.UtcNow();
+		DateTime utcNow = BingoPop.Get().m_time.UtcNow();
 		List<ThemeData> retVal = new List<ThemeData>();
 		foreach (ThemeData theme in ((NDThemesStore)GetActiveData()).themes.Values)
 		{

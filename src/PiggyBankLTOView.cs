@@ -170,13 +170,13 @@ public class PiggyBankLTOView : BaseLTOView
 			return;
 		}
 
-		if (!BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+		if (!BingoPop.Get().m_networkStatus.IsNetworkAvailable())
 		{
 			Hide();
 		}
 
 		// Hiding does not return early, so the text keeps updating on this frame.
-		var timeRemaining = m_bankedOffer.userEnd - BingoPop.Get().time.UtcNow();
+		var timeRemaining = m_bankedOffer.userEnd - BingoPop.Get().m_time.UtcNow();
 		if (timeRemaining.TotalHours < 0) 
 		{
 			Hide();
@@ -187,15 +187,15 @@ public class PiggyBankLTOView : BaseLTOView
 		// otherwise minutes and seconds.
 		if (timeRemaining.TotalHours > 48) 
 		{
-			timeRemainingString = BingoPop.Get().time.TimeSpanToDaysHoursString(timeRemaining);
+			timeRemainingString = BingoPop.Get().m_time.TimeSpanToDaysHoursString(timeRemaining);
 		}
 		else if (timeRemaining.TotalHours <= 48 && timeRemaining.TotalHours > 1) 
 		{
-			timeRemainingString = BingoPop.Get().time.TimeSpanToHoursMinutesSecondsString(timeRemaining);
+			timeRemainingString = BingoPop.Get().m_time.TimeSpanToHoursMinutesSecondsString(timeRemaining);
 		}
 		else 
 		{
-			timeRemainingString = BingoPop.Get().time.TimeSpanToMinutesSecondsString(timeRemaining);
+			timeRemainingString = BingoPop.Get().m_time.TimeSpanToMinutesSecondsString(timeRemaining);
 		}
 
 		m_TimeRemainingText.SetText(timeRemainingString);

@@ -23,7 +23,7 @@ public class PowerUpConverterListItem : MonoBehaviour {
     /// </summary>
     public void SetSaturationOfIcon()
     {
-        if (BingoPop.Get().networkDataController.Inventory.QuantityOfItem(this.itemLabel.itemKey) <= 0)
+        if (BingoPop.Get().Inventory.QuantityOfItem(this.itemLabel.itemKey) <= 0)
         {
             // A new material instance is made so _DesatAmount does not change the shared
             // desaturation asset used by other icons.

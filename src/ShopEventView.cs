@@ -34,7 +34,7 @@ public class ShopEventView : MonoBehaviour
             newDauberRef = collections[0].foundFragmentDauber;
         }
 
-        DateTime utcNow = BingoPop.Get().time.UtcNow();
+        DateTime utcNow = BingoPop.Get().m_time.UtcNow();
         // The view is rebuilt only when the dauber ref changes, so calling this repeatedly is
         // cheap.
         if (newDauberRef != m_DauberRef)

@@ -31,7 +31,7 @@ public class ShowDynamicLimitedOfferHudAction : HudIconAction
 	public override bool IsExpired()
 	{
 		// Expired once userEnd is at or before now, or once the offer has been accepted.
-		return m_dltoData.userEnd - BingoPop.Get().time.UtcNow() <= TimeSpan.Zero || m_dltoData.acceptedLTO;
+		return m_dltoData.userEnd - BingoPop.Get().m_time.UtcNow() <= TimeSpan.Zero || m_dltoData.acceptedLTO;
 	}
 
 	public override void RefreshAction()

@@ -57,7 +57,7 @@ public class SpecialObjectBait {
     // Items from every bait reward group are collected in order, so an item listed in two groups
     // appears twice.
     foreach (BaitReward baitReward in m_baitRewards) {
-      RewardGroup rewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup(baitReward.m_rewardGroup);
+      RewardGroup rewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(baitReward.m_rewardGroup);
       if (rewardGroup == null) {
         Debug.LogWarning("WARNING: GetAllSpecialObjectItems() found a null reward group, this should not be.");
         continue;

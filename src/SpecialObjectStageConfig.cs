@@ -72,7 +72,7 @@ public class SpecialObjectStageConfig {
     InventoryController inventory = null;
 
     if (BingoPop.Get() != null) {
-      inventory = BingoPop.Get().networkDataController.Inventory;
+      inventory = BingoPop.Get().Inventory;
     } else {
       return 0;
     }

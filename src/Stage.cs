@@ -1,8 +1,4 @@
-using Bingo.Debugging;
 using Bingo.ReferenceData;
-using Bingo.Slots;
-using Bingo.Stateless.Inventory;
-using Bingo.Stateless.Purchases;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -1141,7 +1137,7 @@ public class Stage
     /// </summary>
     public bool IsStageUnlocked()
     {
-        if (unlockType == RDStage.UnlockType.PlayerLevel)
+        if (unlockType == RDStage.UnlockType.Level)
         {
             return (BingoPop.Get().Inventory.Level >= m_stageData.m_unlockValue);
         }
@@ -1691,7 +1687,7 @@ public class Stage
     /// </summary>
     public bool ShouldShowPostcards()
     {
-        if (m_stageData.unlockType == RDStage.UnlockType.PlayerLevel &&
+        if (m_stageData.unlockType == RDStage.UnlockType.Level &&
             BingoPop.Get().Inventory.Level < m_stageData.m_unlockValue)
         {
             return false;

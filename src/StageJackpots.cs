@@ -82,7 +82,7 @@ public class StageJackpots : MonoBehaviour {
     void UpdateOnlineStatus() {
         bool isNetworkAvailable = false;
         if (BingoPop.Get() != null) {
-            isNetworkAvailable = BingoPop.Get().networkStatusCentre.IsNetworkAvailable();
+            isNetworkAvailable = BingoPop.Get().m_networkStatus.IsNetworkAvailable();
         }
         // Visibility changes only when the network state changes, so calling this every frame
         // costs little.

@@ -133,7 +133,7 @@ public class Stages : DepotController
     /// </summary>
     public bool IsStageUnlocked(RDStage stageData)
     {
-        if (stageData.unlockType == RDStage.UnlockType.PlayerLevel)
+        if (stageData.unlockType == RDStage.UnlockType.Level)
         {
             return (BingoPop.Get().Inventory.Level >= stageData.m_unlockValue);
         }

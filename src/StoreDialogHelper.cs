@@ -23,7 +23,7 @@ public class StoreDialogHelper : MonoBehaviour
 
         //add an extra script to enable a store
         var showStoreButtonComponent = windowController.AddConfirmButtonComponent<BDShowStore>();
-        showStoreButtonComponent.storeType = BDShowStore.StoreType.Cash;
+        showStoreButtonComponent.storeType = StoreType.Cash;
         windowController.SetAutoCloseOnConfirm(true);
         windowController.SetAutoCloseOnReject(true);
 

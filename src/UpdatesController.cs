@@ -1,9 +1,7 @@
 using System;
-using Gameplay;
 using Velrilix.Core;
 using Velrilix.Framework.Casual;
 using Velrilix.Library.Web;
-using Velrilix.Library.VersionUpdates;
 
 /// <summary>
 /// Reads update and maintenance headers from every web response and shows the update, maintenance

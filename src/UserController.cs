@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Bingo.ReferenceData;
-using Bingo.ReferenceData.Construction;
 using fastJSON;
 using Velrilix.Core;
 using Velrilix.Core.Extensions;
-using Velrilix.Framework.Casual.Rewards;
+using Velrilix.Framework.Casual;
 using Velrilix.Library.Animation;
 using Velrilix.Library.IAP;
 using Velrilix.Library.Web;
@@ -123,7 +122,7 @@ public class UserController : VelrilixController
     {
         foreach (Stage stage in BingoPop.Get().stages.AllStages(RDStage.LobbyKey.All))
         {
-            if (stage.unlockType == UnlockType.Level && stage.m_unlockValue == level)
+            if (stage.unlockType == RDStage.UnlockType.Level && stage.m_unlockValue == level)
             {
                 return stage;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Velrilix.Core;
 using Velrilix.Framework.Casual;
 using Velrilix.Library.Animation;
-using Velrilix.Library.Customizables;
 using UnityEngine;
 
 /// <summary>

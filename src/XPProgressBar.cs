@@ -22,8 +22,8 @@ public class XPProgressBar : MonoBehaviour
     {
         this.initialized = true;
         this.startCutoff = this.desiredCutoff = 0.0f;
-        this.newLevel = BingoPop.Get().networkDataController.Inventory.Level;
-        this.currentXP = BingoPop.Get().networkDataController.Inventory.Xp;       
+        this.newLevel = BingoPop.Get().Inventory.Level;
+        this.currentXP = BingoPop.Get().Inventory.Xp;       
         this.InitProgressFill();
     }
 
@@ -46,8 +46,8 @@ public class XPProgressBar : MonoBehaviour
         
         // Passing the stored XP as the old value lets OnXPChanged compute the level the player
         // came from.
-        if (this.currentXP != BingoPop.Get().networkDataController.Inventory.Xp) {
-            OnXPChanged(BingoPop.Get().networkDataController.Inventory.Xp, this.currentXP);
+        if (this.currentXP != BingoPop.Get().Inventory.Xp) {
+            OnXPChanged(BingoPop.Get().Inventory.Xp, this.currentXP);
         }
     }
 

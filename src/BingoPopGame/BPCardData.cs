@@ -85,7 +85,7 @@ namespace BingoPopGame
                     }
 
 					// Only look at cells that haven't been daubed yet
-					if (cell.m_cellState == ECellState.eCST_NotDaubed && rewardCount <= minRewardCount)
+					if (cell.m_cellState == CardCellData.CellState.Blank && rewardCount <= minRewardCount)
 					{
 						// Min Reward Count keep track of minimum number of daubables in a group
 						if (! daubableGroups.ContainsKey(rewardCount))

@@ -71,7 +71,7 @@ namespace BingoPopGame
             m_gameSummaryData = gameSummaryData;
             m_gameConfig = logicData;
 
-            if(m_gameConfig.StageData.ruleSet == ReferenceData.RDMode.GameMode.SpecialObject)
+            if(m_gameConfig.StageData.ruleSet == Bingo.ReferenceData.RDMode.GameMode.SpecialObject)
             {
                 // The SpecialObject rule set uses its own validator with no pattern string. All
                 // other rule sets use the configured bingo patterns.
@@ -231,7 +231,7 @@ namespace BingoPopGame
             }
 
             // Check if all possible bingos have been won
-            if( m_gameConfig.m_eGameMode == ReferenceData.RDMode.GameMode.Pattern || m_gameConfig.m_eGameMode == ReferenceData.RDMode.GameMode.Classic )
+            if( m_gameConfig.m_eGameMode == Bingo.ReferenceData.RDMode.GameMode.Pattern || m_gameConfig.m_eGameMode == Bingo.ReferenceData.RDMode.GameMode.Classic )
             {
                 if( m_gameData.GetTotalRoundBingos() >= m_gameData.m_maxRoundBingos )
                 {
@@ -271,8 +271,8 @@ namespace BingoPopGame
             CardData cardData = m_gameData.m_bingoCards[cell.m_cardIndex];
             // Once a card has its maximum bingos, any cell change to a set state is dropped. No
             // quick daub, bingo check, reward or listener call happens for it. A change back to
-            // None still goes through.
-            if( ( cell.m_cellState != CardCellData.CellState.None ) && ( cardData.m_validBingos.Count >= cardData.m_maxBingos ) )
+            // Blank still goes through.
+            if( ( cell.m_cellState != CardCellData.CellState.Blank ) && ( cardData.m_validBingos.Count >= cardData.m_maxBingos ) )
             {
                 return;
             }
@@ -291,7 +291,7 @@ namespace BingoPopGame
                     // Time between the call and the daub, both in Time.fixedTime seconds. For
                     // example, called at 10.0 and daubed at 11.5 gives 1.5.
                     float elapsedTime = Time.fixedTime - bingoCell.calledAt;
-                    ReferenceData.QuickDaubTier tier = GetQuickDaubTierFromDaubTime( elapsedTime );
+                    Bingo.ReferenceData.QuickDaubTier tier = GetQuickDaubTierFromDaubTime( elapsedTime );
                     if( tier != null )
                     {
                         bingoCell.quickDaubType = tier.quickDaubType;
@@ -300,13 +300,13 @@ namespace BingoPopGame
                 }
             }
 
-            if( cell.m_cellState != CardCellData.CellState.None && validateBingo )
+            if( cell.m_cellState != CardCellData.CellState.Blank && validateBingo )
             {
                 DoBingoCheck( cell.m_cardIndex );
             }
 
             // Grant cell rewards
-            if( cell.m_cellState != CardCellData.CellState.None )
+            if( cell.m_cellState != CardCellData.CellState.Blank )
             {
                 GrantCellRewards( cell );
             }
@@ -385,9 +385,9 @@ namespace BingoPopGame
             }
         }
 
-        public ReferenceData.QuickDaubTier GetQuickDaubTierFromDaubTime( float daubTime )
+        public Bingo.ReferenceData.QuickDaubTier GetQuickDaubTierFromDaubTime( float daubTime )
         {
-            ReferenceData.QuickDaubTier tierToRet = null;
+            Bingo.ReferenceData.QuickDaubTier tierToRet = null;
             // Picks the tightest tier the daub time still fits. With tiers of 1, 2 and 3 seconds,
             // a 1.5 second daub gets the 2 second tier. A time over every tier's limit returns
             // null.

@@ -1,4 +1,3 @@
-using Assets.Scripts.Models.ReferenceData.RData;
 using Bingo.ReferenceData;
 using System.Collections.Generic;
 using UnityEngine;

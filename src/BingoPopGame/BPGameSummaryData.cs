@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Bingo;
-using Velrilix.Library.Core;
 using Velrilix.Framework;
 using Velrilix.Library.Inventory;
-using Velrilix.Library.Events;
 
 namespace BingoPopGame
 {
@@ -99,12 +97,12 @@ namespace BingoPopGame
             List<BPCardCellReward> allRewards = gameConfig.GetAllCardRewards();
             foreach (BPCardCellReward reward in allRewards)
             {
-                if (!m_possibleRewards.ContainsKey(reward.RewardType))
+                if (!m_possibleRewards.ContainsKey((EBPRewardType)reward.RewardType))
                 {
-                    m_possibleRewards.Add(reward.RewardType, new List<BPCardCellReward>());
+                    m_possibleRewards.Add((EBPRewardType)reward.RewardType, new List<BPCardCellReward>());
                 }
 
-                m_possibleRewards[reward.RewardType].Add(reward);
+                m_possibleRewards[(EBPRewardType)reward.RewardType].Add(reward);
             }
 		}
 
@@ -584,7 +582,7 @@ namespace BingoPopGame
                 {
                     foreach (CardCellData cell in row)
                     {
-                        if (cell.m_cellState == Velrilix.Framework.Casual.Bingo.CardCellData.ECellState.Default
+                        if (cell.m_cellState == Velrilix.Framework.Casual.Bingo.CardCellData.CellState.Blank
                             && calledNumbers.Contains(cell.m_callNumber))
                         {
                             m_missedDaubs++;
@@ -695,21 +693,21 @@ namespace BingoPopGame
                 return;
             }
 
-            if (!m_gameRewards.ContainsKey(reward.RewardType))
+            if (!m_gameRewards.ContainsKey((EBPRewardType)reward.RewardType))
             {
-                m_gameRewards.Add(reward.RewardType, new List<BPCardCellReward>());
+                m_gameRewards.Add((EBPRewardType)reward.RewardType, new List<BPCardCellReward>());
             }
 
-            m_gameRewards[reward.RewardType].Add(reward);
+            m_gameRewards[(EBPRewardType)reward.RewardType].Add(reward);
 
             if (fromExtraCalls)
             {
-                if (!m_extraCallsLoggingRewards.ContainsKey(reward.RewardType))
+                if (!m_extraCallsLoggingRewards.ContainsKey((EBPRewardType)reward.RewardType))
                 {
-                    m_extraCallsLoggingRewards.Add(reward.RewardType, new List<BPCardCellReward>());
+                    m_extraCallsLoggingRewards.Add((EBPRewardType)reward.RewardType, new List<BPCardCellReward>());
                 }
 
-                m_extraCallsLoggingRewards[reward.RewardType].Add(reward);
+                m_extraCallsLoggingRewards[(EBPRewardType)reward.RewardType].Add(reward);
             }
         }
 
@@ -875,12 +873,12 @@ namespace BingoPopGame
 
                 foreach (BPCardCellReward reward in rewards)
                 {
-                    if (!m_extraCallsLoggingRewards.ContainsKey(reward.RewardType))
+                    if (!m_extraCallsLoggingRewards.ContainsKey((EBPRewardType)reward.RewardType))
                     {
-                        m_extraCallsLoggingRewards.Add(reward.RewardType, new List<BPCardCellReward>());
+                        m_extraCallsLoggingRewards.Add((EBPRewardType)reward.RewardType, new List<BPCardCellReward>());
                     }
 
-                    m_extraCallsLoggingRewards[reward.RewardType].Add(reward);
+                    m_extraCallsLoggingRewards[(EBPRewardType)reward.RewardType].Add(reward);
                 }
             }
         }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using BingoPopGame;
 using Velrilix.Core;
+using Velrilix.Framework.Casual.Bingo;
 
 namespace BingoPopGame
 {

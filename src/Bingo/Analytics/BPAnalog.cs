@@ -108,7 +108,7 @@ namespace Bingo.Analytics
 				queuedLogs.Dequeue();
 			}
 
-			var inventory = BingoPop.Get().networkDataController.Inventory;
+			var inventory = BingoPop.Get().Inventory;
 			// Events are only tagged with level, balances and user id when the inventory has
 			// loaded.
 			if(inventory != null) {

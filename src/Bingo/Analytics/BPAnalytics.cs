@@ -6,7 +6,6 @@ using Velrilix.Framework.Casual;
 using Velrilix.Library.Analog;
 using Velrilix.Library.Analog.Enums;
 using Velrilix.Library.Analog.Events.Base;
-using Velrilix.Library.Analog.Events.Iap;
 using Velrilix.Library.Advertising;
 using Velrilix.Library.IAP;
 using UnityEngine;
@@ -235,9 +234,9 @@ namespace Bingo.Analytics
 		/// <param name="isRetry"></param>
 		public void LogPaymentValidationCompleted(VelrilixPaymentValidationResult validationResult, string vendor_id, VelrilixPurchasePayload custom_payload, string transaction_id, string receipt, bool isRetry)
 		{
-			// Any result other than Success is reported as validation_failed.
+			// Any result other than Valid is reported as validation_failed.
 			string antecedent = "validation_failed";
-			if(validationResult == VelrilixPaymentValidationResult.Success)
+			if(validationResult == VelrilixPaymentValidationResult.Valid)
 			{
 				antecedent = "validation_success";
 			}

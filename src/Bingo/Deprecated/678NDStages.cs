@@ -156,7 +156,7 @@ namespace Bingo.Deprecated
             {
                 if (stage.lobbyKey == lobbyKey)
                 {
-                    int itemCount = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(ItemConstants.Puzzle.Complete(stage.stageRef));
+                    int itemCount = BingoPop.Get().Inventory.QuantityOfItem(ItemConstants.Puzzle.Complete(stage.stageRef));
                     // Each stage adds at most m_totalPuzzleCount stars. For example, 7 completions
                     // on a 5-piece stage count as 5.
                     starCount += Mathf.Min(itemCount, stage.m_totalPuzzleCount);
@@ -515,7 +515,7 @@ namespace Bingo.Deprecated
                 "pirates_",
             };
 
-            InventoryController inventory = BingoPop.Get().networkDataController.Inventory;
+            InventoryController inventory = BingoPop.Get().Inventory;
             List<Bingo.ReferenceData.RDSpecialObjectItem> specialObjectItems = BingoPop.Get().Catalogs.GetAllSpecialObjectItems();
             for(int k=0; k<specialObjectItems.Count; k++)
             {
@@ -578,7 +578,7 @@ namespace Bingo.Deprecated
                 "_in_carats",
             };
 
-            InventoryController inventory = BingoPop.Get().networkDataController.Inventory;
+            InventoryController inventory = BingoPop.Get().Inventory;
             List<Bingo.ReferenceData.RDSpecialObjectItem> specialObjectItems = BingoPop.Get().Catalogs.GetAllSpecialObjectItems();
             for (int k = 0; k < specialObjectItems.Count; k++)
             {

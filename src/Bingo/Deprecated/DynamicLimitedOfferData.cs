@@ -60,7 +60,7 @@ namespace Bingo.Deprecated
                     return m_inventory;
                 }
 
-                m_inventory = BingoPop.Get().networkDataController.Inventory;
+                m_inventory = BingoPop.Get().Inventory;
 
                 if (m_inventory == null)
                 {
@@ -85,7 +85,7 @@ namespace Bingo.Deprecated
                     return m_rewardGroup;
                 }
 
-                m_rewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup(rewardGroupName);
+                m_rewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(rewardGroupName);
 
                 if (m_rewardGroup == null)
                 {

@@ -142,10 +142,10 @@ namespace Bingo.Deprecated
         {
             MetadataItem plotsMetadata = GetPlotsMetadataItem();
             string plotTime = plotsMetadata.CustomTrait(PlotTimeTraitKey(plotIndex)) as string;
-            DateTime utcCurrent = BingoPop.Get().time.UtcNow();
+            DateTime utcCurrent = BingoPop.Get().m_time.UtcNow();
             // If the time string can't be parsed, the end falls back to the device clock instead
             // of the game clock.
-            DateTime utcEnd = BingoPop.Get().time.StringToDateTime(plotTime, DateTime.UtcNow);
+            DateTime utcEnd = BingoPop.Get().m_time.StringToDateTime(plotTime, DateTime.UtcNow);
             DateTime utcStart = utcEnd.AddSeconds(-cropData.growTime);
             TimeSpan totalTime = utcEnd - utcStart;
             TimeSpan curentTime = utcCurrent - utcStart;
@@ -161,8 +161,8 @@ namespace Bingo.Deprecated
         {
             MetadataItem plotsMetadata = GetPlotsMetadataItem();
             string plotTime = plotsMetadata.CustomTrait(PlotTimeTraitKey(plotIndex)) as string;
-            DateTime utcCurrent = BingoPop.Get().time.UtcNow();
-            DateTime utcEnd = BingoPop.Get().time.StringToDateTime(plotTime, DateTime.UtcNow);
+            DateTime utcCurrent = BingoPop.Get().m_time.UtcNow();
+            DateTime utcEnd = BingoPop.Get().m_time.StringToDateTime(plotTime, DateTime.UtcNow);
             return utcEnd - utcCurrent;
         }
 
@@ -180,7 +180,7 @@ namespace Bingo.Deprecated
             }
 
             inventory.SetItemTrait(plotsMetadata, PlotTypeTraitKey(plotIndex), crop.reference);
-            DateTime utc = BingoPop.Get().time.UtcNow().AddSeconds(crop.growTime);
+            DateTime utc = BingoPop.Get().m_time.UtcNow().AddSeconds(crop.growTime);
             inventory.SetItemTrait(plotsMetadata, PlotTimeTraitKey(plotIndex), utc.ToString());
             inventory.Transaction(currency, -crop.purchaseCost, "slot_type_purchased_payment", "slot_type_purchased");
             LogCropPurchase(crop.reference, crop.purchaseCost, crop.growTime);
@@ -269,7 +269,7 @@ namespace Bingo.Deprecated
                 return null;
             }
 
-            RewardGroup completionRewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup(crop.completionRewardGroup);
+            RewardGroup completionRewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(crop.completionRewardGroup);
 
             if (completionRewardGroup == null)
             {

@@ -81,7 +81,7 @@ namespace Bingo.Deprecated
         {
             UpdateJackpotBotWinner();
 
-            long deltaTimeSinceLastWinMs = (long)(BingoPop.Get().time.UtcNow() - lastWinTime).TotalMilliseconds;
+            long deltaTimeSinceLastWinMs = (long)(BingoPop.Get().m_time.UtcNow() - lastWinTime).TotalMilliseconds;
 
             // A last win dated in the future, for example from clock skew, marks the data invalid
             // instead of producing a negative growth.
@@ -113,14 +113,14 @@ namespace Bingo.Deprecated
 
         private bool IsDataOutOfDate()
         {
-            return BingoPop.Get().time.UtcNow() > NextBotWinTime + maxAllowedTimeSinceLastSuccessfulQuery;
+            return BingoPop.Get().m_time.UtcNow() > NextBotWinTime + maxAllowedTimeSinceLastSuccessfulQuery;
         }
 
         private void UpdateJackpotBotWinner()
         {
             // The simulated winner is applied only while the network is available, so offline
             // clients keep showing the previous winner.
-            if (BingoPop.Get().time.UtcNow() >= NextBotWinTime && BingoPop.Get().networkStatusCentre.IsNetworkAvailable())
+            if (BingoPop.Get().m_time.UtcNow() >= NextBotWinTime && BingoPop.Get().m_networkStatus.IsNetworkAvailable())
             {
                 lastWinName = nextBotWinName;
                 lastWinTime = NextBotWinTime;

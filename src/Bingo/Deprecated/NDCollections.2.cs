@@ -96,10 +96,10 @@ namespace Bingo.Deprecated
             // A missing date falls back to the string form of DateTime.MinValue; whatever
             // StringToDateTime makes of an unparsable string, its own fallback here is
             // DateTime.MaxValue.
-            cd.collectionStart = BingoPop.Get().time.StringToDateTime( node.AsString( "collection_start", DateTime.MinValue.ToString() ), DateTime.MaxValue );
-            cd.collectionEnd = BingoPop.Get().time.StringToDateTime( node.AsString( "collection_end", DateTime.MinValue.ToString() ), DateTime.MaxValue );
-            cd.distributorStart = BingoPop.Get().time.StringToDateTime( node.AsString( "distributor_start", DateTime.MinValue.ToString() ), DateTime.MaxValue );
-            cd.distributorEnd = BingoPop.Get().time.StringToDateTime( node.AsString( "distributor_end", DateTime.MinValue.ToString() ), DateTime.MaxValue );
+            cd.collectionStart = BingoPop.Get().m_time.StringToDateTime( node.AsString( "collection_start", DateTime.MinValue.ToString() ), DateTime.MaxValue );
+            cd.collectionEnd = BingoPop.Get().m_time.StringToDateTime( node.AsString( "collection_end", DateTime.MinValue.ToString() ), DateTime.MaxValue );
+            cd.distributorStart = BingoPop.Get().m_time.StringToDateTime( node.AsString( "distributor_start", DateTime.MinValue.ToString() ), DateTime.MaxValue );
+            cd.distributorEnd = BingoPop.Get().m_time.StringToDateTime( node.AsString( "distributor_end", DateTime.MinValue.ToString() ), DateTime.MaxValue );
             cd.collectiblesRewardGroupName = node.AsString( "collectibles_reward_group_name", cd.collectiblesRewardGroupName );
             cd.dauberRewardFraction = node.AsFloat( "dauber_reward_fraction", cd.dauberRewardFraction );
             cd.hasLeaderboard = node.AsBool( "has_leaderboard", cd.hasLeaderboard );
@@ -161,7 +161,7 @@ namespace Bingo.Deprecated
         {
             List<ClassicCollectionData> tEvents = new List<ClassicCollectionData>();
 
-            if (BingoPop.Get().networkStatusCentre.IsOnlineAndTimeValid())
+            if (BingoPop.Get().m_networkStatus.IsOnlineAndTimeValid())
             {
                 foreach (ClassicCollectionData collection in ((NDCollectionsStore)GetActiveData()).collections.Values)
                 {
@@ -185,7 +185,7 @@ namespace Bingo.Deprecated
         /// </summary>
         public object GetHudData( string resourceRef )
         {
-            if (BingoPop.Get().networkStatusCentre.IsOnlineAndTimeValid())
+            if (BingoPop.Get().m_networkStatus.IsOnlineAndTimeValid())
             {
                 if (((NDCollectionsStore)GetActiveData()).collections.ContainsKey(resourceRef))
                 {

@@ -117,7 +117,7 @@ namespace Bingo.Deprecated
 			}
 			if (collectiblesRewardGroup == null)
 			{
-				collectiblesRewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup(collectiblesRewardGroupName);
+				collectiblesRewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(collectiblesRewardGroupName);
 			}
 			return collectiblesRewardGroup;
 		}
@@ -152,7 +152,7 @@ namespace Bingo.Deprecated
 			int num = 0;
 			foreach (Reward reward in rewardGroup.Rewards)
 			{
-				int num2 = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(reward.ItemName);
+				int num2 = BingoPop.Get().Inventory.QuantityOfItem(reward.ItemName);
 				if (num2 == 0)
 				{
 					continue;
@@ -167,15 +167,15 @@ namespace Bingo.Deprecated
 					continue;
 				}
 				num += num2 * rDCollectionItem.points;
-				BingoPop.Get().networkDataController.Inventory.Transaction(reward.ItemName, -num2, eventName, "redeem_collectibles");
+				BingoPop.Get().Inventory.Transaction(reward.ItemName, -num2, eventName, "redeem_collectibles");
 			}
-			BingoPop.Get().networkDataController.Inventory.Transaction(currency, num, eventName, "redeem_collectibles");
+			BingoPop.Get().Inventory.Transaction(currency, num, eventName, "redeem_collectibles");
 		}
 
 		[Obsolete]
 		public bool IsActiveByTime()
 		{
-			DateTime date = BingoPop.Get().time.UtcNow();
+			DateTime date = BingoPop.Get().m_time.UtcNow();
 			// The extra second makes the end instant itself still count as active.
 			if (date >= collectionStart && date < collectionEnd.AddSeconds(1.0))
 			{
@@ -228,7 +228,7 @@ namespace Bingo.Deprecated
 			int num = 0;
 			foreach (Reward reward in rewardGroup.Rewards)
 			{
-				int num2 = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(reward.ItemName);
+				int num2 = BingoPop.Get().Inventory.QuantityOfItem(reward.ItemName);
 				if (num2 == 0)
 				{
 					continue;
@@ -249,13 +249,13 @@ namespace Bingo.Deprecated
 		[Obsolete]
 		public int GetPointsQuantity()
 		{
-			return BingoPop.Get().networkDataController.Inventory.QuantityOfItem(currency);
+			return BingoPop.Get().Inventory.QuantityOfItem(currency);
 		}
 
 		[Obsolete]
 		public int GetProgressQuantity()
 		{
-			return BingoPop.Get().networkDataController.Inventory.QuantityOfItem(progressItemName);
+			return BingoPop.Get().Inventory.QuantityOfItem(progressItemName);
 		}
 
 		[Obsolete]
@@ -411,12 +411,12 @@ namespace Bingo.Deprecated
 				}
 				string eventName = GetEventName();
 				string text = RewardItemName(mountainReward.mountain, mountainReward.tier);
-				int num = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(text);
+				int num = BingoPop.Get().Inventory.QuantityOfItem(text);
 				if (num != 0)
 				{
 					continue;
 				}
-				RewardGroup rewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup(mountainReward.rewardGroupName);
+				RewardGroup rewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(mountainReward.rewardGroupName);
 				List<Reward> rewards = rewardGroup.GetRewards();
 				if (rewards == null)
 				{
@@ -455,7 +455,7 @@ namespace Bingo.Deprecated
 		/// </summary>
 		public void TouchFragmentDauber(Reward reward)
 		{
-			InventoryController inventory = BingoPop.Get().networkDataController.Inventory;
+			InventoryController inventory = BingoPop.Get().Inventory;
 			DauberItem dauberItem = inventory.GetItem(reward.ItemName) as DauberItem;
 			if (dauberItem == null)
 			{
@@ -469,7 +469,7 @@ namespace Bingo.Deprecated
 
 		public void DoFragmentDauberAwarding(Reward reward)
 		{
-			InventoryController inventory = BingoPop.Get().networkDataController.Inventory;
+			InventoryController inventory = BingoPop.Get().Inventory;
 			DauberItem dauberItem = inventory.GetItem(reward.ItemName) as DauberItem;
 			float constructionProgress = dauberItem.GetConstructionProgress();
 			float num = dauberRewardFraction;
@@ -484,7 +484,7 @@ namespace Bingo.Deprecated
 			if (dauberItem != null && dauberItem.GetConstructionProgress() >= DauberItem.CompleteDauberProgress)
 			{
 				string eventName = GetEventName();
-				BingoPop.Get().networkDataController.Inventory.Transaction(reward.ItemName, 1, reward.ItemName, eventName);
+				BingoPop.Get().Inventory.Transaction(reward.ItemName, 1, reward.ItemName, eventName);
 			}
 		}
 	}

@@ -11,6 +11,10 @@ using Bingo.Analytics;
 
 namespace Bingo.Deprecated
 {
+    public class NDDynamicLimitedOfferStore : NetworkDataStore {
+        public Dictionary<string, DynamicLimitedOfferData> idToOffer = new Dictionary<string, DynamicLimitedOfferData>();
+    };
+
     /// <summary>
     /// Parses the server list of limited-time offers into a store keyed by offer id, and logs offer
     /// events to analytics.
@@ -224,9 +228,9 @@ namespace Bingo.Deprecated
             // An unparsable start falls back to MaxValue and an unparsable end to MinValue, so a
             // bad date keeps the offer from ever appearing current.
             if (recordNode.ContainsKey("start_at"))
-                offer.userStart = BingoPop.Get().time.StringToDateTime(recordNode["start_at"].ToString(), DateTime.MaxValue);
+                offer.userStart = BingoPop.Get().m_time.StringToDateTime(recordNode["start_at"].ToString(), DateTime.MaxValue);
             if (recordNode.ContainsKey("end_at"))
-                offer.userEnd = BingoPop.Get().time.StringToDateTime(recordNode["end_at"].ToString(), DateTime.MinValue);
+                offer.userEnd = BingoPop.Get().m_time.StringToDateTime(recordNode["end_at"].ToString(), DateTime.MinValue);
             if (recordNode.ContainsKey("id"))
                 offer.recordId = Convert.ToInt32(recordNode["id"]);
 
@@ -258,7 +262,7 @@ namespace Bingo.Deprecated
                 
                 DynamicLimitedOfferData offer = offerPair.Value;
 
-                if (offer.active && offer.userEnd > BingoPop.Get ().time.UtcNow ()) {
+                if (offer.active && offer.userEnd > BingoPop.Get ().m_time.UtcNow ()) {
                     offersList.Add (offer);
                 }
             }
@@ -288,7 +292,7 @@ namespace Bingo.Deprecated
             eventLog.EventData ("duration", offer.duration);
             eventLog.EventData ("price", offer.Price);
 
-    		var rewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup(offer.rewardGroupName);
+    		var rewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(offer.rewardGroupName);
 
             if (rewardGroup != null)
             {
@@ -311,7 +315,7 @@ namespace Bingo.Deprecated
                         // logged as 150.
                         if (reward.ItemName == "tokens" || reward.ItemName == "cash")
                         {
-                            var purchaseScale = BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().networkDataController.Inventory.Level);
+                            var purchaseScale = BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().Inventory.Level);
                             if (reward.ItemName == "tokens")
                             {
                                 quantity *= purchaseScale.cherryMultiplier;

@@ -25,7 +25,7 @@ namespace Bingo.Deprecated
 
             // The as-cast gives null for another store type, which would throw in the loop below.
             NDFarmCollectionsStore ndCollection = GetActiveData() as NDFarmCollectionsStore;
-            InventoryController inventory = BingoPop.Get().networkDataController.Inventory;
+            InventoryController inventory = BingoPop.Get().Inventory;
 
             foreach (FarmCollectionData collection in ndCollection.collections.Values)
             {
@@ -93,10 +93,10 @@ namespace Bingo.Deprecated
 
             // A missing iteration is always 0, not the object's default.
             cd.iteration = node.AsInt("iteration", 0);
-            cd.collectionStart = BingoPop.Get().time.StringToDateTime(node.AsString("collection_start", DateTime.MinValue.ToString()), DateTime.MaxValue);
-            cd.collectionEnd = BingoPop.Get().time.StringToDateTime(node.AsString("collection_end", DateTime.MinValue.ToString()), DateTime.MaxValue);
-            cd.distributorStart = BingoPop.Get().time.StringToDateTime(node.AsString("distributor_start", DateTime.MinValue.ToString()), DateTime.MaxValue);
-            cd.distributorEnd = BingoPop.Get().time.StringToDateTime(node.AsString("distributor_end", DateTime.MinValue.ToString()), DateTime.MaxValue);
+            cd.collectionStart = BingoPop.Get().m_time.StringToDateTime(node.AsString("collection_start", DateTime.MinValue.ToString()), DateTime.MaxValue);
+            cd.collectionEnd = BingoPop.Get().m_time.StringToDateTime(node.AsString("collection_end", DateTime.MinValue.ToString()), DateTime.MaxValue);
+            cd.distributorStart = BingoPop.Get().m_time.StringToDateTime(node.AsString("distributor_start", DateTime.MinValue.ToString()), DateTime.MaxValue);
+            cd.distributorEnd = BingoPop.Get().m_time.StringToDateTime(node.AsString("distributor_end", DateTime.MinValue.ToString()), DateTime.MaxValue);
 
 
             cd.hasLeaderboard = node.AsBool("has_leaderboard", cd.hasLeaderboard);
@@ -195,7 +195,7 @@ namespace Bingo.Deprecated
         {
             List<FarmCollectionData> tEvents = new List<FarmCollectionData>();
 
-            if (BingoPop.Get().networkStatusCentre.IsOnlineAndTimeValid())
+            if (BingoPop.Get().m_networkStatus.IsOnlineAndTimeValid())
             {
                 foreach (FarmCollectionData collection in ((NDFarmCollectionsStore)GetActiveData()).collections.Values)
                 {
@@ -215,7 +215,7 @@ namespace Bingo.Deprecated
 
         public object GetHudData(string resourceRef)
         {
-            if (BingoPop.Get().networkStatusCentre.IsOnlineAndTimeValid())
+            if (BingoPop.Get().m_networkStatus.IsOnlineAndTimeValid())
             {
                 if (((NDFarmCollectionsStore)GetActiveData()).collections.ContainsKey(resourceRef))
                 {

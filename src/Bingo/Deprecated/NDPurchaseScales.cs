@@ -55,8 +55,8 @@ namespace Bingo.Deprecated
 		{
 			foreach(PurchaseScaleData scale in ((GetActiveData() as NDPurchaseScalesStore).scaleInfo.Values))
 			{
-				if( BingoPop.Get().networkDataController.Inventory.Level >= scale.minLevel &&
-			   		BingoPop.Get().networkDataController.Inventory.Level <= scale.maxLevel )
+				if( BingoPop.Get().Inventory.Level >= scale.minLevel &&
+			   		BingoPop.Get().Inventory.Level <= scale.maxLevel )
 				{
 					return scale;
 				}

@@ -155,12 +155,12 @@ namespace Bingo.Deprecated
 				// a bad date keeps the distributor out of its active window.
 				if(jsonObj.ContainsKeyAndValueNotNull("start"))
 				{
-					data.start = BingoPop.Get().time.StringToDateTime(jsonObj["start"].ToString(), DateTime.MaxValue);
+					data.start = BingoPop.Get().m_time.StringToDateTime(jsonObj["start"].ToString(), DateTime.MaxValue);
 				}
 				
 				if(jsonObj.ContainsKeyAndValueNotNull("end"))
 				{
-					data.end = BingoPop.Get().time.StringToDateTime(jsonObj["end"].ToString(), DateTime.MinValue);
+					data.end = BingoPop.Get().m_time.StringToDateTime(jsonObj["end"].ToString(), DateTime.MinValue);
 				}
 				
 				if(jsonObj.ContainsKeyAndValueNotNull("bundle")) {

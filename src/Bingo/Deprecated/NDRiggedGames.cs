@@ -33,7 +33,7 @@ namespace Bingo.Deprecated
 		// Check for a rigged game to be returned
 		public RiggedGameData CheckForRiggedGame()
 		{
-			int gamesPlayed = BingoPop.Get().networkDataController.Inventory.QuantityOfItem("played_game");
+			int gamesPlayed = BingoPop.Get().Inventory.QuantityOfItem("played_game");
 
 			NDRiggedGamesStore store = GetActiveData() as NDRiggedGamesStore;
 			if(store.riggedGames.ContainsKey(gamesPlayed + 1))

@@ -349,9 +349,9 @@ namespace Bingo.Deprecated
         /// </summary>
         public void Purchase(string currencyType, int cost, System.Action<bool> onComplete, string eventName, string sourceSink)
         {
-            if ((BingoPop.Get().networkDataController.Inventory.QuantityOfItem(currencyType)) >= cost)  // have sufficient funds
+            if ((BingoPop.Get().Inventory.QuantityOfItem(currencyType)) >= cost)  // have sufficient funds
             {
-                BingoPop.Get().networkDataController.Inventory.Transaction(currencyType, -1 * cost, eventName, sourceSink);
+                BingoPop.Get().Inventory.Transaction(currencyType, -1 * cost, eventName, sourceSink);
                 onComplete.Invoke(true);
             }
             else // insufficient funds

@@ -69,7 +69,7 @@ namespace Bingo.Deprecated
                         Bingo.ReferenceData.Reward baseReward = this.BaseReward();
                         if (baseReward != null && baseReward.IsScalable)
                         {
-                            float purchaseScaleToCache = BingoPop.Get().purchaseScales.GetPurchaseScaleForItem(baseReward.ItemName, BingoPop.Get().networkDataController.Inventory.Level);
+                            float purchaseScaleToCache = BingoPop.Get().purchaseScales.GetPurchaseScaleForItem(baseReward.ItemName, BingoPop.Get().Inventory.Level);
                             this.inventory.SetItemTrait(item, purchaseScaleInventoryTraitName, purchaseScaleToCache.ToString());
 
                             return purchaseScaleToCache;

@@ -59,7 +59,7 @@ namespace Bingo.Deprecated
 
         public RewardGroup GetRewards()
         {
-            return BingoPop.Get().rewardGroups.GetRewardGroup(rewardGroupName);
+            return BingoPop.Get().m_rewardGroups.GetRewardGroup(rewardGroupName);
         }
 
         public int GetRewardAmount(string itemName)
@@ -113,7 +113,7 @@ namespace Bingo.Deprecated
                         continue;
                     }
 
-                    RewardGroup bonusReward = BingoPop.Get().rewardGroups.GetRewardGroup(bonusItem.rewardGroupName);
+                    RewardGroup bonusReward = BingoPop.Get().m_rewardGroups.GetRewardGroup(bonusItem.rewardGroupName);
                     if (bonusReward == null)
                     {
                         // A bonus item with a missing reward group discards tokens already summed
@@ -240,7 +240,7 @@ namespace Bingo.Deprecated
 
         public bool IsActiveByTime()
         {
-            DateTime currTime = BingoPop.Get().time.UtcNow();
+            DateTime currTime = BingoPop.Get().m_time.UtcNow();
             // The end second is included: active until one second past the end time.
             return currTime >= this.start && currTime < this.end.AddSeconds(1.0);
         }

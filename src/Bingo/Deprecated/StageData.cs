@@ -179,9 +179,9 @@ namespace Bingo.Deprecated
 		
 		public int GetMaxCards()
 		{
-			if(BingoPop.Get().environment.DebugOverrideNumberOfCalls)
+			if(BingoPop.Get().BingoEnvironment.DebugOverrideNumberOfCalls)
 			{
-				return BingoPop.Get().environment.MaxCards;
+				return BingoPop.Get().BingoEnvironment.MaxCards;
 			}
 			return m_maxNumberOfCards;
 		}
@@ -332,7 +332,7 @@ namespace Bingo.Deprecated
 		/// </summary>
 		public int CurrentPostcardPieceCount()
 		{
-			int totalCompletePostcards = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(ItemConstants.Puzzle.Complete( stageRef ));
+			int totalCompletePostcards = BingoPop.Get().Inventory.QuantityOfItem(ItemConstants.Puzzle.Complete( stageRef ));
 			
 			PuzzleRewardData currentPuzzle = GetCurrentPuzzleRewardForIndex( totalCompletePostcards );
 			
@@ -424,7 +424,7 @@ namespace Bingo.Deprecated
 		{
 			if( unlockType == UnlockType.Level )
 			{
-				return BingoPop.Get().networkDataController.Inventory.Level >= m_unlockValue;
+				return BingoPop.Get().Inventory.Level >= m_unlockValue;
 			}
 			else if( unlockType == UnlockType.PostcardStarCount )
 			{
@@ -523,7 +523,7 @@ namespace Bingo.Deprecated
 			
 			// When the name is set but unknown to rewardGroups, the loop below dereferences
 			// whatever is returned.
-			RewardGroup stageRewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup( rewardTileGroup );
+			RewardGroup stageRewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup( rewardTileGroup );
 			
 			if (lobbyKey == LobbyKey.Scratcher)
 			{
@@ -600,7 +600,7 @@ namespace Bingo.Deprecated
 		public Dictionary<string, int> GetMapRewardTransaction(int tier)
 		{
 			Dictionary<string, int> rewardTransaction = new Dictionary<string, int>();
-			RewardGroup defaultRewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup(defaultMapRewardGroup);
+			RewardGroup defaultRewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(defaultMapRewardGroup);
 			
 			foreach (RDStage.MapTierData tierdata in mapTiers) 
 			{
@@ -647,8 +647,8 @@ namespace Bingo.Deprecated
 		/// </summary>
 		public int GetCurrentMapProgress()
 		{
-			int totalComplete = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(ItemConstants.TreasureMap.Complete( stageRef ));
-			int currentlyHeld = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(ItemConstants.TreasureMap.Merged( stageRef ));
+			int totalComplete = BingoPop.Get().Inventory.QuantityOfItem(ItemConstants.TreasureMap.Complete( stageRef ));
+			int currentlyHeld = BingoPop.Get().Inventory.QuantityOfItem(ItemConstants.TreasureMap.Merged( stageRef ));
 			int totalProgress = 0;
 			// The <= is deliberate: tier totalComplete is the map in progress, so its size is
 			// counted as well.
@@ -997,7 +997,7 @@ namespace Bingo.Deprecated
 		/// </summary>
 		public bool ShouldShowPostcards()
 		{
-			if (unlockType == UnlockType.Level && BingoPop.Get().networkDataController.Inventory.Level < m_unlockValue)
+			if (unlockType == UnlockType.Level && BingoPop.Get().Inventory.Level < m_unlockValue)
 			{
 				return false;
 			}
@@ -1006,7 +1006,7 @@ namespace Bingo.Deprecated
 		
 		public bool ArePuzzlesCompleted()
 		{
-			int totalCompletePostcards = BingoPop.Get().networkDataController.Inventory.QuantityOfItem(ItemConstants.Puzzle.Complete( stageRef ));
+			int totalCompletePostcards = BingoPop.Get().Inventory.QuantityOfItem(ItemConstants.Puzzle.Complete( stageRef ));
 			
 			if(totalCompletePostcards >= m_totalPuzzleCount)
 			{

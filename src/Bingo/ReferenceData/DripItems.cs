@@ -2,7 +2,7 @@ using Velrilix.Library.ReferenceData;
 
 namespace Bingo.ReferenceData
 {
-	public class DripItems : DepotController
+	public class DripItems : DepotController<BPDataStoreController>
 	{
 		public DripItems(BPDataStoreController controller) : base(controller){}
 

@@ -2,7 +2,7 @@ using Velrilix.Library.ReferenceData;
 
 namespace Bingo.ReferenceData
 {
-	public class FacebookShareImages : DepotController 
+	public class FacebookShareImages : DepotController<BPDataStoreController> 
 	{
 		public FacebookShareImages(BPDataStoreController controller) : base(controller){}
 

@@ -7,7 +7,7 @@ using Velrilix.Library.ReferenceData;
 
 namespace Bingo.ReferenceData
 {
-    public class FarmCollectionEvents : DepotController
+    public class FarmCollectionEvents : DepotController<BPDataStoreController>
     {
         private DepotEntity<RDFarmCollectionEvent> m_FarmCollectionEvents =>
             m_dataStoreController.Data.M27_FarmCollectionEvents;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Velrilix.Library.ReferenceData;
-using Velrilix.Library.Ase;
 
 namespace Bingo.ReferenceData
 {

@@ -53,12 +53,12 @@ namespace Bingo.ReferenceData
 			IconLocation = hudIconData.IconLocation;
 		}
 
-		public Bingo.ReferenceData.HudIconType IconType
+		public HudIconType IconType
 		{
 			get{return (m_hudIconData.IconType);}
 		}
 
-		public Bingo.ReferenceData.HudAnimTrigger AnimTrigger
+		public HudAnimTrigger AnimTrigger
 		{
 			get{return (m_hudIconData.AnimTrigger);}
 		}

@@ -6,7 +6,7 @@ using Velrilix.Library;
 
 namespace Bingo.ReferenceData
 {
-  public class LevelBonuses : DepotController
+  public class LevelBonuses : DepotController<BPDataStoreController>
   {
     public LevelBonuses(BPDataStoreController controller) : base(controller) { }
 

@@ -6,7 +6,7 @@ using Velrilix.Library.ReferenceData;
 
 namespace Bingo.ReferenceData
 {
-  public class LevelRequirements : DepotController, ILevelCalculator
+  public class LevelRequirements : DepotController<BPDataStoreController>, ILevelCalculator
   {
     /// <summary>
     /// The table covers levels to 60. Beyond that the curve is linear to level 500, then

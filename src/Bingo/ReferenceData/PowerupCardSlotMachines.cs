@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Bingo.ReferenceData
 {
-  public class PowerupCardSlotMachines : DepotController
+  public class PowerupCardSlotMachines : DepotController<BPDataStoreController>
   {
     public PowerupCardSlotMachines(BPDataStoreController controller) : base(controller) { }
 

@@ -6,7 +6,7 @@ namespace Bingo.ReferenceData
     /// <summary>
     /// Reference data wrapper for accessing purchase data.
     /// </summary>
-    public class PurchaseScales : DepotController
+    public class PurchaseScales : DepotController<BPDataStoreController>
     {
         public PurchaseScales(BPDataStoreController controller) : base(controller) { }
 

@@ -14,7 +14,8 @@ namespace Bingo.ReferenceData
 			MultiBingo,
 			SpecialObject,
 			Classic,
-			Pattern
+			Pattern,
+			BonusPet
 		};
 		
 		public enum PatternType

@@ -1,5 +1,4 @@
 using Velrilix.Library.ReferenceData;
-using Velrilix.Library.ModelViewControllers;
 using Velrilix.Framework.Casual;
 
 using Newtonsoft.Json;

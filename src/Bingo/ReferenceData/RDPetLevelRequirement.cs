@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Velrilix.Framework.Casual;
 using Velrilix.Library.ReferenceData;
-using Velrilix.Library.ModelViewControllers;
 
 namespace Bingo.ReferenceData
 {

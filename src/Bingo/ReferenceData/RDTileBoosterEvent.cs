@@ -1,5 +1,4 @@
 using Velrilix.Library.ReferenceData;
-using Velrilix.Library.InspectorDisplay;
 using System;
 
 

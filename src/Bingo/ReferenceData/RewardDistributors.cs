@@ -40,7 +40,7 @@ namespace Bingo.ReferenceData
             // Coin stages base the points on the bet per card, other stages on the stage cost,
             // capped at maxPointsPerCard.
             int maxPoints = 0;
-            if (gameConfig.StageData.ruleSet == BPStage.Coins)
+            if (gameConfig.StageData.ruleSet == RDMode.GameMode.MultiBingo)
             {
                 maxPoints = gameConfig.m_currentBetPerCard * pointsPerCherry;
             }

@@ -10,7 +10,7 @@ namespace Bingo.ReferenceData
   /// <summary>
   /// Reference data wrapper for accessing rigged game data configured on our CMS. 
   /// </summary>
-  public class RiggedGames : DepotController
+  public class RiggedGames : DepotController<BPDataStoreController>
   {
     public RiggedGames(BPDataStoreController controller) : base(controller) { }
 

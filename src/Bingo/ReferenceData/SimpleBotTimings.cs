@@ -4,7 +4,7 @@ using Velrilix.Library.ReferenceData;
 
 namespace Bingo.ReferenceData
 {
-  public class SimpleBotTimings : DepotController
+  public class SimpleBotTimings : DepotController<BPDataStoreController>
   {
     public SimpleBotTimings(BPDataStoreController controller) : base(controller) { }
 

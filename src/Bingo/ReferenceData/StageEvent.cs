@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Velrilix.Library.ReferenceData;
-using Velrilix.Framework.Casual.UserContext;
 using Velrilix.Framework.Casual.Events;
 
 namespace Bingo.ReferenceData

@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using Velrilix.Library.Enums;
 using Newtonsoft.Json;
-using Bingo.Messaging;
-using Velrilix.Framework.Casual.Inventory;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Events;
-using Velrilix.Framework.Extensions;
 using Velrilix.Library.ReferenceData;
-using Velrilix.Library.VelrilixCSV;
 using Velrilix.Library.VelrilixTime;
 
 namespace Bingo.ReferenceData {

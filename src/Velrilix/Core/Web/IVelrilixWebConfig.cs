@@ -1,4 +1,5 @@
 using System;
+using Velrilix.Library.Web;
 
 namespace Velrilix.Core.Web {
 

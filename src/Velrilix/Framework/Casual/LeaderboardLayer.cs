@@ -14,7 +14,7 @@ namespace Velrilix.Framework.Casual
     {
         protected RDLeaderboardLayer m_layerData; 
 
-        public LeaderboardLayer(RDLeaderboardLayer layerData, LeaderboardConfig leaderboardConfig, string identifier, LeaderboardController leaderboardsCntrl)
+        public LeaderboardLayer(RDLeaderboardLayer layerData, LeaderboardConfig leaderboardConfig, string identifier, Leaderboards.LeaderboardController leaderboardsCntrl)
         {
             m_layerData = layerData;
             m_leaderboardConfig = leaderboardConfig;
@@ -22,7 +22,7 @@ namespace Velrilix.Framework.Casual
             m_leaderboardsCntrl = leaderboardsCntrl;
         }
 
-        public LeaderboardController m_leaderboardsCntrl { get; protected set; }
+        public Leaderboards.LeaderboardController m_leaderboardsCntrl { get; protected set; }
         public LeaderboardConfig m_leaderboardConfig { get; protected set; }
         public LeaderboardLayer m_childLayer { get; protected set; }
         public string m_identifier { get; protected set; }

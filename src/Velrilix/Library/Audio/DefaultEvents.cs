@@ -1,4 +1,3 @@
-using Velrilix.Library.Common;
 using UnityEngine;
 
 namespace Velrilix.Library.Audio

@@ -1,8 +1,5 @@
 using Velrilix.Core;
-using Velrilix.Core.Storage;
 using Velrilix.Framework.Casual;
-using Velrilix.Library.Camera;
-using Velrilix.Library.Common;
 using Facebook.MiniJSON;
 using UnityEngine;
 using Facebook.Unity;

@@ -11,6 +11,8 @@ namespace Velrilix.Library.IAP
         Cancelled,
         Failed,
         InProgress,
-        Claimed
+        Claimed,
+        Starting,
+        Error
     }
 }

@@ -348,7 +348,7 @@ namespace Velrilix.Library.Localization
 
 		#region Public Interface
 
-		public override void LoadContent ()
+		public override bool LoadContent ()
 		{
 			base.LoadContent ();
 
@@ -363,7 +363,7 @@ namespace Velrilix.Library.Localization
 			object asset = Resources.Load ( Path.Combine ( mc_localizeSubDir, m_currentLocale ) );		
 
 			// Get our translation object
-			m_data = asset as LocalizationData;
+			m_data = AsLocalizationData( asset );
 			
 			if (null != m_data)
 			{
@@ -373,6 +373,27 @@ namespace Velrilix.Library.Localization
 			{
 				Debug.LogError("Could not load: " + Path.Combine(mc_localizeSubDir, m_currentLocale));
 			}
+			return true;
+		}
+
+		/// <summary>
+		/// A loaded string table: the data asset itself, or a text asset holding a JSON object of
+		/// key to text.
+		/// </summary>
+		private static LocalizationData AsLocalizationData( object asset )
+		{
+			TextAsset text = asset as TextAsset;
+			if ( null == text )
+			{
+				return asset as LocalizationData;
+			}
+
+			LocalizationData data = ScriptableObject.CreateInstance<LocalizationData>();
+			foreach ( KeyValuePair<string, string> entry in Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>( text.text ) )
+			{
+				data.AddEntry( entry.Key, ELocalizedDataType.Text, entry.Value );
+			}
+			return data;
 		}
 
 		public void GetTranslation( string sKey, LoadCompletedFunc onComplete )
@@ -460,7 +481,7 @@ namespace Velrilix.Library.Localization
 
 			object resource = Resources.Load (Path.Combine(mc_localizeSubDir, sLocale));
 
-			LocalizationData data = resource as LocalizationData;
+			LocalizationData data = AsLocalizationData( resource );
 
 			if ( null != data )
 			{

@@ -44,8 +44,8 @@ namespace Velrilix.Library.Localization
 			{
 				// Registering before the first request lets a later language change also reach
 				// this image.
-				Velrilix.Framework.Casual.CasualGame.Get().m_localizationManager.AddListener( this );	
-				Velrilix.Framework.Casual.CasualGame.Get().m_localizationManager.GetTranslation( m_key, onLoadComplete );
+				Velrilix.Framework.Casual.CasualGame.Get().m_localization.AddListener( this );	
+				Velrilix.Framework.Casual.CasualGame.Get().m_localization.GetTranslation( m_key, onLoadComplete );
 			}
 			else
 			{
@@ -74,7 +74,7 @@ namespace Velrilix.Library.Localization
 
 			if ( Velrilix.Framework.Casual.CasualGame.Get() != null )
 			{
-				Velrilix.Framework.Casual.CasualGame.Get().m_localizationManager.RemoveListener( this );	
+				Velrilix.Framework.Casual.CasualGame.Get().m_localization.RemoveListener( this );	
 			}
 		}
 	}

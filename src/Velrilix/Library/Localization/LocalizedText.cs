@@ -32,10 +32,10 @@ namespace Velrilix.Library.Localization
 			// try to acquire our translation from the localization system
 			if ( Velrilix.Framework.Casual.CasualGame.Get() != null )
 			{
-				Velrilix.Framework.Casual.CasualGame.Get().m_localizationManager.AddListener( this );	
+				Velrilix.Framework.Casual.CasualGame.Get().m_localization.AddListener( this );	
 				// A missing key or missing data gives an empty string, which clears any text set
 				// in the editor.
-				text = Velrilix.Framework.Casual.CasualGame.Get().m_localizationManager.GetTextTranslation( m_key );
+				text = Velrilix.Framework.Casual.CasualGame.Get().m_localization.GetTextTranslation( m_key );
 			}
 		}
 
@@ -51,7 +51,7 @@ namespace Velrilix.Library.Localization
 			
 			if ( Velrilix.Framework.Casual.CasualGame.Get() != null )
 			{
-				Velrilix.Framework.Casual.CasualGame.Get().m_localizationManager.RemoveListener( this );	
+				Velrilix.Framework.Casual.CasualGame.Get().m_localization.RemoveListener( this );	
 			}
 		}
 

@@ -4,7 +4,6 @@ using fastJSON;
 using Velrilix.Core;
 using Velrilix.Core.Extensions;
 using Velrilix.Library.Inventory;
-using Velrilix.Library.Inventory.Modifiers;
 using UnityEngine;
 
 namespace Velrilix.Library.PopInventory {

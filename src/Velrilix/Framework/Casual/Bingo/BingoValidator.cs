@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Velrilix.Library;
-using Velrilix.Library.KeyValue;
-using Velrilix.Library.Logging;
-using Velrilix.Library.Serialization;
 
 namespace Velrilix.Framework.Casual.Bingo
 {

@@ -3,10 +3,6 @@ using UnityEngine;
 using Velrilix.Core;
 using Velrilix.Library;
 using Velrilix.Library.Audio;
-using Velrilix.Library.GameSevices;
-using Velrilix.Library.KeyValue;
-using Velrilix.Library.Serialization;
-using Velrilix.Library.Services;
 
 namespace Velrilix.Framework.Casual.Bingo
 {

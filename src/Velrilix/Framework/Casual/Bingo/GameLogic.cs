@@ -287,20 +287,20 @@ namespace Velrilix.Framework.Casual.Bingo
       CardData card = m_gameData.m_bingoCards[cell.m_cardIndex];
 
       // Don't daub on a full card.
-      if (cell.m_cellState != CardCellData.State.None 
+      if (cell.m_cellState != CardCellData.CellState.Blank 
       &&  card.m_validBingos.Count >= card.m_maxBingos)
       {
         return;
       }
 
       // Check for bingo.
-      if (cell.m_cellState != CardCellData.State.None && validateBingo)
+      if (cell.m_cellState != CardCellData.CellState.Blank && validateBingo)
       {
         DoBingoCheck(cell.m_cardIndex);
       }
 
       // Grant the rewards for daubing this cell.
-      if (cell.m_cellState != CardCellData.State.None)
+      if (cell.m_cellState != CardCellData.CellState.Blank)
       {
         GrantCellRewards(cell);
       }
@@ -391,7 +391,7 @@ namespace Velrilix.Framework.Casual.Bingo
           int cardRewType = cardReward.RewardType;
 
           //Only card cell reward, ignore this cardReward if it is anything else
-          if( cardRewType != (int)CardCellReward.Type.Card_Cell )
+          if( cardRewType != (int)CardCellReward.ERewardType.BingoTile )
           {
             continue;
           }

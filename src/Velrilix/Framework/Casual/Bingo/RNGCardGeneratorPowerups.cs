@@ -246,7 +246,7 @@ namespace Velrilix.Framework.Casual.Bingo
 					}
 					else
 					{
-						max = Math.Max(powerupMin[c][0], previous_column_index[c][0]);
+						max = System.Math.Max(powerupMin[c][0], previous_column_index[c][0]);
 					}
 
                     for (int j = 0;j < powerupMin[c].Count;++j){

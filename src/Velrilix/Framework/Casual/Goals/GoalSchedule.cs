@@ -1,4 +1,3 @@
-using Velrilix.Library.Common;
 
 namespace Velrilix.Framework.Casual.Goals
 {

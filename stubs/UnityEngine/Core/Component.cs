@@ -1,0 +1,337 @@
+// Stands in for the Unity engine: Component, Behaviour and MonoBehaviour (messages, Invoke timers, coroutines).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		[NonSerialized]
+		internal GameObject m_gameObject;
+
+		public GameObject gameObject
+		{
+			get { return m_gameObject; }
+		}
+
+		public Transform transform
+		{
+			get { return m_gameObject == null ? null : m_gameObject.m_transform; }
+		}
+
+		public string tag
+		{
+			get { return m_gameObject.tag; }
+			set { m_gameObject.tag = value; }
+		}
+
+		internal override string GetName()
+		{
+			return m_gameObject == null ? base.GetName() : m_gameObject.name;
+		}
+
+		internal override void SetName(string value)
+		{
+			if (m_gameObject == null)
+			{
+				base.SetName(value);
+			}
+			else
+			{
+				m_gameObject.name = value;
+			}
+		}
+
+		public bool CompareTag(string tag)
+		{
+			return m_gameObject.CompareTag(tag);
+		}
+
+		public T GetComponent<T>()
+		{
+			return m_gameObject.GetComponent<T>();
+		}
+
+		public Component GetComponent(Type type)
+		{
+			return m_gameObject.GetComponent(type);
+		}
+
+		public Component GetComponent(string type)
+		{
+			return m_gameObject.GetComponent(type);
+		}
+
+		public T[] GetComponents<T>()
+		{
+			return m_gameObject.GetComponents<T>();
+		}
+
+		public void GetComponents<T>(List<T> results)
+		{
+			m_gameObject.GetComponents<T>(results);
+		}
+
+		public Component[] GetComponents(Type type)
+		{
+			return m_gameObject.GetComponents(type);
+		}
+
+		public T GetComponentInChildren<T>()
+		{
+			return m_gameObject.GetComponentInChildren<T>();
+		}
+
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			return m_gameObject.GetComponentInChildren<T>(includeInactive);
+		}
+
+		public Component GetComponentInChildren(Type type)
+		{
+			return m_gameObject.GetComponentInChildren(type);
+		}
+
+		public Component GetComponentInChildren(Type type, bool includeInactive)
+		{
+			return m_gameObject.GetComponentInChildren(type, includeInactive);
+		}
+
+		public T[] GetComponentsInChildren<T>()
+		{
+			return m_gameObject.GetComponentsInChildren<T>();
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			return m_gameObject.GetComponentsInChildren<T>(includeInactive);
+		}
+
+		public void GetComponentsInChildren<T>(List<T> results)
+		{
+			m_gameObject.GetComponentsInChildren<T>(results);
+		}
+
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+		{
+			m_gameObject.GetComponentsInChildren<T>(includeInactive, results);
+		}
+
+		public Component[] GetComponentsInChildren(Type type)
+		{
+			return m_gameObject.GetComponentsInChildren(type);
+		}
+
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		{
+			return m_gameObject.GetComponentsInChildren(type, includeInactive);
+		}
+
+		public T GetComponentInParent<T>()
+		{
+			return m_gameObject.GetComponentInParent<T>();
+		}
+
+		public T GetComponentInParent<T>(bool includeInactive)
+		{
+			return m_gameObject.GetComponentInParent<T>(includeInactive);
+		}
+
+		public Component GetComponentInParent(Type type)
+		{
+			return m_gameObject.GetComponentInParent(type);
+		}
+
+		public T[] GetComponentsInParent<T>()
+		{
+			return m_gameObject.GetComponentsInParent<T>();
+		}
+
+		public T[] GetComponentsInParent<T>(bool includeInactive)
+		{
+			return m_gameObject.GetComponentsInParent<T>(includeInactive);
+		}
+
+		public Component[] GetComponentsInParent(Type type)
+		{
+			return m_gameObject.GetComponentsInParent(type);
+		}
+
+		public Component[] GetComponentsInParent(Type type, bool includeInactive)
+		{
+			return m_gameObject.GetComponentsInParent(type, includeInactive);
+		}
+
+		public void SendMessage(string methodName)
+		{
+			m_gameObject.SendMessage(methodName);
+		}
+
+		public void SendMessage(string methodName, object value)
+		{
+			m_gameObject.SendMessage(methodName, value);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options)
+		{
+			m_gameObject.SendMessage(methodName, options);
+		}
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			m_gameObject.SendMessage(methodName, value, options);
+		}
+
+		public void BroadcastMessage(string methodName)
+		{
+			m_gameObject.BroadcastMessage(methodName);
+		}
+
+		public void BroadcastMessage(string methodName, object parameter)
+		{
+			m_gameObject.BroadcastMessage(methodName, parameter);
+		}
+
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		{
+			m_gameObject.BroadcastMessage(methodName, parameter, options);
+		}
+
+		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			m_gameObject.SendMessageUpwards(methodName, value, options);
+		}
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool m_enabled = true;
+
+		public bool enabled
+		{
+			get { return m_enabled; }
+			set
+			{
+				if (m_enabled == value)
+				{
+					return;
+				}
+				m_enabled = value;
+				Lifecycle.EnabledChanged(this);
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return m_enabled && !m_destroyed && m_gameObject != null && m_gameObject.activeInHierarchy; }
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized]
+		internal bool m_awoken;
+		[NonSerialized]
+		internal bool m_started;
+		[NonSerialized]
+		internal bool m_onEnableSent;
+
+		public bool useGUILayout { get; set; }
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+
+		public void Invoke(string methodName, float time)
+		{
+			EngineLoop.AddInvoke(this, methodName, time, -1f);
+		}
+
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			EngineLoop.AddInvoke(this, methodName, time, repeatRate);
+		}
+
+		public void CancelInvoke()
+		{
+			EngineLoop.CancelInvoke(this, null);
+		}
+
+		public void CancelInvoke(string methodName)
+		{
+			EngineLoop.CancelInvoke(this, methodName);
+		}
+
+		public bool IsInvoking()
+		{
+			return EngineLoop.IsInvoking(this, null);
+		}
+
+		public bool IsInvoking(string methodName)
+		{
+			return EngineLoop.IsInvoking(this, methodName);
+		}
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (routine == null)
+			{
+				throw new NullReferenceException("routine is null");
+			}
+			if (m_gameObject == null || !m_gameObject.activeInHierarchy || m_destroyed)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			return Coroutines.Start(this, routine, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName)
+		{
+			return StartCoroutine(methodName, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			IEnumerator routine = Messages.Call(this, methodName, value) as IEnumerator;
+			if (routine == null)
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			Coroutine started = StartCoroutine(routine);
+			if (started != null)
+			{
+				started.m_methodName = methodName;
+			}
+			return started;
+		}
+
+		public Coroutine StartCoroutine_Auto(IEnumerator routine)
+		{
+			return StartCoroutine(routine);
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			Coroutines.Stop(this, c => c.m_routine == routine);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			Coroutines.Stop(this, c => c == routine);
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			Coroutines.Stop(this, c => c.m_methodName == methodName);
+		}
+
+		public void StopAllCoroutines()
+		{
+			Coroutines.Stop(this, c => true);
+		}
+	}
+}

@@ -1,0 +1,846 @@
+// Stands in for the Unity engine: built-in components. They hold their values (Animator parameters and
+// states, AudioSource clip and play state, particle counts, ...); nothing is animated, heard or drawn.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum HideFlags
+	{
+		None = 0,
+		HideInHierarchy = 1,
+		HideInInspector = 2,
+		DontSaveInEditor = 4,
+		NotEditable = 8,
+		DontSaveInBuild = 16,
+		DontUnloadUnusedAsset = 32,
+		DontSave = 52,
+		HideAndDontSave = 61
+	}
+
+	public enum TextAnchor
+	{
+		UpperLeft = 0,
+		UpperCenter = 1,
+		UpperRight = 2,
+		MiddleLeft = 3,
+		MiddleCenter = 4,
+		MiddleRight = 5,
+		LowerLeft = 6,
+		LowerCenter = 7,
+		LowerRight = 8
+	}
+
+	public class RuntimeAnimatorController : Object
+	{
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal int m_FullPath;
+		internal int m_Name;
+		internal float m_NormalizedTime;
+		internal float m_Length;
+
+		public int fullPathHash { get { return m_FullPath; } }
+		public int shortNameHash { get { return m_Name; } }
+		public int nameHash { get { return m_FullPath; } }
+		public float normalizedTime { get { return m_NormalizedTime; } }
+		public float length { get { return m_Length; } }
+
+		public bool IsName(string name)
+		{
+			int hash = Animator.StringToHash(name);
+			return hash == m_FullPath || hash == m_Name;
+		}
+	}
+
+	public class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+		{
+		}
+
+		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+		{
+		}
+
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+		{
+		}
+
+		public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash)
+		{
+		}
+
+		public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash)
+		{
+		}
+	}
+
+	// Holds its parameters and the state last played; with no animator controller asset there are no
+	// clips and no state machine behaviours.
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<int, object> m_parameters = new Dictionary<int, object>();
+		readonly HashSet<int> m_triggers = new HashSet<int>();
+		int m_stateHash;
+
+		public float speed { get; set; } = 1f;
+
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+		public bool applyRootMotion { get; set; }
+
+		public bool isInitialized
+		{
+			get { return m_gameObject != null && m_gameObject.activeInHierarchy; }
+		}
+
+		public int layerCount
+		{
+			get { return 1; }
+		}
+
+		// Unity hashes names to ints; any stable hash serves (FNV-1a).
+		public static int StringToHash(string name)
+		{
+			unchecked
+			{
+				uint hash = 2166136261;
+				foreach (char c in name)
+				{
+					hash = (hash ^ c) * 16777619;
+				}
+				return (int)hash;
+			}
+		}
+
+		T Get<T>(int id, T fallback)
+		{
+			object value;
+			return m_parameters.TryGetValue(id, out value) && value is T ? (T)value : fallback;
+		}
+
+		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+		public void SetBool(int id, bool value) { m_parameters[id] = value; }
+		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+		public bool GetBool(int id) { return Get(id, false); }
+		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
+		public void SetFloat(int id, float value) { m_parameters[id] = value; }
+		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+		public float GetFloat(int id) { return Get(id, 0f); }
+		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+		public void SetInteger(int id, int value) { m_parameters[id] = value; }
+		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+		public int GetInteger(int id) { return Get(id, 0); }
+		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+		public void SetTrigger(int id) { m_triggers.Add(id); }
+		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+		public void ResetTrigger(int id) { m_triggers.Remove(id); }
+
+		public void Play(string stateName) { Play(StringToHash(stateName), -1, 0f); }
+		public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, 0f); }
+		public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
+		public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
+		public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
+
+		public void Play(int stateNameHash, int layer, float normalizedTime)
+		{
+			m_stateHash = stateNameHash;
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			AnimatorStateInfo info = new AnimatorStateInfo();
+			info.m_FullPath = m_stateHash;
+			info.m_Name = m_stateHash;
+			info.m_NormalizedTime = 1f;
+			return info;
+		}
+
+		public bool IsInTransition(int layerIndex)
+		{
+			return false;
+		}
+
+		public string GetLayerName(int layerIndex)
+		{
+			return layerIndex == 0 ? "Base Layer" : null;
+		}
+
+		public T GetBehaviour<T>() where T : StateMachineBehaviour
+		{
+			return null;
+		}
+
+		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
+		{
+			return new T[0];
+		}
+
+		public void StopPlayback()
+		{
+		}
+	}
+
+	public class Animation : Behaviour
+	{
+		public AnimationClip clip { get; set; }
+
+		public bool isPlaying
+		{
+			get { return false; }
+		}
+
+		public bool Play()
+		{
+			return clip != null;
+		}
+
+		public bool Play(string animation)
+		{
+			return false;
+		}
+
+		public void Stop()
+		{
+		}
+	}
+
+	public class AnimationClip : Object
+	{
+		public float length
+		{
+			get { return 0f; }
+		}
+	}
+
+	// Holds its clip and play state; a playing clip ends after its length (0 for placeholder clips) unless looping.
+	public class AudioSource : Behaviour
+	{
+		float m_playEnd = -1f;
+		bool m_playing;
+
+		public AudioClip clip { get; set; }
+		public bool loop { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public float time { get; set; }
+
+		public bool isPlaying
+		{
+			get { return m_playing && (loop || Time.time < m_playEnd); }
+		}
+
+		public void Play()
+		{
+			m_playing = clip != null;
+			m_playEnd = Time.time + (clip == null ? 0f : clip.length);
+		}
+
+		public void Play(ulong delay)
+		{
+			Play();
+		}
+
+		public void Stop()
+		{
+			m_playing = false;
+		}
+
+		public void Pause()
+		{
+			m_playing = false;
+		}
+
+		public void UnPause()
+		{
+			m_playing = clip != null;
+		}
+	}
+
+	public enum CameraClearFlags
+	{
+		Skybox = 1,
+		Color = 2,
+		SolidColor = 2,
+		Depth = 3,
+		Nothing = 4
+	}
+
+	// A camera looking down +z at the screen: world x/y map to screen pixels with the screen centre at the
+	// camera's position (orthographic, size = half the screen height in world units).
+	public class Camera : Behaviour
+	{
+		public float orthographicSize { get; set; } = 5f;
+		public bool orthographic { get; set; } = true;
+		public float fieldOfView { get; set; } = 60f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public float depth { get; set; }
+		public Color backgroundColor { get; set; }
+		public CameraClearFlags clearFlags { get; set; }
+		public int cullingMask { get; set; } = -1;
+
+		public static Camera main
+		{
+			get
+			{
+				GameObject tagged = GameObject.FindGameObjectWithTag("MainCamera");
+				Camera camera = tagged == null ? null : tagged.GetComponent<Camera>();
+				return camera != null ? camera : current;
+			}
+		}
+
+		public static Camera current
+		{
+			get
+			{
+				foreach (Object o in FindObjectsOfType(typeof(Camera)))
+				{
+					if (((Camera)o).enabled)
+					{
+						return (Camera)o;
+					}
+				}
+				return null;
+			}
+		}
+
+		public int pixelWidth
+		{
+			get { return Screen.width; }
+		}
+
+		public int pixelHeight
+		{
+			get { return Screen.height; }
+		}
+
+		public float aspect
+		{
+			get { return (float)Screen.width / Screen.height; }
+		}
+
+		float PixelsPerUnit
+		{
+			get { return Screen.height / (2f * orthographicSize); }
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 d = position - transform.position;
+			return new Vector3(d.x * PixelsPerUnit + Screen.width / 2f, d.y * PixelsPerUnit + Screen.height / 2f, d.z);
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((position.x - Screen.width / 2f) / PixelsPerUnit + c.x, (position.y - Screen.height / 2f) / PixelsPerUnit + c.y, c.z + position.z);
+		}
+
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 s = WorldToScreenPoint(position);
+			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
+		}
+
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
+		}
+
+		public Vector3 ScreenToViewportPoint(Vector3 position)
+		{
+			return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
+		}
+
+		public Vector3 ViewportToScreenPoint(Vector3 position)
+		{
+			return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
+		}
+	}
+
+	public enum RenderMode
+	{
+		ScreenSpaceOverlay = 0,
+		ScreenSpaceCamera = 1,
+		WorldSpace = 2
+	}
+
+	public sealed class Canvas : Behaviour
+	{
+		public RenderMode renderMode { get; set; }
+		public Camera worldCamera { get; set; }
+		public float scaleFactor { get; set; } = 1f;
+		public float referencePixelsPerUnit { get; set; } = 100f;
+		public bool overrideSorting { get; set; }
+		public int sortingOrder { get; set; }
+		public int sortingLayerID { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+		public float planeDistance { get; set; } = 100f;
+		public bool pixelPerfect { get; set; }
+
+		public bool isRootCanvas
+		{
+			get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; }
+		}
+
+		public Canvas rootCanvas
+		{
+			get
+			{
+				Canvas[] canvases = GetComponentsInParent<Canvas>(true);
+				return canvases[canvases.Length - 1];
+			}
+		}
+
+		// Layout is not computed here: nothing to bring up to date.
+		public static void ForceUpdateCanvases()
+		{
+		}
+	}
+
+	public sealed class CanvasGroup : Behaviour
+	{
+		public float alpha { get; set; } = 1f;
+		public bool interactable { get; set; } = true;
+		public bool blocksRaycasts { get; set; } = true;
+		public bool ignoreParentGroups { get; set; }
+	}
+
+	// Holds what the UI sets on it for drawing.
+	public sealed class CanvasRenderer : Component
+	{
+		Color m_color = Color.white;
+		float m_alpha = 1f;
+		Material m_material;
+		Texture m_texture;
+		Mesh m_mesh;
+
+		public bool cull { get; set; }
+		public int materialCount { get; set; }
+
+		public void SetColor(Color color) { m_color = color; }
+		public Color GetColor() { return m_color; }
+		public void SetAlpha(float alpha) { m_alpha = alpha; }
+		public float GetAlpha() { return m_alpha; }
+		public void SetMaterial(Material material, Texture texture) { m_material = material; m_texture = texture; }
+		public void SetMaterial(Material material, int index) { m_material = material; }
+		public Material GetMaterial() { return m_material; }
+		public void SetTexture(Texture texture) { m_texture = texture; }
+		public void SetMesh(Mesh mesh) { m_mesh = mesh; }
+
+		public void Clear()
+		{
+			m_mesh = null;
+			m_material = null;
+			m_texture = null;
+		}
+	}
+
+	public class Renderer : Component
+	{
+		Material m_material;
+
+		public bool enabled { get; set; } = true;
+		public int sortingOrder { get; set; }
+		public int sortingLayerID { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+
+		public Material material
+		{
+			get
+			{
+				if (m_material == null)
+				{
+					m_material = new Material((Shader)null);
+				}
+				return m_material;
+			}
+			set { m_material = value; }
+		}
+
+		public Material sharedMaterial
+		{
+			get { return material; }
+			set { m_material = value; }
+		}
+
+		public Material[] materials
+		{
+			get { return new[] { material }; }
+			set { m_material = value.Length > 0 ? value[0] : null; }
+		}
+
+		public virtual Bounds bounds
+		{
+			get { return new Bounds(transform.position, Vector3.zero); }
+		}
+	}
+
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
+		public bool flipX { get; set; }
+		public bool flipY { get; set; }
+
+		public override Bounds bounds
+		{
+			get
+			{
+				if (sprite == null)
+				{
+					return new Bounds(transform.position, Vector3.zero);
+				}
+				Bounds local = sprite.bounds;
+				Vector3 scale = transform.lossyScale;
+				return new Bounds(transform.TransformPoint(local.center), Vector3.Scale(local.size, scale));
+			}
+		}
+	}
+
+	public sealed class LineRenderer : Renderer
+	{
+		Vector3[] m_positions = new Vector3[0];
+
+		public bool useWorldSpace { get; set; } = true;
+		public float startWidth { get; set; } = 1f;
+		public float endWidth { get; set; } = 1f;
+		public Color startColor { get; set; } = Color.white;
+		public Color endColor { get; set; } = Color.white;
+
+		public int positionCount
+		{
+			get { return m_positions.Length; }
+			set { Array.Resize(ref m_positions, value); }
+		}
+
+		public int numPositions
+		{
+			get { return positionCount; }
+			set { positionCount = value; }
+		}
+
+		public void SetVertexCount(int count)
+		{
+			positionCount = count;
+		}
+
+		public void SetPosition(int index, Vector3 position)
+		{
+			m_positions[index] = position;
+		}
+
+		public Vector3 GetPosition(int index)
+		{
+			return m_positions[index];
+		}
+
+		public void SetPositions(Vector3[] positions)
+		{
+			m_positions = (Vector3[])positions.Clone();
+		}
+
+		public void SetWidth(float start, float end)
+		{
+			startWidth = start;
+			endWidth = end;
+		}
+
+		public void SetColors(Color start, Color end)
+		{
+			startColor = start;
+			endColor = end;
+		}
+	}
+
+	public enum TextAlignment
+	{
+		Left = 0,
+		Center = 1,
+		Right = 2
+	}
+
+	public sealed class TextMesh : Component
+	{
+		public string text { get; set; } = "";
+		public Color color { get; set; } = Color.white;
+		public int fontSize { get; set; }
+		public float characterSize { get; set; } = 1f;
+		public Font font { get; set; }
+		public FontStyle fontStyle { get; set; }
+		public TextAnchor anchor { get; set; }
+		public TextAlignment alignment { get; set; }
+		public bool richText { get; set; } = true;
+	}
+
+	public class Collider2D : Behaviour
+	{
+		public bool isTrigger { get; set; }
+		public Vector2 offset { get; set; }
+	}
+
+	public sealed class BoxCollider2D : Collider2D
+	{
+		public Vector2 size { get; set; } = Vector2.one;
+	}
+
+	// Counts the particles it emits; with no simulation they live until cleared or the system is stopped.
+	public sealed class ParticleSystem : Component
+	{
+		public struct Particle
+		{
+			public Vector3 position { get; set; }
+			public Vector3 velocity { get; set; }
+			public float lifetime { get; set; }
+			public float remainingLifetime { get; set; }
+			public float startLifetime { get; set; }
+			public float startSize { get; set; }
+			public float size { get; set; }
+			public float rotation { get; set; }
+			public Color32 color { get; set; }
+			public Color32 startColor { get; set; }
+		}
+
+		public struct MainModule
+		{
+			internal ParticleSystem m_system;
+
+			public float duration { get { return m_system.duration; } set { m_system.duration = value; } }
+			public bool loop { get { return m_system.loop; } set { m_system.loop = value; } }
+			public int maxParticles { get { return m_system.maxParticles; } set { m_system.maxParticles = value; } }
+			public MinMaxGradient startColor { get { return m_system.startColor; } set { m_system.startColor = value.color; } }
+			public MinMaxCurve startSize { get { return m_system.startSize; } set { m_system.startSize = value.constant; } }
+			public MinMaxCurve startSpeed { get { return m_system.startSpeed; } set { m_system.startSpeed = value.constant; } }
+			public MinMaxCurve startLifetime { get { return m_system.startLifetime; } set { m_system.startLifetime = value.constant; } }
+			public float simulationSpeed { get { return m_system.playbackSpeed; } set { m_system.playbackSpeed = value; } }
+		}
+
+		public struct EmissionModule
+		{
+			internal ParticleSystem m_system;
+
+			public bool enabled { get { return m_system.enableEmission; } set { m_system.enableEmission = value; } }
+			public MinMaxCurve rateOverTime { get { return m_system.emissionRate; } set { m_system.emissionRate = value.constant; } }
+		}
+
+		public struct MinMaxCurve
+		{
+			public float constant;
+
+			public MinMaxCurve(float constant)
+			{
+				this.constant = constant;
+			}
+
+			public static implicit operator MinMaxCurve(float constant)
+			{
+				return new MinMaxCurve(constant);
+			}
+		}
+
+		public struct MinMaxGradient
+		{
+			public Color color;
+
+			public MinMaxGradient(Color color)
+			{
+				this.color = color;
+			}
+
+			public static implicit operator MinMaxGradient(Color color)
+			{
+				return new MinMaxGradient(color);
+			}
+		}
+
+		List<Particle> m_particles = new List<Particle>();
+		bool m_playing;
+
+		public float duration { get; set; } = 5f;
+		public bool loop { get; set; } = true;
+		public int maxParticles { get; set; } = 1000;
+		public Color startColor { get; set; } = Color.white;
+		public float startSize { get; set; } = 1f;
+		public float startSpeed { get; set; } = 5f;
+		public float startLifetime { get; set; } = 5f;
+		public float emissionRate { get; set; } = 10f;
+		public bool enableEmission { get; set; } = true;
+		public float playbackSpeed { get; set; } = 1f;
+		public bool playOnAwake { get; set; } = true;
+
+		public MainModule main
+		{
+			get { return new MainModule { m_system = this }; }
+		}
+
+		public EmissionModule emission
+		{
+			get { return new EmissionModule { m_system = this }; }
+		}
+
+		public int particleCount
+		{
+			get { return m_particles.Count; }
+		}
+
+		public bool isPlaying
+		{
+			get { return m_playing; }
+		}
+
+		public bool isStopped
+		{
+			get { return !m_playing && m_particles.Count == 0; }
+		}
+
+		public void Play()
+		{
+			m_playing = true;
+		}
+
+		public void Play(bool withChildren)
+		{
+			m_playing = true;
+		}
+
+		public void Stop()
+		{
+			m_playing = false;
+		}
+
+		public void Stop(bool withChildren)
+		{
+			m_playing = false;
+		}
+
+		public void Pause()
+		{
+			m_playing = false;
+		}
+
+		public void Clear()
+		{
+			m_particles.Clear();
+		}
+
+		public void Clear(bool withChildren)
+		{
+			m_particles.Clear();
+		}
+
+		public void Emit(int count)
+		{
+			for (int i = 0; i < count && m_particles.Count < maxParticles; i++)
+			{
+				Particle p = new Particle();
+				p.position = transform.position;
+				p.startSize = startSize;
+				p.size = startSize;
+				p.startLifetime = startLifetime;
+				p.remainingLifetime = startLifetime;
+				p.lifetime = startLifetime;
+				p.color = startColor;
+				p.startColor = startColor;
+				m_particles.Add(p);
+			}
+		}
+
+		public int GetParticles(Particle[] particles)
+		{
+			int n = Math.Min(particles.Length, m_particles.Count);
+			m_particles.CopyTo(0, particles, 0, n);
+			return n;
+		}
+
+		public void SetParticles(Particle[] particles, int size)
+		{
+			m_particles = new List<Particle>(particles);
+			m_particles.RemoveRange(size, m_particles.Count - size);
+		}
+	}
+
+	public struct UIVertex
+	{
+		public Vector3 position;
+		public Vector3 normal;
+		public Color32 color;
+		public Vector2 uv0;
+		public Vector2 uv1;
+		public Vector4 tangent;
+
+		public static UIVertex simpleVert
+		{
+			get
+			{
+				UIVertex v = new UIVertex();
+				v.normal = Vector3.back;
+				v.color = Color.white;
+				v.tangent = new Vector4(1f, 0f, 0f, -1f);
+				return v;
+			}
+		}
+	}
+
+	// Editor-only drawing aids: the colour is held, nothing is drawn.
+	public static class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static void DrawLine(Vector3 from, Vector3 to)
+		{
+		}
+
+		public static void DrawSphere(Vector3 center, float radius)
+		{
+		}
+
+		public static void DrawCube(Vector3 center, Vector3 size)
+		{
+		}
+
+		public static void DrawIcon(Vector3 center, string name)
+		{
+		}
+
+		public static void DrawIcon(Vector3 center, string name, bool allowScaling)
+		{
+		}
+	}
+
+	public static class RectTransformUtility
+	{
+		public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+		{
+			return cam == null ? new Vector2(worldPoint.x, worldPoint.y) : (Vector2)cam.WorldToScreenPoint(worldPoint);
+		}
+
+		public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+		{
+			worldPoint = cam == null ? new Vector3(screenPoint.x, screenPoint.y, rect.position.z) : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
+			worldPoint.z = rect.position.z;
+			return true;
+		}
+
+		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+		{
+			Vector3 world;
+			ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out world);
+			localPoint = rect.InverseTransformPoint(world);
+			return true;
+		}
+
+		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+		{
+			Vector2 local;
+			ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local);
+			return rect.rect.Contains(local);
+		}
+	}
+}

@@ -1,0 +1,271 @@
+// Stands in for the Unity engine: scenes. Scenes are not written, so loading one creates no objects: it
+// destroys the objects not kept with DontDestroyOnLoad (in the next frame, as Unity), records the active
+// scene and raises sceneLoaded.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode
+	{
+		Single = 0,
+		Additive = 1
+	}
+
+	public struct Scene
+	{
+		internal string m_name;
+		internal int m_buildIndex;
+		internal int m_handle;
+
+		public string name
+		{
+			get { return m_name; }
+		}
+
+		public int buildIndex
+		{
+			get { return m_buildIndex; }
+		}
+
+		public int handle
+		{
+			get { return m_handle; }
+		}
+
+		public string path
+		{
+			get { return "Assets/Scenes/" + m_name + ".unity"; }
+		}
+
+		public bool isLoaded
+		{
+			get { return m_handle != 0 && SceneManager.IsLoaded(this); }
+		}
+
+		public bool IsValid()
+		{
+			return m_handle != 0;
+		}
+
+		public int rootCount
+		{
+			get { return GetRootGameObjects().Length; }
+		}
+
+		// Every root object belongs to the active scene here.
+		public GameObject[] GetRootGameObjects()
+		{
+			List<GameObject> roots = new List<GameObject>();
+			if (m_handle == SceneManager.GetActiveScene().m_handle)
+			{
+				foreach (GameObject go in EngineLoop.AllGameObjects())
+				{
+					if (go.transform.parent == null)
+					{
+						roots.Add(go);
+					}
+				}
+			}
+			return roots.ToArray();
+		}
+
+		public static bool operator ==(Scene a, Scene b) { return a.m_handle == b.m_handle; }
+		public static bool operator !=(Scene a, Scene b) { return a.m_handle != b.m_handle; }
+		public override bool Equals(object other) { return other is Scene && ((Scene)other).m_handle == m_handle; }
+		public override int GetHashCode() { return m_handle; }
+	}
+
+	public static class SceneManager
+	{
+		const string FirstSceneName = "Main";
+
+		static readonly List<Scene> s_loaded = new List<Scene>();
+		static Scene s_active;
+		static int s_nextHandle = 1;
+
+		public static event Action<Scene, LoadSceneMode> sceneLoaded;
+		public static event Action<Scene> sceneUnloaded;
+		public static event Action<Scene, Scene> activeSceneChanged;
+
+		static SceneManager()
+		{
+			ResetScenes();
+		}
+
+		internal static void ResetScenes()
+		{
+			s_loaded.Clear();
+			s_active = NewScene(FirstSceneName, 0);
+			s_loaded.Add(s_active);
+		}
+
+		static Scene NewScene(string name, int buildIndex)
+		{
+			Scene scene = new Scene();
+			scene.m_name = name;
+			scene.m_buildIndex = buildIndex;
+			scene.m_handle = s_nextHandle++;
+			return scene;
+		}
+
+		internal static bool IsLoaded(Scene scene)
+		{
+			return s_loaded.Contains(scene);
+		}
+
+		public static int sceneCount
+		{
+			get { return s_loaded.Count; }
+		}
+
+		public static Scene GetActiveScene()
+		{
+			return s_active;
+		}
+
+		public static bool SetActiveScene(Scene scene)
+		{
+			if (!IsLoaded(scene))
+			{
+				return false;
+			}
+			Scene previous = s_active;
+			s_active = scene;
+			Action<Scene, Scene> handler = activeSceneChanged;
+			if (handler != null)
+			{
+				handler(previous, scene);
+			}
+			return true;
+		}
+
+		public static Scene GetSceneAt(int index)
+		{
+			return s_loaded[index];
+		}
+
+		public static Scene GetSceneByName(string name)
+		{
+			foreach (Scene scene in s_loaded)
+			{
+				if (scene.name == name)
+				{
+					return scene;
+				}
+			}
+			return new Scene();
+		}
+
+		public static void LoadScene(string sceneName)
+		{
+			LoadScene(sceneName, LoadSceneMode.Single);
+		}
+
+		public static void LoadScene(string sceneName, LoadSceneMode mode)
+		{
+			Queue(sceneName, -1, mode, new AsyncOperation());
+		}
+
+		public static void LoadScene(int sceneBuildIndex)
+		{
+			LoadScene(sceneBuildIndex, LoadSceneMode.Single);
+		}
+
+		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
+		{
+			Queue(null, sceneBuildIndex, mode, new AsyncOperation());
+		}
+
+		public static AsyncOperation LoadSceneAsync(string sceneName)
+		{
+			return LoadSceneAsync(sceneName, LoadSceneMode.Single);
+		}
+
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+		{
+			AsyncOperation op = new AsyncOperation();
+			Queue(sceneName, -1, mode, op);
+			return op;
+		}
+
+		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
+		{
+			return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
+		}
+
+		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
+		{
+			AsyncOperation op = new AsyncOperation();
+			Queue(null, sceneBuildIndex, mode, op);
+			return op;
+		}
+
+		public static AsyncOperation UnloadSceneAsync(string sceneName)
+		{
+			Scene scene = GetSceneByName(sceneName);
+			s_loaded.Remove(scene);
+			Action<Scene> handler = sceneUnloaded;
+			if (handler != null && scene.IsValid())
+			{
+				handler(scene);
+			}
+			return AsyncOperation.Completed();
+		}
+
+		// The load happens at the start of the next frame (held while allowSceneActivation is false).
+		static void Queue(string name, int buildIndex, LoadSceneMode mode, AsyncOperation op)
+		{
+			op.m_progress = 0.9f;
+			Action load = null;
+			load = () =>
+			{
+				if (!op.allowSceneActivation)
+				{
+					EngineLoop.AtFrameStart(load);
+					return;
+				}
+				Load(name ?? "Scene" + buildIndex, buildIndex, mode);
+				op.Complete();
+			};
+			EngineLoop.AtFrameStart(load);
+		}
+
+		static void Load(string name, int buildIndex, LoadSceneMode mode)
+		{
+			Scene scene = NewScene(name, buildIndex);
+			if (mode == LoadSceneMode.Single)
+			{
+				foreach (GameObject go in EngineLoop.AllGameObjects().ToArray())
+				{
+					if (go.transform.parent == null && !go.m_dontDestroyOnLoad)
+					{
+						EngineLoop.DestroyNow(go);
+					}
+				}
+				Scene[] unloaded = s_loaded.ToArray();
+				s_loaded.Clear();
+				foreach (Scene old in unloaded)
+				{
+					Action<Scene> unloadedHandler = sceneUnloaded;
+					if (unloadedHandler != null)
+					{
+						unloadedHandler(old);
+					}
+				}
+				s_loaded.Add(scene);
+				Time.LevelLoaded();
+				SetActiveScene(scene);
+			}
+			else
+			{
+				s_loaded.Add(scene);
+			}
+			Action<Scene, LoadSceneMode> handler = sceneLoaded;
+			if (handler != null)
+			{
+				handler(scene, mode);
+			}
+		}
+	}
+}
