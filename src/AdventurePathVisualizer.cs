@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Story;
 using Bingo.ReferenceData;
+using Velrilix.Framework.Casual;
 
 /// <summary>
 /// Shows a collection event as a walk along a road toward a mountain, with tiles scrolling and tier

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Velrilix.Library.Animation;
-using Velrilix.Library.Animation.Extensions;
 
 
 /// <summary>

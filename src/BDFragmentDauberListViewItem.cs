@@ -1,7 +1,6 @@
 using UnityEngine;
 using Bingo.ReferenceData;
 using Velrilix.Library;
-using Velrilix.Library.Parsers;
 
 public class BDFragmentDauberListViewItem : BDDauberListViewItem
 {

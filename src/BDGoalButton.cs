@@ -1,5 +1,4 @@
 using UnityEngine;
-using Parse;
 
 public class BDGoalButton : ButtonDelegate
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Parse;
 using Velrilix.Library.Analytics;
 
 /// <summary>

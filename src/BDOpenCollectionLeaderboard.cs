@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Parse;
 using Velrilix.Library.Analytics;
 using UnityEngine;
 using UnityEngine.UI;

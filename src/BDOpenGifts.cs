@@ -1,6 +1,5 @@
 using System;
 using Bingo.ReferenceData;
-using BingoClient.Network;
 using UnityEngine;
 using UnityEngine.UI;
 

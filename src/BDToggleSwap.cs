@@ -1,4 +1,3 @@
-using StyleTableData;
 using Velrilix.Core;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,15 +2,8 @@ using UnityEngine;
 using Velrilix.Core;
 using Velrilix.Library.Adjust;
 using Velrilix.Framework.Casual.Events;
-using Velrilix.Framework.Casual.Stores;
 using Velrilix.Framework.Casual.Leaderboards;
-using Velrilix.Framework.Casual.Quests;
-using Velrilix.Library.Quests;
 using Velrilix.Library.Clubs;
-using Velrilix.Library.Collections;
-using BingoPopInventory = Velrilix.Library.Inventory.BingoPopInventory;
-using BingoPopInventoryItem = Velrilix.Library.Inventory.BingoPopInventoryItem;
-using Velrilix.Framework.Casual.Schedules;
 
 public class BPAdjust : VelrilixAdjust {
 

@@ -8,11 +8,7 @@ using System.Security.Cryptography;
 using Velrilix.Library.Analytics;
 using Bingo.ReferenceData;
 using Velrilix.Core;
-using Velrilix.Core.NetworkStatus;
-using Velrilix.Core.Extensions.DictionaryExtensions;
-using Velrilix.Library.Analytics.Loggers;
 
-using Bingo.Services;
 
 public class BPAnalyticsLogger : AnalyticsLogger
 {

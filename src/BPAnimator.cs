@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BingoCommon;
 
 [RequireComponent(typeof(Animator))]
 public class BPAnimator : MonoBehaviour

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using BingoCommon;
 using System.Collections.Generic;
 using Velrilix.Core;
 using UnityEngine.UI;
@@ -101,7 +100,7 @@ public class BPButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     protected virtual void Awake()
     {
         if(button == null)
-            button = this.GetOrAddComponent<Button>();
+            button = this.gameObject.GetOrAddComponent<Button>();
 
         SetClickOnMouseDown(ClickOnMouseDown);
         if (!string.IsNullOrEmpty(disabledSpritePath))
@@ -137,7 +136,7 @@ public class BPButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
             return;            
 
         backgroundColor = oldBackgroundColor = newBackgroundColor;
-        if (backgroundColor != BPButtonColor.BPButtonColors.Nocolor)
+        if (backgroundColor != BPButtonColor.BPButtonColors.None)
         {
             // Index 0 is the top/background colour, 1 the bottom/tab colour, 2 the outline colour;
             // the top gradient corners are made fully transparent.

@@ -30,7 +30,11 @@ public static class BPColor
 		/// <summary>
 		/// ColorCount has no colour; it only marks the number of real entries.
 		/// </summary>
-		ColorCount
+		ColorCount,
+		/// <summary>
+		/// Leaves the colour a text already has.
+		/// </summary>
+		NoColorOverride
     }
     
 	//OUTLINES

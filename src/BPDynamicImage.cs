@@ -1,5 +1,4 @@
 using UnityEngine;
-using BingoCommon;
 
 [RequireComponent(typeof(UnityEngine.UI.Image))]
 public class BPDynamicImage : MonoBehaviour

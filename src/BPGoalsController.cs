@@ -1,15 +1,10 @@
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Goals;
-using Velrilix.Framework.Casual.ServerProtocol.Requests;
-using Velrilix.Framework.Casual.ServerProtocol.Responses;
 using Velrilix.Framework.Casual.UserProfilers;
 using Velrilix.Library.Inventory;
 using Velrilix.Library.Scoreboards;
 using Velrilix.Library.VelrilixTime;
 using Velrilix.Library.ReferenceData;
-using Velrilix.Core.Response;
-using Velrilix.Library.Events;
-using Velrilix.Framework.Casual.ServerProtocol.ViewModels;
 
 /// <summary>
 /// Supplies this game's numeric event ids to the shared goals controller.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Inventory;
 
 [RequireComponent(typeof(BPText))]
 public class BPItemLabel : MonoBehaviour

@@ -1,6 +1,5 @@
 using Velrilix.Library.Scoreboards;
 using Velrilix.Core;
-using Velrilix.Library.Scoreboards.Components;
 using Velrilix.Library.VelrilixTime;
 using System;
 using System.Collections.Generic;

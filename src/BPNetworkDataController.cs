@@ -5,6 +5,9 @@ using Velrilix.Library.NetworkData;
 
 using Bingo.ReferenceData;
 using Bingo.Deprecated;
+using Velrilix.Framework.Casual;
+using RDRewardGroup = Bingo.ReferenceData.RDRewardGroup;
+using RDCollectionEventData = Bingo.ReferenceData.RDCollectionEventData;
 
 /// <summary>
 /// Reference-data controller: registers every server data type, resolves their routes, fetches them

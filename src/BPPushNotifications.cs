@@ -1,4 +1,3 @@
-using BingoDarts;
 using Velrilix.Core;
 using Velrilix.Core.Extensions;
 using Velrilix.Library.Web;

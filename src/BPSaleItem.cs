@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using Bingo.ReferenceData;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Sales;
-using Velrilix.Framework.Casual.Tasks;
 using Velrilix.Framework.Casual.UserProfilers;
 using Velrilix.Library.IAP;
 using Velrilix.Library.Inventory;
-using Velrilix.Library.Launcher;
 using Velrilix.Library.ReferenceData;
 
 /// <summary>

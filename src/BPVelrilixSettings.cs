@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Library.Settings;
 
 /// <summary>
 /// ScriptableObject that declares no fields or members beyond its constructor.

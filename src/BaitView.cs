@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Bingo.Fishing;
 
 /// <summary>
 /// Bait choice before a fishing game; skipped when the stage's bet already unlocks bait.

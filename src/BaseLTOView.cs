@@ -4,9 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using BingoPopGame;
-using Velrilix.Library.Social;
 using Velrilix.Library.IAP;
 using Velrilix.Library.Analytics;
+using Velrilix.Framework.Casual;
 
 /// <summary>
 /// Shared base for limited-time offer windows: fills trait placeholders, formats price and counts

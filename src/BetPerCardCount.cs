@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Velrilix.Framework.Events;
 using Velrilix.Core;
-using Velrilix.Core.Tracking;
 using Velrilix.Library.Animation;
 
 /// <summary>

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Velrilix.Core;
-using Velrilix.Core.Tracking;
-using Velrilix.Framework.Events;
 using Velrilix.Library.Animation;
 
 

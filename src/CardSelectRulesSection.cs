@@ -1,5 +1,4 @@
 using Velrilix.Library.Animation;
-using Velrilix.Library.iOS;
 using Velrilix.Library.Notifications;
 
 public class CardSelectRulesSection : CardSelectSection

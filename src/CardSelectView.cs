@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bingo.Stats;
 using Bingo;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using Bingo.ReferenceData;
 using Velrilix.Framework.Casual;
 using Velrilix.Library.Animation;
-using Velrilix.Library.Components;
 using Velrilix.Library.Web;
 using UnityEngine;
 using UnityEngine.UI;

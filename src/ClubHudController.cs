@@ -6,12 +6,9 @@ using System.Collections.Generic;
 using Bingo.ReferenceData;
 using Velrilix.Core;
 using Velrilix.Library.Clubs;
-using Velrilix.Library.Collections;
 using Velrilix.Framework.Casual.Events;
 using Velrilix.Framework.Casual.Events.Collections;
 using Velrilix.Framework.Casual.Leaderboards;
-using Velrilix.Framework.Casual.Quests;
-using Velrilix.Framework.Casual.Schedules;
 using Velrilix.Framework.Casual.Sales;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Velrilix.Core.Logging;
 using Velrilix.Core;
 using UnityEngine.UI;
 using Velrilix.Library.Clubs;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Velrilix.Library.Clubs;
-using Velrilix.Core.Logging;
 using System;
 using Velrilix.Core;
 

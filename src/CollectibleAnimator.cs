@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Velrilix.Library.Animation;
-using Story;
 
 /// <summary>
 /// Flies copies of a collectible along a three-point arc to the mountain.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Bingo.ReferenceData;
 using UnityEngine.UI;
+using Velrilix.Framework.Casual;
 
 public class CollectionImageView : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Bingo.ReferenceData;
-using InventoryInternal;
 using Velrilix.Core.Extensions;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Bingo.BingoWheel;
 
 /// <summary>
 /// Base class for queued-command handlers. The factory calls Initialize before returning one, and

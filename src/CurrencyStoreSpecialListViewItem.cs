@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Bingo.ReferenceData;
-using Bingo.Window;
-using Velrilix.Library.Enum;
 using Velrilix.Library.Extensions;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Bingo.ReferenceData;
-using DBHack;
 using System;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.CallbackSystem;
 
 public class DailyBonusBingusPanel : MonoBehaviour, IDailyBonusPanel
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Velrilix.CallbackSystem;
 
 public class DailyBonusCherryPanel : MonoBehaviour, IDailyBonusPanel
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BPScript;
 
 public class DebugPurchaseCreditCount : MonoBehaviour
 {

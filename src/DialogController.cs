@@ -1,9 +1,6 @@
-using Velrilix.Library.LocalizationManager;
 using UnityEngine;
 using System;
-using BPScript;
 using System.Collections.Generic;
-using BingoPopDataAccess.DataModels;
 
 public class DialogController : MonoBehaviour
 {

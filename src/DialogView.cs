@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Library.UI;
 using Velrilix.Library.Animation;
 using UnityEngine.UI;
 using Velrilix.Framework;

@@ -1,6 +1,5 @@
 using System;
 using Bingo.ReferenceData;
-using Velrilix.Core.Response;
 using Velrilix.Framework.Casual;
 using Velrilix.Library.Inventory;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Velrilix.Library.Extensions;
-using Velrilix.Framework.Casual.Payment;
 using System.Collections;
 using System.Collections.Generic;
 using Velrilix.Library.ReferenceData;

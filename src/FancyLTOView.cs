@@ -6,10 +6,10 @@ using UnityEngine.UI;
 using Bingo.ReferenceData;
 using BingoPopGame;
 using Velrilix.Core;
-using Velrilix.Library.Social;
 using Velrilix.Library.IAP;
 using Velrilix.Library.Animation;
 using Velrilix.Library.Analytics;
+using Velrilix.Framework.Casual;
 
 
 /// <summary>

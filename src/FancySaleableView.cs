@@ -4,7 +4,6 @@ using Velrilix.Framework.Casual.Sales;
 using Velrilix.Library.Animation;
 using Velrilix.Library.IAP;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 

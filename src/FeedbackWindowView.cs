@@ -1,7 +1,3 @@
-using Bingo.Config;
-using Bingo.Debugging;
-using Bingo.Extensions;
-using Bingo.Windows.Views;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Velrilix.Core;

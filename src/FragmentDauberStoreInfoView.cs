@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using Bingo.NetworkData;
 using Bingo.ReferenceData;
 
 /// <summary>

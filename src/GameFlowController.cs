@@ -2,10 +2,6 @@ using Bingo.ReferenceData;
 using UnityEngine;
 using Velrilix.Core;
 using System.Collections.Generic;
-using Bingo.ServerProtocol.Requests;
-using Bingo.ServerProtocol.Responses;
-using Velrilix.Framework.Casual.ServerProtocol.Requests;
-using Velrilix.Framework.Casual.ServerProtocol.Responses;
 
 /// <summary>
 /// Holds one GameFlow per game mode and forwards navigation to whichever mode is running.

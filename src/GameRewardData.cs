@@ -1,5 +1,7 @@
 using Bingo.ReferenceData;
 using UnityEngine;
+using Velrilix.Framework.Casual;
+using RDRewardGroup = Bingo.ReferenceData.RDRewardGroup;
 
 /// <summary>
 /// One reward granted in a round, with the text and art used to show it on cards and in the round

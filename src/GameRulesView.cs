@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Library.Utilities;
 using BingoPopGame;
 
 public class GameRulesView : WindowController

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using Bingo.ReferenceData;
 using BingoPopGame;
+using Velrilix.Framework.Casual;
+using RDRewardGroup = Bingo.ReferenceData.RDRewardGroup;
 
 /// <summary>
 /// Inspector settings used to build a sample game configuration for test and headless games.

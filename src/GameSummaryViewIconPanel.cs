@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Velrilix.Library.Animation;
 using Bingo.ReferenceData;
+using Velrilix.Framework.Casual;
+using RDRewardGroup = Bingo.ReferenceData.RDRewardGroup;
 
 /// <summary>
 /// Groups rewards by a key and shows one icon per group. It slides in, then reports each reward to

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Velrilix.Core;
-using Velrilix.Inventory;
 
 /// <summary>
 /// Shows star progress within the current reward tier as earned/needed, measured from the previous

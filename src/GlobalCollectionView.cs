@@ -1,9 +1,9 @@
-using Bingo.NetworkData;
 using Bingo.ReferenceData;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Velrilix.Framework.Casual;
 
 /// <summary>
 /// Main collection event window: collectible counts, points, mountain visualizer and progress line.

@@ -4,7 +4,7 @@ using Velrilix.Library.Analytics;
 using UnityEngine;
 using Velrilix.Library.VelrilixTime;
 using Bingo.ReferenceData;
-using BingoNetworkingLibrary;
+using Velrilix.Framework.Casual;
 
 public class GoalData
 {

@@ -3,9 +3,7 @@ using System;
 using UnityEngine.UI;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Goals;
-using Bingo.Metrics;
 using Bingo.Goals;
-using Bingo.Alerts;
 
 /// <summary>
 /// Popup for redeeming one goal; the redeem callback fires only after the hide animation finishes.

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Goals;
-using Bingo.Metrics;
 
 /// <summary>
 /// Reward icon plus quantity label used on a goal row's buttons.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bingo.Metrics;
 
 /// <summary>
 /// Help window whose back button closes it.

@@ -3,11 +3,8 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using Velrilix.Framework.Casual.Goals;
-using Bingo.Metrics;
 using Bingo.Goals;
-using Bingo.Purchasing;
 using Bingo.Analytics;
-using Bingo.Alerts;
 
 /// <summary>
 /// Tabbed goals window; goal rows are destroyed and rebuilt on every successful refresh.

@@ -3,7 +3,6 @@ using Velrilix.Framework.Casual;
 using Bingo.ReferenceData;
 using UnityEngine.UI;
 using Velrilix.Library.Inventory;
-using Velrilix.Library.Purchasing;
 
 /// <summary>
 /// Card for one fish in the collection grid; a caught fish shows rarity, measurement and stars and

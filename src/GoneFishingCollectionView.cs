@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Bingo.ReferenceData;
 using Velrilix.Framework.Casual;
 using Velrilix.Library.Inventory;
-using Velrilix.Library.Purchasing;
 
 /// <summary>
 /// Collection window for the current stage; it reopens returnToPrefab once hidden.

@@ -1,4 +1,3 @@
-using Bingo.Social.Controller;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DragonPlus;
 
 public class HighRollerStageView : StageView
 {

@@ -8,11 +8,8 @@ using Velrilix.Framework.Casual.Leaderboards;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Velrilix.Framework.Events;
 using Velrilix.Core;
-using Velrilix.Core.Tracking;
 using Bingo.ReferenceData;
-using Bingo.Gameplay.General;
 
 /// <summary>
 /// Card-select screen for high-stakes stages: bet and card count, deluxe mode, tutorial arrow,

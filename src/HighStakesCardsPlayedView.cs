@@ -4,8 +4,6 @@ using UnityEngine.UI;
 
 using Velrilix.Library.Animation;
 using Velrilix.Framework.Casual;
-using Velrilix.Core.Tracking;
-using Velrilix.Framework.Events;
 
 public class HighStakesCardsPlayedView : MonoBehaviour
 {

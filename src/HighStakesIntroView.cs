@@ -8,9 +8,7 @@ using Velrilix.Library.Animation;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Leaderboards;
 
-using Velrilix.Framework.Events;
 using Bingo.ReferenceData;
-using Bingo.Gameplay.General;
 
 public class HighStakesIntroView : WindowController
 {

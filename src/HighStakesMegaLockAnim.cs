@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Velrilix.Core;
-using Bingo.Gameplay.General;
 
 [RequireComponent(typeof(BPParticleSystem))]
 [RequireComponent(typeof(Animator))]

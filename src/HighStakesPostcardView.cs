@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Bingo.Automation;
-using Wellezo.Core.Util;
 
 /// <summary>
 /// Lobby window showing the high-stakes postcard puzzle: pieces collected toward the current

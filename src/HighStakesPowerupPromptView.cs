@@ -1,6 +1,4 @@
 using UnityEngine;
-using Bingo.UI;
-using Bingo.Automation;
 using System;
 
 /// <summary>

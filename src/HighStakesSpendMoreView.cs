@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Bingo.ReferenceData;
-using Bingo.Automation;
 
 /// <summary>
 /// Asks players to raise their per-card bet far enough that cards carry postcard pieces.

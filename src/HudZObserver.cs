@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Framework.Casual.ScreenManager;
 
 /// <summary>
 /// Raises the HUD in front of open dialogs while at least one show request is outstanding.

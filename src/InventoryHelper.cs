@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Bingo.Metagame;
 using Bingo.ReferenceData;
 using Velrilix.Framework.Casual;
 using UnityEngine;

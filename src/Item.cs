@@ -1,5 +1,3 @@
-using Velrilix.Core.Interfaces;
-using Velrilix.Core.Utilities;
 using System.Collections.Generic;
 using UnityEngine;
 

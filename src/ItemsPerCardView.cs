@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Velrilix.Library.Unity;
 
 public class ItemsPerCardView : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using Velrilix.Library.ReferenceData;
 using Bingo.ReferenceData;
 using Velrilix.Framework.Casual;
-using Velrilix.Framework.Casual.LocalNotificationScheduler;
 using System.Linq;
 using Velrilix.Library.VelrilixTime;
 

@@ -1,7 +1,6 @@
 using Bingo.ReferenceData;
 
 using BingoPopGame;
-using Velrilix.Library.Social;
 
 /// <summary>
 /// Opens the right limited-time offer window for an offer's prefab type.
@@ -42,6 +41,6 @@ public class LTOFactory
 		BingoPop bingoPop = BingoPop.Get();
 
         // Setup starts the image downloads; the window appears only when they are done, not here.
-        ltoView.Setup(ltoOffer, bingoPop.purchaseProvider, BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().Inventory.Level), source);
+        ltoView.Setup(ltoOffer, bingoPop.m_paymentProvider, BingoPop.Get().purchaseScales.GetCurrentPurchaseScale(BingoPop.Get().Inventory.Level), source);
 	}
 }

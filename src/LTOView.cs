@@ -5,6 +5,7 @@ using Velrilix.Core;
 using Velrilix.Library.IAP;
 using UnityEngine;
 using UnityEngine.UI;
+using Velrilix.Framework.Casual;
 
 /// <summary>
 /// Window for a limited-time offer: builds one item per offer icon with a plus sign between items,

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Bingo.ReferenceData;
 using Velrilix.Library.VelrilixTime;
 using UnityEngine;
+using Velrilix.Framework.Casual;
 
 public class LeaderboardData
 {

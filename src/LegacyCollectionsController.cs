@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Bingo.ReferenceData;
-using Bingo.View;
 using Velrilix.Core;
 using UnityEngine;
 

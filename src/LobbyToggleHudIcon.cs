@@ -1,5 +1,4 @@
 using Bingo.ReferenceData;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 

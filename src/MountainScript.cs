@@ -2,6 +2,7 @@ using Bingo.ReferenceData;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Velrilix.Framework.Casual;
 
 /// <summary>
 /// Mountain visualizer: fills an image from the bottom as progress rises, moves a burn line to the

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DataModels;
 using UnityEngine;
 using Velrilix.Library.NetworkData;
 

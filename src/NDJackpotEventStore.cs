@@ -3,6 +3,7 @@ using System;
 using Bingo.ReferenceData;
 using Velrilix.Library.Analytics;
 using Velrilix.Library.NetworkData;
+using Velrilix.Framework.Casual;
 
 [System.Obsolete]
 public class NDJackpotEventStore : NetworkDataStore {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Velrilix.Core;
 using System.Collections.Generic;
-using Bingo.Logger;
 using Bingo;
 
 public class OfflineWarningHelper : VelrilixController

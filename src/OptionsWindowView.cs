@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Bingo.Authentication;
-using Bingo.Social.Controller;
 using UnityEngine;
 using UnityEngine.UI;
 

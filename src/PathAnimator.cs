@@ -1,4 +1,3 @@
-using Bingo.Animation;
 using System.Collections.Generic;
 using Velrilix.Framework.Casual;
 using Velrilix.Library.Animation;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Velrilix.Catalog;
 using Velrilix.Framework.Casual;
 using Velrilix.Library.Animation;
 using Velrilix.Library.Inventory;

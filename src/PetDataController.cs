@@ -6,7 +6,6 @@ using UnityEngine;
 using Velrilix.Framework.Casual;
 using Velrilix.Library.Inventory;
 using Velrilix.Library.ReferenceData;
-using Velrilix.Library.Util;
 
 /// <summary>
 /// Reads pet adventure and level data from the data store and answers questions about slots,

@@ -1,4 +1,3 @@
-using Velrilix.Framework.Timing;
 using UnityEngine;
 
 /// <summary>

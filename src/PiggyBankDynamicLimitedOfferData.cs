@@ -1,6 +1,5 @@
 using System;
 using Velrilix.Core.Extensions;
-using Velrilix.Library.Caching;
 using Velrilix.Library.NetworkData;
 using BingoPopGame;
 using UnityEngine;

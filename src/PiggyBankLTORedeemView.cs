@@ -1,6 +1,7 @@
 using System;
 using Bingo.ReferenceData;
 using UnityEngine;
+using Velrilix.Framework.Casual;
 
 /// <summary>
 /// Window that plays the piggy-bank redeem animation and awards the banked items when it ends.

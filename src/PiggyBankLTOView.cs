@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Bingo.ReferenceData;
 using Velrilix.Core;
 using Velrilix.Library.IAP;
-using Velrilix.Library.UI;
 using UnityEngine;
 
 /// <summary>

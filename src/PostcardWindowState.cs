@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Velrilix.NavigationController;
 using Bingo.ReferenceData.RDStage;
 using Newtonsoft.Json;
 

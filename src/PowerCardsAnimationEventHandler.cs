@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Bingo.Scaling;
 
 public class PowerCardsAnimationEventHandler : MonoBehaviour
 {

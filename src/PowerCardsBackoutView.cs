@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Bingo;
-using Bingo.Localization;
 
 
 

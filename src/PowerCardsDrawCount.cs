@@ -3,12 +3,8 @@ using UnityEngine.UI;
 
 using Bingo;
 using Bingo.ReferenceData;
-using Bingo.Localization;
-using Bingo.Purchasing;
 
-using Velrilix.Library.ModelViewControllers;
 using Velrilix.Library.Analytics;
-using Velrilix.Library.Optional;
 
 public class PowerCardsDrawCount : MonoBehaviour
 {

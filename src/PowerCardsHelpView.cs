@@ -5,9 +5,7 @@ using Facebook.Unity;
 
 using Bingo;
 using Bingo.ReferenceData;
-using Bingo.Localization;
 
-using Velrilix.Library.ModelViewControllers;
 using Velrilix.Library.Analytics;
 
 public class PowerCardsHelpView : WindowController

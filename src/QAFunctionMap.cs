@@ -1,6 +1,3 @@
-using Bingo.Authentication;
-using Bingo.Debugging;
-using Bingo.ServicesCore.DataModel;
 
 /// <summary>
 /// Every action is an empty virtual. A subclass overrides the ones it needs, and any action it

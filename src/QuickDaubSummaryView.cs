@@ -2,9 +2,7 @@ using BingoPopGame;
 using UnityEngine;
 using Bingo.Game;
 using Velrilix.Core;
-using Velrilix.Casual;
 using Velrilix.Library.Animation;
-using Velrilix.Inventory;
 using Bingo.ReferenceData;
 
 /// <summary>

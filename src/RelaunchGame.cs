@@ -1,6 +1,4 @@
 using UnityEngine;
-using Bingo.Logger;
-using Velrilix.Framework.UI.Views;
 using Velrilix.Library.IAP;
 using Velrilix.Library;
 using Bingo.ReferenceData;

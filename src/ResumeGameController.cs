@@ -10,9 +10,6 @@ using Velrilix.Core;
 using Velrilix.Core.Extensions;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Bingo;
-using Services.Networking;
-using Services.Networking.LegacyBingo;
-using Services.Networking.LegacyBingo.HTTP;
 
 
 public class ResumeGameController : VelrilixController

@@ -1,4 +1,3 @@
-using BingoPopGame.Screens;
 using System;
 using UnityEngine;
 using Velrilix.Core;

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Bingo.ReferenceData.RDMode;
 using Bingo.ReferenceData;
 using BingoPopGame;
+using Velrilix.Framework.Casual;
+using RDRewardGroup = Bingo.ReferenceData.RDRewardGroup;
 
 /// <summary>
 /// Fake data to load a scene with a scratcher game.

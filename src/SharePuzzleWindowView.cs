@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Facebook.Unity;
 using System;
-using Velrilix.Library.Parsers;
 
 /// <summary>
 /// Share dialog that posts a link through the Facebook SDK, connecting to Facebook first if needed.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Bingo.ReferenceData;
 using UnityEngine;
+using Velrilix.Framework.Casual;
 
 public class SpecialObjectBait {
   protected class BaitReward {

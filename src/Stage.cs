@@ -1254,7 +1254,7 @@ public class Stage
 
     public Velrilix.Framework.Casual.Reward GetModifiedStageReward(string item, int currentBetPerCard)
     {
-        Velrilix.Framework.Casual.Reward reward = new Velrilix.Framework.Casual.Reward(item, 0, 0, 1, 1);
+        Velrilix.Framework.Casual.Reward reward = new Velrilix.Framework.Casual.Reward(item, 0, 0, 1, 1, 1f);
         return ModifyReward(reward, currentBetPerCard);
     }
 
@@ -1296,7 +1296,7 @@ public class Stage
             // minSnackQuantity / numSnacksRewards is integer division, so totals under 12 give 0
             // per cell. Example: 30 snacks give 2 per cell before variance, not 2.5.
             int quantity = Mathf.RoundToInt((minSnackQuantity/numSnacksRewards) * (1+UnityEngine.Random.Range(-variance, variance)));
-            Velrilix.Framework.Casual.Reward snackReward = new Velrilix.Framework.Casual.Reward("pet_snacks", quantity, quantity, 1, 1);
+            Velrilix.Framework.Casual.Reward snackReward = new Velrilix.Framework.Casual.Reward("pet_snacks", quantity, quantity, 1, 1, 1f);
             BPCardCellReward cellReward = new BPCardCellReward(snackReward, snacksImagePath, "Snack", "Snacks", snacksImagePath, snacksImagePath, EBPRewardType.StageTile);
             cellReward.hideOnCard = true;
             List<BPCardCellReward> cellRewardList = new List<BPCardCellReward>();

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Bingo.MiniGame;
 using BingoPopGame;
 using Bingo.ReferenceData;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Velrilix.Core;
 using Bingo.ReferenceData;
-using Bingo.Window;
 
 /// <summary>
 /// Opens the not-enough-coins prompt. Confirming opens the cash store, and both buttons close the

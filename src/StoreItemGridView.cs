@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using Bingo.ReferenceData;
 using Bingo;
-using Velrilix.Framework.UI.Views;
 using Velrilix.Library.Animation;
 using Velrilix.Library.IAP;
 

@@ -1,6 +1,5 @@
 using Bingo.ReferenceData;
 using Bingo;
-using Velrilix.Framework.UI.Views;
 using Velrilix.Library.IAP;
 using Velrilix.Library;
 

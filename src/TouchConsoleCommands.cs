@@ -1,6 +1,4 @@
-using Bingo.Effects;
 using Debug = Bingo.Debugging.Debug;
-using Bingo.Scenes;
 using UnityEngine;
 
 /// <summary>

@@ -5,7 +5,6 @@ using Velrilix.Library.Animation;
 using Velrilix.Core;
 using Bingo.ReferenceData;
 using System.Collections.Generic;
-using Velrilix.Library.Logger;
 
 /// <summary>
 /// Redeems one completed treasure map for the stage, grants the tier reward, shows it, then closes

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Framework.UI.Views;
 
 public class URLWindowController : WindowController
 {

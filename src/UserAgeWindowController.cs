@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Framework.UI.Views;
 using System;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Velrilix.Framework.UI.Views;
 using Velrilix.Library;
 using Velrilix.Library.IAP;
 using Velrilix.Core;

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using JSON = fastJSON.JSON;
-using BingoCore;
 
 /// <summary>
 /// A notice shown to the player, kept on disk between sessions and merged with each server list by

@@ -3,7 +3,6 @@ using Velrilix.Library.Web;
 using Velrilix.Core;
 using System;
 using System.Collections;
-using BingoCore;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Velrilix.Framework.MonoBehaviours;
 using UnityEngine;
 using UnityEngine.UI;
 

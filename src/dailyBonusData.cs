@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Velrilix.Framework.Casual;
 using fastJSON;
-using BingoCore;
 using Velrilix.Library.Web;
 using Bingo.ReferenceData;
-using BingoLibrary;
 
 /// <summary>
 /// Daily bonus currency builds up over time: one unit per timeBetweenBonuses seconds, up to

@@ -1,5 +1,4 @@
 using Velrilix.Core.Extensions;
-using Velrilix.Library.Web.JSONAPI;
 using Bingo.ReferenceData;
 using Velrilix.Core;
 

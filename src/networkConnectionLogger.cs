@@ -1,5 +1,4 @@
 using Velrilix.Core;
-using BingoCore;
 
 [System.Obsolete]
 public class NetworkConnectionLogger

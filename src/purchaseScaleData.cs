@@ -1,4 +1,3 @@
-using Velrilix.Library.Web.JSONAPI;
 using UnityEngine;
 
 public class PurchaseScaleData

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Library.Web.JSONAPI;
 using System;
 
 public class ReceivedGiftData

@@ -1,4 +1,3 @@
-using BingoCore;
 using System;
 [Serializable]
 public class SerializableData

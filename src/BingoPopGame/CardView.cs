@@ -6,7 +6,6 @@ using Velrilix.Library.Animation;
 using Velrilix.Framework.Casual.Bingo;
 using Velrilix.Framework.Casual.View;
 using System;
-using DG;
 using BingoPopGame;
 using UnityEngine.UI;
 

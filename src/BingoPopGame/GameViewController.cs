@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Bingo.ReferenceData;
 using Velrilix.Library.Audio;
 using Velrilix.Framework.Casual.View;
-using Velrilix.Framework.Casual.Modules.Economy;
 using Velrilix.Framework.Casual.Bingo;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Velrilix.Framework.Casual.Bingo.ModuleApp;
 using Velrilix.Library.Animation;
 
 namespace BingoPopGame

@@ -5,7 +5,6 @@ using Velrilix.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using Velrilix.Framework.Casual.Bingo;
-using Velrilix.Library.Components.umaps.Poco;
 
 namespace BingoPopGame {
 

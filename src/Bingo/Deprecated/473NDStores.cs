@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Bingo.ReferenceData;
 using Velrilix.Library.NetworkData;
-using Velrilix.Library.MapUtils;
 
 namespace Bingo.Deprecated
 {

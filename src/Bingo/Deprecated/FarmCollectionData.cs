@@ -1,7 +1,7 @@
+using Velrilix.Framework.Casual;
 namespace Bingo.Deprecated
 {
     using UnityEngine;
-    using Bingo.Support;
     using System;
     using System.Collections.Generic;
     using Velrilix.Library.Analytics;

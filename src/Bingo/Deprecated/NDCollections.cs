@@ -4,7 +4,7 @@ using Velrilix.Library.NetworkData;
 using Bingo.ReferenceData;
 using Bingo.Util;
 using UnityEngine;
-using Velrilix.Library.TaskQueue;
+using Velrilix.Framework.Casual;
 
 namespace Bingo.Deprecated
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 
 using Velrilix.Library.NetworkData;
-using Velrilix.Core.Extensions.DictionaryExtensions;
 
 using Bingo.Analytics;
 

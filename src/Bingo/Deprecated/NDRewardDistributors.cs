@@ -6,6 +6,7 @@ using Velrilix.Library.NetworkData;
 using BingoPopGame;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Velrilix.Framework.Casual;
 
 
 

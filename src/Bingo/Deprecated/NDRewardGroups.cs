@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Velrilix.Core.Extensions;
 using Velrilix.Library.NetworkData;
 using Bingo.ReferenceData;
+using Velrilix.Framework.Casual;
 
 namespace Bingo.Deprecated
 {

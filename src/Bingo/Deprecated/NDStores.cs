@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 
 using Bingo;
 using Bingo.ReferenceData;
-using Velrilix.DTO;
 using Velrilix.Library.NetworkData;
 namespace Bingo.Deprecated
 {

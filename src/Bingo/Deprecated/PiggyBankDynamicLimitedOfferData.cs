@@ -2,10 +2,7 @@ using System;
 
 using Bingo.ReferenceData;
 
-using Velrilix.Logging;
-using Velrilix.Utility;
 
-using InventoryInternal;
 namespace Bingo.Deprecated
 {
     /// <summary>

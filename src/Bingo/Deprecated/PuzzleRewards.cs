@@ -3,8 +3,8 @@ using System;
 using System.Collections.Generic;
 
 using Bingo.ReferenceData;
-using InventoryInternal;
 using Bingo;
+using Velrilix.Framework.Casual;
 namespace Bingo.Deprecated
 {
     #region StageRewardDistributionData

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Jalrivo;
 using BingoPopGame;
 namespace Bingo.Deprecated
 {

@@ -9,6 +9,8 @@ using Bingo.ReferenceData;
 using Velrilix.Core.Extensions;
 using Velrilix.Library.Audio;
 using Velrilix.Library.AssetBundles;
+using Velrilix.Framework.Casual;
+using RDRewardGroup = Bingo.ReferenceData.RDRewardGroup;
 
 namespace Bingo.Deprecated
 {

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Bingo.ReferenceData;
+using Velrilix.Framework.Casual;
+using RDRewardGroup = Bingo.ReferenceData.RDRewardGroup;
 
 namespace Bingo.Deprecated {
   /// <summary>

@@ -2,13 +2,11 @@ using Bingo.ReferenceData;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Velrilix.Core.Async;
 using Velrilix.Core.Web;
 using Velrilix.Library;
 using Velrilix.Library.Analytics;
 using Velrilix.Library.IAP;
 using Velrilix.Library.ReferenceData;
-using InventoryInternal;
 
 namespace Bingo.ReferenceData
 {

@@ -1,4 +1,3 @@
-using Bingo.Config;
 using System;
 using System.Collections.Generic;
 using System.IO;

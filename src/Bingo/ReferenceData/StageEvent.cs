@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using Velrilix.Library.ReferenceData;
+using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Events;
 
 namespace Bingo.ReferenceData

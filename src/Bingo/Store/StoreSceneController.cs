@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.U2D;
-using Bingo.Helpers;
 using Bingo.ReferenceData;
 using Bingo.Game;
 using Velrilix.Core;
-using Velrilix.Framework.Animation;
 using Bingo.Lobby;
 using Velrilix.Library.IAP;
 

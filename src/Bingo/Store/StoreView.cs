@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Bingo.Messaging;
-using Spine;
 using Velrilix.Framework.Casual.View;
 using Bingo.ReferenceData;
 

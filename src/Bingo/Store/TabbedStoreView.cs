@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bingo.Audio;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.View;
 

@@ -1,7 +1,5 @@
 using Bingo.Goals.ExtensionMethods;
 using Velrilix.Framework.Casual.Goals;
-using Velrilix.Framework.Casual.ServerProtocol.Requests;
-using Velrilix.Framework.Casual.ServerProtocol.Responses;
 using Velrilix.Framework.Casual.UserProfilers;
 using Velrilix.Library.Inventory;
 using Velrilix.Library.Scoreboards;

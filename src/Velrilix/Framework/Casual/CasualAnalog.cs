@@ -225,15 +225,16 @@ namespace Velrilix.Framework.Casual
 
 		public void LogABAssignments(List<ABTestGroup> testGroups)
 		{
-			Dictionary<string, object> data = new Dictionary<string, object>();
-			if (testGroups != null)
+			if (testGroups == null || testGroups.Count == 0)
 			{
-				for (int i = 0; i < testGroups.Count; i++)
-				{
-					data["group_" + i] = JSONHelper.ToJson(testGroups[i]);
-				}
+				return;
 			}
-			Queue("ab_test", "assignments", data);
+			List<Assignment> assignments = new List<Assignment>();
+			foreach (ABTestGroup group in testGroups)
+			{
+				assignments.Add(new Assignment(group.testName, group.assignedGroup ?? group.groupName));
+			}
+			Queue(new ABAssignment(assignments));
 		}
 
 		public void LogFacebookConnect(string firstName, string lastName, string name, string gender, string id, string locale, string ageRangeMin, string email, string timezone)

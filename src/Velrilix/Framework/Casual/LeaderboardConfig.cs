@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Text;
 using Velrilix.Framework.Casual.UserProfilers;
-using Velrilix.Library.NestedData;
 using Velrilix.Library.VelrilixTime;
 using System.Security.Cryptography;
 

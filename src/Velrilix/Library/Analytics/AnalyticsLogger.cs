@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Velrilix.Core.Web;
+using Velrilix.Library.Web;
 using Velrilix.Core;
 
 namespace Velrilix.Library.Analytics

@@ -1,6 +1,5 @@
 using Velrilix.Core;
 using Velrilix.Framework.Casual;
-using Facebook.MiniJSON;
 using UnityEngine;
 using Facebook.Unity;
 

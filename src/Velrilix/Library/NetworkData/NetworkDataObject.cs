@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using Velrilix.Core;
 using Velrilix.Core.Web;
+using Velrilix.Library.Web;
 
 namespace Velrilix.Library.NetworkData
 {

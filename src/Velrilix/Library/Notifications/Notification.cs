@@ -1,6 +1,5 @@
 using fastJSON;
 using Velrilix.Core.Extensions;
-using Velrilix.Util;
 
 namespace Velrilix.Library.Notifications
 {

@@ -78,7 +78,8 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		const string FirstSceneName = "Main";
+		// The game reloads its first scene, "StartUp", to restart (BingoPop).
+		const string FirstSceneName = "StartUp";
 
 		static readonly List<Scene> s_loaded = new List<Scene>();
 		static Scene s_active;

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Velrilix.Library.Utilities.EventManager.Events;
 using Velrilix.Library.Scoreboards;
-using Velrilix.Library.Utilities;
-using Velrilix.Library.Reporting;
 using Velrilix.Library.VelrilixTime;
 using Velrilix.Framework.Casual.UserProfilers;
 

@@ -1,19 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Velrilix.Core.Debugging;
 using UnityEngine;
 using Velrilix.Core;
 using Velrilix.Library.Scoreboards;
 using Velrilix.Library.Clubs;
-using Velrilix.Framework.Casual.Notifications;
 using Velrilix.Library.VelrilixTime;
-using Velrilix.Framework.Casual.Iaps;
-using Velrilix.Framework.Casual.Prizes;
 using Velrilix.Framework.Casual.UserProfilers;
-using Velrilix.Framework.Casual.AdsmanIntegration;
-using Velrilix.Framework.Casual.Popups;
-using Velrilix.Library.Store;
 
 namespace Velrilix.Framework.Casual.Leaderboards
 {

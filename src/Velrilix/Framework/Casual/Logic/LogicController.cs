@@ -1,5 +1,3 @@
-using Velrilix.Framework.Casual.Messaging;
-using Velrilix.Framework.Casual.Notifications;
 
 namespace Velrilix.Framework.Casual.Logic
 {

@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Velrilix.Framework.Casual.UserProfilers;
-using Velrilix.CrossPromo;
 using Velrilix.Library.VelrilixTime;
-using PA;
 using Velrilix.Library.IAP;
 using Velrilix.Library;
 

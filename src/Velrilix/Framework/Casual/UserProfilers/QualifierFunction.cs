@@ -1,5 +1,4 @@
 using System;
-using Velrilix.Library.Common;
 
 namespace Velrilix.Framework.Casual.UserProfilers
 {

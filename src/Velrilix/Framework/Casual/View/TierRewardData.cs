@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Library.Common;
 
 namespace Velrilix.Framework.Casual.View
 {

@@ -2,8 +2,6 @@ using UnityEngine;
 using Velrilix.Framework.Casual.Logic;
 using Velrilix.Framework.Casual.Bingo.Game;
 using Velrilix.Library.Audio;
-using Velrilix.Framework.Storage;
-using Velrilix.Library.Data;
 
 namespace Velrilix.Framework.Casual.Bingo.Logic
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Velrilix.Library.Data;
 
 namespace Velrilix.Framework.Casual.Bingo.Logic
 {

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Velrilix.Library.Data;
-using Velrilix.Framework.Storage;
 
 namespace Velrilix.Framework.Casual.Bingo.Logic
 {

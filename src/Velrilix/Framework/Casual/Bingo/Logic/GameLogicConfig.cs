@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Velrilix.Library.Gameplay.Mechanics;
 
-using Velrilix.Library.Data;
 
 namespace Velrilix.Framework.Casual.Bingo.Logic
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
-using Velrilix.Library.Data;
 
 namespace Velrilix.Framework.Casual.Bingo.Logic
 {

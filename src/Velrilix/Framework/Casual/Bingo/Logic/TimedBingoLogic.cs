@@ -1,6 +1,5 @@
 using UnityEngine;
 using Velrilix.Framework.Casual.Bingo.Models;
-using Velrilix.Framework.Casual.Bingo.GameModel;
 
 namespace Velrilix.Framework.Casual.Bingo.Logic
 {

@@ -1,5 +1,4 @@
 using System;
-using Velrilix.Core.Logic;
 using UnityEngine;
 
 namespace Velrilix.Framework.Casual.BonusRound.Logic

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Velrilix.Core;
 using Velrilix.Framework.Casual.View;
-using Velrilix.Core.Logic;
 
 namespace Velrilix.Framework.Casual.BonusRound.Logic
 {
