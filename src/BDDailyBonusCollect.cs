@@ -14,7 +14,7 @@ public class BDDailyBonusCollect : ButtonDelegate
 
 		if (!BingoPop.Get().m_networkStatus.IsOnlineAndTimeValid())
 		{
-			UserController.ForceUserReload();
+			BingoPop.Get().ReloadUserData();
 			return;
 		}
 
@@ -33,7 +33,7 @@ public class BDDailyBonusCollect : ButtonDelegate
 		}
 		else if (!dailyBonusView.PopUpActive())
 		{
-			DailyBonusPopUp view = (DailyBonusPopUp)InstantiateWindowController(DailyBonusView.PopUpPrefab, -1, WindowView.WindowTheme.Default);
+			DailyBonusPopUp view = (DailyBonusPopUp)WindowController.InstantiateWindowController(DailyBonusView.PopUpPrefab, -1, WindowView.WindowTheme.Default);
 			view.Setup(dailyBonusView);
 			view.SetTitle("Bonus Cherries", false);
 			view.Show();

@@ -19,7 +19,8 @@ public class BDGoalButton : ButtonDelegate
 			return;
 		}
 
-		NDGoals goals = BingoPop.Get().networkDataController.goals;
-		goals.GetActiveStore().OpenGoalsView();
+		GoalsWindowView goalsWindow = (GoalsWindowView)WindowController.InstantiateWindowController(GoalsWindowView.WindowPrefab);
+		goalsWindow.Setup();
+		goalsWindow.Show();
 	}
 }

@@ -40,7 +40,7 @@ public class BDLeaderboardGlobalXp : ButtonDelegate
 	private void ShowFacebookLogin()
 	{
 		const string message = "Connect your Facebook account to access leaderboards.";
-		var dialogController = (GenericWindowView)InstantiateWindowController(GenericWindowView.windowViewGenericPrefab);
+		var dialogController = (GenericWindowView)WindowController.InstantiateWindowController(GenericWindowView.windowViewGenericPrefab);
 		dialogController.Setup(message, "Sprites/Icons/iconFacebook", false, "Connect", null, "Cancel", null, false);
 
 		dialogController.confirmButton.SetBackgroundColor(BPButtonColor.BPButtonColors.Blue);
@@ -72,7 +72,7 @@ public class BDLeaderboardGlobalXp : ButtonDelegate
 			return;
 		}
 
-		var dialogController = (LeaderboardController)InstantiateWindowController(LeaderboardController.LeaderboardWindowPrefab, -1, WindowView.WindowTheme.Green);
+		var dialogController = (LeaderboardController)WindowController.InstantiateWindowController(LeaderboardController.LeaderboardWindowPrefab, -1, WindowView.WindowTheme.Green);
 		dialogController.Setup();
 		dialogController.Show();
 

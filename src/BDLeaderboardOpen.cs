@@ -20,7 +20,7 @@ public class BDLeaderboardOpen : ButtonDelegate
 			return;
 		}
 		
-		LeaderboardController c = (LeaderboardController)InstantiateWindowController(LeaderboardController.LeaderboardWindowPrefab, -1, windowTheme);
+		LeaderboardController c = (LeaderboardController)WindowController.InstantiateWindowController(LeaderboardController.LeaderboardWindowPrefab, -1, windowTheme);
 		c.Setup();
 		// Unity's bool conversion also treats a destroyed notifier as absent.
 		if ((bool)themeNotifier)

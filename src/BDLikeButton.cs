@@ -38,7 +38,7 @@ public class BDLikeButton : ButtonDelegate
 	public static GenericWindowView ShowFacebookLike()
 	{
 		string facebookMessage = LM.Text("BP#Be first to hear about FREE CHERRY giveaways, exclusive promo codes, and more! Just \"Like\" the Bingo Pop page on Facebook to get updates.");
-		var dialogController = (ShareWindowView)InstantiateWindowController(ShareWindowView.windowPrefab, -1);
+		var dialogController = (ShareWindowView)WindowController.InstantiateWindowController(ShareWindowView.windowPrefab, -1);
 		dialogController.Setup(facebookMessage, "Sprites/Dialogs/Modals/facebookLike", true, "BP#Like us on Facebook", null, "BP#Later", null, true, 0.5f);
 		OfflineWarningHelper.RegisterOnlineOnlyWindow(dialogController);
 

@@ -13,13 +13,13 @@ public class BDNotificationsToggle : BDToggleButtonNew
     /// </summary>
     protected override void SetButtonValue(bool value)
     {
-        bool newValue = !BingoPop.Get().BPNotifications.NotificationsEnabled(BingoPopNotifications.ENotificationType.Local);
-        BingoPop.Get().BPNotifications.SetNotificationsEnabled(BingoPopNotifications.ENotificationType.Local, newValue);
+        bool newValue = !BingoPop.Get().m_notificationsController.LocalNotificationEnabled;
+        BingoPop.Get().m_notificationsController.EnableLocalNotifications(newValue);
     }
 
     protected override bool GetButtonValue()
     {
-        return BingoPop.Get().BPNotifications.NotificationsEnabled(BingoPopNotifications.ENotificationType.Local);
+        return BingoPop.Get().m_notificationsController.LocalNotificationEnabled;
     }
 
 }

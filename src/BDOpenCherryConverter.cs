@@ -20,7 +20,7 @@ public class BDOpenCherryConverter : ButtonDelegate
 		}
 
 		// The open is logged only after both gates have passed.
-		BingoPop.Get().analytics.SendLegacyLog (GameLogType.Lobby, "cherry_converter_open", null);
+		BingoPop.Get().analytics.SendLegacyLog (GameLogType.Lobby, "cherry_converter_open");
 		CherryConverterView convertView = (CherryConverterView)WindowController.InstantiateWindowController(CherryConverterView.CherryConverterPrefab, -1, WindowView.WindowTheme.Unset);
 		convertView.Setup();
 		convertView.Show();

@@ -33,7 +33,7 @@ public class BDOpenCollectionLeaderboard : ButtonDelegate
 
 	private void LeaderboardDataReady(LeaderboardData leaderboard)
 	{
-		var dialogController = (LeaderboardController)InstantiateWindowController(LeaderboardController.LeaderboardWindowPrefab);
+		var dialogController = (LeaderboardController)WindowController.InstantiateWindowController(LeaderboardController.LeaderboardWindowPrefab);
 		dialogController.Setup();
 		dialogController.Show();
 

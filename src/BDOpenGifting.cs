@@ -28,16 +28,8 @@ public class BDOpenGifting : ButtonDelegate
 			return;
 		}
 
-		GiftingWindowController view = (GiftingWindowController)InstantiateWindowController(GiftingWindowController.GiftingWindowPrefab);
-		view.Setup(lobbySceneController);
-		// When the gifting window starts hiding, unredeemed goals are triggered.
-		view.OnHideStarted_Event.AddListener(OnWindowHideStart);
+		GiftingWindowController view = (GiftingWindowController)WindowController.InstantiateWindowController(GiftingWindowController.GiftingWindowPrefab);
+		view.Setup();
 		view.Show();
-	}
-
-	void OnWindowHideStart()
-	{
-		NDGoals goals = BingoPop.Get().networkDataController.goals;
-		goals.GetActiveStore().TriggerUnredeemedGoals();
 	}
 }

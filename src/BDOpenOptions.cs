@@ -5,7 +5,7 @@ public class BDOpenOptions : ButtonDelegate
 {
 	public override void OnClick()
 	{
-		OptionsWindowView dialogController = (OptionsWindowView)InstantiateWindowController(OptionsWindowView.PrefabPath);
+		OptionsWindowView dialogController = (OptionsWindowView)WindowController.InstantiateWindowController(OptionsWindowView.PrefabPath);
 		dialogController.Setup();
 		dialogController.Show();
 	}

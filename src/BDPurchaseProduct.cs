@@ -37,7 +37,7 @@ public class BDPurchaseProduct : ButtonDelegate
 		// to reward animation and sale checks.
 		button.state = BPButton.State.Normal;
 
-        StoreLogger.LogStoreBuyComplete("purchase_product", result == VelrilixPurchaseResult.Success, listViewItem.Product);
+        StoreLogger.LogStoreBuyComplete("purchase_product", result == VelrilixPurchaseResult.Success, listViewItem.Product, string.Empty);
 		
 		if (result != VelrilixPurchaseResult.Success) return;
 
@@ -56,16 +56,16 @@ public class BDPurchaseProduct : ButtonDelegate
             {
                 bp.lobbyController.lobbySceneController.CheckForUpdates();
             }
-            if (bp.userController.userProfiler.IsInitialized())
+            if (bp.m_userProfiler.m_bInitialized)
             {
                 // Post-purchase sales show only when the cherry or coin shop is the current
                 // location. Other locations get none.
-                if (bp.userController.userProfiler.GetUserLocation() == UserLocationState.CherryShopOpen)
+                if (bp.m_userProfiler.GetUserLocation() == (int)UserLocationState.CherryShopOpen)
                 {
                     VelrilixSubroutineController.StartCoroutine(
                         bp.dynamicSaleItems.ShowSalesAtSurfacePoint(BPDynamicSaleItemSurfacePoint.AfterCherryShopPurchase));
                 }
-                else if (bp.userController.userProfiler.GetUserLocation() == UserLocationState.CoinShopOpen)
+                else if (bp.m_userProfiler.GetUserLocation() == (int)UserLocationState.CoinShopOpen)
                 {
                     VelrilixSubroutineController.StartCoroutine(
                         bp.dynamicSaleItems.ShowSalesAtSurfacePoint(BPDynamicSaleItemSurfacePoint.AfterCoinShopPurchase));

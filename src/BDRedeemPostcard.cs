@@ -41,13 +41,13 @@ public class BDRedeemPostcard : ButtonDelegate
             = BingoPop.Get().Inventory.QuantityOfItem(ItemConstants.Puzzle.Complete(stageData.stageRef));
 
         // A zero total count means there are no puzzles to redeem, so the result is false.
-        if (stageData.m_totalPuzzleCount == 0)
+        if (stageData.GetTotalPuzzleCount() == 0)
         {
             // stages config wasn't loaded?
             return false;
         }
 
-        if (completedPuzzles >= stageData.m_totalPuzzleCount)
+        if (completedPuzzles >= stageData.GetTotalPuzzleCount())
         {
             // all puzzles are already done
             return false; // show no postcard view
@@ -63,7 +63,7 @@ public class BDRedeemPostcard : ButtonDelegate
     void UpdateState()
     {
         // stageKey must already be set by ThemeChanged before a quantity change arrives.
-        Stage stageData = BingoPop.Get().stages.GetStageByStageRef(stageKey);
+        Stage stageData = BingoPop.Get().stages.GetStage(stageKey);
 
         if (HasMergedEnoughToRedeemPostcard(stageData))
         {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Velrilix.Framework.Casual.Sales;
+using Velrilix.Library.PopInventory;
 
 // Manage saving state of bankable items.
 public class BPBankableItem

@@ -6,6 +6,7 @@ using Velrilix.Library.NetworkData;
 using Bingo.ReferenceData;
 using Bingo.Deprecated;
 using Velrilix.Framework.Casual;
+using Velrilix.Library.PopInventory;
 using RDRewardGroup = Bingo.ReferenceData.RDRewardGroup;
 using RDCollectionEventData = Bingo.ReferenceData.RDCollectionEventData;
 

@@ -27,13 +27,13 @@ public class BPRDSaleItem : RDBaseSaleItem
         if(productReferences.Count <= 0){return false;}
         // The segment list may be empty but must not be null.
         if(userSegmentReferences == null){return false;}
-        if(bingoPrefabType == BPSaleItemPrefabType.Default){return false;}
-        if(bingoPaymentType == BPSaleItemPaymentType.Default){return false;}
+        if(bingoPrefabType == BPSaleItemPrefabType.Invalid){return false;}
+        if(bingoPaymentType == BPSaleItemPaymentType.Invalid){return false;}
         // Real-money items need a store product ID in addition to the price.
         if(bingoPaymentType == BPSaleItemPaymentType.RealMoney && string.IsNullOrEmpty(vendorProductID)){return false;}
         if(price <= 0f){return false;}
         if(string.IsNullOrEmpty(currency)){return false;}
-        if(backgroundImageSourceType == ImageSourceType.Default){return false;}
+        if(backgroundImageSourceType == ImageSourceType.Invalid){return false;}
         if(backgroundImageSourceType != ImageSourceType.None && string.IsNullOrEmpty(backgroundImageSourcePath)){return false;}
 
         return true;

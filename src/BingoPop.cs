@@ -1,8 +1,6 @@
 using Bingo;
 using Bingo.Analytics;
-using Bingo.Native;
 using Bingo.ReferenceData;
-using Bingo.Util;
 using BingoPopGame;
 using Facebook.Unity;
 using Newtonsoft.Json;
@@ -18,12 +16,9 @@ using Velrilix.Framework.Casual.Goals;
 using Velrilix.Framework.Casual.Leaderboards;
 using Velrilix.Framework.Casual.Sales;
 using Velrilix.Framework.Casual.UserProfilers;
-using Velrilix.Framework.Casual.UserSegmentation;
 using Velrilix.Library;
 using Velrilix.Library.Analog;
-using Velrilix.Library.Analog.Analytics;
 using Velrilix.Library.Authentication;
-using Velrilix.Library.Casual.GooglePlay;
 using Velrilix.Library.Clubs;
 using Velrilix.Library.Inventory;
 using Velrilix.Library.IAP;
@@ -31,8 +26,6 @@ using Velrilix.Library.Notifications;
 using Velrilix.Library.Profiling;
 using Velrilix.Library.ReferenceData;
 using Velrilix.Library.Web;
-using Velrilix.Framework.Casual.Adjust;
-using Velrilix.Framework.Casual.Retention;
 
 public class BingoPop : CasualGame
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GARTARA;
 
 /// <summary>
 /// Polls the registered observables and calls the handler of each one that reports a change.

@@ -52,16 +52,16 @@ public class CollectionsController : Velrilix.Core.VelrilixController {
     }
 
     private void DeleteItemIfOutOfDate(string itemName, string iteration) {
-        if (BingoPop.Get().networkDataController.Inventory == null) {
+        if (BingoPop.Get().Inventory == null) {
             Debug.LogError("NDCollections tried to access Inventory out of order!");
             return;
         }
 
-        Item item = BingoPop.Get().networkDataController.Inventory.GetItem(itemName);
+        Item item = BingoPop.Get().Inventory.GetItem(itemName);
         // Items the player never owned are created here, so their iteration trait gets stamped
         // too.
         if (item == null) {
-            item = BingoPop.Get().networkDataController.Inventory.CreateItem(itemName);
+            item = BingoPop.Get().Inventory.CreateItem(itemName);
         }
 
         if (item == null) {
@@ -88,14 +88,14 @@ public class CollectionsController : Velrilix.Core.VelrilixController {
             itemIteration = baseItem.ViewModel().AsString("collection_iteration", itemIteration);
             if (string.IsNullOrEmpty(itemIteration) || itemIteration != iteration.ToString()) {
                 wasCollectionCollectionDefinition = true;
-                BingoPop.Get().networkDataController.Inventory.SetItemTrait(baseItem, "collection_iteration", iteration.ToString());
+                BingoPop.Get().Inventory.SetItemTrait(baseItem, "collection_iteration", iteration.ToString());
             }
         }
 
         if (wasCollectionCollectionDefinition) {
             // The trait is stamped before clearing, so a later call with the same iteration leaves
             // the item alone.
-            BingoPop.Get().networkDataController.Inventory.ClearItem(item.Ref, "collection_event_rollover", "delete_old_iteration_items");
+            BingoPop.Get().Inventory.ClearItem(item.Ref, "collection_event_rollover", "delete_old_iteration_items");
         }
     }
 }

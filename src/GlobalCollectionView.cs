@@ -298,7 +298,7 @@ public class GlobalCollectionView : WindowController
 	public void OnPlayButtonClick() {
 		if(m_collection.StageShortcut != null) {
 			Hide();
-			StageView.DoOpenStage(BingoPop.Get().stages.GetStageByStageRef(m_collection.StageShortcut));
+			StageView.DoOpenStage(BingoPop.Get().stages.GetStage(m_collection.StageShortcut));
 		}
     }
 

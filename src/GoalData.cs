@@ -5,6 +5,7 @@ using UnityEngine;
 using Velrilix.Library.VelrilixTime;
 using Bingo.ReferenceData;
 using Velrilix.Framework.Casual;
+using Velrilix.Library.PopInventory;
 
 public class GoalData
 {

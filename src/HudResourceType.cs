@@ -11,4 +11,10 @@ public enum HudResourceType
 	Alert,
 	FarmCollectionEvent,
 	DynamicSaleItem,
+	// The event kinds HudIconView maps the HUD resources to.
+	BoosterEvent,
+	MiniEvent,
+	StageEvent,
+	GoalEvent,
+	FeatureEvent,
 }

@@ -21,9 +21,9 @@ public class HyprAdsController : AdsController, HyprMediateListener
 		HyprMediate.Initialize(API_TOKEN, userID, this);
 	}
 
-	public override void LoadContent()
+	public override bool LoadContent()
 	{
-		base.LoadContent();
+		return base.LoadContent();
 	}
 
 	public override bool CanDisplayAds(WatchType type)

@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows its sprites one after another in its image, each for the interval.
+/// Shows its sprites one after another in its image, each for the interval. AddImage loads one
+/// more sprite through the game's resources and joins it to the cycle.
 /// </summary>
 public class ImageCycler : MonoBehaviour
 {
@@ -12,6 +13,22 @@ public class ImageCycler : MonoBehaviour
 
 	private int m_index;
 	private float m_time;
+
+	public void AddImage(string spritePath)
+	{
+		BingoPop.Get().Resources.LoadSprite(spritePath, (success, sprite) =>
+		{
+			if (success)
+			{
+				System.Array.Resize(ref sprites, sprites.Length + 1);
+				sprites[sprites.Length - 1] = sprite;
+				if (sprites.Length == 1)
+				{
+					image.sprite = sprite;
+				}
+			}
+		});
+	}
 
 	private void Update()
 	{

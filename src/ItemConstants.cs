@@ -49,6 +49,10 @@ public class ItemConstants {
 	/// </summary>
 	public static readonly double DateUnset = -1d;
 
+	public class General {
+		public const string InventoryMigration = ItemConstants.InventoryMigration;
+	}
+
 	public class PowerUp {
 		public const string XpTile = "bonus_xp_tile";
 		public const string CoinTile = "bonus_coin_tile";
@@ -80,6 +84,19 @@ public class ItemConstants {
 		/// </summary>
 		public static bool IsPuzzlePiece(string itemName) {
 			return itemName.Contains("puzzle_") && itemName.Contains("_unmerged");
+		}
+
+		// The same item names as Stage's UnmergedPuzzleName, MergedPuzzleName and CompletedPuzzleName.
+		public static string Unmerged(string stageKey) {
+			return "puzzle_" + stageKey + "_unmerged";
+		}
+
+		public static string Merged(string stageKey) {
+			return "puzzle_" + stageKey + "_merged";
+		}
+
+		public static string Complete(string stageKey) {
+			return "puzzle_" + stageKey + "_complete";
 		}
 	}
 

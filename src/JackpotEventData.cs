@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// A jackpot reward paired with its win time.

@@ -50,7 +50,7 @@ public class LeaderboardsWindowState : WindowState {
     /// </summary>
     public override void ThemeChanged(object sender, object key, string theme, string oldTheme) {
         if (this.isStageLeaderboard) {
-            var stage = BingoPop.Get().stages.GetStageByStageRef(theme);
+            var stage = BingoPop.Get().stages.GetStage(theme);
             this.leaderboard = BingoPop.Get().networkDataController.stageLeaderboards.GetLeaderboardData(stage, true, true, this.OnLeaderboardComplete);
         }
     }
@@ -81,7 +81,7 @@ public class LeaderboardsWindowState : WindowState {
             if (this.isStageLeaderboard) {
                 // This cast assumes stage leaderboards always hold StageLeaderboardData.
                 StageLeaderboardData stageLeaderboardData = (StageLeaderboardData)this.leaderboard;
-                this.leaderboard = BingoPop.Get().networkDataController.stageLeaderboards.GetLeaderboardData(BingoPop.Get().stages.GetStageByStageRef(stageLeaderboardData.stageKey), true, false, this.OnLeaderboardComplete);
+                this.leaderboard = BingoPop.Get().networkDataController.stageLeaderboards.GetLeaderboardData(BingoPop.Get().stages.GetStage(stageLeaderboardData.stageKey), true, false, this.OnLeaderboardComplete);
             }
         }
         

@@ -110,7 +110,7 @@ public class LevelUpAnimation : MonoBehaviour
             }
 
             //give the cash, tokens, and tickets as well as anything else we decide to
-            BingoPop.Get().userController.GiveUserRewardGroup(currentBonus.RewardGroupName, "level_up_rewards", "level_up_rewards");
+            BingoPop.Get().userController.GiveUserRewardGroup(currentBonus.RewardGroupName, "level_up_rewards", "level_up_rewards", false);
         }
     }
 

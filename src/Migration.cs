@@ -1,3 +1,4 @@
+using Velrilix.Library.PopInventory;
 /// <summary>
 /// Run returns whether the migration succeeded. errorMessage builds its text from reference().
 /// </summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Velrilix.Library.Analytics;
 using UnityEngine;
+using Velrilix.Library.PopInventory;
 
 /// <summary>
 /// Runs each one-time inventory migration once per player, recording completion as a trait on the

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Velrilix.Framework.Casual.Bingo;
 
 /// <summary>
 /// Rules and timing for one bingo game mode.

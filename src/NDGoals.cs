@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Velrilix.Core.Extensions;
 using Velrilix.Library.NetworkData;
+using Velrilix.Library.PopInventory;
 
 public class NDGoals : BPNetworkData
 {

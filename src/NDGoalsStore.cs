@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Velrilix.Library.NetworkData;
+using Velrilix.Library.PopInventory;
 
 /// <summary>
 /// Initialize must be called before tracking or redemption, because those methods use m_inventory

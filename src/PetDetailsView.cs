@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Bingo.Theme;
 using Bingo.ReferenceData;
 
 public class PetDetailsView : MonoBehaviour

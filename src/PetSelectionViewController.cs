@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using UnityEngine.Advertisements;
 
 using Bingo.ReferenceData;
-using Bingo.Theme;
 
 public class PetSelectionViewController : MonoBehaviour
 {
@@ -165,7 +164,7 @@ public class PetSelectionViewController : MonoBehaviour
 	{
 		// The help prefab is cast to PowerCardsHelpView, so the prefab must carry that component
 		// or helpView is null.
-		PowerCardsHelpView helpView = WindowController.InstantiateWindowController( HelpPrefab, -1, Bingo.Theme.WindowView.WindowTheme.Unset ) as PowerCardsHelpView;   
+		PowerCardsHelpView helpView = WindowController.InstantiateWindowController( HelpPrefab, -1, WindowView.WindowTheme.Unset ) as PowerCardsHelpView;   
 		helpView.Setup();
 		helpView.Show();
 		helpView.SetViewAsLastSibling();

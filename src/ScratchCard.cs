@@ -7,7 +7,6 @@ using BPUtil;
 using UnityEngine.EventSystems;
 using Velrilix.Library.IAP;
 using System;
-using BPUI;
 using Newtonsoft.Json;
 
 /// <summary>
@@ -690,7 +689,7 @@ public class ScratchCard : MonoBehaviour
     } else if (storeItem.currency == "cash") {
       BingoPop.Get().lobbyController.ShowImpulseCashStore((int)storeItem.cost);
     } else {
-      Bingo.GenericWindowView.ShowTransactionResult( VelrilixPurchaseResult.Failed );
+      GenericWindowView.ShowTransactionResult( VelrilixPurchaseResult.Failed );
     }
 
 		this.PendingPurchaseScreen.SetActive( false );

@@ -4,6 +4,7 @@ using Bingo.ReferenceData.RDMode;
 using Bingo.ReferenceData;
 using BingoPopGame;
 using Velrilix.Framework.Casual;
+using Velrilix.Framework.Casual.Bingo;
 using RDRewardGroup = Bingo.ReferenceData.RDRewardGroup;
 
 /// <summary>

@@ -40,7 +40,7 @@ public class ScratcherViewController : MonoBehaviour {
   }
 
   public void SetupBingoCards(List<Velrilix.Framework.Casual.Bingo.CardData> cards, BingoPopGame.BPGameLogicConfig config) {
-    m_ParticleStreamController.Configure(m_particleSource, m_particleDestination);
+    m_ParticleStreamController.Configure(m_particleSource, m_particleDestination, null);
     CardArea.ShowAutoDaubVisuals = false;
     CardArea.fastCallStatusObject.SetActive(false);
     CardArea.CreateCards(cards, null, m_ParticleStreamController, null, config);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bingo.Resource;
 
 public class ShopNotificationView : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Bingo.ReferenceData;
+using Velrilix.Library.PopInventory;
 
 public class SpecialObjectStageConfig {
   public int m_collectiblesPerCard;

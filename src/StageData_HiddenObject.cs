@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine.Networking;
 
 public class StageData_HiddenObject{
 	public StageData stage;

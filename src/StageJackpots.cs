@@ -4,6 +4,7 @@ using UnityEngine;
 
 using BingoPopGame;
 using Bingo.ReferenceData;
+using Velrilix.Framework.Casual.Bingo;
 
 /// <summary>
 /// Builds and updates the jackpot timers for a stage, hides them while offline, and flashes them in

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Velrilix.Library.AssetBundles;
 using Velrilix.Library.Animation;
-using Bingo.Resource;
 using Bingo.ReferenceData;
 
 /// <summary>

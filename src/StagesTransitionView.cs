@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Bingo.Resource;
 
 /// <summary>
 /// Stage lobby transition that refreshes the booster icons before each transition in.
@@ -64,7 +63,7 @@ public class StagesTransitionView : TransitionView
                 return 1f;
         }
 
-        Vector3 pos = outTransform.anchoredPosition;
+        Vector3 pos = ((RectTransform)outTransform).anchoredPosition;
 
         // get out transform positions and add in the scrollpanel offset to get the out position
         pos.x -= scrollPanel.content.localPosition.x;

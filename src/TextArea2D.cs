@@ -40,8 +40,8 @@ public class TextArea2D : MonoBehaviour, ILocalizable
 
 		if (null != BingoPop.Get())
 		{
-			BingoPop.Get().m_localizationManager.AddListener(this);
-			UpdateTranslation(BingoPop.Get().m_localizationManager.GetTextTranslation(initialString));
+			BingoPop.Get().m_localization.AddListener(this);
+			UpdateTranslation(BingoPop.Get().m_localization.GetTextTranslation(initialString));
 		}
 		else
 		{
@@ -73,7 +73,7 @@ public class TextArea2D : MonoBehaviour, ILocalizable
 	{
 		if (BingoPop.Get() != null)
 		{
-			BingoPop.Get().m_localizationManager.RemoveListener(this);
+			BingoPop.Get().m_localization.RemoveListener(this);
 		}
 	}
 

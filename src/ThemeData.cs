@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine.Networking;
 
 public class ThemeData{
 	public string name;

@@ -1,4 +1,3 @@
-using Debug = Bingo.Debugging.Debug;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,6 @@ using Velrilix.Core;
 using UnityEngine;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Events;
-using Core;
 using Velrilix.Framework.Casual.Events.Collections;
 using BPWebServiceShared;
 using Bingo.ReferenceData;
@@ -36,7 +35,11 @@ public class TutorialController : VelrilixController
         ClickedPowerupCardArrow,
         HighRollerLobby,
         ClickedBottomIconStage,
-        ClickedFarmPlot
+        ClickedFarmPlot,
+        // Names the lobby, offer and summary views use for the first (Jake's Shakes) round, as the
+        // saved-state conversion below maps "SawWelcomeMessage".
+        SawWelcomeMessage = JakesShakesTutorial,
+        ClickedJakesShakes = JakesShakesTutorial
     }
 
     public Dictionary<TutorialStep, List<GameObject>> m_activeTutorialArrows = new Dictionary<TutorialStep, List<GameObject>>();
@@ -236,6 +239,16 @@ public class TutorialController : VelrilixController
         }
 
         return completed;
+    }
+
+    public bool GetIsTutorialStepComplete(TutorialStep tutorialStep)
+    {
+        return IsTutorialStepComplete(tutorialStep);
+    }
+
+    public void RemoveArrow(TutorialStep tutorialStep, GameObject arrow)
+    {
+        RemoveSpecificArrow(tutorialStep, arrow);
     }
 
     public void CompleteTutorialStep(TutorialStep tutorialStep)

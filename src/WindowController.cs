@@ -161,6 +161,13 @@ public class WindowController : DialogController
         base.OnHideComplete();
     }
 
+    /// <summary>
+    /// Windows that hold something to release when destroyed override this.
+    /// </summary>
+    public virtual void OnDestroy()
+    {
+    }
+
     public override void OnViewShown(DialogView view)
     {
         base.OnViewShown(view);

@@ -5,7 +5,8 @@ using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Events;
 using Velrilix.Framework.Casual.Events.Collections;
 using Bingo.ReferenceData;
-using Bingo.ReferenceData.RewardDistributors;
+using DistributorTile = Bingo.ReferenceData.RewardDistributors.DistributorTile;
+using CollectionEvent = Velrilix.Framework.Casual.Events.Collections.CollectionEvent;
 
 namespace BingoPopGame
 {

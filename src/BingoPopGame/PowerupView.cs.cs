@@ -89,31 +89,31 @@ namespace BingoPopGame
             // Types without a case keep the sprite already shown.
             switch (powerupData.m_powerupType)
             {
-                case ItemConstants.Postmatch.CherryTile:
+                case (int)BPPowerupData.PowerupType.CherryTile:
                     PowerupImage.sprite =  CherryTileIcon;
                     break;
-                case ItemConstants.Postmatch.CoinTile:
+                case (int)BPPowerupData.PowerupType.CoinTile:
                     PowerupImage.sprite =  CoinTileIcon;
                     break;
 
 
-                case BPPowerupHelper.PowerupType.DoubleDaub:
+                case (int)BPPowerupData.PowerupType.DoubleDaub:
                     PowerupImage.sprite = DoubleDaubIcon;
                     break;
-                case BPPowerupHelper.PowerupType.TripleDaub:
+                case (int)BPPowerupData.PowerupType.TripleDaub:
                     PowerupImage.sprite = TripleDaubIcon;
                     break;
-                case BPPowerupHelper.PowerupType.QuadDaub:
+                case (int)BPPowerupData.PowerupType.QuadrupleDaub:
                     PowerupImage.sprite = QuadrupleDaubIcon;
                     break;
 
-                case BPPowerupHelper.PowerupType.ExtraDaub:
+                case (int)BPPowerupData.PowerupType.ExtraDaub:
                     PowerupImage.sprite = ExtraDaubIcon;
                     break;
-                case BPPowerupHelper.PowerupType.InstantBingo:
+                case (int)BPPowerupData.PowerupType.InstantBingo:
                     PowerupImage.sprite = InstantBingoIcon;
                     break;
-                case BPPowerupHelper.PowerupType.DaubXP:
+                case (int)BPPowerupData.PowerupType.XpTile:
                     PowerupImage.sprite = XpTileIcon;
                     break;
             }

@@ -1,9 +1,7 @@
-using Bingo.Models;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Velrilix.Framework.Core;
 using Velrilix.Framework.Casual.Bingo;
 using Velrilix.Library.Animation;
 
@@ -590,7 +588,7 @@ namespace BingoPopGame
                 WinnerData data = QueuedWinners.Dequeue();
                 LeftPanelNewWinnerObject winnerObject = winnerObjects[k];
 
-                winnerObject.SetPanelWinner(data);
+                winnerObject.SetPanelWinner(data, true, true);
                 ActiveWinnerObjects.Enqueue(winnerObject);
             }
 

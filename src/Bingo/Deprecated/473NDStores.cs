@@ -60,7 +60,7 @@ namespace Bingo.Deprecated
         {
             if (localized && !String.IsNullOrEmpty(nameLocalized))
             {
-                return BingoPop.Get().m_localizationManager.GetTextTranslation(nameLocalized, name);
+                return BingoPop.Get().m_localization.GetTextTranslation(nameLocalized, name);
             }
             return name;
         }
@@ -80,7 +80,7 @@ namespace Bingo.Deprecated
         {
             if (localized && !String.IsNullOrEmpty(bannerTextLocalized))
             {
-                return BingoPop.Get().m_localizationManager.GetTextTranslation(bannerTextLocalized, bannerText);
+                return BingoPop.Get().m_localization.GetTextTranslation(bannerTextLocalized, bannerText);
             }
             return bannerText;
         }

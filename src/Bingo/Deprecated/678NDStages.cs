@@ -1,3 +1,4 @@
+using Velrilix.Library.PopInventory;
 namespace Bingo.Deprecated
 {
     using UnityEngine;

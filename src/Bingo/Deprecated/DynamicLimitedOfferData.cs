@@ -1,4 +1,5 @@
 using Velrilix.Framework.Casual;
+using Velrilix.Library.PopInventory;
 namespace Bingo.Deprecated
 {
     using UnityEngine;

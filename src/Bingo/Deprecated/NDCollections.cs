@@ -5,6 +5,7 @@ using Bingo.ReferenceData;
 using Bingo.Util;
 using UnityEngine;
 using Velrilix.Framework.Casual;
+using Velrilix.Library.PopInventory;
 
 namespace Bingo.Deprecated
 {
@@ -400,7 +401,7 @@ namespace Bingo.Deprecated
 		public bool RedeemPrizes(Action onComplete = null)
 		{
 			int progressQuantity = GetProgressQuantity();
-			RewardWindowQueue rewardWindowQueue = new RewardWindowQueue();
+			Velrilix.Framework.Casual.View.RewardWindowQueue rewardWindowQueue = new Velrilix.Framework.Casual.View.RewardWindowQueue(null, BingoPop.Get().Inventory);
 			foreach (CollectionRewardData mountainReward in mountainRewards)
 			{
 				// Only reached tiers whose marker item is not yet owned are queued, so each tier

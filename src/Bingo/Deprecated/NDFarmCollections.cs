@@ -4,6 +4,7 @@ using Facebook.Unity;
 using UnityEngine;
 using Velrilix.Core.Extensions;
 using Velrilix.Library.NetworkData;
+using Velrilix.Library.PopInventory;
 
 namespace Bingo.Deprecated
 {

@@ -4,7 +4,6 @@ using Velrilix.Core.Web;
 using Velrilix.Core.Extensions;
 using Velrilix.Library.NetworkData;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Bingo.Deprecated {
 	[System.Obsolete]

@@ -7,6 +7,7 @@ using BingoPopGame;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Velrilix.Framework.Casual;
+using Velrilix.Framework.Casual.Bingo;
 
 
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using BingoPopGame;
+using Velrilix.Framework.Casual.Bingo;
 namespace Bingo.Deprecated
 {
     /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Velrilix.Library.ReferenceData;
 using UnityEngine;
 using UnityEngine.Events;
+using Velrilix.Framework.Casual;
 
 namespace Bingo.ReferenceData
 {

@@ -7,6 +7,7 @@ using Velrilix.Library;
 using Velrilix.Library.Analytics;
 using Velrilix.Library.IAP;
 using Velrilix.Library.ReferenceData;
+using Velrilix.Framework.Casual;
 
 namespace Bingo.ReferenceData
 {

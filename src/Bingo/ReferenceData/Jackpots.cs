@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Velrilix.Library.ReferenceData;
 using Velrilix.Library.Analytics;
+using Velrilix.Framework.Casual;
 
 namespace Bingo.ReferenceData
 {

@@ -55,6 +55,16 @@ namespace Bingo.ReferenceData
       return ret;
     }
 
+    public int LevelForXp(int xp)
+    {
+      return GetLevelForXP(xp);
+    }
+
+    public int XpForLevel(int level)
+    {
+      return GetXPForLevel(level);
+    }
+
     public int GetXPForLevel(int level)
     {
       // Table entries take precedence over the formulas for any level they define.

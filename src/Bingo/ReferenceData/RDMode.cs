@@ -15,7 +15,8 @@ namespace Bingo.ReferenceData
 			SpecialObject,
 			Classic,
 			Pattern,
-			BonusPet
+			BonusPet,
+			CherryLimitPerLevel
 		};
 		
 		public enum PatternType

@@ -2,6 +2,7 @@ using Bingo.Deprecated;
 using UnityEngine;
 using System.Collections.Generic;
 using Velrilix.Library.ReferenceData;
+using Velrilix.Framework.Casual;
 using Newtonsoft.Json;
 
 namespace Bingo.ReferenceData
@@ -44,7 +45,7 @@ namespace Bingo.ReferenceData
 		public RewardGroup ConvertToRewardGroup()
 		{
 			RewardGroup newRewardGroup = new RewardGroup();
-			newRewardGroup.rewardType = rewardType;
+			newRewardGroup.grantMethod = (Velrilix.Framework.Casual.RDRewardGroup.GrantMethod)System.Enum.Parse(typeof(Velrilix.Framework.Casual.RDRewardGroup.GrantMethod), rewardType, true);
 			newRewardGroup.Rewards = new List<Reward>();
 			// Throws if Rewards is null. The Reward instances are passed as they are, without
 			// cloning.
@@ -59,7 +60,7 @@ namespace Bingo.ReferenceData
 		{
 			// GroupName becomes the reference key.
 			RDRewardGroup newData = new RDRewardGroup(oldRewardGroup.GroupName);
-			newData.rewardType = oldRewardGroup.rewardType;
+			newData.rewardType = oldRewardGroup.grantMethod.ToString().ToLowerInvariant();
 
 			newData.Rewards = new List<Reward>();
 			foreach (var r in oldRewardGroup.Rewards)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.U2D;
 using Bingo.ReferenceData;
 using Bingo.Game;
 using Velrilix.Core;

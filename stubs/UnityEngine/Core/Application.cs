@@ -12,6 +12,11 @@ namespace UnityEngine
 
 		public static event LogCallback logMessageReceived;
 
+		internal static void ResetHandlers()
+		{
+			logMessageReceived = null;
+		}
+
 		internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
 		{
 			LogCallback handler = logMessageReceived;
@@ -45,11 +50,6 @@ namespace UnityEngine
 		public static string streamingAssetsPath
 		{
 			get { return Path.Combine(dataPath, "StreamingAssets"); }
-		}
-
-		public static string temporaryCachePath
-		{
-			get { return Folder("UNITY_TEMPORARY_CACHE_PATH", "Cache"); }
 		}
 
 		public static RuntimePlatform platform
@@ -88,6 +88,11 @@ namespace UnityEngine
 			get { return "1.0.0"; }
 		}
 
+		public static string productName
+		{
+			get { return "BingoPop"; }
+		}
+
 		public static string unityVersion
 		{
 			get { return "2017.4.40f1"; }
@@ -96,11 +101,6 @@ namespace UnityEngine
 		public static string identifier
 		{
 			get { return "com.standin.bingo"; }
-		}
-
-		public static string bundleIdentifier
-		{
-			get { return identifier; }
 		}
 
 		public static SystemLanguage systemLanguage
@@ -218,19 +218,9 @@ namespace UnityEngine
 			get { return "Stand-in device"; }
 		}
 
-		public static string deviceName
-		{
-			get { return Environment.MachineName; }
-		}
-
 		public static string operatingSystem
 		{
 			get { return RuntimeInformation.OSDescription; }
-		}
-
-		public static int systemMemorySize
-		{
-			get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); }
 		}
 	}
 
@@ -290,23 +280,6 @@ namespace UnityEngine
 		Mouse2 = 325
 	}
 
-	public enum TouchPhase
-	{
-		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
-	}
-
-	public struct Touch
-	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-	}
-
 	// No keyboard, mouse or touch screen: no key is down, no touch, the pointer at the origin.
 	public static class Input
 	{
@@ -323,13 +296,6 @@ namespace UnityEngine
 		public static int touchCount
 		{
 			get { return 0; }
-		}
-
-		public static bool multiTouchEnabled { get; set; }
-
-		public static Touch GetTouch(int index)
-		{
-			throw new ArgumentException("Index out of bounds.");
 		}
 
 		public static bool GetKeyDown(KeyCode key)

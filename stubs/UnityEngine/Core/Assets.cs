@@ -121,19 +121,6 @@ namespace UnityEngine
 
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 
-		public static Texture2D whiteTexture
-		{
-			get
-			{
-				Texture2D t = new Texture2D(4, 4);
-				for (int i = 0; i < 16; i++)
-				{
-					t.m_pixels[i] = Color.white;
-				}
-				return t;
-			}
-		}
-
 		public bool Resize(int width, int height)
 		{
 			m_width = width;

@@ -169,12 +169,4 @@ namespace UnityEngine
 	public sealed class DisallowMultipleComponent : Attribute
 	{
 	}
-
-	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
-	public sealed class CreateAssetMenuAttribute : Attribute
-	{
-		public string menuName { get; set; }
-		public string fileName { get; set; }
-		public int order { get; set; }
-	}
 }

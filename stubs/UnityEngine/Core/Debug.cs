@@ -227,29 +227,5 @@ namespace UnityEngine
 		{
 			s_logger.Log(LogType.Assert, message);
 		}
-
-		public static void Assert(bool condition)
-		{
-			if (!condition)
-			{
-				s_logger.Log(LogType.Assert, "Assertion failed");
-			}
-		}
-
-		public static void Assert(bool condition, object message)
-		{
-			if (!condition)
-			{
-				s_logger.Log(LogType.Assert, message);
-			}
-		}
-
-		public static void Assert(bool condition, string message)
-		{
-			if (!condition)
-			{
-				s_logger.Log(LogType.Assert, message);
-			}
-		}
 	}
 }

@@ -95,7 +95,8 @@ namespace UnityEngine
 		}
 
 		// Back to a fresh start (for tests): destroys every object, clears PlayerPrefs in memory (the next use
-		// reads the saved file again, as a new run would), time, timers, coroutines and scene state.
+		// reads the saved file again, as a new run would), time, timers, coroutines, scene state and the
+		// handlers of sceneLoaded/sceneUnloaded/activeSceneChanged and Application.logMessageReceived.
 		public static void Reset()
 		{
 			foreach (GameObject go in s_gameObjects.ToArray())
@@ -116,6 +117,7 @@ namespace UnityEngine
 			Resources.ClearCache();
 			Time.ResetTime();
 			SceneManagement.SceneManager.ResetScenes();
+			Application.ResetHandlers();
 			QuitRequested = false;
 			FixedDeltaTime = 1f / 30f;
 		}

@@ -37,6 +37,7 @@ namespace UnityEngine
 				}
 			}
 			clone.name = source.name + "(Clone)";
+			// The copy keeps the original's local position, rotation and scale (under the given parent, if any).
 			Transform t = clone.m_transform;
 			if (parent != null)
 			{
@@ -46,11 +47,6 @@ namespace UnityEngine
 					t.position = source.m_transform.position;
 					t.rotation = source.m_transform.rotation;
 				}
-			}
-			else if (source.m_transform.m_parent != null)
-			{
-				t.position = source.m_transform.position;
-				t.rotation = source.m_transform.rotation;
 			}
 			if (position.HasValue)
 			{

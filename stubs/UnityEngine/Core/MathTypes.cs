@@ -616,22 +616,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float z = Range(-1f, 1f);
-				double angle = s_random.NextDouble() * Math.PI * 2;
-				float r = (float)Math.Sqrt(1f - z * z);
-				return new Vector3(r * (float)Math.Cos(angle), r * (float)Math.Sin(angle), z);
-			}
-		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get { return onUnitSphere * (float)Math.Pow(s_random.NextDouble(), 1.0 / 3.0); }
-		}
-
 		public static Quaternion rotation
 		{
 			get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }

@@ -324,16 +324,6 @@ namespace UnityEngine
 			return Quaternion.Inverse(rotation) * direction;
 		}
 
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			return TransformPoint(vector) - TransformPoint(Vector3.zero);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			return InverseTransformPoint(vector) - InverseTransformPoint(Vector3.zero);
-		}
-
 		public void Translate(Vector3 translation)
 		{
 			Translate(translation, Space.Self);
@@ -514,9 +504,19 @@ namespace UnityEngine
 		{
 			get
 			{
-				RectTransform parentRect = m_parent as RectTransform;
-				Vector2 parentSize = parentRect == null ? Vector2.zero : parentRect.rect.size;
-				Vector2 size = m_sizeDelta + Vector2.Scale(parentSize, m_anchorMax - m_anchorMin);
+				Vector2 size;
+				Canvas canvas = GetComponent<Canvas>();
+				if (canvas != null && canvas.renderMode != RenderMode.WorldSpace && canvas.isRootCanvas)
+				{
+					// A screen-space root canvas covers the screen.
+					size = new Vector2(Screen.width, Screen.height) / canvas.scaleFactor;
+				}
+				else
+				{
+					RectTransform parentRect = m_parent as RectTransform;
+					Vector2 parentSize = parentRect == null ? Vector2.zero : parentRect.rect.size;
+					size = m_sizeDelta + Vector2.Scale(parentSize, m_anchorMax - m_anchorMin);
+				}
 				return new Rect(-Vector2.Scale(m_pivot, size), size);
 			}
 		}

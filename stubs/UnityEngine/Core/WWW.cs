@@ -128,16 +128,6 @@ namespace UnityEngine
 			get { return isDone ? 1f : 0f; }
 		}
 
-		public float uploadProgress
-		{
-			get { return isDone ? 1f : 0f; }
-		}
-
-		public int bytesDownloaded
-		{
-			get { return bytes.Length; }
-		}
-
 		public string error
 		{
 			get { return Done == null ? null : Done.error; }
@@ -171,11 +161,6 @@ namespace UnityEngine
 				t.LoadImage(bytes);
 				return t;
 			}
-		}
-
-		public Texture2D textureNonReadable
-		{
-			get { return texture; }
 		}
 
 		public AssetBundle assetBundle
@@ -224,16 +209,6 @@ namespace UnityEngine
 				}
 			});
 			return www;
-		}
-
-		public static string EscapeURL(string s)
-		{
-			return WebUtility.UrlEncode(s);
-		}
-
-		public static string UnEscapeURL(string s)
-		{
-			return WebUtility.UrlDecode(s);
 		}
 	}
 

@@ -16,8 +16,8 @@ namespace Velrilix.Framework.Casual
 		public CasualSceneController m_ActiveSceneController;
 
 		/// <summary>
-		/// The manager scene controllers register with: the one that last loaded a scene or was
-		/// given its game.
+		/// The manager scene controllers register with: the one last created, or that last loaded a
+		/// scene or was given its game.
 		/// </summary>
 		public static CasualSceneManager Current { get; private set; }
 
@@ -27,6 +27,11 @@ namespace Velrilix.Framework.Casual
 		private Sprite m_background;
 		private Dictionary<string, object> m_parameters;
 		private bool m_releasing;
+
+		public CasualSceneManager()
+		{
+			Current = this;
+		}
 
 		public void SetParentGame(CasualGame game)
 		{

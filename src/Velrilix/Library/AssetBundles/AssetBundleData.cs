@@ -155,7 +155,9 @@ namespace Velrilix.Library.AssetBundles
 			NotInitialized = 0,
 			DownloadingFromServer = 1,
 			Downloaded = 2,
-			Error = 3
+			Error = 3,
+			// The name the stage views use for a bundle with no known state.
+			Unknown = NotInitialized
 		} ;
 	}
 }

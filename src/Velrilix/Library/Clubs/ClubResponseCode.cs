@@ -9,6 +9,9 @@ namespace Velrilix.Library.Clubs
     public enum ClubResponseCode
     {
         OK = 0,
+        // The names the club views compare against for success.
+        SUCCESS = OK,
+        SUCCESSFUL = OK,
         /// <summary>
         /// User error when creating a club 
         /// </summary>

@@ -48,6 +48,9 @@ namespace Velrilix.Library.Inventory
 
 		private static Dictionary<string, Type> s_itemTypes;
 
+		public string SoftCurrencyName { get { return m_softCurrencyName; } }
+		public string HardCurrencyName { get { return m_hardCurrencyName; } }
+
 		public bool usingDefaultInventory { get; protected set; }
 		public string InventoryToken { get; protected set; }
 		public string ServerToken { get; protected set; }

@@ -94,8 +94,12 @@ namespace UnityEngine.SceneManagement
 			ResetScenes();
 		}
 
+		// A fresh start: only the first scene, and no handlers left from earlier objects.
 		internal static void ResetScenes()
 		{
+			sceneLoaded = null;
+			sceneUnloaded = null;
+			activeSceneChanged = null;
 			s_loaded.Clear();
 			s_active = NewScene(FirstSceneName, 0);
 			s_loaded.Add(s_active);
@@ -113,11 +117,6 @@ namespace UnityEngine.SceneManagement
 		internal static bool IsLoaded(Scene scene)
 		{
 			return s_loaded.Contains(scene);
-		}
-
-		public static int sceneCount
-		{
-			get { return s_loaded.Count; }
 		}
 
 		public static Scene GetActiveScene()
