@@ -3,6 +3,8 @@ using Velrilix.Library.Analytics;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Velrilix.Framework.Casual;
+using Velrilix.Framework.Casual.Leaderboards;
 
 public class BDLeaderboardGlobalXp : ButtonDelegate
 {
@@ -25,7 +27,7 @@ public class BDLeaderboardGlobalXp : ButtonDelegate
 		// The global XP board needs Facebook; without it, a login dialog is shown first.
 		if (BingoPop.Get().authenticator.IsFacebookConnected())
 		{
-			BingoPop.Get().networkDataController.leaderboards.GetLeaderboardData("global:xp", new List<string>() { LeaderboardsWindowState.Board.Alltime.ToString().ToLower() }, LeaderboardDataReady, true, true);
+			RequestLeaderboard();
 		}
 		else
 		{
@@ -58,13 +60,26 @@ public class BDLeaderboardGlobalXp : ButtonDelegate
 			dialogController.Hide();
 			if (BingoPop.Get().authenticator.IsFacebookConnected())
 			{
-				BingoPop.Get().networkDataController.leaderboards.GetLeaderboardData("global:xp", new List<string>() { LeaderboardsWindowState.Board.Alltime.ToString().ToLower() }, LeaderboardDataReady, true, true);
+				RequestLeaderboard();
 			}
 		};
 		dialogController.Show();
 	}
 
-	private void LeaderboardDataReady(LeaderboardData leaderboard)
+	/// <summary>
+	/// Requests the global XP board from the leaderboard controller; with no "global:xp" config in
+	/// the reference data nothing is requested.
+	/// </summary>
+	private void RequestLeaderboard()
+	{
+		LeaderboardConfig config = BingoPop.Get().m_leaderboardConfigs.Get("global:xp");
+		if (config != null)
+		{
+			BingoPop.Get().m_leaderboards.GetLeaderboardData(config, BingoPop.Get().GetUserID(), true, LeaderboardDataReady);
+		}
+	}
+
+	private void LeaderboardDataReady(Leaderboard leaderboard)
 	{
 		if (leaderboard == null)
 		{
@@ -72,15 +87,6 @@ public class BDLeaderboardGlobalXp : ButtonDelegate
 			return;
 		}
 
-		var dialogController = (LeaderboardController)WindowController.InstantiateWindowController(LeaderboardController.LeaderboardWindowPrefab, -1, WindowView.WindowTheme.Green);
-		dialogController.Setup();
-		dialogController.Show();
-
-		// The first window state is cast to the leaderboard state, so the prefab must keep that
-		// state at index 0.
-		var state = ((LeaderboardsWindowState)dialogController.windowStateController.windowStates[0].windowState);
-		state.isStageLeaderboard = false;
-		state.leaderboard = leaderboard;
-		state.SetBoard(LeaderboardsWindowState.Board.Alltime);
+		LeaderboardWindowView.CreateWindow(new List<Leaderboard>() { leaderboard });
 	}
 }

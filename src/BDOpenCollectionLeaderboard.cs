@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using Velrilix.Library.Analytics;
 using UnityEngine;
 using UnityEngine.UI;
+using Velrilix.Framework.Casual;
+using Velrilix.Framework.Casual.Leaderboards;
+using Velrilix.Library.Scoreboards;
 
 public class BDOpenCollectionLeaderboard : ButtonDelegate
 {
@@ -27,39 +30,36 @@ public class BDOpenCollectionLeaderboard : ButtonDelegate
 
 		opening = true;
 
-		// If the callback never runs, opening stays true and later taps are ignored.
-		BingoPop.Get().networkDataController.leaderboards.GetLeaderboardData(leaderboardName, new List<string>() {LeaderboardsWindowState.Board.Collection_Event.ToString().ToLower()}, LeaderboardDataReady, true, true);
+		// With no config of that name in the reference data the callback never runs, so opening
+		// stays true and later taps are ignored.
+		LeaderboardConfig config = BingoPop.Get().m_leaderboardConfigs.Get(leaderboardName);
+		if (config != null)
+		{
+			BingoPop.Get().m_leaderboards.GetLeaderboardData(config, BingoPop.Get().GetUserID(), true, LeaderboardDataReady);
+		}
 	}
 
-	private void LeaderboardDataReady(LeaderboardData leaderboard)
+	private void LeaderboardDataReady(Leaderboard leaderboard)
 	{
-		var dialogController = (LeaderboardController)WindowController.InstantiateWindowController(LeaderboardController.LeaderboardWindowPrefab);
-		dialogController.Setup();
-		dialogController.Show();
-
-		var state = ((LeaderboardsWindowState)dialogController.windowStateController.windowStates[0].windowState);
-		state.isStageLeaderboard = false;
-		state.leaderboard = leaderboard;
-		state.SetBoard(LeaderboardsWindowState.Board.Collection);
+		LeaderboardWindowView.CreateWindow(new List<Leaderboard>() { leaderboard });
 
 		LogOpen(leaderboard);
 
 		opening = false;
 	}
 
-	private void LogOpen(LeaderboardData leaderboardData)
+	private void LogOpen(Leaderboard leaderboardData)
 	{
 		AnalyticsEventLog eventLog = BPAnalyticsLogger.Get().Create("collection_event_leaderboard", "view_leaderboard");
 		eventLog.EventData("event_name", leaderboardName);
 
-		// Indexing throws if the response lacks the collection event board.
-		LeaderboardData.Leader selfLeader = leaderboardData.leaderboardBoardData[LeaderboardsWindowState.Board.Collection_Event.ToString().ToLower()].selfLeader;
+		LeaderboardEntity selfLeader = leaderboardData.self;
 		if (selfLeader != null)
 		{
 			eventLog.EventData("points", selfLeader.score);
 			// The rank is logged only for a ranked player, while points are logged whenever the
 			// player has an entry.
-			if (!selfLeader.unranked)
+			if (selfLeader.rank != ScoreboardEntity.Defaults.Unranked)
 			{
 				eventLog.EventData("position", selfLeader.rank);
 			}

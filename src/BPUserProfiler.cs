@@ -19,7 +19,7 @@ public class BPUserProfiler : BaseUserProfiler
 
     private UserController m_user;
     private TutorialController m_tutorials;
-    private CollectionEvents m_collections;
+    private Velrilix.Framework.Casual.Events.Collections.CollectionEvents m_collections;
     private FarmCollectionEvents m_farmCollections;
     private GoalsController m_goalsController;
     private Stages m_stages;

@@ -67,7 +67,7 @@ public class ClubInfoView : CasualView
     {
         if (code == ClubResponseCode.SUCCESS)
         {
-            clubMemberList.RefreshList(members);
+            clubMemberList.RefreshList(members, null);
         }
         else
         {

@@ -1,7 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Velrilix.Core;
-using Velrilix.Core.Web;
+using Velrilix.Library.Web;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Age gate shown before Google sign-in; 18 or over logs in, younger entries can lock the player
@@ -20,6 +21,12 @@ public class ConfirmAgeWindowView : WindowController
 
     public static string PrefabPath = "Prefabs/LobbyView/ConfirmAgeView";
 
+    /// <summary>
+    /// The gate's state (tries, time of the first try, over-18 flag) is a GooglePlayDataStore kept
+    /// in PlayerPrefs as JSON.
+    /// </summary>
+    private const string AgeGateKey = "GooglePlayDataStore";
+
     public GameObject buttonWantToPlay;
     public GameObject buttonImAnAsshole;
     public GameObject redDontBeStupidText;
@@ -28,7 +35,7 @@ public class ConfirmAgeWindowView : WindowController
     public GameObject ageContainer;
     public GameObject ageScrollContainer;
     public TextMesh ageText;
-    public ScrollPanel ageScrollPanel;
+    public BPScrollPanel ageScrollPanel;
     public AgeView currentAgeView;
     private int _selectedAge;
 
@@ -70,15 +77,16 @@ public class ConfirmAgeWindowView : WindowController
         }
 
         // Initial scroll offset of about 21.7 row heights.
-        ageScrollPanel.SetScroll(0, prototypeHeight * 21.667f);
+        ageScrollPanel.SetAutoScrollTarget(0, prototypeHeight * 21.667f, true);
     }
 
     public override void Start()
     {
         double currentTime = BingoPop.Get().m_time.UnixSecondsSinceEpoch();
-        double firstSeen = BingoPop.Get().googlePlayFileController.GetTimeFirstSeen();
-        // Locked out only if both within 4 hours of first sight and the gate has been seen twice.
-        if (currentTime - firstSeen < fourHoursInSeconds && BingoPop.Get().googlePlayFileController.HasSeenAgeGateTwice())
+        GooglePlayDataStore ageGate = LoadAgeGate();
+        double firstSeen = ageGate.timeSeen;
+        // Locked out only if both within 4 hours of the first try and the gate has been tried twice.
+        if (currentTime - firstSeen < fourHoursInSeconds && ageGate.triedSetAgeTwice)
         {
             showLockedOutState();
         }
@@ -88,7 +96,9 @@ public class ConfirmAgeWindowView : WindowController
             // After the lockout expires, attempt counters reset so the player gets fresh tries.
             if (firstSeen != 0)
             {
-                BingoPop.Get().googlePlayFileController.ResetTriedSetAgeStates();
+                ageGate.triedSetAgeOnce = ageGate.triedSetAgeTwice = false;
+                ageGate.timeSeen = 0;
+                SaveAgeGate(ageGate);
             }
             showAgeSelectState();
         }
@@ -117,17 +127,19 @@ public class ConfirmAgeWindowView : WindowController
     {
         // Checks HasSeenAgeGateOnce before HasSeenAgeGateTwice, so the warning shows whenever the
         // first is true.
+        GooglePlayDataStore ageGate = LoadAgeGate();
         if (selectedAge >= ageAllowed)
         {
-            BingoPop.Get().googlePlayFileController.SetIsOver18();
-            BingoPop.Get().userController.DoAutoLoginToGoogleGameServices();
+            ageGate.confirmedOver18 = true;
+            SaveAgeGate(ageGate);
+            BingoPop.Get().googlePlayController.InitializeGoogleGameServices(true);
             Hide();
         }
-        else if(BingoPop.Get().googlePlayFileController.HasSeenAgeGateOnce())
+        else if(ageGate.triedSetAgeOnce)
         {
             redDontBeStupidText.SetActive(true);
         }
-        else if (BingoPop.Get().googlePlayFileController.HasSeenAgeGateTwice())
+        else if (ageGate.triedSetAgeTwice)
         {
             showLockedOutState();
         }
@@ -138,6 +150,36 @@ public class ConfirmAgeWindowView : WindowController
         Dictionary<string, object> body = new Dictionary<string, object>();
         body.Add("info", info);
         VelrilixWebController.Get().Send(BingoPop.Get().userController.Endpoints.CensusInfo, VelrilixRequestType.POST, body);
+    }
+
+    /// <summary>
+    /// Counts a submitted age: the first try records its time, the second marks the gate as tried
+    /// twice.
+    /// </summary>
+    public static void IncrementTriedSetAge()
+    {
+        GooglePlayDataStore ageGate = LoadAgeGate();
+        if (!ageGate.triedSetAgeOnce)
+        {
+            ageGate.triedSetAgeOnce = true;
+            ageGate.timeSeen = BingoPop.Get().m_time.UnixSecondsSinceEpoch();
+        }
+        else
+        {
+            ageGate.triedSetAgeTwice = true;
+        }
+        SaveAgeGate(ageGate);
+    }
+
+    private static GooglePlayDataStore LoadAgeGate()
+    {
+        return JsonConvert.DeserializeObject<GooglePlayDataStore>(PlayerPrefs.GetString(AgeGateKey, "{}"));
+    }
+
+    private static void SaveAgeGate(GooglePlayDataStore ageGate)
+    {
+        PlayerPrefs.SetString(AgeGateKey, JsonConvert.SerializeObject(ageGate));
+        PlayerPrefs.Save();
     }
 
     public void showLockedOutState()

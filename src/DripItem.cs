@@ -95,7 +95,7 @@ public class DripItem : Item
 
 		RDDripItem refData = bingoPop.dripItems.GetDripItem(m_reference);
 		Velrilix.Framework.Casual.RewardGroup rewardGroup = bingoPop.m_rewardGroups.GetRewardGroup(refData.rewardGroupName);
-		Velrilix.Framework.Casual.Reward[] rewards = rewardGroup.GetRewards(bingoPop.Inventory);
+		System.Collections.Generic.List<Velrilix.Framework.Casual.Reward> rewards = rewardGroup.GetRewards(bingoPop.Inventory);
 
 		Velrilix.Framework.Casual.Reward reward = rewards[0];
 

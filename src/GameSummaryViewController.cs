@@ -1,7 +1,6 @@
 using UnityEngine;
 using Velrilix;
 using System.Collections.Generic;
-using Velrilix.Puzzles;
 using Velrilix.Core;
 using Velrilix.Library.Inventory;
 using Bingo.Game;
@@ -179,7 +178,7 @@ public class GameSummaryViewController : MonoBehaviour
    {
       BPGameLogicConfig config = m_gameSummaryData.GetBPGameLogicConfig();
 
-      if( config.StageData == null || config.StageData.ruleSet == RDMode.GameMode.SpecialObject)
+      if( config.StageData == null || config.StageData.ruleSet == Bingo.ReferenceData.RDMode.GameMode.SpecialObject)
       {
          return false;
       }

@@ -2,6 +2,21 @@ using UnityEngine;
 
 public class GlobalCollectionsProgressLineView : ProgressLineView
 {
+    // One dot per collection milestone along the bar.
+    public GameObject[] fillDots;
+
+    /// <summary>
+    /// Moves the bar to the progress and shows the dots already reached.
+    /// </summary>
+    private void UpdateProgressBar(float progress, int reachedDots, bool animated)
+    {
+        SetProgress(progress, animated);
+        for (int i = 0; i < fillDots.Length; i++)
+        {
+            fillDots[i].SetActive(i < reachedDots);
+        }
+    }
+
     public void  UpdateProgressForCollection(float dotCompletion, int achievedDots, bool animated)
     {
         UpdateProgress(achievedDots, dotCompletion, animated);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Velrilix.Library.Extensions;
 
 /// <summary>
 /// View side of a scratch-card round: forwards ball, cell and card events to the card, and shows

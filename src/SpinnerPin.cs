@@ -30,7 +30,7 @@ public class SpinnerPin : MonoBehaviour
 
 		// Above a quarter of the pin's width per frame, knob positions change too fast to follow,
 		// so the pin wiggles instead.
-		if (scrollSpeed > GetRectTransform().rect.width / 4) // Check to see if this is the wiggle animation
+		if (scrollSpeed > this.GetRectTransform().rect.width / 4) // Check to see if this is the wiggle animation
 		{
 			// At 40 px per frame the factor is 4, giving a range of 14 degrees and a step of 4 per
 			// frame.

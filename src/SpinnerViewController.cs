@@ -41,9 +41,9 @@ public class SpinnerViewController : MonoBehaviour
 		tiles = new List<SpinnerTile>();
 
 		var coinCount = inventoryController.QuantityOfItem("cash");
-		coinsHudItemView.SetValue(coinCount, animated: false);
+		coinsHudItemView.SetValue(coinCount, animate: false);
 		var cherryCount = inventoryController.QuantityOfItem("tokens");
-		cherriesHudItemView.SetValue(cherryCount, animated: false);
+		cherriesHudItemView.SetValue(cherryCount, animate: false);
 
 		Populate();
 
@@ -96,10 +96,10 @@ public class SpinnerViewController : MonoBehaviour
 			switch (spinnerController.Data.respinCurrency)
 			{
 				case "tokens":
-					cherriesHudItemView.SetValue(quantity, animated: true);
+					cherriesHudItemView.SetValue(quantity, animate: true);
 					break;
 				case "cash":
-					coinsHudItemView.SetValue(quantity, animated: true);
+					coinsHudItemView.SetValue(quantity, animate: true);
 					break;
 			}
 		}
@@ -151,11 +151,11 @@ public class SpinnerViewController : MonoBehaviour
 			{
 				case "tokens":
 					var cherryCount = inventoryController.QuantityOfItem(selectedPrize.ItemName);
-					cherriesHudItemView.SetValue(cherryCount, animated: true);
+					cherriesHudItemView.SetValue(cherryCount, animate: true);
 					break;
 				case "cash":
 					var coinCount = inventoryController.QuantityOfItem(selectedPrize.ItemName);
-					coinsHudItemView.SetValue(coinCount, animated: true);
+					coinsHudItemView.SetValue(coinCount, animate: true);
 					break;
 			}
 			BingoPop.Get().audioManager.FireSoundEvent(BPSoundEvents.EventKey.OnSpinnerPrizeCollect);

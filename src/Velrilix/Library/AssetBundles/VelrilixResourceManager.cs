@@ -98,6 +98,22 @@ namespace Velrilix.Library.AssetBundles
         }
 
         /// <summary>
+        /// Loads the audio clip a localization key stands for: the key's translation in the current
+        /// language is the clip's path. A key with no translation fails.
+        /// </summary>
+        public void LoadLocalizedAudioClip(string localizationKey, Action<bool, AudioClip> onLoadComplete, bool outOfDateAcceptable = false)
+        {
+            Velrilix.Framework.Casual.Localizations localization = Velrilix.Framework.Casual.Localizations.Get();
+            string clipPath = (localization != null) ? localization.GetTextTranslation(localizationKey) : string.Empty;
+            if (String.IsNullOrEmpty(clipPath))
+            {
+                onLoadComplete(false, null);
+                return;
+            }
+            LoadAudioClip(clipPath, onLoadComplete, outOfDateAcceptable);
+        }
+
+        /// <summary>
         /// Loads the game object.
         /// </summary>
         public void LoadGameObject(string resourceName, Action<bool, GameObject> onLoadComplete, bool outOfDateAcceptable = false)
