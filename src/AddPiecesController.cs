@@ -1,4 +1,4 @@
-using Bingo.ReferenceData.RDStage;
+using static Bingo.ReferenceData.RDStage;
 using System.Collections.Generic;
 using Velrilix.Framework.Casual;
 using UnityEngine;
@@ -152,7 +152,7 @@ public class AddPiecesController : MonoBehaviour
 					string dailyBonusIcon = InventoryHelper.GetInventoryItemSpritePath("dailybonus");
 					int dailyBonusQuantity = m_stageData.GetDailyBonusTokenQuantity(rewardQueue);
 					string dailyBonusDisplayName = InventoryHelper.GetInventoryItemName("dailybonus", dailyBonusQuantity);
-					rewardList.Add(new RewardScreenView.RewardItem(dailyBonusIcon, dailyBonusQuantity, dailyBonusDisplayName));
+					rewardList.Add(new RewardScreenView.RewardItem(dailyBonusIcon, dailyBonusQuantity, dailyBonusDisplayName, "dailybonus"));
 				}
 				else
 				{
@@ -165,7 +165,7 @@ public class AddPiecesController : MonoBehaviour
 							string itemIcon = InventoryHelper.GetInventoryItemSpritePath(rewardItem.ItemName);
 							int itemQuantity = rewardItem.GetQuantity();
 							string itemDisplayName = InventoryHelper.GetInventoryItemName(rewardItem.ItemName, itemQuantity);
-							rewardList.Add(new RewardScreenView.RewardItem(itemIcon, itemQuantity, itemDisplayName));
+							rewardList.Add(new RewardScreenView.RewardItem(itemIcon, itemQuantity, itemDisplayName, rewardItem.ItemName));
 						}
 					}
 				}

@@ -25,6 +25,14 @@ public class AlertWindowController : WindowController
 		this.SetBackButtonAsCloseButton();
 	}
 
+	/// <summary>
+	/// The current alert document (RDAlert) holds an image and a schedule but no promo items, so
+	/// there is nothing to award; the collect button that calls this stays hidden (see Start).
+	/// </summary>
+	public void AwardPromoItems()
+	{
+	}
+
 	public override void Start()
 	{
 		base.Start();

@@ -8,7 +8,7 @@ public class BDConfirmLevelUp : ButtonDelegate
 		// The level-up confirmation is optional, but the dialog always hides.
 		if (levelUpAnimation != null)
 		{
-			levelUpAnimation.ConfirmLevelUp();
+			levelUpAnimation.ClickOn();
 		}
 		dialogController.Hide(0);
 	}

@@ -21,7 +21,7 @@ public class BDFacebookConnect : ButtonDelegate
 
         BingoPop gameManager = BingoPop.Get();
 
-        if (!gameManager.networkStatusCentre.IsNetworkAvailable())
+        if (!gameManager.m_networkStatus.IsNetworkAvailable())
         {
             OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
             return;

@@ -26,7 +26,7 @@ public class BDGooglePlay : ButtonDelegate {
         } else if (this.showAchievementUI) {
             UnityEngine.Social.ShowAchievementsUI();
         } else if (this.logout) {
-            BingoPop.Get().userController.LogOutOfGoogleGameServices();
+            BingoPop.Get().googlePlayController.LogOutOfGoogleGameServices();
 
             if (this.optionsWindowView != null) {
                 this.optionsWindowView.SetGoogleConnection(false);
@@ -36,10 +36,10 @@ public class BDGooglePlay : ButtonDelegate {
             // Blocks clicks until the login callback clears the flag. OnEnable also clears it if
             // the object is disabled mid-login.
             loading = true;
-            BingoPop.Get().userController.InitializeGoogleGameServices( () => {
+            BingoPop.Get().googlePlayController.InitializeGoogleGameServices(false, (success) => {
                 this.loading = false;
                 
-                if (this.optionsWindowView != null) {
+                if (this.optionsWindowView != null && success) {
                     this.optionsWindowView.SetGoogleConnection(true);
                 }
             });

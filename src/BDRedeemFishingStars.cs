@@ -9,7 +9,7 @@ public class BDRedeemFishingStars : ButtonDelegate
 
    public override void OnClick()
    {
-      SpecialObjectStageConfig objectConfig = BingoPop.Get().m_GameSummaryData.m_lastGameConfig.StageData.m_specialObjectStageConfig;
+      Stage objectConfig = BingoPop.Get().m_GameSummaryData.GetBPGameLogicConfig().StageData;
       int finalStarCount = objectConfig.GetStarCount();
       int initialTier = objectConfig.GetRewardLevelForStarCount(BingoPop.Get().m_GameSummaryData.m_startingStarCount);
       int finalTier = objectConfig.GetRewardLevelForStarCount(finalStarCount);
@@ -18,7 +18,7 @@ public class BDRedeemFishingStars : ButtonDelegate
 
       if (finalTier != initialTier)
       {
-         BingoPop.Get().userController.RefreshDailyBonus();
+         BingoPop.Get().userController.dailyBonusData.MaximumBonus();
       }
 
       view.CloseWindow();

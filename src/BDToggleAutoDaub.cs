@@ -18,7 +18,7 @@ public class BDToggleAutoDaub : ButtonDelegate
    /// </summary>
    public override void OnClick()
    {
-      BingoPopGame.GameLogicConfig gameConfig = BingoPop.Get().m_CurrentGameConfig;
+      BingoPopGame.BPGameLogicConfig gameConfig = BingoPop.Get().m_CurrentGameConfig;
       bool newAutoDaubSetting = !gameConfig.UseAutoDaub();
       gameConfig.SetAutoDaub(newAutoDaubSetting);
 

@@ -9,7 +9,7 @@ public class BDWatchVideoAd : ButtonDelegate
 	public BPUIButton button2;
 	public BPText buttonText;
 	public CurrencyStoreView view;
-	public StoreItem.ProductType productType;
+	public RDStoreItem.ProductType productType;
 	
 	void Start()
 	{
@@ -18,12 +18,12 @@ public class BDWatchVideoAd : ButtonDelegate
 	{
 	}
 	
-	public void SetProductType(StoreItem.ProductType aProductType)
+	public void SetProductType(RDStoreItem.ProductType aProductType)
 	{
 		productType = aProductType;
 		// A cherry button with no views left shows out of stock at once. UpdateButtonState then
 		// still runs.
-		if (BingoPop.Get().userController.VideoAdCherryViewsRemaining() <= 0 && productType == StoreItem.ProductType.Cherry)
+		if (BingoPop.Get().userController.VideoAdCherryViewsRemaining() <= 0 && productType == RDStoreItem.ProductType.Cherry)
 		{
 			OutOfStock();
 		}
@@ -36,7 +36,7 @@ public class BDWatchVideoAd : ButtonDelegate
         // Enabled needs ads to be displayable and, for cherries only, at least one view remaining.
         bool buttonEnabled = BingoPop.Get().adController.CanDisplayAds(AdsController.WatchType.Video);
 
-        if (BingoPop.Get().userController.VideoAdCherryViewsRemaining() <= 0 && productType == StoreItem.ProductType.Cherry )
+        if (BingoPop.Get().userController.VideoAdCherryViewsRemaining() <= 0 && productType == RDStoreItem.ProductType.Cherry )
         {
             buttonEnabled = false;
         }
@@ -70,7 +70,7 @@ public class BDWatchVideoAd : ButtonDelegate
 		string currency = "tokens";
 		int amount = BingoPop.Get().adController.GetNextAdCherryAmount();
 
-		if (productType != StoreItem.ProductType.Cherry)
+		if (productType != RDStoreItem.ProductType.Cherry)
 		{
 			currency = "cash";
             amount = BingoPop.Get().gameSettings.GetInt("CoinsPerAdView", 0);

@@ -50,7 +50,7 @@ public class BPAnalyticsLogger : AnalyticsLogger
 			eventLog.EventData("stage_name", niceName);
 		}
 
-		List<string> activeCollectionEvents = BingoPop.Get().collectionsController.GetAllActiveCollectionNamesWithIteration();
+		List<string> activeCollectionEvents = BingoPop.Get().collectionsController.GetAllActiveCollectionNamesWithIteration(BingoPop.Get().m_time.UtcNow());
 
 		for(int i = 0; i<activeCollectionEvents.Count;i++) {
 			// Collection events are numbered from 0 as collection_event_0, collection_event_1 and
@@ -65,7 +65,7 @@ public class BPAnalyticsLogger : AnalyticsLogger
 
     public string GetStageNiceName(string source_sink)
 	{
-		Stage stage = BingoPop.Get().stages.GetStageByStageRef (source_sink);
+		Stage stage = BingoPop.Get().stages.GetStage (source_sink);
 		if(stage != null)
 		{
 			return stage.name;

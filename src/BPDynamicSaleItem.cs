@@ -150,7 +150,7 @@ public class BPDynamicSaleItem : DynamicSaleItem, IEvent
 
     public override int GetPurchaseType()
     {
-        return (int)BPPurchaseType.DynamicSale;
+        return (int)BPPurchaseType.DynamicSaleItem;
     }
 
     public static string resourceType = "BPDynamicSaleItem";

@@ -39,6 +39,6 @@ public class BPSaleItem : SaleItem
     protected override VelrilixPurchasePayload GetCustomPayload()
     {
         VelrilixPurchasePayload result = base.GetCustomPayload();
-        return new BPPurchasePayload(result.items, result.reference, (int)BPPurchaseType.Direct);
+        return new BPPurchasePayload(result.items, result.reference, (int)BPPurchaseType.SaleItem);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Sales;
 /// <summary>
 /// One indexed sale entry; every trait name is prefixed with the entry's index, as in "0" plus the

@@ -28,7 +28,7 @@ public class CardSelectBuySection : CardSelectSection
 	public override void ThemeChanged (System.Object sender, System.Object key, string theme, string oldTheme)
 	{
 		if(theme != null) {
-			Stage stageData = BingoPop.Get().stages.GetStageByStageRef(theme);
+			Stage stageData = BingoPop.Get().stages.GetStage(theme);
 			
 			cardSelectButtonDelegate = buttonObject.GetComponent<BDCardSelect>();
 			cardSelectButton = buttonObject.GetComponent<BPUIButton>();

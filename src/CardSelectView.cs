@@ -24,7 +24,18 @@ public class CardSelectView : BaseCardSelectView
 		AddToForeground(titleBubble.gameObject);
 		// The theme is set last, after the sections are configured; each section rebuilds itself
 		// from it.
-		SetTheme(BingoPop.Get().lobbyController.currentStage.stageTheme);
+		SetTheme(BingoPop.Get().lobbyController.currentStage.stageRef);
+	}
+
+	/// <summary>
+	/// The theme is the stage reference; every section of the window gets it through ThemeChanged.
+	/// </summary>
+	private void SetTheme(string theme)
+	{
+		foreach (CardSelectSection section in GetComponentsInChildren<CardSelectSection>(true))
+		{
+			section.ThemeChanged(this, "theme", theme, null);
+		}
 	}
 	
 	protected override void OnHideComplete()

@@ -8,6 +8,7 @@ using Velrilix.Core;
 using Velrilix.Library.Clubs;
 using Velrilix.Framework.Casual.Events;
 using Velrilix.Framework.Casual.Events.Collections;
+using CollectionEvent = Velrilix.Framework.Casual.Events.Collections.CollectionEvent;
 using Velrilix.Framework.Casual.Leaderboards;
 using Velrilix.Framework.Casual.Sales;
 

@@ -125,7 +125,7 @@ public class ConfirmAgeWindowView : WindowController
 
     public void SubmitAge()
     {
-        // Checks HasSeenAgeGateOnce before HasSeenAgeGateTwice, so the warning shows whenever the
+        // Checks triedSetAgeOnce before triedSetAgeTwice, so the warning shows whenever the
         // first is true.
         GooglePlayDataStore ageGate = LoadAgeGate();
         if (selectedAge >= ageAllowed)

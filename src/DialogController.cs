@@ -366,6 +366,15 @@ public class DialogController : MonoBehaviour
         view.m_backButtonCallback = CloseDialog;
     }
 
+    /// <summary>
+    /// Makes the back button return the given state controller to its default state (the caller
+    /// passes the controller to Setup).
+    /// </summary>
+    public BDWindowStateControllerBackButton AddStateControllerComponentToBackButton()
+    {
+        return view.backButton.gameObject.AddComponent<BDWindowStateControllerBackButton>();
+    }
+
     public void SetCloseButtonEnabled(bool enabled)
     {
         view.closeButton.gameObject.GetComponent<UnityEngine.UI.Button>().interactable = enabled;

@@ -6,6 +6,7 @@ using Bingo.ReferenceData;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Events;
 using Velrilix.Framework.Casual.Events.Collections;
+using CollectionEvent = Velrilix.Framework.Casual.Events.Collections.CollectionEvent;
 
 public class DynamicEventPopupView : WindowController
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// view must be set through SetCollectionView before the first click, or Hide throws.
@@ -113,6 +114,19 @@ public class GoneFishingCardSelectView : BaseCardSelectView
       SetTitleActive(true);
       AddStateControllerComponentToBackButton().Setup(windowStateController);
       AddBullshitFishingHackButtonDelegate(this);
+   }
+
+   /// <summary>
+   /// The fishing card select's back button leaves the card select and its game flow
+   /// (GoneFishingCardSelectBackButton) in place of the state controller's back step.
+   /// </summary>
+   private void AddBullshitFishingHackButtonDelegate(GoneFishingCardSelectView cardSelect)
+   {
+      Button backButton = GetViewTransform().GetComponent<DialogView>().backButton;
+      GoneFishingCardSelectBackButton fishingBackButton = backButton.gameObject.AddComponent<GoneFishingCardSelectBackButton>();
+      fishingBackButton.Setup(cardSelect);
+      backButton.onClick = new Button.ButtonClickedEvent();
+      backButton.onClick.AddListener(fishingBackButton.OnClick);
    }
 
    /// <summary>

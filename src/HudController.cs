@@ -7,6 +7,7 @@ using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Events;
 using Velrilix.Framework.Casual.Sales;
 using Velrilix.Framework.Casual.Events.Collections;
+using CollectionEvent = Velrilix.Framework.Casual.Events.Collections.CollectionEvent;
 
 /// <summary>
 /// Owns every lobby HUD icon view; the scroll strip holds Top icons and the grid holds Bottom
@@ -115,8 +116,8 @@ public class HudController : MonoBehaviour, IHudController {
         bool canAdd = true;
         // An event whose icon reference is already on screen is skipped, so duplicate references
         // never force a rebuild.
-        foreach (var icon in m_hudIconViews) {
-          if (icon.Reference == icon_ref) {
+        foreach (var iconView in m_hudIconViews) {
+          if (iconView.Reference == icon_ref) {
             canAdd = false;
           }
         }
@@ -445,14 +446,14 @@ public class HudController : MonoBehaviour, IHudController {
             window.SetAutoCloseOnConfirm(true);
             window.Show();
           } else {
-            BingoPop.Get().analytics.SendLegacyLog(GameLogType.Lobby, "scratcher_open", null);
+            BingoPop.Get().analytics.SendLegacyLog(GameLogType.Lobby, "scratcher_open");
             game.lobbyController.SnapToStage("scratcher_stage1");
             game.gameFlowController.StartFlow(GameFlowController.GameFlowType.Scratchers);
           }
           break;
         }
       case FeatureType.Spinner: {
-          SpinnerWindow spinner = WindowController.InstantiateWindowController("Prefabs/LobbyView/Spinner/SpinnerWindow", WindowView.WindowTheme.Default) as SpinnerWindow;
+          SpinnerWindow spinner = WindowController.InstantiateWindowController("Prefabs/LobbyView/Spinner/SpinnerWindow", windowTheme: WindowView.WindowTheme.Default) as SpinnerWindow;
           spinner.Setup();
           spinner.Show();
           break;

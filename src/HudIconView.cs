@@ -5,6 +5,7 @@ using Velrilix.Library.Web;
 using Bingo.ReferenceData;
 using Velrilix.Framework.Casual.Events;
 using Velrilix.Framework.Casual.Events.Collections;
+using CollectionEvent = Velrilix.Framework.Casual.Events.Collections.CollectionEvent;
 
 /// <summary>
 /// One event or sale icon in the HUD, driven by HudIcon data and the IEvent it represents.

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Velrilix.Framework.Casual;
-using Bingo.ReferenceData.RDStage;
 
 [Obsolete]
 public class PostcardMeterView : ProgressMeterView

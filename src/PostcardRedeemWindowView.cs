@@ -1,7 +1,6 @@
 using UnityEngine;
 using Velrilix.Library.Animation;
 using Velrilix.Framework.Casual;
-using Bingo.ReferenceData.RDStage;
 using System.Collections.Generic;
 
 /// <summary>

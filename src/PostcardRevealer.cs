@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Velrilix.Library.Animation;
+using Velrilix.Core;
 using System.Collections.Generic;
 
 /// <summary>

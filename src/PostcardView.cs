@@ -18,7 +18,7 @@ public class PostcardView : MonoBehaviour
 	private Stage stageData;
 	public Action m_OnPiecesAdded;
 
-	public void Setup(Stage stage, Action onPiecesAdded)
+	public void Setup(Stage stage, Action onPiecesAdded = null)
 	{
 		stageData = stage;
 

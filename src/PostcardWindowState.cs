@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Bingo.ReferenceData.RDStage;
 using Newtonsoft.Json;
 
 public class PostcardWindowState : WindowState

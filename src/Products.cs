@@ -8,7 +8,7 @@ using Velrilix.Framework.Casual;
 /// <summary>
 /// Reference data wrapper for accessing product data.
 /// </summary>
-public class Products : DepotController, ProductController
+public class Products : DepotController<BPDataStoreController>, ProductController
 {
   public Products(BPDataStoreController controller) : base(controller) { }
 

@@ -232,14 +232,14 @@ public class RewardScreenView : WindowController
 
     public void SetTitle(string newTitle)
     {
-        // Titles carry the "BP#" prefix and are passed with convertString so the text component
+        // Titles carry the "BP#" prefix and are passed with bNeedsLocalization so the text component
         // resolves them rather than printing them raw.
-        m_title.SetText(newTitle, convertString: true);
+        m_title.SetText(newTitle, bNeedsLocalization: true);
     }
 
     public void SetSubTitle(string newSubTitle)
     {
-        m_subtitle.SetText(newSubTitle, convertString: true);
+        m_subtitle.SetText(newSubTitle, bNeedsLocalization: true);
     }
     
     /// <summary>

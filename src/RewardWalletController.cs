@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Velrilix.Core;
-using Velrilix.Framework.Core;
 using Velrilix.Library.Animation;
 using Velrilix.Library.IAP;
 

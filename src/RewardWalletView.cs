@@ -305,7 +305,7 @@ public class RewardWalletView : WindowController
             wellParticles.maxParticles = Mathf.Min((int)_amount, MAXPARTICLES);
 			wellParticles.particleSprite = sprite;
             wellParticles.SetTarget(_target.position);
-        }, spriteIsImmutable: false);
+        });
     }
 
     /// <summary>

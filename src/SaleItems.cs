@@ -10,7 +10,7 @@ using System;
 /// <summary>
 /// Reference data wrapper for accessing sale item data.
 /// </summary>
-public class SaleItems : DepotController, SaleItemController
+public class SaleItems : DepotController<BPDataStoreController>, SaleItemController
 {
     public SaleItems(BPDataStoreController controller)
         : base(controller)

@@ -126,7 +126,7 @@ public class ScratcherSceneController : BaseSceneController {
       Debug.Log("No stage data");
       return;
     }
-    var rewards = m_gameConfig.StageData.GetRewardTiles(m_gameConfig.m_currentBetPerCard);
+    var rewards = m_gameConfig.StageData.GetRewardTiles(m_gameConfig.m_currentBetPerCard, false);
 
     var transformedRewards = new List<BPCardCellReward>();
     foreach (var reward in rewards) {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Library.Extensions;
 
 /// <summary>
 /// Mute toggles for the first three sound categories; button index i maps to SoundCategory i.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Bingo.Deprecated;
 
 public class StageData_HiddenObject{
 	public StageData stage;

@@ -13,7 +13,7 @@ public class NetworkConnectionLogger
     {
         if (!lostConnection)
         {
-            BingoPop.Get().analytics.SendLegacyLog("connection", "connection_lost", null);
+            BingoPop.Get().analytics.SendLegacyLog("connection", "connection_lost");
             lostConnection = true;
         }
     }
@@ -22,7 +22,7 @@ public class NetworkConnectionLogger
     {
         if (lostConnection)
         {
-            BingoPop.Get().analytics.SendLegacyLog("connection", "connection_restored", null);
+            BingoPop.Get().analytics.SendLegacyLog("connection", "connection_restored");
             lostConnection = false;
         }
     }

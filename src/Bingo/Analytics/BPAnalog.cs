@@ -34,11 +34,12 @@ namespace Bingo.Analytics
 			analogController = new AnalogController ();
 		}
 
-		public override void LoadContent()
+		public override bool LoadContent()
 		{
-			base.LoadContent();
+			bool loaded = base.LoadContent();
 			// While this feature flag is off, Send drops every event, so nothing is ever queued.
 			AnalogEnabled = BingoPop.Get().features.GetValue("EnableAnalog");
+			return loaded;
 		}
 
 		public void InitializeAnalog(string userID, string appVersion)
@@ -56,7 +57,7 @@ namespace Bingo.Analytics
 
 			// The Analog client is only created when this check passes; otherwise analog stays
 			// null.
-			if (BingoPop.Get().environment)
+			if (BingoPop.Get().m_environment)
 			{
 				this.analog = new Analog(context, false, this.analogController, AnalogEndpoint, AnalogAPIKey, new BPAnalogTime());
 			}

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Velrilix.Library.NetworkData;
-using MiniJSON;
-using Velrilix.Library.Extensions;
 
 namespace Bingo.Deprecated
 {

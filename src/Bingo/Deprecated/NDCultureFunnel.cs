@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Velrilix.Library.NetworkData;
-using Bingo.Util;
 using UnityEngine;
 
 namespace Bingo.Deprecated

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Velrilix.Library.NetworkData;
-using Velrilix.Library.Extensions;
 using Bingo.ReferenceData;
 using UnityEngine;
 

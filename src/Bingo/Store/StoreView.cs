@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Bingo.Messaging;
 using Velrilix.Framework.Casual.View;
 using Bingo.ReferenceData;
 
@@ -97,10 +96,10 @@ namespace Bingo.Store {
 
             switch (newStore) {
                 case "Cherries":
-                    BingoPop.Get().m_userProfiler.UpdateUserLocation(UserLocationState.CherryShopOpen, false, false);
+                    ((BPUserProfiler)BingoPop.Get().m_userProfiler).UpdateUserLocation(UserLocationState.CherryShopOpen);
                     break;
                 case "Coins":
-                    BingoPop.Get().m_userProfiler.UpdateUserLocation(UserLocationState.CoinShopOpen, false, false);
+                    ((BPUserProfiler)BingoPop.Get().m_userProfiler).UpdateUserLocation(UserLocationState.CoinShopOpen);
                     break;
                 default:
                     break;
@@ -157,7 +156,7 @@ namespace Bingo.Store {
         }
 
         public override void Hide(float delay) {
-            BingoPop.Get().m_userProfiler.UpdateUserLocation(UserLocationState.StoreClose, false, false);
+            ((BPUserProfiler)BingoPop.Get().m_userProfiler).UpdateUserLocation(UserLocationState.StoreClose);
             base.Hide(delay);
         }
 

@@ -12,12 +12,12 @@ namespace Bingo.Goals.ExtensionMethods {
 		/// is 1, {2} the highest stage the player's level can play.
 		/// </summary>
 		public static string GetDescriptionWithStageInterpolation(this Goal goal) {
-			if (goal.m_goalObjectiveType != eGoalObjectiveType.ReachStage) {
+			if (goal.m_goalObjectiveType != (int)BPScoreboardEvents.EventType.PlayHighestStage) {
 				return goal.FormattedDescriptionText();
 			}
 
 			int userLevel = BingoPop.Get().Inventory.Level;
-			Bingo.ReferenceData.Stage stage = BingoPop.Get().stages.GetHighestPlayableStage(userLevel);
+			Stage stage = BingoPop.Get().stages.GetHighestPlayableStage(userLevel);
 			return string.Format(goal.m_descriptionString, goal.m_requirement, goal.m_requirement == 1 ? string.Empty : "s", stage.name);
 		}
 

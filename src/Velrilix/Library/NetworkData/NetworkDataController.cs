@@ -57,7 +57,7 @@ namespace Velrilix.Library.NetworkData
 			base.Initialize();
 		}
 
-		public override void LoadContent()
+		public override bool LoadContent()
 		{
 			foreach( int objectEnumID in m_networkDataObjects.Keys )
 			{
@@ -68,7 +68,7 @@ namespace Velrilix.Library.NetworkData
 				}
 			}
 
-			base.LoadContent();
+			return base.LoadContent();
 		}
 
 		/// <summary>

@@ -96,7 +96,7 @@ namespace Velrilix.Framework.Casual.Bingo
         {
             if (!m_bTimeoutSet)
             {
-                VelrilixTimer.SetTimeout(timeUntilQuit, Hide);
+                VelrilixTimer.SetTimeout(timeUntilQuit, () => Hide());
 
                 m_bTimeoutSet = true;
             }

@@ -3,7 +3,12 @@ namespace Velrilix.Framework.Casual.Sales
     public enum ProductDisplayTextType 
     {
         BadgeTop,       // BUY ME!
-        BadgeBottom     // BEST DEAL EVER!
+        BadgeBottom,    // BEST DEAL EVER!
+        DisplayNameSingular,
+        DisplayNamePlural,
+        DescriptionShort,
+        DescriptionMedium,
+        DescriptionLong
     }
 
     /// <summary>
