@@ -259,7 +259,7 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 			}
 
             RewardGroup rewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(rewardTiers[i].rewardGroup);
-            Reward rewardData = rewardGroup.GetRewards()[0];
+            Reward rewardData = rewardGroup.GetRewards(BingoPop.Get().Inventory)[0];
 
             string spritePath = string.Empty;
 			// With rewards hidden, every tier shows a brown chest, the final tier a red one, and

@@ -39,7 +39,7 @@ public class BPDynamicImage : MonoBehaviour
 	/// Loading runs through a callback; image and resourcePath change only when the load reports
 	/// success, and a failed load keeps the old sprite and path.
 	/// </summary>
-	public void SetBaseSprite(string path)
+	public void SetBaseSprite(string path, bool outOfDateAcceptable = false, bool setNativeSize = false)
 	{
         if(null == BingoPop.Get() || null == BingoPop.Get().Resources)
         {
@@ -56,7 +56,11 @@ public class BPDynamicImage : MonoBehaviour
                 }
                 image.sprite = sprite;
                 resourcePath = path;
+                if (setNativeSize)
+                {
+                    image.SetNativeSize();
+                }
             }
-        });
+        }, outOfDateAcceptable);
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Velrilix.Framework.Casual.Sales;
+using Velrilix.Framework.Casual;
 using Velrilix.Library.PopInventory;
 /// <summary>
 /// Extends the base IAP record with separate token and coin totals, all stored as string traits on

@@ -622,7 +622,7 @@ public class BingoPop : CasualGame
 
     public override PurchaseProfiler CreatePurchaseProfiler()
     {
-        return new Bingo.BPPurchaseProfiler();
+        return new BPPurchaseProfiler();
     }
 
     public override BaseUserProfiler CreateUserProfiler()

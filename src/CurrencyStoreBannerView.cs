@@ -9,11 +9,11 @@ public class CurrencyStoreBannerView : MonoBehaviour
 	public BPText nextTierText;
 	public BPText defaultText;
 
-	public void SetProductType(StoreItem.ProductType currencyType, bool purchaseScaling)
+	public void SetProductType(RDStoreItem.ProductType currencyType, bool purchaseScaling)
 	{
 		string currencyLabel;
 		
-		if (currencyType == StoreItem.ProductType.Cherry)
+		if (currencyType == RDStoreItem.ProductType.Cherry)
 		{
 			currencyLabel = "Cherries";
 		}
@@ -33,7 +33,7 @@ public class CurrencyStoreBannerView : MonoBehaviour
 			float nextScale = 0f;
 			int tireNumber;
 			
-			if (currencyType == StoreItem.ProductType.Cherry)
+			if (currencyType == RDStoreItem.ProductType.Cherry)
 			{
 				currentScale = currentStore.cherryMultiplier;
 				if (nextStore != null)

@@ -4,7 +4,7 @@ using Bingo.ReferenceData;
 
 public class CurrencyStoreListView : ListView
 {
-    public StoreItem.ProductType productType;
+    public RDStoreItem.ProductType productType;
     public CurrencyStoreView currencyStore;
     List<object> products;
     
@@ -19,11 +19,11 @@ public class CurrencyStoreListView : ListView
                 // Coins scale by the "cash" multiplier and cherries by "tokens". Any other type
                 // keeps 1.
                 float groupMultiplier = 1;
-                if (productType == StoreItem.ProductType.Coin)
+                if (productType == RDStoreItem.ProductType.Coin)
                 {
                     groupMultiplier = currencyStore.scaleData.GetMultiplier("cash");
                 }
-                else if (productType == StoreItem.ProductType.Cherry)
+                else if (productType == RDStoreItem.ProductType.Cherry)
                 {
                     groupMultiplier = currencyStore.scaleData.GetMultiplier("tokens");
                 }

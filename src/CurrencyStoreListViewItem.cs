@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Bingo.ReferenceData;
-using Velrilix.Library.Extensions;
 
 
 /// <summary>
@@ -63,23 +62,24 @@ public class CurrencyStoreListViewItem : ListViewItem
     {
         if (this.Product != null)
         {
-            this.cost.SetText(this.Product.formattedPrice, false, false);
-            if (this.Product.productType == StoreItem.ProductType.Cherry)
+            this.cost.SetText(BingoPop.Get().m_paymentProvider.GetFormattedPrice(this.Product.vendorProductId), false, false);
+            if (this.Product.productType == RDStoreItem.ProductType.Cherry)
                 this.quantity.SetText(TextHelper.AbbreviateQuantityWhenPossible(this.Product.quantity + this.Product.bonus), false, false);
             else
                 this.quantity.SetText(TextHelper.AddSpaceToThousands(this.Product.quantity + this.Product.bonus), false, false);
-            this.icon.image.sprite = Resources.Load<Sprite>("Sprites/Icons/Products/" + this.Product.imageName);
+            // The icon is the sprite of the product's first reward item.
+            this.icon.SetBaseSprite(InventoryHelper.GetInventoryItemSpritePath(BingoPop.Get().m_rewardGroups.GetRewardGroup(this.Product.rewardGroupName).Rewards[0].ItemName));
 
             // An empty banner text hides the badge. Otherwise the same text picks the badge style,
             // and the localized form is shown.
-            if (string.IsNullOrEmpty(BingoPop.Get().stores.GetBannerText(this.Product, false)))
+            if (string.IsNullOrEmpty(this.Product.bannerText))
             {
                 banner.gameObject.SetActive(false);
             }
             else
             {
                 banner.gameObject.SetActive(true);
-                SetBannerType(BingoPop.Get().stores.GetBannerText(this.Product, false));
+                SetBannerType(this.Product.bannerText);
             }
 
             // Falls back to the list parent; the cast throws if the parent is some other view.
@@ -88,11 +88,11 @@ public class CurrencyStoreListViewItem : ListViewItem
 
             // Only Cherry and Coin items are scaled; other product types keep a multiplier of 1.
             float multiplier = 1f;
-            if (Product.productType == StoreItem.ProductType.Cherry)
+            if (Product.productType == RDStoreItem.ProductType.Cherry)
             {
                 multiplier = currencyParent.scaleData.GetMultiplier("tokens");
             }
-            else if (Product.productType == StoreItem.ProductType.Coin)
+            else if (Product.productType == RDStoreItem.ProductType.Coin)
             {
                 multiplier = currencyParent.scaleData.GetMultiplier("cash");
             }
@@ -160,6 +160,6 @@ public class CurrencyStoreListViewItem : ListViewItem
             default:
                 break;
         }
-        tmpText.SetText(BingoPop.Get().stores.GetBannerText(this.Product, true), false, false);
+        tmpText.SetText(BingoPop.Get().m_localization.TranslateString(this.Product.bannerTextLocalized, this.Product.bannerText), false, false);
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Bingo.ReferenceData;
-using Velrilix.Library.Extensions;
 
 /// <summary>
 /// A store row for free or watch-an-ad offers, whose cost is a plain number instead of a formatted
@@ -60,16 +59,12 @@ public class CurrencyStoreSpecialListViewItem : ListViewItem
                 this.cost.SetText(this.Product.cost.ToString(), false, false);
             }
 
-            // Video offers take their icon from the slot machine icon folder and get a WATCH AD
+            // The icon is the sprite of the offer's first reward item. Video offers get a WATCH AD
             // header.
+            this.icon.SetBaseSprite(InventoryHelper.GetInventoryItemSpritePath(BingoPop.Get().m_rewardGroups.GetRewardGroup(this.Product.rewardGroupName).Rewards[0].ItemName));
             if (Product.currency == "video")
             {
-                this.icon.image.sprite = Resources.Load<Sprite>("Sprites/Icons/SlotMachine/" + this.Product.imageName);
                 this.header.SetText("BP#WATCH AD", true, false);
-            }
-            else
-            {
-                this.icon.image.sprite = Resources.Load<Sprite>("Sprites/Icons/Products/" + this.Product.imageName);
             }
             this.quantity.SetText(TextHelper.AbbreviateQuantityWhenPossible(this.Product.quantity), false, false);
         }

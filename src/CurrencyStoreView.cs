@@ -32,7 +32,7 @@ public class CurrencyStoreView : WindowController
     /// In the impulse layout the ad offers, converter and banner are not set up, so those fields
     /// may stay null there.
     /// </summary>
-    public void Setup(StoreItem.ProductType productType, bool setCalledFromGame, bool impulsePurchase)
+    public void Setup(RDStoreItem.ProductType productType, bool setCalledFromGame, bool impulsePurchase)
     {
         base.Setup();
 
@@ -87,21 +87,21 @@ public class CurrencyStoreView : WindowController
     /// </summary>
     public override void Hide(float delay = 0)
     {
-        if (BingoPop.Get().userController.userProfiler.IsInitialized())
+        if (BingoPop.Get().m_userProfiler.IsInitialized())
         {
-            BingoPop.Get().userController.userProfiler.UpdateUserLocation(UserLocationState.StoreClose);
+            ((BPUserProfiler)BingoPop.Get().m_userProfiler).UpdateUserLocation(UserLocationState.StoreClose);
         }
 
         StoreLogger.LogStoreClose(storeName);
         base.Hide(delay);
     }
 
-    private void SetProductType(StoreItem.ProductType productType)
+    private void SetProductType(RDStoreItem.ProductType productType)
     {
         this.currencyStoreListView.productType = productType;
         this.watchVideoButton.SetProductType(productType);
         // Coin stores never show the ad offer strip, whatever Setup decided earlier.
-        if (productType == StoreItem.ProductType.Coin)
+        if (productType == RDStoreItem.ProductType.Coin)
         {
             this.adOfferText.SetText(string.Format(LM.TextRoman("BP#Watch video to earn {0}"), LM.TextRoman("BP#coins")), false, false);
             this.offerIcon.image.sprite = Resources.Load<Sprite>("Sprites/Icons/SlotMachine/iconSlots200Coins");
@@ -113,7 +113,7 @@ public class CurrencyStoreView : WindowController
             }
             this.adOffers.SetActive(false);
         }
-        else if (productType == StoreItem.ProductType.Cherry)
+        else if (productType == RDStoreItem.ProductType.Cherry)
         {
             this.adOfferText.SetText(string.Format(LM.TextRoman("BP#Watch video to earn {0}"), LM.TextRoman("BP#cherries")), false, false);
             this.offerIcon.image.sprite = Resources.Load<Sprite>("Sprites/Icons/iconTokens");            

@@ -392,13 +392,13 @@ public class DailyBonusView : MonoBehaviour
 		switch (bonusType)
 		{
 			case DailyBonusType.Club:
-				timeLeft = BingoPop.Get().clubsDailyBonusController.SecondsUntilNextCollect();
+				timeLeft = (long)BingoPop.Get().clubsDailyBonusController.SecondsUntilNextCollect();
 				quantity = BingoPop.Get().clubsDailyBonusController.CurrentBonusQuantity();
 				break;
 			
 			default:
 			case DailyBonusType.Lobby:
-				timeLeft = BingoPop.Get().userController.dailyBonusData.GetTimeLeftUntilNextBonus();
+				timeLeft = (long)BingoPop.Get().userController.dailyBonusData.GetTimeLeftUntilNextBonus();
 				break;
 		}
 

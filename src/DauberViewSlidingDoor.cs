@@ -58,6 +58,6 @@ public class DauberViewSlidingDoor : DauberView
 			{
 				imageLoaded();
 			}
-		}, useCache: true);
+		});
 	}
 }

@@ -1,6 +1,6 @@
 using Velrilix.Library.ReferenceData;
 
-public class ExtraCallsPriceTiers : DepotController
+public class ExtraCallsPriceTiers : DepotController<BPDataStoreController>
 {
 	public ExtraCallsPriceTiers(BPDataStoreController controller) : base(controller){}
 	

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Library.Extensions;
 using System.Collections;
 using System.Collections.Generic;
 using Velrilix.Library.ReferenceData;

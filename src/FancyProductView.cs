@@ -14,7 +14,7 @@ public class FancyProductView : BaseProductView
     public UnityEngine.Sprite cherryImage;
     public UnityEngine.Sprite coinImage;
 
-	public override void Initialize(BaseProduct product, VelrilixImageCacher imageCacher)
+	public override void Initialize(Product product, VelrilixImageCacher imageCacher)
 	{
 		base.Initialize(product, imageCacher);
 

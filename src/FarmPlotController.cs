@@ -242,7 +242,7 @@ public class FarmPlotController : MonoBehaviour
 		// Zero progress is not posted to the leaderboard.
 		if ( progressQuantity > 0 )
 		{
-			BingoPop.Get().m_leaderboards.PostEvent( m_CollectionData.GetLeaderboardConfig(), BingoPop.Get().GetUserID(), progressQuantity );
+			BingoPop.Get().m_leaderboards.PostEvent( m_CollectionData.GetLeaderboardConfig(), BingoPop.Get().GetUserID(), progressQuantity, null );
 		}
 	}
 

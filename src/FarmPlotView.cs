@@ -58,7 +58,7 @@ public class FarmPlotView : MonoBehaviour
 	public void AnimateCollectText(int quantity)
 	{
 		textAnimatable.SetText( string.Format( "+{0} PTS", quantity));
-		VelrilixAnim.Get().AnimateRewardText( new Vector2( gameObject.GetRectTransform().rect.size.x / 2, -gameObject.GetRectTransform().rect.size.y / 2 ), textAnimatable, BPColor.Grey );
+		VelrilixAnim.Get().AnimateRewardText( new Vector2( gameObject.GetRectTransform().rect.size.x / 2, -gameObject.GetRectTransform().rect.size.y / 2 ), textAnimatable, BPColor.Grey, 0, 1f );
 	}
 
 	public void AddCropToPlot( FarmCropView crop )

@@ -1,5 +1,6 @@
 using UnityEngine.UI;
 using Bingo.ReferenceData;
+using Velrilix.Library.Inventory;
 
 /// <summary>
 /// Tier icon for a fragment dauber reward; clicking it opens the help view with this icon's sprite.

@@ -154,7 +154,7 @@ public class GachaPopup : WindowController
 		{
 			iconPath = pet.detailIcon;
 		}
-		BingoPop.Get().Resources.LoadSprite(iconPath, OnCapsulePrizeSpriteLoaded, useCache: false);
+		BingoPop.Get().Resources.LoadSprite(iconPath, OnCapsulePrizeSpriteLoaded);
 	}
 
 	private void OnCapsulePrizeSpriteLoaded(bool success, Sprite sprite)

@@ -36,7 +36,7 @@ public class GameIntroSceneController : BaseSceneController {
     public override void OnSceneLoaded() {
         base.OnSceneLoaded();
 
-        TransitionIn();
+        TransitionIn(null, true);
 
         // Advances the game flow only when a game exists; the transition starts either way.
         if ( Game != null ) {

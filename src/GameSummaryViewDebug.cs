@@ -14,7 +14,7 @@ public class GameSummaryViewDebug : UnityEngine.MonoBehaviour
     /// Old rows are destroyed first, so calling this again rebuilds the list instead of adding to
     /// it.
     /// </summary>
-    public void VisualizeData(BingoPopGame.GameSummaryData summaryData)
+    public void VisualizeData(BingoPopGame.BPGameSummaryData summaryData)
     {
         textTemplate.gameObject.SetActive(false);
 
@@ -25,12 +25,12 @@ public class GameSummaryViewDebug : UnityEngine.MonoBehaviour
 
         spawnedRows.Clear();
 
-        Dictionary<Bingo.ReferenceData.RDRewardGroup.eRewardType, List<BingoPopGame.GameSummaryData.GameRewardSummaryData>> gameRewards = summaryData.GetFlattenGameRewards();
+        Dictionary<EBPRewardType, List<BingoPopGame.BPGameSummaryData.GameRewardSummaryData>> gameRewards = summaryData.GetFlattenGameRewards();
 
-        foreach (Bingo.ReferenceData.RDRewardGroup.eRewardType rewardType in gameRewards.Keys)
+        foreach (EBPRewardType rewardType in gameRewards.Keys)
         {
-            List<BingoPopGame.GameSummaryData.GameRewardSummaryData> rewardList = gameRewards[rewardType];
-            foreach (BingoPopGame.GameSummaryData.GameRewardSummaryData reward in rewardList)
+            List<BingoPopGame.BPGameSummaryData.GameRewardSummaryData> rewardList = gameRewards[rewardType];
+            foreach (BingoPopGame.BPGameSummaryData.GameRewardSummaryData reward in rewardList)
             {
                 GameSummaryViewDebugTextRow newRow;
                 newRow = Instantiate(textTemplate);

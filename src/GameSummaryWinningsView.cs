@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Velrilix.Core;
 using Bingo.ReferenceData;
+using Velrilix.Framework.Casual;
 
 /// <summary>
 /// Summary card with an icon and title, or a medal on another card.

@@ -314,6 +314,11 @@ public class GenericWindowView : WindowController
         return (confirmButton.gameObject.AddComponent(typeof(T))) as T;
     }
 
+    public T AddRejectButtonComponent<T>() where T : Component
+    {
+        return (rejectButton.gameObject.AddComponent(typeof(T))) as T;
+    }
+
     /// <summary>
     /// The argument is ignored; calling this always enables closing on confirm.
     /// </summary>

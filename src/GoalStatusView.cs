@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Velrilix.Framework.Casual.Goals;
+using Bingo.Goals.ExtensionMethods;
 
 /// <summary>
 /// One goal row: icon, progress, reward buttons, tier stars and an event countdown.

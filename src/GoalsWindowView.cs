@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using Velrilix.Framework.Casual.Goals;
+using Bingo.Goals.ExtensionMethods;
 using Bingo.Goals;
 using Bingo.Analytics;
 

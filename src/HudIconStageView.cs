@@ -29,7 +29,7 @@ public class HudIconStageView : MonoBehaviour
         m_tutorialController = BingoPop.Get().tutorialController;
 
         notificationIcon.SetActive(false);
-        List<Stage> allStages = BingoPop.Get().stages.AllStages();
+        List<Stage> allStages = BingoPop.Get().stages.AllStages(Bingo.ReferenceData.RDStage.LobbyKey.None);
         // With no stages the icon hides and m_stage stays null, so OnClick must not be reachable
         // then.
         this.gameObject.SetActive(allStages.Count > 0);

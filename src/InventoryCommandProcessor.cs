@@ -48,7 +48,7 @@ public class InventoryCommandProcessor : CommandProcessorBase
 					// A quantity that does not parse as an int is skipped without logging.
 					if(int.TryParse(updatedItem[varKey].ToString(), out quantityResult))
                     {
-						int quantity = updatedItem.AsInt(varKey);
+						int quantity = updatedItem.AsInt(varKey, 0);
 						BingoPop.Get().Inventory.Transaction(inventoryKey, quantity, "command_queue", "command_id_" + Command.id);
 					}
 				}
@@ -94,7 +94,7 @@ public class InventoryCommandProcessor : CommandProcessorBase
             }
 
             int currentQuantity = BingoPop.Get().Inventory.QuantityOfItem(key);
-            int intendedQuantityChange = updatedItem.AsInt("quantity");
+            int intendedQuantityChange = updatedItem.AsInt("quantity", 0);
 
             if(currentQuantity + intendedQuantityChange < lowerBound)
             {

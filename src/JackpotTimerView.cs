@@ -19,7 +19,7 @@ public class JackpotTimer : MonoBehaviour {
     public bool flashOn;
 	public Jackpot m_jackpot;
 	
-	protected BingoPopGame.GameLogicConfig m_gameConfig;
+	protected BingoPopGame.BPGameLogicConfig m_gameConfig;
 
 	float lastSetTextTime;
 
@@ -28,7 +28,7 @@ public class JackpotTimer : MonoBehaviour {
 	
 	Image backgroundImage;
 	 
-	public virtual void Initialize(Jackpot data, BingoPopGame.GameLogicConfig gameConfig) {
+	public virtual void Initialize(Jackpot data, BingoPopGame.BPGameLogicConfig gameConfig) {
 
 		m_jackpot = data;
 		m_gameConfig = gameConfig;
@@ -106,7 +106,7 @@ public class JackpotTimerCardSelect : JackpotTimer {
     public Image m_requiredCardsBackground;
     public Text m_requiredCards;
 
-    public override void Initialize(Jackpot jackpot, BingoPopGame.GameLogicConfig gameConfig) {
+    public override void Initialize(Jackpot jackpot, BingoPopGame.BPGameLogicConfig gameConfig) {
 
         base.Initialize(jackpot, gameConfig);
         
@@ -188,7 +188,7 @@ public class JackpotTimerStageView : JackpotTimer {
     public Image m_BG;
     public Color[] m_JackpotColors;
 
-    public override void Initialize(Jackpot jackpot, BingoPopGame.GameLogicConfig gameConfig)
+    public override void Initialize(Jackpot jackpot, BingoPopGame.BPGameLogicConfig gameConfig)
     {
         base.Initialize(jackpot, gameConfig);
 

@@ -224,7 +224,7 @@ using UnityEngine.UI;
 		{
 			if (highRollerStagesController != null)
 			{
-				highRollerStagesController.TransitionOut();
+				highRollerStagesController.TransitionOut(null);
 
 				commonStagesController.TransitionIn(DestroyHighRollers);
 			}

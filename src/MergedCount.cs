@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bingo.ReferenceData.RDStage;
 
 public class MergedCount : MonoBehaviour
 {

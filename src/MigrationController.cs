@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Velrilix.Library.Analytics;
 using UnityEngine;
 using Velrilix.Library.PopInventory;
+using Velrilix.Framework.Casual;
 
 /// <summary>
 /// Runs each one-time inventory migration once per player, recording completion as a trait on the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Velrilix.Framework.Casual.Bingo;
 
 /// <summary>
 /// Rules and timing for one bingo game mode.
@@ -28,7 +27,7 @@ public class ModeData
   public int roundOverCountdown;
   public bool freeCenterDaub;
   public bool showDaubs;
-  public GameLogicConfig.GameMode ruleSet;
+  public Bingo.ReferenceData.RDMode.GameMode ruleSet;
   public List<string> rulesText;
   public List<string> rulesIcons;
   public string rulesPrefabPath;

@@ -48,7 +48,7 @@ public class MountainScript : CollectionVisualizer {
 			var lineView = go.GetComponent<TierLineView>();
 
 			RewardGroup rewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(mountainRewards[i].rewardGroup);
-			var rewards = rewardGroup.GetRewards();
+			var rewards = rewardGroup.GetRewards(BingoPop.Get().Inventory);
 			// Only the first reward of each group is shown; an empty group would throw here.
 			var reward = rewards[0];
 

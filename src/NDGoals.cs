@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Velrilix.Core.Extensions;
 using Velrilix.Library.NetworkData;
 using Velrilix.Library.PopInventory;
+using Velrilix.Framework.Casual.Goals;
 
 public class NDGoals : BPNetworkData
 {

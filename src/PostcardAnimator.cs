@@ -1,7 +1,6 @@
 using UnityEngine;
 using Velrilix.Framework.Casual;
 using Velrilix.Library.Animation;
-using Bingo.ReferenceData.RDStage;
 
 /// <summary>
 /// Moves the postcard into and out of a full-screen view over a fading dark overlay, and tracks the

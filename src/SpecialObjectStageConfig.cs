@@ -79,7 +79,7 @@ public class SpecialObjectStageConfig {
     }
 
     foreach (RDSpecialObjectItem item in specialObjectItems) {
-      InventoryItem invItem;
+      Velrilix.Library.Inventory.Item invItem;
       // Items the player has not caught add no stars.
       bool hasItem = inventory.HasItem(item.reference);
 

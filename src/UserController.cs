@@ -168,7 +168,7 @@ public class UserController : VelrilixController
             hardReset = firstTime == false;
 
             UserID = BingoPop.Get().authenticator.credential.UserId;
-            BingoPop.Get().m_analogController.LogUserIDChange(cachedOldUserId);
+            BingoPop.Get().m_analogController.LogUserIDChange(firstTime);
             BingoPop.Get().analytics.SendLegacyLog("application", "user_id_update", parameters);
             
             if (hardReset)
@@ -608,7 +608,7 @@ public class UserController : VelrilixController
         }
         BingoPop.Get().Inventory.Transaction(typedVideoCounter.m_reference, 1, "record_video_ad_view", "video_ad");
 
-        double initialActivation = typedVideoCounter.ActivatedAt();
+        double initialActivation = typedVideoCounter.ActivatedAt() ?? ItemConstants.DateUnset;
 
         if (initialActivation == ItemConstants.DateUnset)
         {
@@ -658,7 +658,7 @@ public class UserController : VelrilixController
             return;
         }
 
-        double initialActivation = typedVideoCounter.ActivatedAt();
+        double initialActivation = typedVideoCounter.ActivatedAt() ?? ItemConstants.DateUnset;
         if (initialActivation == ItemConstants.DateUnset)
         {
             return;

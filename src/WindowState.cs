@@ -26,6 +26,15 @@ public class WindowState : MonoBehaviour {
 
 	public virtual void ThemeChanged(object sender, object key, string theme, string oldTheme) {
 	}
+
+	/// <summary>
+	/// A state that observes the theme takes the notifier's theme at once.
+	/// </summary>
+	public void SetThemeNotifier(ThemeNotifier themeNotifier) {
+		if (observeTheme) {
+			ThemeChanged(themeNotifier, "theme", themeNotifier.theme, null);
+		}
+	}
 	
 	protected virtual void OnDestroy() {
 		DestroyWindowState();

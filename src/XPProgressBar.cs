@@ -131,7 +131,7 @@ public class XPProgressBar : MonoBehaviour
             // On level-up only the fractional part is kept, so a value such as 1.25 becomes 0.25.
             this.desiredCutoff = this.desiredCutoff - (float) Math.Truncate(this.desiredCutoff);
 
-            Bingo.ReferenceData.Stage unlockedStage = BingoPop.Get().userController.StageUnlockedAtLevel(this.newLevel);
+            Stage unlockedStage = BingoPop.Get().userController.StageUnlockedAtLevel(this.newLevel);
             if (unlockedStage != null)
             {
                 // Remembers the newly unlocked stage for a later screen to focus on.

@@ -146,7 +146,7 @@ namespace BingoPopGame
             if (m_daubDelay != 0 && !m_amBouncing)
             {
                 m_amBouncing = true;
-                VelrilixAnim.Get().BounceScale(gameObject, Vector3.one, Vector3.one * 1.05f, bounceDur: 0.1f, duration:.2f, 
+                VelrilixAnim.Get().BounceScale(gameObject, Vector3.one, Vector3.one * 1.05f, StartDuration: 0.1f, SettleDuration:.2f, 
                 () => 
                 {
                     // The callback can fire after the card is destroyed. Unity's overloaded null

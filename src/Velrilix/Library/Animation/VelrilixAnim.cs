@@ -189,6 +189,13 @@ namespace Velrilix.Library.Animation
 			return Run(GenerateChangeColor(graphic, endColor, duration, onComplete, delay, easeType, onStart));
 		}
 
+		public VelrilixAnimImage ChangeColor(Graphic graphic, Color startColor, Color endColor, float duration, Action onComplete = null, float delay = 0f)
+		{
+			VelrilixAnimImage anim = new VelrilixAnimImage(duration, delay);
+			anim.ChangeColor(graphic, startColor, endColor);
+			return Run(Setup(anim, onComplete, VelrilixAnimEaseType.Linear, null));
+		}
+
 		/// <summary>
 		/// Moves an Image's fill amount to endFill.
 		/// </summary>

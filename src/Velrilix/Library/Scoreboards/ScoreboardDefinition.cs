@@ -26,6 +26,14 @@ namespace Velrilix.Library.Scoreboards
 			this.expireTime = (expireTime - VelrilixTimeController.Epoch).TotalSeconds;
 		}
 
+		public ScoreboardDefinition(string name, double startTime, double endTime, double expireTime)
+		{
+			this.name = name;
+			this.startTime = startTime;
+			this.endTime = endTime;
+			this.expireTime = expireTime;
+		}
+
 		public override bool IsValid()
 		{
 			return !string.IsNullOrEmpty(name);
