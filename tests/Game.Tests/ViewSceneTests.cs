@@ -1,5 +1,3 @@
-// Rename to ViewSceneTests.cs once ViewStackController/StackableViewController are in the build
-// (they wait on CasualGame and BingoPop compiling).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Velrilix.Framework.Casual;
 using Xunit;
 
@@ -49,12 +50,13 @@ public class StartTests
         {
             BingoPop game = CreateStartUpScene();
 
-            bool started = EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900);
+            bool reached = EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "SplashScreenView", 900);
 
-            Assert.True(started);
+            Assert.True(reached);
             Assert.False(string.IsNullOrEmpty(game.GetUserID()));
+            Assert.True(game.m_casualContentLoader.IsGameReady());
             Assert.Equal(0, game.m_casualContentLoader.LoadSequenceFailures);
-            Assert.NotEmpty(game.stages.GetStages());
+            Assert.NotEmpty(game.stages.GetEnabledStages());
         }
         finally
         {
