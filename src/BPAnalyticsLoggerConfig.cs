@@ -1,6 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using Velrilix.Legacy;
 
 /// <summary>
 /// Wires analytics filters: QueueFilter adds context when an event is queued, PostFilter runs

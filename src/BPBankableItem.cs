@@ -1,6 +1,7 @@
 using UnityEngine;
 using Velrilix.Framework.Casual.Sales;
 using Velrilix.Library.PopInventory;
+using Velrilix.Framework.Casual;
 
 // Manage saving state of bankable items.
 public class BPBankableItem
@@ -31,7 +32,7 @@ public class BPBankableItem
 		}
 	}
 
-	private static InventoryController GetInventory()
+	private static BPInventoryController GetInventory()
 	{
 		if (BingoPop.Get() == null || BingoPop.Get().Inventory == null)
 		{ 

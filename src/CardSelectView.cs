@@ -7,7 +7,6 @@ using Bingo;
 public class CardSelectView : BaseCardSelectView
 {
 	public static string CardSelectPrefab = "Prefabs/LobbyView/CardSelectView";
-	public CardSelectLeaderboardSection stageLeaderboard;
 	public CardSelectBottomRowView stageBottomRowView;
 	
 	public override void Setup()
@@ -15,8 +14,6 @@ public class CardSelectView : BaseCardSelectView
 		base.Setup ();
 		
 		// Setup relies on base.Setup having filled m_stageData.
-		stageLeaderboard.Setup(m_stageData);
-		
 		stageBottomRowView.SetStage(m_stageData);
 		SetTitleActive(false);
 		

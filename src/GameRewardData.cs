@@ -148,13 +148,13 @@ public class GameRewardData
 
     public bool IsVisibleOnCard()
     {
-        return (m_type != RDRewardGroup.eRewardType.DaubTile && m_type != RDRewardGroup.eRewardType.Coins && m_type != RDRewardGroup.eRewardType.GlobalBingo);
+        return (m_type != RDRewardGroup.eRewardType.DaubTile && m_type != RDRewardGroup.eRewardType.GlobalBingo);
     }
 
     public bool IsVisibleOnGameSummary()
     {
         // Same as card visibility, plus map tiles are hidden from the summary.
-        return (m_type != RDRewardGroup.eRewardType.DaubTile && m_type != RDRewardGroup.eRewardType.Coins && m_type != RDRewardGroup.eRewardType.GlobalBingo && m_type != RDRewardGroup.eRewardType.MapTile);
+        return (m_type != RDRewardGroup.eRewardType.DaubTile && m_type != RDRewardGroup.eRewardType.GlobalBingo && m_type != RDRewardGroup.eRewardType.MapTile);
     }
 
     public string GetSummaryIcon()

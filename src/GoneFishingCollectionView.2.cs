@@ -88,8 +88,6 @@ public class GoneFishingCardSelectView : BaseCardSelectView
 
    public BPText rulesTitleText;
 
-   public CardSelectLeaderboardSection specialStageLeaderboard;
-
    public CardSelectBottomRowView specialStageBottomRowView;
 
    private bool pendingCollectionScreen;
@@ -106,8 +104,6 @@ public class GoneFishingCardSelectView : BaseCardSelectView
       {
          rulesTitleText.SetText(m_stageData.m_cardSelectRulesTitle);
       }
-
-      specialStageLeaderboard.Setup(m_stageData);
 
       specialStageBottomRowView.SetStage(m_stageData);
 

@@ -51,7 +51,7 @@ public class LeaderboardsWindowState : WindowState {
     public override void ThemeChanged(object sender, object key, string theme, string oldTheme) {
         if (this.isStageLeaderboard) {
             var stage = BingoPop.Get().stages.GetStage(theme);
-            this.leaderboard = BingoPop.Get().networkDataController.stageLeaderboards.GetLeaderboardData(stage, true, true, this.OnLeaderboardComplete);
+            this.leaderboard = this.QueryStageLeaderboard(stage);
         }
     }
 
@@ -69,7 +69,7 @@ public class LeaderboardsWindowState : WindowState {
 
         if (this.isStageLeaderboard && BingoPop.Get().lobbyController != null) {
             var stage = BingoPop.Get().lobbyController.currentStage;
-            this.leaderboard = BingoPop.Get().networkDataController.stageLeaderboards.GetLeaderboardData(stage, true, true, this.OnLeaderboardComplete);
+            this.leaderboard = this.QueryStageLeaderboard(stage);
         }
     }
 
@@ -81,11 +81,39 @@ public class LeaderboardsWindowState : WindowState {
             if (this.isStageLeaderboard) {
                 // This cast assumes stage leaderboards always hold StageLeaderboardData.
                 StageLeaderboardData stageLeaderboardData = (StageLeaderboardData)this.leaderboard;
-                this.leaderboard = BingoPop.Get().networkDataController.stageLeaderboards.GetLeaderboardData(BingoPop.Get().stages.GetStage(stageLeaderboardData.stageKey), true, false, this.OnLeaderboardComplete);
+                this.leaderboard = this.QueryStageLeaderboard(BingoPop.Get().stages.GetStage(stageLeaderboardData.stageKey));
             }
         }
         
         base.Update();
+    }
+
+    /// <summary>
+    /// The stage's boards come from its current leaderboards (Stage.GetLeaderboardViewData), keyed
+    /// by interval: one day "daily", seven days "weekly", any other "alltime". World leaders are the
+    /// top entries, self the player's entry, rewards the board's rank tiers (first reward of each
+    /// tier's group); the current leaderboards hold no friends list, so it stays empty.
+    /// </summary>
+    private StageLeaderboardData QueryStageLeaderboard(Stage stage) {
+        var data = new StageLeaderboardData(stage.stageRef);
+        stage.GetLeaderboardViewData(boards => {
+            foreach (var board in boards) {
+                var boardData = new LeaderboardData.LeaderboardBoardData();
+                boardData.endTime = board.endTime;
+                boardData.selfLeader = new LeaderboardData.Leader() { rank = board.self.rank, score = board.self.score, facebookId = board.self.userID, unranked = board.self.rank == (int)Velrilix.Library.Scoreboards.ScoreboardEntity.Defaults.Unranked };
+                foreach (var entity in board.top) {
+                    boardData.worldLeaders.Add(new LeaderboardData.Leader() { rank = entity.rank, score = entity.score, facebookId = entity.userID });
+                }
+                foreach (var tier in board.GetRewards()) {
+                    var reward = tier.m_rewardGroup.GetRewards(BingoPop.Get().Inventory)[0];
+                    boardData.rewards.Add(new LeaderboardData.RewardInfo() { reward = reward, amount = reward.GetQuantity(), rangeLower = tier.m_lowerRank, rangeUpper = tier.m_upperRank, scale = 1 });
+                }
+                double days = board.GetTimeIntervalInSeconds() / 86400;
+                data.leaderboardBoardData[days == 1 ? "daily" : days == 7 ? "weekly" : "alltime"] = boardData;
+            }
+            this.OnLeaderboardComplete();
+        });
+        return data;
     }
 
     public void OnLeaderboardComplete() {

@@ -112,6 +112,7 @@ public class SpinnerController : VelrilixController
 		if (GetTimeToCostReset().TotalSeconds <= 0)
 		{
 			PurchasedSpinCount = 0;
+			CostResetTime = GetNextCostResetTime(BingoPop.Get().m_time.UtcNow());
 		}
 
 		StartIdleScrolling();

@@ -11,6 +11,8 @@ public static class Program
     {
         int maxFrames = args.Length > 0 ? int.Parse(args[0]) : 900;
 
+        SceneManager.sceneLoaded += (loaded, mode) => Console.WriteLine("Host: frame " + Time.frameCount + ": scene " + loaded.name + " loaded");
+
         GameObject adjustObject = new GameObject("Adjust");
         BPAdjust adjust = adjustObject.AddComponent<BPAdjust>();
 

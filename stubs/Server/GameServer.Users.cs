@@ -90,6 +90,9 @@ namespace Server
 				["unclaimed_purchases"] = prefix + "unclaimed_purchases",
 				["register_purchase_request"] = prefix + "purchase_requests",
 				["cancel_purchase_requests"] = prefix + "purchase_requests/cancel",
+				["send_gifts"] = prefix + "send_gifts",
+				["receive_gifts"] = prefix + "receive_gifts",
+				["reward_gifts"] = prefix + "reward_gifts",
 			};
 			Reply reply = new Reply(new JObject
 			{

@@ -97,6 +97,9 @@ namespace Server
 			AddJingotRoutes();
 			AddUserAnalyticsRoutes();
 			AddClubRoutes();
+			AddScoreboardRoutes();
+			AddGiftingRoutes();
+			AddFeedbackRoutes();
 		}
 
 		public void Start()

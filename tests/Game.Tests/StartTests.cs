@@ -53,6 +53,7 @@ public class StartTests
             bool reached = EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "SplashScreenView", 900);
 
             Assert.True(reached);
+            Assert.False(game == null);
             Assert.False(string.IsNullOrEmpty(game.GetUserID()));
             Assert.True(game.m_casualContentLoader.IsGameReady());
             Assert.Equal(0, game.m_casualContentLoader.LoadSequenceFailures);

@@ -139,6 +139,12 @@ namespace Bingo.ReferenceData
 
         public string vendorProductId { get { return m_storeItemData.vendorProductId; } }
 
+        // The store item documents have no category; it stays null.
+        public string category;
+
+        // Display price; the currency store list sets it from the payment provider.
+        public string formattedPrice;
+
         /// <summary>
         /// Falls back to the plain name when localization is off or there is no localization key;
         /// the name is also passed to the translator as the fallback text.

@@ -3,6 +3,7 @@
 using UnityEngine;
 
 using System;
+using System.Collections.Generic;
 using Velrilix.Framework.Casual;
 using Velrilix.Library;
 using Velrilix.Library.IAP;
@@ -81,6 +82,34 @@ namespace Bingo.ReferenceData
             }
 
             return storeToReturn;
+        }
+
+        public List<StoreItem> GetAllStoreItems()
+        {
+            List<StoreItem> items = new List<StoreItem>();
+            foreach (RDStoreItem item in ((BPDataStoreController)m_dataStoreController).Data.M29_StoreItems.GetDocuments())
+            {
+                items.Add(new StoreItem(item));
+            }
+            return items;
+        }
+
+        /// <summary>
+        /// Three products of the type, from the first whose scaled amount (quantity + bonus) covers
+        /// the stage cost; the window shifts left to end within the list. Throws with fewer than three.
+        /// </summary>
+        public List<StoreItem> GetImpulseProducts(RDStoreItem.ProductType productType, int stageCost, float purchaseScale)
+        {
+            List<StoreItem> products = BingoPop.Get().storeItems.GetStoreItemsByProductType(productType);
+            int startingIndex = 0;
+            for (int iter = 0; iter < (products.Count - 1); ++iter)
+            {
+                if (stageCost > Mathf.RoundToInt((products[iter].quantity + products[iter].bonus) * purchaseScale))
+                {
+                    ++startingIndex;
+                }
+            }
+            return products.GetRange(Math.Min(startingIndex, products.Count - 3), 3);
         }
 
         /// <summary>

@@ -5,8 +5,9 @@ using UnityEngine;
 namespace Velrilix.Core
 {
 	/// <summary>
-	/// The game object at the root of a Velrilix game: on Awake it creates and initializes its
-	/// controllers, each frame it updates them, and it hands the engine's pause, focus and quit on.
+	/// The game object at the root of a Velrilix game, kept across scene loads: on Awake it creates
+	/// and initializes its controllers, each frame it updates them, and it hands the engine's pause,
+	/// focus and quit on.
 	/// </summary>
 	public class VelrilixCore : MonoBehaviour
 	{
@@ -26,6 +27,7 @@ namespace Velrilix.Core
 		private void Awake()
 		{
 			_self = this;
+			DontDestroyOnLoad(gameObject);
 			Create();
 			m_bInitialized = Initialize();
 		}

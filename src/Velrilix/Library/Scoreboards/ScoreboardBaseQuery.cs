@@ -14,13 +14,13 @@ namespace Velrilix.Library.Scoreboards
 
         public void Validate()
         {
-            // Starts true and only failures clear it, so a request with no "scoreboards" entry
+            // Starts true and only failures clear it, so a request with no "leaderboards" entry
             // counts as validated.
             m_bIsValidated = true;
 
-            if(m_parameters.ContainsKey("scoreboards"))
+            if(m_parameters.ContainsKey("leaderboards"))
             {
-                var scoreboards = m_parameters["scoreboards"] as List<ScoreboardDefinition>;
+                var scoreboards = m_parameters["leaderboards"] as List<ScoreboardDefinition>;
                 // Every definition is checked and logged. The loop does not stop at the first
                 // invalid one.
                 foreach(var score in scoreboards)

@@ -8,7 +8,7 @@ namespace Velrilix.Library.Scoreboards
     {
         public ScoreboardResultRequest(string url, List<string> entityIDs ,double lastResultTime, Action<WebResponse, WebRequest> onComplete) : base(url, onComplete)
         {
-            // No "scoreboards" entry is added, so Validate always leaves this request validated.
+            // No "leaderboards" entry is added, so Validate always leaves this request validated.
             m_parameters["entityIDs"] = entityIDs;
             m_parameters["lastResultTime"] = lastResultTime;
             this.sendType = VelrilixRequestType.POST;
