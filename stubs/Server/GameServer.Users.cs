@@ -93,6 +93,7 @@ namespace Server
 				["send_gifts"] = prefix + "send_gifts",
 				["receive_gifts"] = prefix + "receive_gifts",
 				["reward_gifts"] = prefix + "reward_gifts",
+				["ack_announcements"] = prefix + "ack_announcements",
 			};
 			Reply reply = new Reply(new JObject
 			{
@@ -103,7 +104,7 @@ namespace Server
 				["endpoints"] = endpoints,
 				["base_bonus"] = BaseBonus,
 				["inventory_version"] = user.InventoryVersion,
-				["announcements"] = new JArray(),
+				["announcements"] = AnnouncementsFor(user),
 			});
 			reply.Headers["BINGO-INSTALL-TOKEN"] = user.InstallToken;
 			return reply;

@@ -100,6 +100,7 @@ namespace Server
 			AddScoreboardRoutes();
 			AddGiftingRoutes();
 			AddFeedbackRoutes();
+			AddAnnouncementRoutes();
 		}
 
 		public void Start()

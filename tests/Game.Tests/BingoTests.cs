@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using BingoPopGame;
+using UnityEngine;
+using Velrilix.Framework.Casual.Bingo;
+using Xunit;
+using GameController = BingoPopGame.GameController;
+
+// A bingo round as the game joins it: the card select screen builds BPGameLogicConfig from a stage of
+// the shipped reference data, the game scene seeds the random generator, creates
+// BingoPopGame.GameController (which runs GameLogicBingo), starts the countdown and steps it each
+// frame. Without the scene's view objects the test steps the controller itself.
+[Collection("Start")]
+public class BingoTests
+{
+    private const int Seed = 27;
+    private const float FrameTime = 1f / 30f;
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    private static Server.GameServer StartServer()
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "bingo-test-" + Guid.NewGuid()));
+        Server.GameServer server = new Server.GameServer(FreePort());
+        server.Start();
+        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
+        return server;
+    }
+
+    // Starts the game as the host does until its content is ready, then sets up a one-card round on
+    // stage1 (MultiBingo, 5x5) and runs its start countdown until the round is in progress.
+    private static GameController StartRound()
+    {
+        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
+        GameObject gameObject = new GameObject("BingoPop");
+        gameObject.SetActive(false);
+        BingoPop game = gameObject.AddComponent<BingoPop>();
+        game.m_adjust = adjust;
+        gameObject.SetActive(true);
+        GameObject rootObject = new GameObject("LoadRootViewController");
+        rootObject.SetActive(false);
+        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
+        rootObject.SetActive(true);
+        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
+
+        // BaseCardSelectView: ResetGameConfig, SetNumberOfCards, SetCardBet, StartGame, FinalizeGameConfiguration.
+        BPGameLogicConfig config = new BPGameLogicConfig(game.stages.GetStage("stage1"));
+        config.SetNumberOfCards(1);
+        config.SetBetInterval(0, false);
+        config.InitializeRewardDistributionLogic();
+        config.SetJackpots(new List<int>());
+        config.m_rngFeatureEnabled = game.features.GetValue("new_bingo_rng");
+
+        // GameSceneController.StartGame and SetupNewGame.
+        config.randomSeed = Seed;
+        UnityEngine.Random.InitState(config.randomSeed);
+        GameController controller = new GameController(new BPGameSummaryData(config));
+        controller.NewGame(config);
+        controller.StartGameCountdown();
+        for (int frame = 0; frame < 300 && controller.GetState() == BPGameLogic.GameState.Starting; frame++)
+        {
+            controller.Update(FrameTime);
+        }
+        Assert.Equal(BPGameLogic.GameState.InProgress, controller.GetState());
+        return controller;
+    }
+
+    private static int DaubedCount(CardData card)
+    {
+        return Enumerable.Range(0, card.GetRowCount()).Sum(row => Enumerable.Range(0, card.GetColumnCount()).Count(column => card.IsCellDaubed(row, column)));
+    }
+
+    [Fact]
+    public void DaubedLineReportsItsBingo()
+    {
+        Server.GameServer server = StartServer();
+        try
+        {
+            GameController controller = StartRound();
+            BPGameData data = controller.GetGameData();
+            CardData card = data.m_bingoCards[0];
+
+            // Each frame the player daubs every called number on the card, as a tap on its cell does.
+            for (int frame = 0; frame < 10000 && card.GetBingoCount() == 0 && controller.GetState() == BPGameLogic.GameState.InProgress; frame++)
+            {
+                controller.Update(FrameTime);
+                for (int row = 0; row < card.GetRowCount(); row++)
+                {
+                    for (int column = 0; column < card.GetColumnCount(); column++)
+                    {
+                        if (!card.IsCellDaubed(row, column) && data.m_calledNumbers.Contains(card.GetCellNumber(row, column)))
+                        {
+                            controller.OnCellTouched(column, row, 0);
+                        }
+                    }
+                }
+            }
+
+            // On this seed the 18th call completes column 3 (all five cells daubed); the player is first to bingo.
+            Assert.Equal(18, data.m_calledNumbers.Count);
+            Assert.Equal(1, card.GetBingoCount());
+            BingoData bingo = card.m_validBingos[0];
+            Assert.Equal(Enumerable.Range(0, 5).Select(row => (row, 3)), bingo.m_patternCells.Select(cell => (cell.m_row, cell.m_column)));
+            Assert.All(bingo.m_patternCells, cell => Assert.True(card.IsCellDaubed(cell.m_row, cell.m_column)));
+            Assert.Equal(1, controller.m_gameSummaryData.GetAllBingos()[0]);
+            Assert.Contains(data.m_winners, winner => winner.m_isLocalPlayer && winner.m_rank == 1);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void DaubOnNumberNotCalledIsIgnored()
+    {
+        Server.GameServer server = StartServer();
+        try
+        {
+            GameController controller = StartRound();
+            BPGameData data = controller.GetGameData();
+            CardData card = data.m_bingoCards[0];
+            for (int frame = 0; frame < 300 && data.m_calledNumbers.Count < 3; frame++)
+            {
+                controller.Update(FrameTime);
+            }
+            Assert.Equal(3, data.m_calledNumbers.Count);
+
+            (int row, int column) cell = Enumerable.Range(0, 25).Select(i => (row: i / 5, column: i % 5))
+                .First(c => !card.IsCellDaubed(c.row, c.column) && !data.m_calledNumbers.Contains(card.GetCellNumber(c.row, c.column)));
+            controller.OnCellTouched(cell.column, cell.row, 0);
+
+            Assert.False(card.IsCellDaubed(cell.row, cell.column));
+            Assert.Equal(1, DaubedCount(card));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void MultiBingoCardStartsWithFreeCentre()
+    {
+        Server.GameServer server = StartServer();
+        try
+        {
+            GameController controller = StartRound();
+            CardData card = controller.GetGameData().m_bingoCards[0];
+
+            Assert.True(card.IsFreeDaub(2, 2));
+            Assert.True(card.IsCellDaubed(2, 2));
+            Assert.Equal(1, DaubedCount(card));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+}
