@@ -28,6 +28,25 @@ public class BPInventoryController: InventoryController {
 	}
 
 	/// <summary>
+	/// The kind of a new item is the catalogue of the reference data that lists its reference.
+	/// </summary>
+	protected override string ItemTypeOf(string reference)
+	{
+		Catalogs catalogs = BingoPop.Get().Catalogs;
+		if (catalogs.GetMetadataItem(reference) != null) { return MetadataItem.InventoryItemType; }
+		if (catalogs.GetCollectionItem(reference) != null) { return CollectionItem.InventoryItemType; }
+		if (catalogs.GetCollectibleItem(reference) != null) { return CollectibleInfo.InventoryItemType; }
+		if (catalogs.GetDailyBonusItem(reference) != null) { return DailyBonusItem.InventoryItemType; }
+		if (catalogs.GetPowerupItem(reference) != null) { return Powerup.InventoryItemType; }
+		if (catalogs.GetDauberItem(reference) != null) { return DauberItem.InventoryItemType; }
+		if (catalogs.GetSpecialObjectItem(reference) != null) { return SpecialObjectItem.InventoryItemType; }
+		if (catalogs.GetPetItem(reference) != null) { return PetItem.InventoryItemType; }
+		if (catalogs.GetEventTicketItem(reference) != null) { return Velrilix.Framework.Casual.Events.EventTicketItem.InventoryItemType; }
+		if (catalogs.GetGoalSetItem(reference) != null) { return Velrilix.Framework.Casual.Goals.GoalSetItem.InventoryItemType; }
+		return base.ItemTypeOf(reference);
+	}
+
+	/// <summary>
 	/// The feature flags decide whether an inventory failure forces a logout, deletes the saved
 	/// inventory file, or both.
 	/// </summary>

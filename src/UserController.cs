@@ -512,7 +512,7 @@ public class UserController : VelrilixController
         int currentCurrency = BingoPop.Get().Inventory.QuantityOfItem(currency);
         bool success = true;
         
-        BingoPop.Get().Inventory.Transaction(currency, (cost * 55), event_name, source_sink);
+        BingoPop.Get().Inventory.Transaction(currency, -cost, event_name, source_sink);
 
         BingoPop.Get().Inventory.Transaction(item, quantity, event_name, source_sink);
 

@@ -9,6 +9,7 @@ namespace Server
 	{
 		private void AddUserAnalyticsRoutes()
 		{
+			AddAnalyticsRoutes();
 			On("GET", "user_analytics/users/{id}", call => WithUser(call, user => new Reply(new JObject
 			{
 				["user_id"] = user.Id,

@@ -70,8 +70,7 @@ namespace Bingo.ReferenceData
         }
 
         /// <summary>
-        /// This only queries the download state of each active event's bundle. No download is
-        /// started here.
+        /// Starts the download of each active event's bundle that is not downloaded yet.
         /// </summary>
         public void DownloadActiveEventBundles()
         {
@@ -82,7 +81,7 @@ namespace Bingo.ReferenceData
                 var isBundleDownloaded = BingoPop.Get().m_assetController.IsBundleDownloaded(collectionEvent.assetBundle);
                 if (isEventActive && !isBundleDownloaded)
                 {
-                    BingoPop.Get().m_assetController.IsBundleDownloaded(collectionEvent.assetBundle);
+                    BingoPop.Get().m_assetController.DownloadAssetBundle(collectionEvent.assetBundle);
                 }
             }
         }

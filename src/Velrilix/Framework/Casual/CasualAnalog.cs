@@ -26,7 +26,7 @@ namespace Velrilix.Framework.Casual
 		private readonly string m_softCurrency;
 		private readonly string m_hardCurrency;
 		private readonly List<BaseEvent> m_queue = new List<BaseEvent>();
-		private float m_timeSinceFlush;
+		private float m_lastFlushTime;
 
 		public CasualAnalog(CasualGame game, RuntimeContext context, string softCurrencyName, string hardCurrencyName)
 		{
@@ -36,10 +36,13 @@ namespace Velrilix.Framework.Casual
 			m_hardCurrency = hardCurrencyName;
 		}
 
+		/// <summary>
+		/// Called twice a frame (as a controller of the game and through BPAnalytics), so the interval
+		/// is measured on the game clock.
+		/// </summary>
 		public override void Update(float deltaTime)
 		{
-			m_timeSinceFlush += deltaTime;
-			if (m_timeSinceFlush >= FlushInterval)
+			if (Time.time - m_lastFlushTime >= FlushInterval)
 			{
 				Flush();
 			}
@@ -50,7 +53,7 @@ namespace Velrilix.Framework.Casual
 		/// </summary>
 		public void Flush()
 		{
-			m_timeSinceFlush = 0f;
+			m_lastFlushTime = Time.time;
 			string url = m_game != null && m_game.m_environment != null ? m_game.m_environment.userAnalyticsURL : null;
 			if (m_queue.Count == 0 || string.IsNullOrEmpty(url))
 			{
@@ -84,7 +87,8 @@ namespace Velrilix.Framework.Casual
 			ev.event_time = DateTime.UtcNow.ToString("o");
 			foreach (KeyValuePair<string, object> value in m_context.ToDictionary())
 			{
-				ev.AddEventData("context_" + value.Key, value.Value);
+				// Event data holds plain values only: a nested table (the A/B tests) goes as its JSON.
+				ev.AddEventData("context_" + value.Key, value.Value is System.Collections.IDictionary ? Newtonsoft.Json.JsonConvert.SerializeObject(value.Value) : value.Value);
 			}
 			m_queue.Add(ev);
 			Debug.Log("Analog event " + ev.event_info.type + "/" + ev.event_info.name);

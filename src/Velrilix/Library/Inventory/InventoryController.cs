@@ -207,7 +207,8 @@ namespace Velrilix.Library.Inventory
 		}
 
 		/// <summary>
-		/// A new item of the reference with quantity 0, replacing any stored one.
+		/// A new item of the reference, of its kind (ItemTypeOf), with quantity 0, replacing any
+		/// stored one.
 		/// </summary>
 		public Item CreateItem(string reference)
 		{
@@ -215,9 +216,20 @@ namespace Velrilix.Library.Inventory
 			{
 				return null;
 			}
-			Item item = new Item(new Dictionary<string, object> { { "ref", reference }, { "type", Item.InventoryItemType }, { "quantity", 0 } });
+			string type = ItemTypeOf(reference);
+			Item item = (Item)NewItemOfType(type);
+			item.SetViewModel(new Dictionary<string, object> { { "ref", reference }, { "type", type }, { "quantity", 0 } });
 			StoreItem(item);
 			return item;
+		}
+
+		/// <summary>
+		/// The kind (InventoryItemType) of the item a reference names, as the game's item catalogue
+		/// lists it; a plain Item here.
+		/// </summary>
+		protected virtual string ItemTypeOf(string reference)
+		{
+			return Item.InventoryItemType;
 		}
 
 		public Item FindOrCreateItem(string reference)

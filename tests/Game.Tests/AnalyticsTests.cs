@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+// Analytics as the started game sends them: BPAnalytics hands events to the CasualAnalog queue, which
+// posts them to the user-analytics service of the server stand-in.
+[Collection("Start")]
+public class AnalyticsTests
+{
+    private static JObject Received(Server.GameServer server, string type, string name)
+    {
+        return server.AnalyticsEvents.Find(e => (string)e["event_info"]["type"] == type && (string)e["event_info"]["name"] == name);
+    }
+
+    [Fact]
+    public void LoggedEventIsPostedToServer()
+    {
+        Server.GameServer server = new Server.GameServer(NotificationTests.FreePort());
+        try
+        {
+            BingoPop game = NotificationTests.StartGame(server);
+
+            game.analytics.SendLegacyLog("lobby", "opened", new Dictionary<string, object> { { "stage", "stage1" } });
+            game.m_analogController.Flush();
+            Assert.True(EngineLoop.RunUntil(() => Received(server, "lobby", "opened") != null, 300));
+
+            JObject data = (JObject)Received(server, "lobby", "opened")["event_info"]["data"];
+            Assert.Equal("stage1", (string)data["stage"]);
+            Assert.True((bool)data["legacy"]);
+            Assert.Equal(game.GetUserID(), (string)data["context_user_id"]);
+            Assert.NotNull(Received(server, "application", "open"));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void QueueIsSentOnceAMinute()
+    {
+        Server.GameServer server = new Server.GameServer(NotificationTests.FreePort());
+        try
+        {
+            BingoPop game = NotificationTests.StartGame(server);
+            game.m_analogController.Flush();
+            float flushedAt = Time.time;
+            game.analytics.SendLegacyLog("lobby", "opened");
+
+            Assert.False(EngineLoop.RunUntil(() => Received(server, "lobby", "opened") != null, (int)(50 / EngineLoop.FixedDeltaTime)));
+            Assert.True(EngineLoop.RunUntil(() => Received(server, "lobby", "opened") != null, (int)(15 / EngineLoop.FixedDeltaTime)));
+            Assert.InRange(Time.time - flushedAt, 60f, 62f);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+}

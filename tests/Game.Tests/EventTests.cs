@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Bingo.ReferenceData;
+using UnityEngine;
+using Velrilix.Framework.Casual;
+using Velrilix.Framework.Casual.Events.Collections;
+using Xunit;
+
+// The game's events and collections as the started game joins them: Gone Fishing stars, collection
+// events, the farm, goal events and pet adventures, each on the shipped reference data.
+[Collection("Start")]
+public class EventTests
+{
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // The start-up scene's objects, as the host example makes them, run until the game's data is
+    // loaded (reference data, inventory).
+    private static BingoPop StartGame(Server.GameServer server)
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "event-test-" + Guid.NewGuid()));
+        server.Start();
+        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
+
+        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
+        GameObject gameObject = new GameObject("BingoPop");
+        gameObject.SetActive(false);
+        BingoPop game = gameObject.AddComponent<BingoPop>();
+        game.m_adjust = adjust;
+        gameObject.SetActive(true);
+        GameObject rootObject = new GameObject("LoadRootViewController");
+        rootObject.SetActive(false);
+        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
+        rootObject.SetActive(true);
+
+        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
+        game.UpdateRemoteData();
+        Assert.True(EngineLoop.RunUntil(() => game.IsGameReady(), 900));
+        return game;
+    }
+
+    private static void WithGame(Action<BingoPop> test)
+    {
+        Server.GameServer server = new Server.GameServer(FreePort());
+        try
+        {
+            test(StartGame(server));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    // Job 12: fish caught in a Gone Fishing round keep their best star value (the round summary's
+    // SetStarValue); the stage sums their stars by rarity payout and unlocks one star reward per
+    // tier reached (fishing_config: tiers at 3 and 6 stars).
+    [Fact]
+    public void GoneFishingStarsUnlockTierRewards()
+    {
+        WithGame(game =>
+        {
+            Stage stage = game.stages.GetStage("fishing1");
+            Assert.True(stage.IsSpecialStage());
+            game.Inventory.Transaction(new Dictionary<string, int> { { "fish_trout", 1 }, { "fish_marlin", 1 } }, "test", "event_test");
+            // A common trout at 0.7 is 2 stars, a rare marlin at 0.3 is 3 stars.
+            game.Inventory.GetItem<SpecialObjectItem>("fish_trout").SetStarValue(0.7f, game.Inventory);
+            game.Inventory.GetItem<SpecialObjectItem>("fish_marlin").SetStarValue(0.3f, game.Inventory);
+
+            Assert.Equal(5, stage.GetStarCount());
+            Assert.Equal(1, stage.GetRewardLevelForStarCount(stage.GetStarCount()));
+            Assert.Equal(new List<string> { "fishing_rod_gold" }, stage.GetAllUnlockedSpecialObjectStarRewards());
+        });
+    }
+
+    // A fish valued at or above every payout maximum takes the top rating; with every tier reached
+    // all star rewards are unlocked.
+    [Fact]
+    public void GoneFishingTopValueReachesEveryTier()
+    {
+        WithGame(game =>
+        {
+            Stage stage = game.stages.GetStage("fishing1");
+            game.Inventory.Transaction(new Dictionary<string, int> { { "fish_trout", 1 }, { "fish_marlin", 1 } }, "test", "event_test");
+            game.Inventory.GetItem<SpecialObjectItem>("fish_trout").SetStarValue(0.2f, game.Inventory);
+            game.Inventory.GetItem<SpecialObjectItem>("fish_marlin").SetStarValue(1.0f, game.Inventory);
+
+            Assert.Equal(6, stage.GetStarCount());
+            Assert.Equal(2, stage.GetRewardLevelForStarCount(6));
+            Assert.Equal(new List<string> { "fishing_rod_gold", "fishing_rod_diamond" }, stage.GetAllUnlockedSpecialObjectStarRewards());
+        });
+    }
+
+    // The bait's special-object tiles: each draw is one of the bait's fish, by item weight.
+    [Fact]
+    public void GoneFishingBaitDrawsOnlyItsFish()
+    {
+        WithGame(game =>
+        {
+            SpecialObjectDistributor bait = game.stages.GetStage("fishing1").GetSpecialDistributor("standard");
+            Assert.Null(game.stages.GetStage("fishing1").GetSpecialDistributor("golden"));
+            UnityEngine.Random.InitState(5);
+            Dictionary<string, int> draws = new Dictionary<string, int> { { "fish_trout", 0 }, { "fish_marlin", 0 } };
+            for (int i = 0; i < 400; i++)
+            {
+                draws[bait.ChooseSpecialItem().ItemName]++;
+            }
+            // Weights 3 and 1.
+            Assert.InRange(draws["fish_trout"], 260, 340);
+            Assert.Equal(400, draws["fish_trout"] + draws["fish_marlin"]);
+        });
+    }
+
+    // Job 25: the collection screen redeems the player's collectibles into event points in one
+    // transaction and grants the reward group of every tier crossed (acorn_tiers: 5, 10, 20, 30).
+    [Fact]
+    public void CollectionItemsRedeemIntoPointsAndTierRewards()
+    {
+        WithGame(game =>
+        {
+            CollectionEvent acorns = game.m_collectionEvents.Get("acorn_hunt");
+            Assert.True(acorns.IsActive(game.m_time.UtcNow()));
+            game.Inventory.Transaction("event_acorn", 12, "test", "event_test");
+            int tokens = game.Inventory.Tokens;
+            int cash = game.Inventory.QuantityOfItem("cash");
+            List<Reward> granted = null;
+
+            acorns.AddItems(100, rewards => granted = rewards, game.Inventory);
+
+            Assert.Equal(0, game.Inventory.QuantityOfItem("event_acorn"));
+            Assert.Equal(12, game.Inventory.QuantityOfItem("acorn_points"));
+            // Tier 0 (6 tokens) and tier 1 (100 cash, 2 tokens); tier 2 needs 20.
+            Assert.Equal(3, granted.Count);
+            Assert.Equal(tokens + 8, game.Inventory.Tokens);
+            Assert.Equal(cash + 100, game.Inventory.QuantityOfItem("cash"));
+            Assert.Equal(2, acorns.GetTier(12).TierNumber);
+            Assert.Equal(1, acorns.GetCurrentMountain(12));
+        });
+    }
+
+    // At most the given number of collectibles is redeemed at once; the rest stay for later.
+    [Fact]
+    public void CollectionRedeemStopsAtTheMaximum()
+    {
+        WithGame(game =>
+        {
+            CollectionEvent acorns = game.m_collectionEvents.Get("acorn_hunt");
+            game.Inventory.Transaction("event_acorn", 12, "test", "event_test");
+            int tokens = game.Inventory.Tokens;
+
+            acorns.AddItems(5, null, game.Inventory);
+
+            Assert.Equal(7, game.Inventory.QuantityOfItem("event_acorn"));
+            Assert.Equal(5, game.Inventory.QuantityOfItem("acorn_points"));
+            Assert.Equal(tokens + 6, game.Inventory.Tokens);
+        });
+    }
+
+    // Reaching the last tier's cost grants the last tier too, once, and completes the event.
+    [Fact]
+    public void CollectionLastTierIsGrantedOnce()
+    {
+        WithGame(game =>
+        {
+            CollectionEvent acorns = game.m_collectionEvents.Get("acorn_hunt");
+            game.Inventory.Transaction(new Dictionary<string, int> { { "acorn_points", 25 }, { "event_acorn", 10 } }, "test", "event_test");
+            int cash = game.Inventory.QuantityOfItem("cash");
+
+            acorns.AddItems(100, null, game.Inventory);
+            Assert.True(acorns.IsComplete(35));
+            // 25 points had passed tier 2; the last tier 3 pays 100 cash.
+            Assert.Equal(cash + 100, game.Inventory.QuantityOfItem("cash"));
+
+            game.Inventory.Transaction("event_acorn", 5, "test", "event_test");
+            acorns.AddItems(100, null, game.Inventory);
+            Assert.Equal(40, game.Inventory.QuantityOfItem("acorn_points"));
+            Assert.Equal(cash + 100, game.Inventory.QuantityOfItem("cash"));
+        });
+    }
+
+    // Job 26: a farm plot is planted with a crop bought with farm bucks, can't be harvested while it
+    // grows, is finished early by a buyout of its remaining minutes, and on harvest pays the crop's
+    // reward group and its progress toward the farm's tiers (farm_spring: tiers at 8 and 20).
+    [Fact]
+    public void FarmCropIsBoughtBoughtOutAndHarvested()
+    {
+        WithGame(game =>
+        {
+            FarmCollectionEvent farm = game.farmCollectionEvents.Get("farm_spring");
+            RDFarmCrop carrot = farm.GetFarmCropByReference("carrot");
+            game.Inventory.Transaction("farm_bucks", 10, "test", "event_test");
+            int tokens = game.Inventory.Tokens;
+
+            Assert.True(farm.BuyCropInPlot(carrot, 0));
+            Assert.Equal(5, game.Inventory.QuantityOfItem("farm_bucks"));
+            Assert.False(farm.IsPlotFreeForPurchase(0));
+            Assert.False(farm.BuyCropInPlot(carrot, 0));
+            Assert.Null(farm.CollectRewardForCropInPlot(0));
+
+            // An hour left at 1.5 bucks a minute.
+            Assert.InRange(farm.GetBuyoutCost(0), 89, 90);
+            Assert.False(farm.BuyoutCropInPlot(0));
+            game.Inventory.Transaction("farm_bucks", 100, "test", "event_test");
+            int buyout = farm.GetBuyoutCost(0);
+            Assert.True(farm.BuyoutCropInPlot(0));
+            Assert.Equal(105 - buyout, game.Inventory.QuantityOfItem("farm_bucks"));
+
+            FarmCollectionEvent.CropHarvestSummary harvest = farm.CollectRewardForCropInPlot(0);
+            Assert.Equal("carrot", harvest.cropReference);
+            Assert.Equal(tokens + 6, game.Inventory.Tokens);
+            Assert.Equal(4, game.Inventory.QuantityOfItem("farm_progress"));
+            Assert.True(farm.IsPlotFreeForPurchase(0));
+            Assert.Equal(8, farm.GetCurrentTier().amountRequired);
+        });
+    }
+
+    // The farm's crops are offered cheapest first; a crop tied to a tier unlocks only once the
+    // progress reaches that tier.
+    [Fact]
+    public void FarmCropUnlocksAtItsTier()
+    {
+        WithGame(game =>
+        {
+            FarmCollectionEvent farm = game.farmCollectionEvents.Get("farm_spring");
+            RDFarmCrop pumpkin = farm.GetFarmCropByReference("pumpkin");
+            Assert.Equal(new[] { "carrot", "pumpkin" }, farm.FarmCrops.ConvertAll(crop => crop.reference));
+            Assert.False(farm.IsCropUnlocked(pumpkin));
+
+            game.Inventory.Transaction("farm_progress", 8, "test", "event_test");
+
+            Assert.True(farm.IsCropUnlocked(pumpkin));
+            Assert.Equal(20, farm.GetCurrentTier().amountRequired);
+        });
+    }
+
+    // Job 34: a pet sent on an adventure sits in its slot until its return time; once back it is
+    // uncollected until the slot is cleared. The adventure costs snacks times the set's multiplier,
+    // an early return the remaining share of that times the buyout multiplier.
+    [Fact]
+    public void PetAdventureIsSentReturnsAndIsCollected()
+    {
+        WithGame(game =>
+        {
+            game.Inventory.Transaction("pup_1", 1, "test", "event_test");
+            PetAdventureController adventures = new PetAdventureController(game.petDataController);
+            DateTime now = game.m_time.UtcNow();
+
+            Assert.Equal(13, game.petDataController.GetAdventureCost("pup_1"));
+            Assert.True(adventures.GetInventoryPet("pup_1").IsAvailable());
+            adventures.StartAdventure("pup_1", 0, now);
+
+            Assert.Equal("pup_1", adventures.GetPetDataForSlot(0).reference);
+            Assert.Equal("park_walk", adventures.GetAdventureForSlot(0).reference);
+            Assert.False(adventures.GetInventoryPet("pup_1").IsAvailable());
+            Assert.False(game.petDataController.HasUncollectedPets());
+            Assert.Equal(26, adventures.GetBuyoutCost(0));
+
+            adventures.EndAdventure(0, now);
+            Assert.True(game.petDataController.HasUncollectedPets());
+            Assert.Equal(0, adventures.GetBuyoutCost(0));
+
+            adventures.ClearSlot(0);
+            Assert.True(adventures.GetInventoryPet("pup_1").IsAvailable());
+            Assert.Null(adventures.GetPetDataForSlot(0));
+            Assert.False(game.petDataController.HasUncollectedPets());
+        });
+    }
+}

@@ -1,0 +1,456 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using BingoPopGame;
+using UnityEngine;
+using Velrilix.Framework.Casual.Bingo;
+using Xunit;
+using GameController = BingoPopGame.GameController;
+
+// Choosing the bet and cards, the power cards, and a round's own rules (extra calls, power-ups,
+// bots, auto-daub, the end when the calls run out) as the started game joins them. The windows'
+// prefabs are not in the repo: a window is built here with the objects its prefab holds.
+// stage1 is free (MultiBingo without bet scaling, cost 0); stage2 costs 10 tokens a card, spins
+// the paid power-up slot machine and auto-daubs from 3 cards on.
+[Collection("Start")]
+public class RoundTests
+{
+    private const float FrameTime = 1f / 30f;
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // The start-up scene's objects, as the host example makes them, run until the content is ready.
+    private static void WithGame(Action<BingoPop> test)
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "round-test-" + Guid.NewGuid()));
+        Server.GameServer server = new Server.GameServer(FreePort());
+        server.Start();
+        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
+        try
+        {
+            BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
+            GameObject gameObject = new GameObject("BingoPop");
+            gameObject.SetActive(false);
+            BingoPop game = gameObject.AddComponent<BingoPop>();
+            game.m_adjust = adjust;
+            gameObject.SetActive(true);
+            GameObject rootObject = new GameObject("LoadRootViewController");
+            rootObject.SetActive(false);
+            rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
+            rootObject.SetActive(true);
+            Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
+            test(game);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    // A window as its prefab holds it: the controller with its view, whose dialog content hides at once.
+    private static T Window<T>(string name) where T : WindowController
+    {
+        GameObject gameObject = new GameObject(name);
+        T controller = gameObject.AddComponent<T>();
+        WindowView view = gameObject.AddComponent<WindowView>();
+        view.dialog = new GameObject(name + "Dialog");
+        controller.SetChildView(view);
+        return controller;
+    }
+
+    // The game scene's controller, inactive as in a scene not yet started; the config is the one
+    // GameSceneController.StartGame takes from BingoPop.m_CurrentGameConfig.
+    private class GameScene : BingoPopGame.GameSceneController
+    {
+        public static GameScene For(BPGameLogicConfig config)
+        {
+            GameObject gameObject = new GameObject("BingoGameScene");
+            gameObject.SetActive(false);
+            GameScene scene = gameObject.AddComponent<GameScene>();
+            scene.m_gameConfig = config;
+            // CasualSceneManager.RegisterSceneController hands the scene its game.
+            scene.m_ActiveGame = BingoPop.Get();
+            return scene;
+        }
+    }
+
+    // BaseCardSelectView.StartGame and FinalizeGameConfiguration for a config built in the test.
+    private static BPGameLogicConfig Config(BingoPop game, string stageRef, int cards)
+    {
+        BPGameLogicConfig config = new BPGameLogicConfig(game.stages.GetStage(stageRef));
+        config.SetNumberOfCards(cards);
+        config.SetBetInterval(0, false);
+        config.InitializeRewardDistributionLogic();
+        config.SetJackpots(new List<int>());
+        return config;
+    }
+
+    // GameSceneController.SetupNewGame: the controller is created and its countdown run out.
+    private static GameController StartRound(BPGameLogicConfig config, int seed)
+    {
+        config.randomSeed = seed;
+        UnityEngine.Random.InitState(config.randomSeed);
+        GameController controller = new GameController(new BPGameSummaryData(config));
+        controller.NewGame(config);
+        controller.StartGameCountdown();
+        for (int frame = 0; frame < 300 && controller.GetState() == BPGameLogic.GameState.Starting; frame++)
+        {
+            controller.Update(FrameTime);
+        }
+        Assert.Equal(BPGameLogic.GameState.InProgress, controller.GetState());
+        return controller;
+    }
+
+    // Steps the round until it is over (the game scene quits it once the round-over countdown ends).
+    private static void RunUntilRoundOver(GameController controller)
+    {
+        for (int frame = 0; frame < 20000 && controller.GetState() != BPGameLogic.GameState.RoundOver; frame++)
+        {
+            controller.Update(FrameTime);
+        }
+        Assert.Equal(BPGameLogic.GameState.RoundOver, controller.GetState());
+    }
+
+    private static int DaubedCount(CardData card)
+    {
+        return Enumerable.Range(0, card.GetRowCount()).Sum(row => Enumerable.Range(0, card.GetColumnCount()).Count(column => card.IsCellDaubed(row, column)));
+    }
+
+    // Job 7: the lobby starts the stage's flow (LobbyController.ShowCardSelect); the card select
+    // window builds the round's config from the current stage, the player picks 3 cards (BDCardSelect)
+    // and starts, which moves the flow on; the game scene then charges the bet for every card.
+    [Fact]
+    public void CardSelectBuildsTheConfigAndTheGameSceneChargesTheBet()
+    {
+        WithGame(game =>
+        {
+            game.Inventory.Transaction("tokens", 100, "test_grant", "test");
+            game.lobbyController.currentStage = game.stages.GetStage("stage2");
+            game.lobbyController.ShowCardSelect(true);
+            // The update check passed: the flow is at the intro scene.
+            Assert.Equal("HighStakes", game.gameFlowController.getCurrentFlow());
+            Assert.Equal(1, game.gameFlowController.currentStepIndex);
+            game.gameFlowController.GoToStep(eGameFlowID.CardSelectScreen);
+
+            BaseCardSelectView cardSelect = Window<BaseCardSelectView>("CardSelect");
+            cardSelect.Setup();
+            cardSelect.SetNumberOfCards(3);
+            Assert.True(cardSelect.StartGame());
+            EngineLoop.RunFrames(2);
+
+            BPGameLogicConfig config = game.m_CurrentGameConfig;
+            Assert.Equal("stage2", config.StageData.stageRef);
+            Assert.Equal(3, config.m_totalCards);
+            Assert.Equal(10, config.m_currentBetPerCard);
+            Assert.Equal(30, config.TotalCurrencyCost());
+            Assert.Equal(30, PlayerPrefs.GetInt("last_spent_tokens"));
+            Assert.Equal(4, game.gameFlowController.currentStepIndex);
+
+            Assert.True(GameScene.For(config).ChargeForGame());
+            Assert.Equal(70, game.Inventory.Tokens);
+        });
+    }
+
+    [Fact]
+    public void GameSceneWithTooFewTokensForTheBetChargesNothing()
+    {
+        WithGame(game =>
+        {
+            game.Inventory.Transaction("tokens", 25, "test_grant", "test");
+            BPGameLogicConfig config = Config(game, "stage2", 3);
+
+            Assert.False(GameScene.For(config).ChargeForGame());
+            Assert.Equal(25, game.Inventory.Tokens);
+        });
+    }
+
+    [Fact]
+    public void CardSelectClampsTheCardCountToTheStageAndRemembersIt()
+    {
+        WithGame(game =>
+        {
+            game.lobbyController.currentStage = game.stages.GetStage("stage2");
+            BaseCardSelectView first = Window<BaseCardSelectView>("CardSelect");
+            first.Setup();
+            first.SetNumberOfCards(9);
+            first.SetCardBet(7);
+            Assert.Equal(4, first.GetSelectedNumberOfCards());
+            Assert.Equal(3, first.GetBetInterval());
+
+            // The next visit restores the last count; 4 cards reach stage2's auto-daub threshold (3).
+            BaseCardSelectView second = Window<BaseCardSelectView>("CardSelect");
+            second.Setup();
+            Assert.Equal(4, second.GetSelectedNumberOfCards());
+            Assert.True(game.m_CurrentGameConfig.UseAutoDaub());
+            Assert.Equal(40, second.CalculateTotalCardCost());
+        });
+    }
+
+    // The power cards window as its prefab holds it: three card reels with their effects.
+    private static PowerCardsView PowerCards()
+    {
+        PowerCardsView view = Window<PowerCardsView>("PowerCards");
+        view.powerupCardReels = Enumerable.Range(0, 3).Select(i =>
+        {
+            PowerupCardReel reel = new GameObject("Reel" + i).AddComponent<PowerupCardReel>();
+            reel.StarBurst = new GameObject("StarBurst");
+            reel.EpicBadge = new GameObject("EpicBadge");
+            reel.RareBadge = new GameObject("RareBadge");
+            return reel;
+        }).ToArray();
+        return view;
+    }
+
+    private static T Part<T>(string name) where T : Component
+    {
+        return new GameObject(name).AddComponent<T>();
+    }
+
+    // The rest of the power cards window's prefab that PowerCardsView.Setup and HandleSpin use:
+    // the spin and arrow buttons, cost labels, legend lists (with their list item), the card animator
+    // and the draw counter.
+    private static PowerCardsView PaidPowerCards()
+    {
+        PowerCardsView view = PowerCards();
+        view.SpinButton = Part<BPButton>("Spin");
+        view.EpicSpinButton = Part<BPButton>("EpicSpin");
+        view.SingleDrawButton = Part<BPButton>("SingleDraw");
+        view.arrowLeftButton = Part<BPButton>("ArrowLeft");
+        view.arrowRightButton = Part<BPButton>("ArrowRight");
+        view.spinCost = Part<BPText>("SpinCost");
+        view.singleSpinCost = Part<BPText>("SingleSpinCost");
+        view.EpicSpinCost = Part<BPText>("EpicSpinCost");
+        view.tutorialText = Part<BPText>("TutorialText");
+        view.hintText = new GameObject("Hint");
+        view.powerupListCommon = Part<RectTransform>("Common");
+        view.powerupListRare = Part<RectTransform>("Rare");
+        view.powerupListEpic = Part<RectTransform>("Epic");
+        PowerupSimpleListItem listItem = Part<PowerupSimpleListItem>("PowerupListItem");
+        listItem.gameObject.AddComponent<RectTransform>();
+        listItem.powerupImage = listItem.gameObject.AddComponent<UnityEngine.UI.Image>();
+        listItem.rarityTitle = Part<BPText>("RarityTitle");
+        view.powerupSimpleListItemPrefab = listItem.gameObject;
+        view.CardAnimator = Part<Animator>("CardAnimator");
+        view.cardDrawDisplay = Part<PowerCardsDrawCount>("DrawCount");
+        view.cardDrawDisplay.DrawCount = view.cardDrawDisplay.gameObject.AddComponent<UnityEngine.UI.Text>();
+        view.coinsIcon = new GameObject("CoinsIcon");
+        view.cherryIcon = new GameObject("CherryIcon");
+        foreach (PowerupCardReel reel in view.powerupCardReels)
+        {
+            reel.backgroundImage = reel.gameObject.AddComponent<UnityEngine.UI.Image>();
+            reel.powerupImage = new GameObject("Icon").AddComponent<UnityEngine.UI.Image>();
+            reel.powerupName = new GameObject("Name").AddComponent<UnityEngine.UI.Text>();
+        }
+        return view;
+    }
+
+    // stage2's slot machine ("paid_slots") has no free spin, so the window is shown: a standard
+    // spin costs bet x base + bet x cards x multiplier (10 + 10 x 2 x 0.5 = 20 coins), draws one
+    // power-up per reel, and Play puts the shown draw into the round's config.
+    [Fact]
+    public void PaidSpinChargesCoinsAndPlayAddsTheDrawToTheConfig()
+    {
+        WithGame(game =>
+        {
+            game.Inventory.Transaction("cash", 50, "test_grant", "test");
+            game.m_CurrentGameConfig = Config(game, "stage2", 2);
+            PowerCardsView view = PaidPowerCards();
+            Assert.False(view.ShouldSkip());
+            view.Setup();
+
+            view.HandleSpin(false);
+
+            BPGameLogicConfig config = game.m_CurrentGameConfig;
+            Assert.Equal(30, game.Inventory.Coins);
+            Assert.Equal(20, config.m_totalPowerupCost);
+            Assert.Equal(1, config.m_standardSpins);
+            Assert.True(config.m_powerupsChargedThisSession);
+            Assert.Single(view.powerupRolls);
+
+            view.PlayButtonClicked();
+            Assert.Equal(view.powerupRolls[0].Select(powerup => powerup.m_powerupItemName), config.GetPowerups().Select(powerup => powerup.m_powerupItemName));
+        });
+    }
+
+    [Fact]
+    public void PaidSpinWithTooFewCoinsDrawsNothing()
+    {
+        WithGame(game =>
+        {
+            game.Inventory.Transaction("cash", 19, "test_grant", "test");
+            game.m_CurrentGameConfig = Config(game, "stage2", 2);
+            PowerCardsView view = PaidPowerCards();
+            view.Setup();
+
+            // The coin store opens (LobbyController.ShowImpulseCashStore); its window's prefab is
+            // not in the repo, so opening it stops at the prefab.
+            ArgumentException storeOpened = Assert.Throws<ArgumentException>(() => view.HandleSpin(false));
+            Assert.Contains("LobbyController.ShowImpulseCashStore", storeOpened.StackTrace);
+
+            Assert.Equal(19, game.Inventory.Coins);
+            Assert.Empty(view.powerupRolls);
+            Assert.Equal(0, game.m_CurrentGameConfig.m_totalPowerupCost);
+        });
+    }
+
+    // Job 8: the flow's power cards step asks the window whether to skip it; stage1's slot machine
+    // (PowerupCardSlotMachines "standard_slots") has a free hidden spin, so one free draw of a
+    // power-up per reel goes into the round's config, no coins are spent and the window is skipped.
+    [Fact]
+    public void FreeHiddenSpinAddsItsPowerupsToTheConfigAndSkipsTheWindow()
+    {
+        WithGame(game =>
+        {
+            game.Inventory.Transaction("cash", 50, "test_grant", "test");
+            game.m_CurrentGameConfig = Config(game, "stage1", 2);
+            PowerCardsView view = PowerCards();
+
+            Assert.True(view.ShouldSkip());
+
+            List<PowerupData> powerups = game.m_CurrentGameConfig.GetPowerups();
+            Assert.Equal(3, powerups.Count);
+            Assert.All(powerups, powerup => Assert.Contains(powerup.m_powerupItemName, new[] { "extra_daub", "double_daub", "instant_bingo" }));
+            Assert.True(game.m_CurrentGameConfig.m_skippedPowerupsScreen);
+            Assert.Equal(50, game.Inventory.Coins);
+        });
+    }
+
+    // GameSceneController.SetupNewGame's reward set-up: the stage's bot type names its SimpleBotTimings.
+    private static void AddBots(BingoPop game, BPGameLogicConfig config)
+    {
+        config.m_botTimingData = game.simpleBotTimings.getOfflineBotTimesForStage(config.StageData.botType);
+    }
+
+    // Job 9: no one daubs and the calls run out, so the round is over; the player buys the stage's
+    // extra calls with tokens (GameController.PurchaseExtraCalls: half the stake, 10 x 1 card x 0.5)
+    // and the round goes on for three more calls, then is over again.
+    [Fact]
+    public void ExtraCallsBoughtWithTokensGoOnAfterTheCallsRunOut()
+    {
+        WithGame(game =>
+        {
+            game.Inventory.Transaction("tokens", 20, "test_grant", "test");
+            BPGameLogicConfig config = Config(game, "stage2", 1);
+            GameController controller = StartRound(config, 5);
+            BPGameData data = controller.GetGameData();
+
+            RunUntilRoundOver(controller);
+            int calls = data.m_calledNumbers.Count;
+            Assert.Equal(config.m_totalBalls, calls);
+
+            controller.PurchaseExtraCalls();
+            Assert.Equal(15, game.Inventory.Tokens);
+            Assert.Equal(BPGameLogic.GameState.ExtraCalls, controller.GetState());
+            Assert.True(controller.m_gameSummaryData.m_extraCallsPurchased);
+
+            RunUntilRoundOver(controller);
+            Assert.Equal(calls + 3, data.m_calledNumbers.Count);
+        });
+    }
+
+    [Fact]
+    public void ExtraCallsWithTooFewTokensLeaveTheRoundOver()
+    {
+        WithGame(game =>
+        {
+            game.Inventory.Transaction("tokens", 4, "test_grant", "test");
+            BPGameLogicConfig config = Config(game, "stage2", 1);
+            GameController controller = StartRound(config, 5);
+            RunUntilRoundOver(controller);
+            int calls = controller.GetGameData().m_calledNumbers.Count;
+
+            controller.PurchaseExtraCalls();
+
+            Assert.Equal(4, game.Inventory.Tokens);
+            Assert.Equal(BPGameLogic.GameState.RoundOver, controller.GetState());
+            Assert.False(controller.m_gameSummaryData.m_extraCallsPurchased);
+            controller.Update(FrameTime);
+            Assert.Equal(calls, controller.GetGameData().m_calledNumbers.Count);
+        });
+    }
+
+    [Fact]
+    public void BotsBingoAtTheirSimpleBotTimings()
+    {
+        WithGame(game =>
+        {
+            BPGameLogicConfig config = Config(game, "stage1", 1);
+            AddBots(game, config);
+            Assert.Equal(3, config.m_botTimingData.Count);
+            GameController controller = StartRound(config, 11);
+
+            RunUntilRoundOver(controller);
+
+            List<WinnerData> winners = controller.GetGameData().m_winners;
+            Assert.Equal(3, winners.Count);
+            Assert.All(winners, winner => Assert.False(winner.m_isLocalPlayer));
+            Assert.Equal(new[] { 1, 2, 3 }, winners.Select(winner => winner.m_rank));
+        });
+    }
+
+    // A power-up in the config spawns after the stage's power-up interval (7 calls): an extra daub
+    // daubs a cell on the card the player never touched.
+    [Fact]
+    public void ExtraDaubPowerupDaubsACellAfterItsCalls()
+    {
+        WithGame(game =>
+        {
+            BPGameLogicConfig config = Config(game, "stage1", 1);
+            config.AddPowerup(new BPPowerupData(game.Catalogs.GetPowerupItem("extra_daub"), new Velrilix.Framework.Casual.RewardGroup()));
+            GameController controller = StartRound(config, 3);
+            BPGameData data = controller.GetGameData();
+            CardData card = data.m_bingoCards[0];
+
+            for (int frame = 0; frame < 2000 && data.m_calledNumbers.Count < 6; frame++)
+            {
+                controller.Update(FrameTime);
+            }
+            Assert.Equal(1, DaubedCount(card));
+            for (int frame = 0; frame < 2000 && data.m_calledNumbers.Count < 7; frame++)
+            {
+                controller.Update(FrameTime);
+            }
+            Assert.Equal(2, DaubedCount(card));
+        });
+    }
+
+    // 3 cards on stage2 reach its auto-daub threshold: every called number on a card is daubed
+    // with no touch.
+    [Fact]
+    public void AutoDaubDaubsEveryCalledNumber()
+    {
+        WithGame(game =>
+        {
+            BPGameLogicConfig config = Config(game, "stage2", 3);
+            Assert.True(config.UseAutoDaub());
+            GameController controller = StartRound(config, 9);
+            BPGameData data = controller.GetGameData();
+            for (int frame = 0; frame < 2000 && data.m_calledNumbers.Count < 10; frame++)
+            {
+                controller.Update(FrameTime);
+            }
+
+            foreach (CardData card in data.m_bingoCards)
+            {
+                for (int row = 0; row < card.GetRowCount(); row++)
+                {
+                    for (int column = 0; column < card.GetColumnCount(); column++)
+                    {
+                        Assert.Equal(data.m_calledNumbers.Contains(card.GetCellNumber(row, column)) || card.IsFreeDaub(row, column), card.IsCellDaubed(row, column));
+                    }
+                }
+            }
+        });
+    }
+}
