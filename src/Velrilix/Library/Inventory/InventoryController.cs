@@ -171,13 +171,23 @@ namespace Velrilix.Library.Inventory
 
 		/// <summary>
 		/// The item as the kind T. An item stored as another kind (created by a transaction
-		/// before its kind was known) is turned into a T holding the same data.
+		/// before its kind was known) is turned into a T holding the same data. An item of kind T
+		/// that the player does not own yet is there as the catalogue lists it, with quantity 0.
 		/// </summary>
 		public T GetItem<T>(string reference) where T : BaseInventoryItem, new()
 		{
-			if (string.IsNullOrEmpty(reference) || !m_InventoryData.ContainsKeyAndValueNotNull(reference))
+			if (string.IsNullOrEmpty(reference))
 			{
 				return null;
+			}
+			FieldInfo typeField = typeof(T).GetField("InventoryItemType", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly);
+			if (!m_InventoryData.ContainsKeyAndValueNotNull(reference))
+			{
+				if (typeField == null || !typeField.GetValue(null).Equals(ItemTypeOf(reference)))
+				{
+					return null;
+				}
+				CreateItem(reference);
 			}
 			BaseInventoryItem stored = m_InventoryData[reference];
 			if (stored is T)
@@ -187,7 +197,6 @@ namespace Velrilix.Library.Inventory
 
 			T typed = new T();
 			typed.SetViewModel(stored.ViewModel());
-			FieldInfo typeField = typeof(T).GetField("InventoryItemType", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly);
 			if (typeField != null)
 			{
 				typed.ViewModel()["type"] = typeField.GetValue(null);

@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using BingoPopGame;
+using UnityEngine;
+using Velrilix.Framework.Casual;
+using Xunit;
+
+// The player's progress as the started game keeps it: the round summary's payout and level-up, the
+// tutorial steps, scratchers, postcards and goals.
+[Collection("Start")]
+public class ProgressTests
+{
+    private const float FrameTime = 1f / 30f;
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // The start-up scene's objects, as the host example makes them, run until the game's data is
+    // loaded (reference data, inventory).
+    private static BingoPop StartGame(Server.GameServer server)
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "progress-test-" + Guid.NewGuid()));
+        server.Start();
+        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
+
+        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
+        GameObject gameObject = new GameObject("BingoPop");
+        gameObject.SetActive(false);
+        BingoPop game = gameObject.AddComponent<BingoPop>();
+        game.m_adjust = adjust;
+        gameObject.SetActive(true);
+        GameObject rootObject = new GameObject("LoadRootViewController");
+        rootObject.SetActive(false);
+        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
+        rootObject.SetActive(true);
+
+        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
+        game.UpdateRemoteData();
+        Assert.True(EngineLoop.RunUntil(() => game.IsGameReady(), 900));
+        return game;
+    }
+
+    private static void WithGame(Action<BingoPop> test)
+    {
+        Server.GameServer server = new Server.GameServer(FreePort());
+        try
+        {
+            test(StartGame(server));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    // A one-card round on stage1 as the card select screen configures it.
+    private static BPGameLogicConfig RoundConfig(BingoPop game)
+    {
+        BPGameLogicConfig config = new BPGameLogicConfig(game.stages.GetStage("stage1"));
+        config.SetNumberOfCards(1);
+        config.SetBetInterval(0, false);
+        config.InitializeRewardDistributionLogic();
+        config.SetJackpots(new List<int>());
+        return config;
+    }
+
+    // The game scene's stage set-up (GameSceneController.LoadStageConfigurationData) on the round's config.
+    private class StageSetup : GameSceneController
+    {
+        public void Load(BingoPop game, BPGameLogicConfig config)
+        {
+            m_ActiveGame = game;
+            m_gameConfig = config;
+            LoadStageConfigurationData();
+        }
+    }
+
+    // Plays the round to its end as the game scene does, the player daubing every called number.
+    private static BPGameSummaryData PlayRound(BingoPop game)
+    {
+        BPGameLogicConfig config = RoundConfig(game);
+        config.randomSeed = 1234;
+        UnityEngine.Random.InitState(config.randomSeed);
+        // GameSceneController.StartGame: the stage's reward tiles, daub xp and bingo rewards.
+        GameObject sceneObject = new GameObject("BingoGameScene");
+        sceneObject.SetActive(false);
+        sceneObject.AddComponent<StageSetup>().Load(game, config);
+        BPGameSummaryData summary = new BPGameSummaryData(config);
+        GameController controller = new GameController(summary);
+        controller.NewGame(config);
+        controller.StartGameCountdown();
+        BPGameData data = controller.GetGameData();
+        Velrilix.Framework.Casual.Bingo.CardData card = data.m_bingoCards[0];
+        for (int frame = 0; frame < 20000 && controller.GetState() <= BPGameLogic.GameState.InProgress && card.GetBingoCount() == 0; frame++)
+        {
+            controller.Update(FrameTime);
+            for (int row = 0; row < card.GetRowCount(); row++)
+            {
+                for (int column = 0; column < card.GetColumnCount(); column++)
+                {
+                    if (!card.IsCellDaubed(row, column) && data.m_calledNumbers.Contains(card.GetCellNumber(row, column)))
+                    {
+                        controller.OnCellTouched(column, row, 0);
+                    }
+                }
+            }
+        }
+        Assert.True(card.GetBingoCount() > 0);
+        return summary;
+    }
+
+    // Job 10: GameSceneController.GoToGameSummary commits the round (FinalizeRoundData), pays it out
+    // in one "game_rewards" transaction and tracks the goal events; the level-up window grants the
+    // level bonus for each level the xp reached (LevelRequirements).
+    [Fact]
+    public void FinishedRoundPaysOutAndLevelsUp()
+    {
+        WithGame(game =>
+        {
+            BPGameSummaryData summary = PlayRound(game);
+            int levelBefore = game.Inventory.Level;
+            int cashBefore = game.Inventory.Coins;
+
+            summary.FinalizeRoundData();
+            summary.PayoutGameWinnings();
+            summary.TrackGameEndGoalProgress();
+
+            Dictionary<string, int> won = new Dictionary<string, int>();
+            foreach (List<BPGameSummaryData.GameRewardSummaryData> rewards in summary.GetFlattenGameRewards().Values)
+            {
+                foreach (BPGameSummaryData.GameRewardSummaryData reward in rewards)
+                {
+                    won[reward.itemName] = won.GetValueOrDefault(reward.itemName) + reward.totalValue;
+                }
+            }
+            Assert.True(won["cash"] > 0);
+            Assert.Equal(cashBefore + won["cash"], game.Inventory.Coins);
+            Assert.Equal(won["xp"], game.Inventory.Xp);
+            Assert.Equal(won["cash"], game.Inventory.GetItem<MetadataItem>("lifetime_winnings").GetTraitInt("cash", 0));
+            Dictionary<BPScoreboardEvents.EventType, int> events = summary.GetPendingScoreboardEvents();
+            Assert.Equal(1, events[BPScoreboardEvents.EventType.PlayBingoRounds]);
+            Assert.Equal(1, events[BPScoreboardEvents.EventType.SingleBingos]);
+
+            // The xp of one round (daubs at 1 xp each) lifts a new player past level 2 (50 xp) only
+            // with more rounds: add the xp the level needs, as later rounds would.
+            game.Inventory.Transaction("xp", game.levelRequirements.GetXPForLevel(levelBefore + 1) - game.Inventory.Xp, "game_rewards", "stage1");
+            Assert.Equal(levelBefore + 1, game.Inventory.Level);
+            int cashAtLevelUp = game.Inventory.Coins;
+            int tokensAtLevelUp = game.Inventory.QuantityOfItem("tokens");
+            GameObject window = new GameObject("LevelUpAnimation");
+            LevelUpAnimation levelUp = window.AddComponent<LevelUpAnimation>();
+            levelUp.levelText = window.AddComponent<BPText>();
+            levelUp.Setup(levelBefore, null);
+            levelUp.Show();
+
+            // level_up_rewards: 100 cash and 2 tokens for the one level gained.
+            Assert.Equal(cashAtLevelUp + 100, game.Inventory.Coins);
+            Assert.Equal(tokensAtLevelUp + 2, game.Inventory.QuantityOfItem("tokens"));
+        });
+    }
+
+    // The xp table: the level is the highest whose xp is reached; past the table the curve is linear.
+    [Fact]
+    public void LevelFollowsXpTableThenLinearCurve()
+    {
+        WithGame(game =>
+        {
+            Bingo.ReferenceData.LevelRequirements levels = game.levelRequirements;
+            Assert.Equal(1, levels.GetLevelForXP(49));
+            Assert.Equal(2, levels.GetLevelForXP(50));
+            Assert.Equal(3, levels.GetLevelForXP(228473));
+            Assert.Equal(61, levels.GetLevelForXP(221642 + 6832));
+            Assert.Equal(221642 + 6832 * 2, levels.GetXPForLevel(62));
+        });
+    }
+
+    // Job 44: the first round's tutorial step locks the lobby until it is completed; completing it
+    // writes the step into the "tutorial_states" metadata item, once.
+    [Fact]
+    public void TutorialStepIsStoredInTutorialStates()
+    {
+        WithGame(game =>
+        {
+            TutorialController tutorial = game.tutorialController;
+            Assert.False(tutorial.IsTutorialStepComplete(TutorialController.TutorialStep.JakesShakesTutorial));
+            Assert.True(tutorial.ShouldLockActionsOnLobbyScreen());
+
+            tutorial.CompleteTutorialStep(TutorialController.TutorialStep.JakesShakesTutorial);
+
+            Assert.Equal("true", game.Inventory.GetItem<MetadataItem>("tutorial_states").GetTraitString("0"));
+            Assert.False(tutorial.ShouldLockActionsOnLobbyScreen());
+            Assert.False(tutorial.IsTutorialStepComplete(TutorialController.TutorialStep.ClickedFarmPlot));
+        });
+    }
+
+    // A saved state under the old step names is moved to the integer keys when the inventory updates.
+    [Fact]
+    public void TutorialOldStepNamesAreConverted()
+    {
+        WithGame(game =>
+        {
+            MetadataItem states = game.Inventory.GetItem<MetadataItem>("tutorial_states");
+            states.SetItemTrait("ClickedLobbySwitch", "true");
+
+            game.tutorialController.OnDataUpdated();
+
+            Assert.True(game.tutorialController.IsTutorialStepComplete(TutorialController.TutorialStep.HighRollerLobby));
+            Assert.True(string.IsNullOrEmpty(game.Inventory.GetItem<MetadataItem>("tutorial_states").GetTraitString("ClickedLobbySwitch")));
+        });
+    }
+
+    // Job 28: the round's scoreboard events, dispatched on the event bus as the summary screen does,
+    // advance the daily "play rounds" goal; the progress is posted to the scoreboard service and read
+    // back when the goals refresh.
+    [Fact]
+    public void FinishedRoundAdvancesGoal()
+    {
+        WithGame(game =>
+        {
+            BPGameSummaryData summary = PlayRound(game);
+            summary.FinalizeRoundData();
+            summary.PayoutGameWinnings();
+            summary.TrackGameEndGoalProgress();
+
+            // GameSummaryViewController.DispatchGameScoreboardEvents
+            game.scoreboardEventBusController.DispatchEvents(summary.GetPendingScoreboardEvents());
+            summary.ClearPendingScoreboardEvents();
+            Assert.True(EngineLoop.RunUntil(() => game.goalsController.GetLastGoalProgressUpdateTime() > 0, 300));
+
+            bool refreshed = false;
+            game.goalsController.RefreshGoalData((success, unclaimed) => refreshed = success);
+            Assert.True(EngineLoop.RunUntil(() => refreshed, 300));
+            Velrilix.Framework.Casual.Goals.Goal goal = game.goalsController.GetActiveGoals().Single();
+            Assert.Equal(1, goal.m_progress);
+            Assert.False(goal.IsComplete);
+        });
+    }
+}
