@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Bingo.ReferenceData;
+using Velrilix.Framework.Casual.Events.Collections;
 using Velrilix.Framework.Casual;
 
 /// <summary>
@@ -34,7 +34,7 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 
 	float hackDelayProgress = 0f;
 	
-    private List<RDCollectionRewardData> TierList;
+    private List<RDCollectionEventData.CollectionEventTier> TierList;
 
     private Vector2 Tempv2;
 	
@@ -43,7 +43,7 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 	
 	float TileOffset;
 
-	private RDCollectionRewardData _activeTier;
+	private RDCollectionEventData.CollectionEventTier _activeTier;
 
 	public override void SetSprites(string imagePath)
 	{	
@@ -109,7 +109,7 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 		{
 			// A jump skips the animation and moves straight to the event's progress; an animated
 			// change only starts the walk and lets Update catch up.
-			currentProgress = collection.MountainProgress();
+			currentProgress = collection.GetPercentageIntoMountain(BingoPop.Get().Inventory.QuantityOfItem(collection.currency));
 			UpdateProgressInternal(currentProgress);
 		}
 		else
@@ -118,9 +118,9 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 			BingusRig.SetBool("Celebrating", false);
 		}
 		
-		_activeTier = collection.GetCurrentMountainTier();
+		_activeTier = collection.GetTier(BingoPop.Get().Inventory.QuantityOfItem(collection.currency));
 		
-		targetProgress = collection.MountainProgress();
+		targetProgress = collection.GetPercentageIntoMountain(BingoPop.Get().Inventory.QuantityOfItem(collection.currency));
 	}
 	
 	void UpdateProgressInternal(float amount)
@@ -152,7 +152,7 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 		MountainImage.sizeDelta = Tempv2;
 		
 		
-		RDCollectionRewardData activeData = collection.GetCurrentMountainTier();
+		RDCollectionEventData.CollectionEventTier activeData = collection.GetTier(BingoPop.Get().Inventory.QuantityOfItem(collection.currency));
 		
 		// The last tier has no marker here; it is shown by the mountain itself.
 		for(int i=0; i<m_visualTierObjects.Count-1; i++)
@@ -214,7 +214,7 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 	public override void UpdateRewardTiers(CollectionEvent collectionData, int totalCollectionPoints)
 	{
 		TierObjectTemplate.gameObject.SetActive(false);
-		List<RDCollectionRewardData> rewardTiers = collectionData.GetMountainRewards();
+		List<RDCollectionEventData.CollectionEventTier> rewardTiers = collectionData.GetCurrentTierSet(BingoPop.Get().Inventory.QuantityOfItem(collectionData.currency));
         TierList = rewardTiers;
 		totalEarnedCollectionPoints = totalCollectionPoints;
 		
@@ -245,7 +245,7 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 				m_visualTierObjects[i].gameObject.SetActive(false);
 			}
 
-			if(collection.GetCurrentMountainTier() == rewardTiers[i])
+			if(collection.GetTier(BingoPop.Get().Inventory.QuantityOfItem(collection.currency)) == rewardTiers[i])
 			{
 				// Records whether the current tier is the final, mountain tier.
 				if(i==rewardTiers.Count-1)
@@ -258,7 +258,7 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 				}
 			}
 
-            RewardGroup rewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(rewardTiers[i].rewardGroup);
+            RewardGroup rewardGroup = collectionData.GetRewardForTier(rewardTiers[i].TierNumber);
             Reward rewardData = rewardGroup.GetRewards(BingoPop.Get().Inventory)[0];
 
             string spritePath = string.Empty;
@@ -289,7 +289,7 @@ public class AdventurePathVisualizer : CollectionVisualizer {
 			else 
 			{
 				int reward = rewardData.GetQuantity();
-				if(rewardTiers[i].useScale && rewardData.IsScalable)
+				if(collection.useScale && rewardData.IsScalable)
 				{
 					// Scalable rewards are scaled up and rounded up, and at least 1 is always
 					// shown. Example: 3 with a factor of 1.5 becomes 5.

@@ -1,12 +1,13 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using Velrilix.Framework.Casual.Events.Collections;
 
 public class BaseCollectionView : WindowController{
 
 	public Image m_backgroundImage;
 
-	protected CollectionData m_collection;
+	protected CollectionEvent m_collection;
 
 	protected void OnBackgroundLoaded(bool success, UnityEngine.Object sprite)
 	{
@@ -41,7 +42,7 @@ public class BaseCollectionView : WindowController{
 			.Send();
 	}
 
-	public virtual void Setup(CollectionData collectionData){
+	public virtual void Setup(CollectionEvent collectionData){
 		Setup();
 
 		m_collection = collectionData;

@@ -84,7 +84,7 @@ public abstract class BaseLTOView : WindowController
 		// Used when the store has no product; it also replaces an empty price returned by the
 		// store.
 		finalPrice = offer.Price_Text + " USD";
-		Bingo.ReferenceData.StoreItem storeProduct = BingoPop.Get().stores.GetStoreProductByRefName(offer.productRefName);
+		Bingo.ReferenceData.StoreItem storeProduct = BingoPop.Get().storeItems.GetStoreItem(offer.productRefName);
 		string productName = null;
       	// Store items map to a vendor product id; otherwise the reference name is used as the
       	// product id directly.
@@ -120,7 +120,7 @@ public abstract class BaseLTOView : WindowController
 			return 0;
 		}
 		float accumulator = 0;
-       	foreach(Bingo.ReferenceData.Reward reward in rewardGroup.Rewards)
+       	foreach(Reward reward in rewardGroup.Rewards)
 		{
           	if(reward.ItemName == "tokens" && icon.Type == mc_sTokenIconType)
 			{

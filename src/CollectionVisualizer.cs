@@ -1,6 +1,6 @@
 using UnityEngine;
 using Velrilix.Library.Animation;
-using Bingo.ReferenceData;
+using Velrilix.Framework.Casual.Events.Collections;
 
 /// <summary>
 /// Base view for a collection event's progress; most hooks are left empty for subclasses to fill.

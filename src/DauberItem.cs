@@ -11,6 +11,12 @@ public class DauberItem : Item
 
 	private static readonly string ActiveDauberKey = "active_dauber";
 
+	// A dauber built from collection-event fragments keeps its build progress (0 to 1) and the
+	// progress the player last saw in the store as item traits.
+	public static readonly string FragmentProgressTraitKey = "fragment_progress";
+	private static readonly string LastSeenFragmentProgressKey = "last_seen_fragment_progress";
+	public const float CompleteDauberProgress = 0.99f;
+
 	public DauberItem ()
 	{
 	}
@@ -41,6 +47,35 @@ public class DauberItem : Item
 		}
 
 		this.SetItemTrait( ActiveDauberKey, Convert.ToString( true ) );
+	}
+
+	public bool HasFragmentProgressTrait()
+	{
+		return GetViewModelValue( FragmentProgressTraitKey ) != null;
+	}
+
+	/// <summary>
+	/// Without fragment progress a dauber is whole when owned.
+	/// </summary>
+	public float GetConstructionProgress()
+	{
+		double? progress = GetTraitDouble( FragmentProgressTraitKey );
+		return progress.HasValue ? (float)progress.Value : ( Quantity > 0 ? 1f : 0f );
+	}
+
+	/// <summary>
+	/// A missing item counts as 0; an item never seen counts as seen at its current progress.
+	/// </summary>
+	public static float LastSeenQuantity( DauberItem dauber )
+	{
+		if ( dauber == null ) { return 0f; }
+		double? seen = dauber.GetTraitDouble( LastSeenFragmentProgressKey );
+		return seen.HasValue ? (float)seen.Value : dauber.GetConstructionProgress();
+	}
+
+	public static void SetLastSeenQuantity( DauberItem dauber, float quantity )
+	{
+		if ( dauber != null ) { dauber.SetItemTrait( LastSeenFragmentProgressKey, (double)quantity ); }
 	}
 
 	public void DeactivateDauber()

@@ -20,7 +20,7 @@ public class DauberListView : MonoBehaviour
         if (products == null)
         {
             // The loop goes backwards so RemoveAt does not skip the next item.
-            products = BingoPop.Get().stores.GetStoreProductsByProductType(StoreItem.ProductType.Dauber);
+            products = BingoPop.Get().storeItems.GetStoreItemsByProductType(RDStoreItem.ProductType.Dauber);
             List<StoreItem> fragments = new List<StoreItem>();
 
             // remove USD dauber products and dauber's that are of locked type
@@ -36,7 +36,7 @@ public class DauberListView : MonoBehaviour
                     products.RemoveAt(i);
                 }
             }
-            HashSet<string> inProgressFragmentDaubers = BingoPop.Get().collectionEvents.FindAllFragmentDaubersInActiveEvents();
+            HashSet<string> inProgressFragmentDaubers = BingoPop.Get().m_collectionEvents.FindAllFragmentDaubersInActiveEvents();
             List<StoreItem> collectionEventFragmentDaubers = new List<StoreItem>();
             // Fragment daubers already owned go to the top, those in an active event come next,
             // and the rest go to the end.
@@ -115,6 +115,6 @@ public class DauberListView : MonoBehaviour
     /// </summary>
     bool ShouldHideDauber(StoreItem dauber)
     {
-        return dauber.currencyCode == "USD" || dauber.currency == "locked" && !BingoPop.Get().Inventory.HasItem(dauber.inventoryName);
+        return dauber.currency == "USD" || dauber.currency == "locked" && !BingoPop.Get().Inventory.HasItem(dauber.inventoryName);
     }
 }

@@ -73,7 +73,7 @@ public class GameSummaryViewIconPanel : MonoBehaviour {
             if (BingoPop.Get() == null) {
                 key = reward.m_rewardData.ItemName;
             } else {
-                RDCollectibleItem item  = null;
+                RDLegacyCollectibleItem item  = null;
                 if (BingoPop.Get() != null)
                 {
                     item = BingoPop.Get().Catalogs.GetCollectibleItem(reward.m_rewardData.ItemName);

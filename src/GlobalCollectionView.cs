@@ -1,4 +1,4 @@
-using Bingo.ReferenceData;
+using Velrilix.Framework.Casual.Events.Collections;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,6 +36,7 @@ public class GlobalCollectionView : WindowController
 	public static string WindowPrefab = "Prefabs/CollectionEvent/CollectionVisualView";
 
 	CollectionVisualizer visualizer;
+	List<Reward> m_grantedRewards = new List<Reward>();
 	string DefaultVisualizerPrefab = "Prefabs/CollectionEvent/Visualizers/DefaultMountain";
 
     /// <summary>
@@ -46,21 +47,14 @@ public class GlobalCollectionView : WindowController
     {
         bool isReadyToCollect = false;
 
-        List<Reward> collectibleRewards = BingoPop.Get().m_rewardGroups.GetRewardGroup(m_collection.CollectiblesRewardGroupName).Rewards;
-        for (int i = 0; i < collectibleRewards.Count; i++)
+        for (int i = 0; i < collectibleImages.Count; i++)
         {
-			int quantity = BingoPop.Get().Inventory.QuantityOfItem(collectibleRewards[i].ItemName);
-			// Index i must match the order of collectibleImages built in Setup, which skips
-			// rewards with no catalogue item; a skipped item shifts this mapping.
+			int quantity = BingoPop.Get().Inventory.QuantityOfItem(collectibleImages[i].setData.ItemName);
 			if(quantity == 0) continue;
 
 			collectibleImages[i].SetParticleTarget(ParticleTarget);
 			isReadyToCollect = true;
 			collectibleImages[i].EmitParticles(visualizer.gameObject, quantity);
-			
-			NDGoals goals = BingoPop.Get().networkDataController.goals;
-			var store = goals.GetActiveStore();
-			store.TrackEventDelta("collection_event_items", quantity);
         }
 
 		animation_CollectibleRedemptionTime = collectAnimationTime;
@@ -81,15 +75,17 @@ public class GlobalCollectionView : WindowController
 		if(animation_CollectibleRedemptionTime > 0) {
 			animation_CollectibleRedemptionTime -= Time.deltaTime;
 			if(animation_CollectibleRedemptionTime <= 0) {
-				int neededTier = m_collection.GetCurrentMountainTier().tier;
-				m_collection.RedeemCollectibles();
+				int neededTier = m_collection.GetTierNumberInMountain(m_collection.GetTier(Points()).TierNumber);
+				// AddItems turns the collectibles into points, grants the tiers passed (shown
+				// later by RedeemPrizes), posts the points to the leaderboards and counts the goal.
+				m_collection.AddItems(int.MaxValue, m_grantedRewards.AddRange, BingoPop.Get().Inventory);
 				OnCollectiblesRedeemed();
 
-				int tier = m_collection.GetCurrentMountainTier().tier;
+				int tier = m_collection.GetTierNumberInMountain(m_collection.GetTier(Points()).TierNumber);
 				bool mountainCompleted = false;
 				// A lower tier number after redemption means a new mountain started, so the old
 				// one was finished.
-				if (tier < neededTier || m_collection.IsCollectionComplete()) {
+				if (tier < neededTier || m_collection.IsComplete(Points())) {
 					mountainCompleted = true;
 				}
 
@@ -106,10 +102,10 @@ public class GlobalCollectionView : WindowController
 			animation_PrizeRedemptionTime -= Time.deltaTime;
 			if(animation_PrizeRedemptionTime <= 0) {
 				visualizer.SetMountainComplete(false);
-				if(m_collection.IsCollectionComplete()) {
+				if(m_collection.IsComplete(Points())) {
 					visualizer.SetEventComplete();
 				}
-				bool curPrize = m_collection.RedeemPrizes(UpdateVisualizer);
+				bool curPrize = RedeemPrizes(UpdateVisualizer);
 				if(curPrize) {
 					visualizer.RewardTriggered();
                 }
@@ -127,16 +123,15 @@ public class GlobalCollectionView : WindowController
 
         m_collection = data;
 
-        BingoPop.Get().Resources.LoadSprite(m_collection.BackgroundImage, OnBackgroundLoaded, false);
+        BingoPop.Get().Resources.LoadSprite(m_collection.backgroundImage, OnBackgroundLoaded, false);
 
 		OfflineWarningHelper.RegisterOnlineOnlyWindow(this);
 
-        progressLine.Setup(m_collection.NumberOfMountains());
-        addButtonText.SetText("Add " + m_collection.CurrencyDisplayName);
-        titleText.SetText(m_collection.DisplayName);
-        helpButton.url = m_collection.PopupWindow;
+        addButtonText.SetText("Add " + m_collection.currencyDisplayName);
+        titleText.SetText(m_collection.displayName);
+        helpButton.url = m_collection.popupWindow;
 
-        List<Reward> collectibleRewards = BingoPop.Get().m_rewardGroups.GetRewardGroup(m_collection.CollectiblesRewardGroupName).Rewards;
+        List<Reward> collectibleRewards = new List<Reward> { new Reward(m_collection.collectionItem.reference) };
 		collectibleImages = new List<CollectionImageView>();
         foreach (Reward reward in collectibleRewards)
         {
@@ -149,7 +144,7 @@ public class GlobalCollectionView : WindowController
             GameObject newCollectible = (GameObject)Instantiate(collectiblePrefab);
             CollectionImageView imageView = newCollectible.GetComponent<CollectionImageView>();
 
-            BingoPop.Get().Resources.LoadSprite(m_collection.CollectibleBackgroundImage, delegate(bool success, Sprite sprite) {
+            BingoPop.Get().Resources.LoadSprite(m_collection.collectibleBackgroundImage, delegate(bool success, Sprite sprite) {
                 if (success) {
                     imageView.backgroundImage.sprite = sprite;
                 }
@@ -164,11 +159,12 @@ public class GlobalCollectionView : WindowController
             imageView.setData = reward;
 			collectibleImages.Add(imageView);
 
-			imageView.pointsPrizeText.SetText(item.points + " PTS");
+			// Each collectible adds one point (CollectionEvent.AddItems).
+			imageView.pointsPrizeText.SetText("1 PTS");
         }
 
-		if(!string.IsNullOrEmpty(m_collection.VisualizerPath)) {
-			DefaultVisualizerPrefab = m_collection.VisualizerPath;
+		if(!string.IsNullOrEmpty(m_collection.viewPrefab)) {
+			DefaultVisualizerPrefab = m_collection.viewPrefab;
 		}
 
 		BingoPop.Get().Resources.LoadGameObject(DefaultVisualizerPrefab, delegate(bool success, GameObject g) {
@@ -182,8 +178,8 @@ public class GlobalCollectionView : WindowController
 
 				UpdateData();
 
-				visualizer.SetProgress(m_collection.MountainProgress(), false);
-				if(m_collection.IsCollectionComplete()) {
+				visualizer.SetProgress(m_collection.GetPercentageIntoMountain(Points()), false);
+				if(m_collection.IsComplete(Points())) {
 					visualizer.SetEventComplete();
 				}
 			} else {
@@ -210,7 +206,7 @@ public class GlobalCollectionView : WindowController
 		// Starting the prize timer here pays out a tier already reached when the window opens,
 		// without any new collectibles.
 		animation_PrizeRedemptionTime = redeemAnimationTime;
-		lastRank = m_collection.GetCurrentMountainTier().mountain;
+		lastRank = m_collection.GetCurrentMountain(Points());
     }
 
 
@@ -220,24 +216,41 @@ public class GlobalCollectionView : WindowController
 	/// prizes.
 	/// </summary>
 	void OnCollectiblesRedeemed() {
-		if(m_collection.GetCurrentMountainTier().mountain > lastRank) {
+		if(m_collection.GetCurrentMountain(Points()) > lastRank) {
 
-			lastRank = m_collection.GetCurrentMountainTier().mountain;
+			lastRank = m_collection.GetCurrentMountain(Points());
 
 		} else {
-			visualizer.SetProgress(m_collection.MountainProgress(), true);
+			visualizer.SetProgress(m_collection.GetPercentageIntoMountain(Points()), true);
 		}
 
 		UpdateProgressBar(true);
-
-        BingoPop.Get().networkDataController.leaderboards.PostLeaderboardUpdate(m_collection.GetProgressQuantity(), "collection_event", null, m_collection.reference);
     }
 
+	int Points() {
+		return BingoPop.Get().Inventory.QuantityOfItem(m_collection.currency);
+	}
+
+	/// <summary>
+	/// Shows the tier rewards AddItems granted, one window each, then calls onComplete; true when
+	/// there were any.
+	/// </summary>
+	bool RedeemPrizes(Action onComplete) {
+		var rewardQueue = new BPRewardWindowQueue(null, BingoPop.Get().Inventory);
+		foreach (Reward reward in m_grantedRewards) {
+			rewardQueue.AddReward(reward, m_collection.GetEventNameWithIteration(), "redeem_collection_rewards", 1.0f);
+		}
+		m_grantedRewards.Clear();
+		bool rewardsWereUnlocked = rewardQueue.GetRewardQueueCount() > 0;
+		rewardQueue.ShowNext(onComplete);
+		return rewardsWereUnlocked;
+	}
+
 	void UpdateProgressBar(bool animated) {
-		var mountainProgress = m_collection.MountainProgress();			
-		var currentMountain = m_collection.GetCurrentMountainTier().mountain;			
+		var mountainProgress = m_collection.GetPercentageIntoMountain(Points());
+		var currentMountain = m_collection.GetCurrentMountain(Points());
 		// Take care of the super duper special special case for predicted system...if mountain progress is 1, we should take one more step
-		if (mountainProgress >= 1 && currentMountain == m_collection.NumberOfMountains() - 1) {
+		if (mountainProgress >= 1 && currentMountain == m_collection.GetNumberOfMountains() - 1) {
 			currentMountain++;
 		}
 		progressLine.UpdateProgressForCollection(mountainProgress, currentMountain, animated);
@@ -247,7 +260,7 @@ public class GlobalCollectionView : WindowController
 	void UpdateVisualizer() {
 		visualizer.SetMountainComplete(false);
 		UpdateData();
-		if(!visualizer.isAnimating) visualizer.SetProgress(m_collection.MountainProgress(), false);
+		if(!visualizer.isAnimating) visualizer.SetProgress(m_collection.GetPercentageIntoMountain(Points()), false);
     }
 
 	/// <summary>
@@ -256,20 +269,20 @@ public class GlobalCollectionView : WindowController
 	/// </summary>
 	void UpdateData() {
 
-		RDCollectionRewardData currentTierData = m_collection.GetCurrentMountainTier();
-		var pointsForCompletedTiers = m_collection.GetProgressQuantity();
+		int currentMountain = m_collection.GetCurrentMountain(Points());
+		var pointsForCompletedTiers = Points();
 
 		collectionText.SetText(pointsForCompletedTiers + " PTS");
 
-		visualizer.SetMainText("" + m_collection.mountainName + " " + (currentTierData.mountain + 1) + "/" + m_collection.NumberOfMountains());
+		visualizer.SetMainText("" + m_collection.mountainName + " " + (currentMountain + 1) + "/" + m_collection.GetNumberOfMountains());
 
-		var lastTierForMountain = m_collection.GetFinalMountainTier(currentTierData.mountain);
+		var lastTierForMountain = m_collection.GetFinalTierInMountain(currentMountain);
 
 		int overallPointsRequired = m_collection.GetTierCost(lastTierForMountain);
 		int pointsRequired = overallPointsRequired;
 
-		if(currentTierData.mountain > 0) {
-			var lastTierOfPreviousMountain = m_collection.GetFinalMountainTier(currentTierData.mountain - 1);
+		if(currentMountain > 0) {
+			var lastTierOfPreviousMountain = m_collection.GetFinalTierInMountain(currentMountain - 1);
 			var pointsForPreviousTiers = m_collection.GetTierCost(lastTierOfPreviousMountain);
 
 			pointsForCompletedTiers -= pointsForPreviousTiers;
@@ -280,8 +293,8 @@ public class GlobalCollectionView : WindowController
 
 		if(m_collection.mountainImages != null && m_collection.mountainImages.Count > 0) {
 			// NOTE: If the backend doesn't give us enough images we'll just use the last one.
-			if(m_collection.mountainImages.Count > currentTierData.mountain) {
-				visualizer.SetSprites(m_collection.mountainImages[currentTierData.mountain]);
+			if(m_collection.mountainImages.Count > currentMountain) {
+				visualizer.SetSprites(m_collection.mountainImages[currentMountain]);
 			} else {
 				visualizer.SetSprites(m_collection.mountainImages[m_collection.mountainImages.Count - 1]);
 			}
@@ -319,15 +332,9 @@ public class GlobalCollectionView : WindowController
         base.OnDestroy();
     }
 
-    /// <summary>
-    /// Closing the window triggers any goals the collection run completed but did not redeem.
-    /// </summary>
     public override void Hide(float delay = 0)
     {
 		base.Hide(delay);
-	
-		NDGoals goals = BingoPop.Get().networkDataController.goals;
-		goals.GetActiveStore().TriggerUnredeemedGoals(null);
 	}
 
     public override void Show(float delay = 0)

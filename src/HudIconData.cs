@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ExtensionsLibrary;
-using Velrilix.Library.Extensions;
 
 [Obsolete]
 public class HudIconData
@@ -13,14 +11,14 @@ public class HudIconData
     /// </summary>
     public HudIconData(Dictionary<string, object> jsonNode)
     {
-        Reference = jsonNode.AsString("reference");
-        IconPath = jsonNode.AsString("icon_path");
-        IconText = jsonNode.AsString("icon_text");
-        ResourceReference = jsonNode.AsString("resource_reference");
-        Active = jsonNode.AsBool("active");
-        IsOnlineOnly = jsonNode.AsBool("is_online_only");
-        ShowsTimer = jsonNode.AsBool("shows_timer");
-        IsTimedByResource = jsonNode.AsBool("is_timed_by_resource");
+        Reference = jsonNode.AsString("reference", null);
+        IconPath = jsonNode.AsString("icon_path", null);
+        IconText = jsonNode.AsString("icon_text", null);
+        ResourceReference = jsonNode.AsString("resource_reference", null);
+        Active = jsonNode.AsBool("active", false);
+        IsOnlineOnly = jsonNode.AsBool("is_online_only", false);
+        ShowsTimer = jsonNode.AsBool("shows_timer", false);
+        IsTimedByResource = jsonNode.AsBool("is_timed_by_resource", false);
 
         string iconType = jsonNode.AsString("icon_type", string.Empty);
         IconType = iconType.ToEnum<HudIconType>(HudIconType.Invalid);

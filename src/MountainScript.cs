@@ -1,4 +1,4 @@
-using Bingo.ReferenceData;
+using Velrilix.Framework.Casual.Events.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,7 +32,7 @@ public class MountainScript : CollectionVisualizer {
 	public override void UpdateRewardTiers(CollectionEvent collectionData, int collectedPointsForCurrentMountain){
 		TutorialController tutorialController = BingoPop.Get().tutorialController;
 
-		var mountainRewards = collectionData.GetMountainRewards();
+		var mountainRewards = collectionData.GetCurrentTierSet(BingoPop.Get().Inventory.QuantityOfItem(collectionData.currency));
 
 		foreach (GameObject tier in rewardTiers) {
 			Destroy(tier);
@@ -47,7 +47,7 @@ public class MountainScript : CollectionVisualizer {
 
 			var lineView = go.GetComponent<TierLineView>();
 
-			RewardGroup rewardGroup = BingoPop.Get().m_rewardGroups.GetRewardGroup(mountainRewards[i].rewardGroup);
+			RewardGroup rewardGroup = collectionData.GetRewardForTier(mountainRewards[i].TierNumber);
 			var rewards = rewardGroup.GetRewards(BingoPop.Get().Inventory);
 			// Only the first reward of each group is shown; an empty group would throw here.
 			var reward = rewards[0];
@@ -61,7 +61,7 @@ public class MountainScript : CollectionVisualizer {
 				                                    },false);
 			}
 
-			int totalPoints = collection.GetProgressQuantity();
+			int totalPoints = BingoPop.Get().Inventory.QuantityOfItem(collection.currency);
 			// A tier counts as complete once total progress reaches its cumulative cost, not the
 			// points within this mountain.
 			bool isComplete = totalPoints >= collection.GetTierCost(mountainRewards[i]);
@@ -80,7 +80,7 @@ public class MountainScript : CollectionVisualizer {
 				lineView.rewardText.SetText($"COMPLETED", true, false);
 			} else {
 				var num = reward.GetQuantity();
-				if (mountainRewards[i].useScale && reward.IsScalable) {
+				if (collection.useScale && reward.IsScalable) {
 					// Scaled quantities round up, e.g. 5 * 1.3 = 6.5 shows as 7.
 					num = Mathf.CeilToInt(num * collection.rewardScaleFactor);
 				}

@@ -28,7 +28,7 @@ public class PiggyBankLTORedeemView : WindowController
 	/// </summary>
 	public void OnAnimationComplete()
 	{
-		BingoPop.Get().dynamicLimitedOffers.AwardBankedItems(m_offer);
+		Bingo.Deprecated.PiggyBankDynamicLimitedOfferData.FromOffer(m_offer).AwardBankedItems();
 		Hide(0);
 	}
 
@@ -38,7 +38,7 @@ public class PiggyBankLTORedeemView : WindowController
 	/// </summary>
 	public void AnimateRewardsToWallet()
 	{
-		Reward redeemReward = BingoPop.Get().dynamicLimitedOffers.BaseReward(m_offer);
+		Reward redeemReward = Bingo.Deprecated.PiggyBankDynamicLimitedOfferData.FromOffer(m_offer).BaseReward();
 		if (redeemReward != null)
 		{
 			string itemName = redeemReward.ItemName;

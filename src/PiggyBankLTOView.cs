@@ -118,14 +118,15 @@ public class PiggyBankLTOView : BaseLTOView
 
 		//set text entities
 		m_TimerDescriptionText.SetText(m_bankedOffer.Time_Text, true);
-		m_BalanceFractionText.SetText(BingoPop.Get().dynamicLimitedOffers.GetPiggyBankBalanceString(m_bankedOffer), true);
+		Bingo.Deprecated.PiggyBankDynamicLimitedOfferData piggyBank = Bingo.Deprecated.PiggyBankDynamicLimitedOfferData.FromOffer(m_bankedOffer);
+		m_BalanceFractionText.SetText(piggyBank.GetPiggyBankBalanceString(), true);
 		m_DescriptionText.SetText(m_bankedOffer.Description_Text, true);
 		m_BuyButtonText.SetText(FormatPriceText(m_paymentProvider), true);
 		m_BigBadgeText.SetText(m_bankedOffer.BadgeBig_Text, true);
 		
 		//change appearance if capacity is reached
-		int currentBalance = BingoPop.Get().dynamicLimitedOffers.CurrentBalance(m_bankedOffer);
-		int maxBalance = BingoPop.Get().dynamicLimitedOffers.MaxRewardQuantity(m_bankedOffer);
+		int currentBalance = piggyBank.CurrentBalance();
+		int maxBalance = piggyBank.MaxRewardQuantity();
 		// A balance at or over the maximum counts as full: the big badge shows and the balance
 		// turns orange.
 		bool bMaxBalanceReached = (currentBalance >= maxBalance);
@@ -143,7 +144,7 @@ public class PiggyBankLTOView : BaseLTOView
 		if ((m_bankedOffer.icons != null) && (m_bankedOffer.icons.Count == 1))
 		{
 			RDDynamicLimitedOffer.DynamicIcon dynamicIcon = m_bankedOffer.icons[0];
-			m_ItemDisplayText.SetText(ParseOfferTraits(dynamicIcon.Small_Text), true);
+			m_ItemDisplayText.SetText(ParseOfferTraits(dynamicIcon.Small_Text, null), true);
 			if (DynamicLTOImages.cachedImages.ContainsKey(dynamicIcon.IconImage))
 			{
 				m_ItemImage.SetSprite(DynamicLTOImages.cachedImages[dynamicIcon.IconImage]);

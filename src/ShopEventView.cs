@@ -1,4 +1,4 @@
-using Bingo.ReferenceData;
+using Velrilix.Framework.Casual.Events.Collections;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,7 +27,7 @@ public class ShopEventView : MonoBehaviour
     public void UpdateWithData()
     {
         // Only the first active collection is used.
-        List<CollectionEvent> collections = BingoPop.Get().collectionEvents.FindAllActiveCollectionsWithFragmentDaubers();
+        List<CollectionEvent> collections = BingoPop.Get().m_collectionEvents.FindAllActiveCollectionsWithFragmentDaubers();
         string newDauberRef = null;
         if (collections.Count > 0)
         {

@@ -1,10 +1,11 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
+using Velrilix.Framework.Casual.Events.Collections;
 
 public class ShowCollectionHudAction : HudIconAction
 {
-	private CollectionData m_collectionData;
+	private CollectionEvent m_collectionData;
 
 	public override void Initialize(object refDataObj, HudIconData hudIconData, HudIconView hudIconView)
 	{
@@ -12,12 +13,11 @@ public class ShowCollectionHudAction : HudIconAction
 		{
 			base.Initialize(refDataObj, hudIconData, hudIconView);
 
-			m_collectionData = refDataObj as CollectionData;
+			m_collectionData = refDataObj as CollectionEvent;
 
-			var collectionsController = BingoPop.Get().collectionsController;
 			// Clears items left from earlier iterations of this collection each time a valid icon
 			// is set up.
-			collectionsController.DeleteOldIterationItems(m_collectionData, m_collectionData.iteration, m_collectionData.collectiblesRewardGroupName);
+			m_collectionData.ClearOldIterationItems(BingoPop.Get().Inventory);
 		}
 	}
 
@@ -25,7 +25,7 @@ public class ShowCollectionHudAction : HudIconAction
 	{
 		// Mirrors the checks in HasValidRefData. The icon expires once the time window closes or
 		// the packages are no longer downloaded.
-		return (!m_collectionData.IsActiveByTime() || !m_collectionData.ArePackagesDownloaded());
+		return !m_collectionData.IsResourceActive(BingoPop.Get().m_time.UtcNow());
 	}
 
 	public override void RefreshAction()
@@ -54,25 +54,32 @@ public class ShowCollectionHudAction : HudIconAction
 			return;
 		}
 
-		// The prefab at this path must carry a BaseCollectionView, or this cast throws.
-		var collectionViewPrefab = (BaseCollectionView)WindowController.InstantiateWindowController(m_collectionData.GetCollectionViewPrefabPath(), -1);
+		var collectionViewPrefab = (GlobalCollectionView)WindowController.InstantiateWindowController(GlobalCollectionView.WindowPrefab, -1);
 		collectionViewPrefab.Setup(m_collectionData);
 		collectionViewPrefab.Show();
-		// When the window starts hiding, unredeemed goals are triggered and the notification badge
-		// is re-evaluated.
+		// When the window starts hiding, the notification badge is re-evaluated.
 		collectionViewPrefab.OnHideStarted_Event.AddListener(OnCollectionWindowHide);
 	}
 
 	private void ToggleNotificationIcon()
 	{
-		m_hudIconView.ToggleNotificationIcon( m_collectionData.ShouldShowNotificationIcon());
+		m_hudIconView.ToggleNotificationIcon( ShouldShowNotificationIcon());
+	}
+
+	/// <summary>
+	/// Shown when redeeming the held collectibles would pass the current tier, or, once complete,
+	/// when there are collectibles left and a leaderboard to feed.
+	/// </summary>
+	private bool ShouldShowNotificationIcon()
+	{
+		int points = BingoPop.Get().Inventory.QuantityOfItem(m_collectionData.currency);
+		int potential = m_collectionData.GetUnredeemedItemValue(BingoPop.Get().Inventory);
+		bool complete = m_collectionData.IsComplete(points);
+		return (!complete && m_collectionData.GetTierCost(m_collectionData.GetTier(points)) < points + potential) || (complete && potential > 0 && m_collectionData.hasLeaderboard);
 	}
 
 	private void OnCollectionWindowHide()
 	{
-		var goals = BingoPop.Get().networkDataController.goals;
-		goals.GetActiveStore().TriggerUnredeemedGoals();
-
 		ToggleNotificationIcon();
 	}
 
@@ -83,8 +90,8 @@ public class ShowCollectionHudAction : HudIconAction
 
 	public override bool HasValidRefData(object refDataObj)
 	{
-		m_collectionData = refDataObj as CollectionData;
+		m_collectionData = refDataObj as CollectionEvent;
 
-		return m_collectionData != null && m_collectionData.ArePackagesDownloaded() && m_collectionData.IsActiveByTime();
+		return m_collectionData != null && m_collectionData.IsResourceActive(BingoPop.Get().m_time.UtcNow());
 	}
 }

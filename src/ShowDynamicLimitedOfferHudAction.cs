@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
+using Bingo.Deprecated;
 
 public enum DynamicLimitedOfferPrefabType
 {
@@ -58,7 +59,7 @@ public class ShowDynamicLimitedOfferHudAction : HudIconAction
 
 	public void ShowLTO()
 	{
-		LTOFactory.ShowAfterDownloads(m_dltoData, m_hudIconView);
+		LTOFactory.ShowAfterDownloads(Bingo.ReferenceData.RDDynamicLimitedOffer.ConvertFromND(m_dltoData), m_hudIconView);
 	}
 
 	public override bool HasValidRefData(object refDataObj)

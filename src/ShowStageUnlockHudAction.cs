@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 public class ShowStageUnlockHudAction : HudIconAction
 {
-	private StageData m_stageData;
+	private Stage m_stageData;
 
 	public override void Initialize(object refDataObj, HudIconData hudIconData, HudIconView hudIconView)
 	{
@@ -44,7 +44,7 @@ public class ShowStageUnlockHudAction : HudIconAction
 
 	public override bool HasValidRefData(object refDataObj)
 	{
-		m_stageData = refDataObj as StageData;
+		m_stageData = refDataObj as Stage;
 
 		// Only stages flagged for the event hud are shown. A locked stage also needs
 		// showInEventHudWhenLocked.

@@ -53,6 +53,10 @@ public class Stage
     public string deluxeToggleStageRef { get { return m_stageData.deluxeToggleStageRef; } }
     public int deluxeUnlockStars { get { return m_stageData.deluxeUnlockStars; } }
     public bool isDeluxe { get { return m_stageData.isDeluxe; } }
+    public bool showInEventHud { get { return m_stageData.showInEventHud; } }
+    public bool showInEventHudWhenLocked { get { return m_stageData.showInEventHudWhenLocked; } }
+    public string eventHudTextLocked { get { return m_stageData.eventHudTextLocked; } }
+    public string eventHudTextUnlocked { get { return m_stageData.eventHudTextUnlocked; } }
     /// <summary>
     /// Stage art overrides the mode's rules prefab path, text and icons. Empty or null stage values
     /// fall back to the mode.

@@ -20,7 +20,7 @@ public class StageJackpots : MonoBehaviour {
 	
 	
 	[HideInInspector]
-	public GameLogicConfig m_gameConfig;
+	public BPGameLogicConfig m_gameConfig;
 	public GameObject  m_jackpotOfflineIcon;
     private List<JackpotTimer> m_jackpotTimerViews = new List<JackpotTimer>();
 	private bool m_wasEnabled = false;
@@ -28,19 +28,19 @@ public class StageJackpots : MonoBehaviour {
 
 	int flashIndex = -1;
 	
-    public void Initialize(string stageRef, GameLogicConfig gameConfig) {
+    public void Initialize(string stageRef, BPGameLogicConfig gameConfig) {
         // The offline icon is updated before the first network check so it shows a known state
         // straight away.
         SetOfflineIconVisibility(!m_lastIsNetworkAvailable);
         UpdateOnlineStatus();
 		flashIndex = -1;
 		m_gameConfig = gameConfig;
-		Jackpots jackpots = BingoPop.Get().jackpots;
-		if (jackpots != null) {
+		Stage stage = BingoPop.Get().stages.GetStage(stageRef);
+		if (stage != null) {
 			// A resumed game creates no new timers, so only the views already in the list are
 			// used.
 			if (gameConfig == null || ! gameConfig.isResumedGame) {
-				List<Jackpot> jackpotList = BingoPop.Get().jackpots.GetAllJackpotsByStageKey(stageRef);
+				List<Jackpot> jackpotList = stage.GetAllJackpots();
 				foreach (Jackpot jackpot in jackpotList) {
 					GameObject jackpotTimerObj = Object.Instantiate(jackpotTimerViewPrefab);
                     jackpotTimerObj.transform.SetParent(m_jackpotTimersParent, false);
@@ -93,7 +93,7 @@ public class StageJackpots : MonoBehaviour {
         }
     }
 	
-	public void TryFlashJackpot(CardData cardData) {
+	public void TryFlashJackpot(BPCardData cardData) {
         // Only a jackpot card's fourth bingo starts a flash, and only while the panel is showing.
         if (m_stageJackpotsParent.activeSelf && cardData.m_isJackpotCard && cardData.GetBingoCount() == 4)
         {
@@ -127,7 +127,7 @@ public class StageJackpots : MonoBehaviour {
 	/// Waits until the card's jackpot bingo has been shown, then calls the action after extraDelay
 	/// seconds.
 	/// </summary>
-	IEnumerator waitForJackpotAnimation(CardData cardData, System.Action action, float extraDelay = 0){
+	IEnumerator waitForJackpotAnimation(BPCardData cardData, System.Action action, float extraDelay = 0){
 		while (! cardData.m_jackpotBingoShown) {
 			yield return null;
 		}

@@ -1,4 +1,5 @@
 using Bingo.ReferenceData;
+using CollectionEvent = Velrilix.Framework.Casual.Events.Collections.CollectionEvent;
 using UnityEngine;
 using UnityEngine.UI;
 

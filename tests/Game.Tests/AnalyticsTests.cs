@@ -16,11 +16,8 @@ public class AnalyticsTests
     [Fact]
     public void LoggedEventIsPostedToServer()
     {
-        Server.GameServer server = new Server.GameServer(NotificationTests.FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = NotificationTests.StartGame(server);
-
             game.analytics.SendLegacyLog("lobby", "opened", new Dictionary<string, object> { { "stage", "stage1" } });
             game.m_analogController.Flush();
             Assert.True(EngineLoop.RunUntil(() => Received(server, "lobby", "opened") != null, 300));
@@ -30,20 +27,14 @@ public class AnalyticsTests
             Assert.True((bool)data["legacy"]);
             Assert.Equal(game.GetUserID(), (string)data["context_user_id"]);
             Assert.NotNull(Received(server, "application", "open"));
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void QueueIsSentOnceAMinute()
     {
-        Server.GameServer server = new Server.GameServer(NotificationTests.FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = NotificationTests.StartGame(server);
             game.m_analogController.Flush();
             float flushedAt = Time.time;
             game.analytics.SendLegacyLog("lobby", "opened");
@@ -51,10 +42,6 @@ public class AnalyticsTests
             Assert.False(EngineLoop.RunUntil(() => Received(server, "lobby", "opened") != null, (int)(50 / EngineLoop.FixedDeltaTime)));
             Assert.True(EngineLoop.RunUntil(() => Received(server, "lobby", "opened") != null, (int)(15 / EngineLoop.FixedDeltaTime)));
             Assert.InRange(Time.time - flushedAt, 60f, 62f);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 }

@@ -1,9 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using BingoPopGame;
 using UnityEngine;
 using Velrilix.Framework.Casual.Bingo;
@@ -20,40 +16,11 @@ public class BingoTests
     private const int Seed = 27;
     private const float FrameTime = 1f / 30f;
 
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    private static Server.GameServer StartServer()
-    {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "bingo-test-" + Guid.NewGuid()));
-        Server.GameServer server = new Server.GameServer(FreePort());
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-        return server;
-    }
-
     // Starts the game as the host does until its content is ready, then sets up a one-card round on
     // stage1 (MultiBingo, 5x5) and runs its start countdown until the round is in progress.
     private static GameController StartRound()
     {
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-        rootObject.SetActive(true);
-        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
+        BingoPop game = TestGame.LoadContent();
 
         // BaseCardSelectView: ResetGameConfig, SetNumberOfCards, SetCardBet, StartGame, FinalizeGameConfiguration.
         BPGameLogicConfig config = new BPGameLogicConfig(game.stages.GetStage("stage1"));
@@ -85,8 +52,7 @@ public class BingoTests
     [Fact]
     public void DaubedLineReportsItsBingo()
     {
-        Server.GameServer server = StartServer();
-        try
+        TestGame.WithServer(server =>
         {
             GameController controller = StartRound();
             BPGameData data = controller.GetGameData();
@@ -116,18 +82,13 @@ public class BingoTests
             Assert.All(bingo.m_patternCells, cell => Assert.True(card.IsCellDaubed(cell.m_row, cell.m_column)));
             Assert.Equal(1, controller.m_gameSummaryData.GetAllBingos()[0]);
             Assert.Contains(data.m_winners, winner => winner.m_isLocalPlayer && winner.m_rank == 1);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void DaubOnNumberNotCalledIsIgnored()
     {
-        Server.GameServer server = StartServer();
-        try
+        TestGame.WithServer(server =>
         {
             GameController controller = StartRound();
             BPGameData data = controller.GetGameData();
@@ -144,18 +105,13 @@ public class BingoTests
 
             Assert.False(card.IsCellDaubed(cell.row, cell.column));
             Assert.Equal(1, DaubedCount(card));
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void MultiBingoCardStartsWithFreeCentre()
     {
-        Server.GameServer server = StartServer();
-        try
+        TestGame.WithServer(server =>
         {
             GameController controller = StartRound();
             CardData card = controller.GetGameData().m_bingoCards[0];
@@ -163,10 +119,6 @@ public class BingoTests
             Assert.True(card.IsFreeDaub(2, 2));
             Assert.True(card.IsCellDaubed(2, 2));
             Assert.Equal(1, DaubedCount(card));
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 }

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.GachaBox;
@@ -13,61 +10,13 @@ using Xunit;
 [Collection("Start")]
 public class BonusTests
 {
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // The start-up scene's objects, as the host example makes them, run until the game's data is
-    // loaded (reference data, inventory).
-    private static BingoPop StartGame(Server.GameServer server)
-    {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "bonus-test-" + Guid.NewGuid()));
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-        rootObject.SetActive(true);
-
-        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
-        game.UpdateRemoteData();
-        Assert.True(EngineLoop.RunUntil(() => game.IsGameReady(), 900));
-        return game;
-    }
-
-    private static void WithGame(Action<BingoPop> test)
-    {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
-        {
-            test(StartGame(server));
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
     // Seconds the server's 24 units a day are apart.
     private const double Interval = 86400 / 24;
 
     [Fact]
     public void DailyBonusClaimCreditsCherriesAndKeepsPartInterval()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             DailyBonusData bonus = game.userController.dailyBonusData;
             MetadataItem claim = game.Inventory.GetItem<MetadataItem>("daily_bonus");
@@ -88,7 +37,7 @@ public class BonusTests
     [Fact]
     public void DailyBonusAtMaximumDropsTheExtraTime()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             DailyBonusData bonus = game.userController.dailyBonusData;
             game.Inventory.GetItem<MetadataItem>("daily_bonus").SetLastClaimedAt(game.m_time.UnixSecondsSinceEpoch() - 3 * 86400);
@@ -104,7 +53,7 @@ public class BonusTests
     [Fact]
     public void DailyBonusItemRaisesTheMaximum()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             DailyBonusData bonus = game.userController.dailyBonusData;
             Assert.Equal(24, bonus.MaximumBonus());
@@ -118,7 +67,7 @@ public class BonusTests
     [Fact]
     public void ClubBonusIsClaimedOnceUntilTheReset()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             BPClubsDailyBonusController clubBonus = game.clubsDailyBonusController;
             int tokens = game.Inventory.Tokens;
@@ -136,7 +85,7 @@ public class BonusTests
     [Fact]
     public void DailyGamePlayedBonusIsCollectedOncePerDay()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             DailyGamePlayedController played = game.dailyGamePlayedController;
             Assert.False(played.DailyGamePlayedPopupAvailable(game));
@@ -157,7 +106,7 @@ public class BonusTests
     [Fact]
     public void GachaSceneGrantsTicketsOnceAndPullsSpendThem()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             PlayerPrefs.DeleteKey("pulled_box_common");
             BPGachaSceneController scene = new GameObject("GachaScene").AddComponent<BPGachaSceneController>();
@@ -188,7 +137,7 @@ public class BonusTests
     [Fact]
     public void GachaDuplicateGivesTheAlternateReward()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             PlayerPrefs.SetInt("pulled_box_common", 1);
             game.Inventory.Transaction(new Dictionary<string, int> { { "gacha_tickets", 30 }, { "owl_7", 1 }, { "baby_owl_6", 1 } }, "test", "bonus_test");
@@ -208,7 +157,7 @@ public class BonusTests
     [Fact]
     public void SpinnerKeepsItsSpinCountUntilTheDailyReset()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             new GameObject("Canvas").AddComponent<Canvas>();
             SpinnerViewController view = new GameObject("Spinner").AddComponent<SpinnerViewController>();

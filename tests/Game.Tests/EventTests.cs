@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Bingo.ReferenceData;
 using UnityEngine;
 using Velrilix.Framework.Casual;
@@ -14,61 +11,13 @@ using Xunit;
 [Collection("Start")]
 public class EventTests
 {
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // The start-up scene's objects, as the host example makes them, run until the game's data is
-    // loaded (reference data, inventory).
-    private static BingoPop StartGame(Server.GameServer server)
-    {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "event-test-" + Guid.NewGuid()));
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-        rootObject.SetActive(true);
-
-        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
-        game.UpdateRemoteData();
-        Assert.True(EngineLoop.RunUntil(() => game.IsGameReady(), 900));
-        return game;
-    }
-
-    private static void WithGame(Action<BingoPop> test)
-    {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
-        {
-            test(StartGame(server));
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
     // Job 12: fish caught in a Gone Fishing round keep their best star value (the round summary's
     // SetStarValue); the stage sums their stars by rarity payout and unlocks one star reward per
     // tier reached (fishing_config: tiers at 3 and 6 stars).
     [Fact]
     public void GoneFishingStarsUnlockTierRewards()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             Stage stage = game.stages.GetStage("fishing1");
             Assert.True(stage.IsSpecialStage());
@@ -88,7 +37,7 @@ public class EventTests
     [Fact]
     public void GoneFishingTopValueReachesEveryTier()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             Stage stage = game.stages.GetStage("fishing1");
             game.Inventory.Transaction(new Dictionary<string, int> { { "fish_trout", 1 }, { "fish_marlin", 1 } }, "test", "event_test");
@@ -105,7 +54,7 @@ public class EventTests
     [Fact]
     public void GoneFishingBaitDrawsOnlyItsFish()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             SpecialObjectDistributor bait = game.stages.GetStage("fishing1").GetSpecialDistributor("standard");
             Assert.Null(game.stages.GetStage("fishing1").GetSpecialDistributor("golden"));
@@ -126,7 +75,7 @@ public class EventTests
     [Fact]
     public void CollectionItemsRedeemIntoPointsAndTierRewards()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             CollectionEvent acorns = game.m_collectionEvents.Get("acorn_hunt");
             Assert.True(acorns.IsActive(game.m_time.UtcNow()));
@@ -152,7 +101,7 @@ public class EventTests
     [Fact]
     public void CollectionRedeemStopsAtTheMaximum()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             CollectionEvent acorns = game.m_collectionEvents.Get("acorn_hunt");
             game.Inventory.Transaction("event_acorn", 12, "test", "event_test");
@@ -170,7 +119,7 @@ public class EventTests
     [Fact]
     public void CollectionLastTierIsGrantedOnce()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             CollectionEvent acorns = game.m_collectionEvents.Get("acorn_hunt");
             game.Inventory.Transaction(new Dictionary<string, int> { { "acorn_points", 25 }, { "event_acorn", 10 } }, "test", "event_test");
@@ -194,7 +143,7 @@ public class EventTests
     [Fact]
     public void FarmCropIsBoughtBoughtOutAndHarvested()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             FarmCollectionEvent farm = game.farmCollectionEvents.Get("farm_spring");
             RDFarmCrop carrot = farm.GetFarmCropByReference("carrot");
@@ -229,7 +178,7 @@ public class EventTests
     [Fact]
     public void FarmCropUnlocksAtItsTier()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             FarmCollectionEvent farm = game.farmCollectionEvents.Get("farm_spring");
             RDFarmCrop pumpkin = farm.GetFarmCropByReference("pumpkin");
@@ -249,7 +198,7 @@ public class EventTests
     [Fact]
     public void PetAdventureIsSentReturnsAndIsCollected()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             game.Inventory.Transaction("pup_1", 1, "test", "event_test");
             PetAdventureController adventures = new PetAdventureController(game.petDataController);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,32 +13,10 @@ using Xunit;
 [Collection("Start")]
 public class LoadingTests
 {
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
     // The StartUp scene's objects, as the host example makes them, run until the splash scene is up.
-    private static BingoPop StartGame(Server.GameServer server)
+    private static BingoPop StartGame()
     {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "loading-test-" + Guid.NewGuid()));
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = SplashSceneController.sceneName;
-        rootObject.SetActive(true);
+        BingoPop game = TestGame.CreateStartUpScene();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == SplashSceneController.sceneName, 900));
         return game;
     }
@@ -77,10 +53,9 @@ public class LoadingTests
     [Fact]
     public void SplashLoginStartsTheNetworkLoadAndOpensTheLoadingView()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithServer(server =>
         {
-            BingoPop game = StartGame(server);
+            BingoPop game = StartGame();
             // The last session did not quit gracefully.
             PlayerPrefs.SetInt("GracefulQuit", 0);
             List<string> log = new List<string>();
@@ -96,17 +71,13 @@ public class LoadingTests
             Assert.Equal(SplashScreenController.State.EnteringGame, game.splashScreenController.state);
             Assert.True(splash.splashSignAnimator.GetBool("Leave"));
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == LoadingSceneController.sceneName, 60));
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void NetworkLoadAfterLoginCompletesEveryStepWithTheServersReferenceData()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
+        Server.GameServer server = new Server.GameServer(TestGame.FreePort());
         // The server's reference data differs from the data the game ships.
         string serverResources = Path.Combine(Path.GetTempPath(), "loading-test-server-" + Guid.NewGuid());
         Directory.CreateDirectory(serverResources);
@@ -120,9 +91,9 @@ public class LoadingTests
         }
         File.WriteAllText(Path.Combine(serverResources, "ReferenceData.json"), referenceData.ToString());
         server.ResourcesPath = serverResources;
-        try
+        TestGame.WithServer(started =>
         {
-            BingoPop game = StartGame(server);
+            BingoPop game = StartGame();
             Assert.Equal("10", game.gameSettings.GetString("CoinsPerAdView"));
 
             game.splashScreenController.GoToLobby(false);
@@ -133,20 +104,15 @@ public class LoadingTests
             Assert.Equal(0, game.m_casualNetworkLoader.LoadSequenceFailures);
             Assert.Equal("25", game.gameSettings.GetString("CoinsPerAdView"));
             Assert.NotNull(game.gifting);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        }, server);
     }
 
     [Fact]
     public void LoadingViewWaitsForTheLoadThenOpensTheLobbyForANewPlayer()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithServer(server =>
         {
-            BingoPop game = StartGame(server);
+            BingoPop game = StartGame();
             game.splashScreenController.GoToLobby(false);
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == LoadingSceneController.sceneName, 60));
             LoadingSceneController loading = CreateLoadingScene();
@@ -156,25 +122,21 @@ public class LoadingTests
             Assert.True(game.IsGameReady());
             Assert.Equal(LobbySceneController.sceneName, SceneManager.GetActiveScene().name);
             Assert.Equal(1f, loading.loadingBar.fillAmount, 2);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void ShowOnceAnnouncementIsAcknowledgedShownAfterLoadingAndNotAgainOnceSeen()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
+        Server.GameServer server = new Server.GameServer(TestGame.FreePort());
         server.PublishAnnouncement(new JObject
         {
             ["id"] = 7, ["url"] = "http://127.0.0.1:" + server.Port + "/images/spring.png", ["min_view_time"] = 2,
             ["sort_order"] = 1, ["only_once"] = true, ["end_at"] = DateTime.UtcNow.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ssZ"),
         });
-        try
+        TestGame.WithServer(started =>
         {
-            BingoPop game = StartGame(server);
+            BingoPop game = StartGame();
             Assert.True(EngineLoop.RunUntil(() => server.AckedAnnouncements(game.GetUserID()).Contains(7), 300));
             Announcement announcement = Assert.Single(game.userController.announcements.ActiveAnnouncements());
             Assert.Equal(7, announcement.id);
@@ -191,20 +153,15 @@ public class LoadingTests
             // Seen, it is saved so, and the next start shows it no more.
             game.userController.announcements.OnHideAnnouncement(announcement);
             Assert.Empty(new AnnouncementController().ActiveAnnouncements());
-        }
-        finally
-        {
-            server.Stop();
-        }
+        }, server);
     }
 
     [Fact]
     public void FailedStepOfAnOnlineLoadKeepsTheLoadingViewAndForcesALogout()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithServer(server =>
         {
-            BingoPop game = StartGame(server);
+            BingoPop game = StartGame();
             // The server can no longer answer the reference data query.
             server.ResourcesPath = Path.Combine(Path.GetTempPath(), "loading-test-empty-" + Guid.NewGuid());
             List<string> log = new List<string>();
@@ -220,10 +177,6 @@ public class LoadingTests
             Assert.True(game.bLoadingFailure);
             Assert.Contains("Analog event " + LogNames.ForcedLogout + "/LoadSequenceFailures", log);
             Assert.Equal(LoadingSceneController.sceneName, SceneManager.GetActiveScene().name);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 }

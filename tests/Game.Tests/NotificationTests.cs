@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Velrilix.Library.Notifications;
 using Xunit;
@@ -12,52 +9,6 @@ using Xunit;
 [Collection("Start")]
 public class NotificationTests
 {
-    internal static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    internal static BingoPop StartGame(Server.GameServer server)
-    {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "notification-test-" + Guid.NewGuid()));
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-        rootObject.SetActive(true);
-
-        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
-        game.UpdateRemoteData();
-        Assert.True(EngineLoop.RunUntil(() => game.IsGameReady(), 900));
-        return game;
-    }
-
-    private static void WithGame(Action<BingoPop> test)
-    {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
-        {
-            test(StartGame(server));
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
     private static List<NotificationManager.ScheduledNotification> Scheduled()
     {
         return UnityEngine.Object.FindObjectOfType<BingoPopNotifications>().GetScheduledNotifications();
@@ -66,7 +17,7 @@ public class NotificationTests
     [Fact]
     public void PauseSchedulesCherryPotReminderAndResumeCancelsIt()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             double potFullIn = game.userController.dailyBonusData.GetTimeLeftUntilMaxBonus();
 
@@ -89,7 +40,7 @@ public class NotificationTests
     [Fact]
     public void NotificationsToggleTurnsRemindersOffAndOn()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             GameObject buttonObject = new GameObject("NotificationsToggle");
             buttonObject.AddComponent<BPUIButton>();
@@ -113,7 +64,7 @@ public class NotificationTests
     [Fact]
     public void LocalRemindersPreferenceOffSchedulesNothing()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             PlayerPrefs.SetInt("bp_notifications_Local", 0);
 
@@ -127,7 +78,7 @@ public class NotificationTests
     [Fact]
     public void QuitSchedulesReminders()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             EngineLoop.Quit();
 
@@ -138,7 +89,7 @@ public class NotificationTests
     [Fact]
     public void SoundOptionsToggleMutesOnlyItsCategory()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             SoundOptions options = new GameObject("SoundOptions").AddComponent<SoundOptions>();
 
@@ -156,7 +107,7 @@ public class NotificationTests
     [Fact]
     public void RatingPromptCheckTakesRulesFromGameSettingsAndNeverPrompts()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             bool prompted = false;
             UniRate.Instance.OnPromptedForRating += () => prompted = true;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using BingoPopGame;
 using UnityEngine;
 using Velrilix.Framework.Casual.Bingo;
@@ -20,42 +17,10 @@ public class RoundTests
 {
     private const float FrameTime = 1f / 30f;
 
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // The start-up scene's objects, as the host example makes them, run until the content is ready.
+    // The started game, run until the content is ready.
     private static void WithGame(Action<BingoPop> test)
     {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "round-test-" + Guid.NewGuid()));
-        Server.GameServer server = new Server.GameServer(FreePort());
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-        try
-        {
-            BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-            GameObject gameObject = new GameObject("BingoPop");
-            gameObject.SetActive(false);
-            BingoPop game = gameObject.AddComponent<BingoPop>();
-            game.m_adjust = adjust;
-            gameObject.SetActive(true);
-            GameObject rootObject = new GameObject("LoadRootViewController");
-            rootObject.SetActive(false);
-            rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-            rootObject.SetActive(true);
-            Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
-            test(game);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        TestGame.WithServer(server => test(TestGame.LoadContent()));
     }
 
     // A window as its prefab holds it: the controller with its view, whose dialog content hides at once.

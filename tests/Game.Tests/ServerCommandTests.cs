@@ -1,144 +1,47 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using BingoPopGame;
 using Xunit;
 
-// The started game, as the host example makes it, against the server stand-in in-process.
-internal static class StartedGame
-{
-    public static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // A server that serves the shipped reference data with the changes made by edit.
-    public static Server.GameServer ServerWithReferenceData(Action<JObject> edit, out string resources)
-    {
-        resources = Path.Combine(Path.GetTempPath(), "command-test-resources-" + Guid.NewGuid());
-        Directory.CreateDirectory(resources);
-        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources")))
-        {
-            File.Copy(file, Path.Combine(resources, Path.GetFileName(file)));
-        }
-        string referenceDataFile = Path.Combine(resources, "ReferenceData.json");
-        JObject referenceData = JObject.Parse(File.ReadAllText(referenceDataFile));
-        edit(referenceData);
-        File.WriteAllText(referenceDataFile, referenceData.ToString());
-        Server.GameServer server = new Server.GameServer(FreePort());
-        server.ResourcesPath = resources;
-        return server;
-    }
-
-    // Engine reset, a fresh persistent data folder, the server started; then the StartUp scene.
-    public static BingoPop Start(Server.GameServer server)
-    {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "command-test-" + Guid.NewGuid()));
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-        return LoadStartUp();
-    }
-
-    // The StartUp scene's objects (as the host example makes them), run until the network data is in.
-    public static BingoPop LoadStartUp()
-    {
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-        rootObject.SetActive(true);
-
-        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
-        game.UpdateRemoteData();
-        Assert.True(EngineLoop.RunUntil(() => game.IsGameReady(), 900));
-        return game;
-    }
-
-    public static JToken Get(Server.GameServer server, string path)
-    {
-        using (HttpClient client = new HttpClient())
-        {
-            return JToken.Parse(client.GetStringAsync("http://127.0.0.1:" + server.Port + "/" + path).Result);
-        }
-    }
-
-    public static JToken Post(Server.GameServer server, string path, JObject body)
-    {
-        using (HttpClient client = new HttpClient())
-        {
-            HttpResponseMessage response = client.PostAsync("http://127.0.0.1:" + server.Port + "/" + path, new StringContent(body.ToString(), Encoding.UTF8, "application/json")).Result;
-            return JToken.Parse(response.Content.ReadAsStringAsync().Result);
-        }
-    }
-
-    public static JArray ServerCommands(Server.GameServer server, BingoPop game)
-    {
-        return (JArray)Get(server, "users/" + game.GetUserID() + "/commands");
-    }
-
-    public static JToken ServerItem(Server.GameServer server, BingoPop game, string reference)
-    {
-        foreach (JToken item in Get(server, "users/" + game.GetUserID() + "/inventory")["items"])
-        {
-            if ((string)item["ref"] == reference)
-            {
-                return item;
-            }
-        }
-        return null;
-    }
-}
-
 // Job 46: commands the server queues for a user, fetched by the lobby (CommandQueueController.QueryCommands).
 [Collection("Start")]
 public class ServerCommandQueueTests
 {
+    private static JArray ServerCommands(Server.GameServer server, BingoPop game)
+    {
+        return (JArray)TestGame.Get(server, "users/" + game.GetUserID() + "/commands");
+    }
+
+    // The lobby's query of the user's commands, run until the server holds the given number unacknowledged.
+    private static void QueryCommandsUntil(Server.GameServer server, BingoPop game, int left)
+    {
+        game.commandQueueController.QueryCommands();
+        Assert.True(EngineLoop.RunUntil(() => ServerCommands(server, game).Count == left, 300));
+    }
+
     [Fact]
     public void InventoryCommandIsAppliedSentAndAcknowledged()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartedGame.Start(server);
             int coins = game.Inventory.Coins;
             server.QueueCommand(game.GetUserID(), "inventory_update", new JObject { ["updates"] = new JObject { ["cash"] = new JObject { ["quantity"] = 500 } } });
 
-            game.commandQueueController.QueryCommands();
-
-            Assert.True(EngineLoop.RunUntil(() => StartedGame.ServerCommands(server, game).Count == 0, 300));
+            QueryCommandsUntil(server, game, 0);
             Assert.Equal(coins + 500, game.Inventory.Coins);
-            Assert.True(EngineLoop.RunUntil(() => (int?)StartedGame.ServerItem(server, game, "cash")?["quantity"] == coins + 500, 300));
-        }
-        finally
-        {
-            server.Stop();
-        }
+            Assert.True(EngineLoop.RunUntil(() => (int?)TestGame.ServerItem(server, game, "cash")?["quantity"] == coins + 500, 300));
+        });
     }
 
     [Fact]
     public void BoundsClampTheInventoryChange()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartedGame.Start(server);
             int coins = game.Inventory.Coins;
             server.QueueCommand(game.GetUserID(), "inventory_update", new JObject
             {
@@ -146,59 +49,37 @@ public class ServerCommandQueueTests
                 ["bounds"] = new JObject { ["cash"] = new JObject { ["upper_bound"] = coins + 10 } },
             });
 
-            game.commandQueueController.QueryCommands();
-
-            Assert.True(EngineLoop.RunUntil(() => StartedGame.ServerCommands(server, game).Count == 0, 300));
+            QueryCommandsUntil(server, game, 0);
             Assert.Equal(coins + 10, game.Inventory.Coins);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void UnknownCommandIsSkippedUnacknowledgedAndTheNextOneRuns()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartedGame.Start(server);
             int tokens = game.Inventory.Tokens;
             int unknown = server.QueueCommand(game.GetUserID(), "no_such_command", new JObject());
             server.QueueCommand(game.GetUserID(), "inventory_update", new JObject { ["updates"] = new JObject { ["tokens"] = new JObject { ["quantity"] = 7 } } });
 
-            game.commandQueueController.QueryCommands();
-
-            Assert.True(EngineLoop.RunUntil(() => StartedGame.ServerCommands(server, game).Count == 1, 300));
-            Assert.Equal(unknown, (int)StartedGame.ServerCommands(server, game)[0]["id"]);
+            QueryCommandsUntil(server, game, 1);
+            Assert.Equal(unknown, (int)ServerCommands(server, game)[0]["id"]);
             Assert.Equal(tokens + 7, game.Inventory.Tokens);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void LeaderboardCommandForABoardNoLongerKnownIsAcknowledgedWithoutPrize()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartedGame.Start(server);
             int gifts = game.gifting.receivedGifts.Count;
             server.QueueCommand(game.GetUserID(), "leaderboard", new JObject { ["leaderboard"] = "weekly_xp", ["rank"] = 1 });
 
-            game.commandQueueController.QueryCommands();
-
-            Assert.True(EngineLoop.RunUntil(() => StartedGame.ServerCommands(server, game).Count == 0, 300));
+            QueryCommandsUntil(server, game, 0);
             Assert.Equal(gifts, game.gifting.receivedGifts.Count);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 }
 
@@ -216,14 +97,12 @@ public class UpdatesAndLogoutTests
     [Fact]
     public void LoginOnAnotherDeviceStopsTheNextRoundAtTheUpdateCheck()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartedGame.Start(server);
             Assert.False(game.deviceMutexController.HasViolatedToken());
 
             // The same account signs in on another device: the server hands that one a new install token.
-            StartedGame.Post(server, "users/login_with_credential", new JObject { ["user_id"] = game.GetUserID(), ["credential_token"] = game.authenticator.credential.Token });
+            TestGame.Post(server, "users/login_with_credential", new JObject { ["user_id"] = game.GetUserID(), ["credential_token"] = game.authenticator.credential.Token });
             bool? sent = null;
             game.Inventory.Transaction("cash", 1, "test", "mutex_test");
             game.Inventory.ForceSendInventory(success => sent = success);
@@ -233,20 +112,14 @@ public class UpdatesAndLogoutTests
             game.gameFlowController.StartFlow(GameFlowController.GameFlowType.Standard);
             Assert.True(game.gameFlowController.CurrentGameFlowExists());
             Assert.Equal(0, game.gameFlowController.currentStepIndex);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void ForcedUpdateHeaderOutranksASuggestedOne()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartedGame.Start(server);
             Assert.False(game.updatesController.AreSuggestedUpdatesAvailable());
 
             server.UpdateAvailable = "99.0.0;suggested;http://store.example/bingo;More stages";
@@ -260,44 +133,30 @@ public class UpdatesAndLogoutTests
 
             Assert.True(game.updatesController.AreForceUpdatesAvailable());
             Assert.Equal("99.1.0", game.updatesController.update.toVersion);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void ChangedServerContentStopsTheNextRoundAtTheUpdateCheck()
     {
-        string resources;
-        Server.GameServer server = StartedGame.ServerWithReferenceData(data => { }, out resources);
-        try
+        TestGame.WithGame(data => { }, (server, game) =>
         {
-            BingoPop game = StartedGame.Start(server);
             Assert.False(game.userController.ForceContentUpdate);
 
-            File.SetLastWriteTimeUtc(Path.Combine(resources, "ReferenceData.json"), DateTime.UtcNow.AddMinutes(1));
+            File.SetLastWriteTimeUtc(Path.Combine(server.ResourcesPath, "ReferenceData.json"), DateTime.UtcNow.AddMinutes(1));
             Ping();
 
             Assert.True(game.userController.ForceContentUpdate);
             game.gameFlowController.StartFlow(GameFlowController.GameFlowType.Standard);
             Assert.Equal(0, game.gameFlowController.currentStepIndex);
-        }
-        finally
-        {
-            server.Stop();
-            Directory.Delete(resources, true);
-        }
+        });
     }
 
     [Fact]
     public void GoToSplashScreenReloadsStartUpAndTheSameUserLogsBackIn()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartedGame.Start(server);
             string userId = game.GetUserID();
             game.gameFlowController.StartFlow(GameFlowController.GameFlowType.Standard);
 
@@ -308,13 +167,9 @@ public class UpdatesAndLogoutTests
             Assert.Equal("StartUp", SceneManager.GetActiveScene().name);
             Assert.Equal(1, PlayerPrefs.GetInt("GracefulQuit"));
 
-            BingoPop again = StartedGame.LoadStartUp();
+            BingoPop again = TestGame.LoadStartUp();
             Assert.Equal(userId, again.GetUserID());
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 }
 
@@ -322,6 +177,14 @@ public class UpdatesAndLogoutTests
 [Collection("Start")]
 public class ResumeGameTests
 {
+    // The features that have a crashed round refunded instead of resumed.
+    private static void ResumeOffRefundOn(JObject data)
+    {
+        data["M25_Features"] = new JArray(
+            new JObject { ["reference"] = "resume_game", ["enabled"] = true, ["value"] = false },
+            new JObject { ["reference"] = "RefundOnCrash", ["enabled"] = true, ["value"] = true });
+    }
+
     private static BPGameLogicConfig RoundOnFirstStage(BingoPop game, string userId)
     {
         Stage stage = game.stages.GetEnabledStages()[0];
@@ -336,16 +199,14 @@ public class ResumeGameTests
     [Fact]
     public void InterruptedRoundResumesAtTheGameSceneAfterARestart()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartedGame.Start(server);
             BPGameLogicConfig round = RoundOnFirstStage(game, game.GetUserID());
             game.resumeGameController.SaveGameLogicConfig(round);
             new GameObject("Button").AddComponent<BDGoToSplashScreen>().OnClick();
             EngineLoop.RunFrames(2);
 
-            game = StartedGame.LoadStartUp();
+            game = TestGame.LoadStartUp();
             Assert.True(game.resumeGameController.SavedDataLoadedSuccessfully());
             Assert.True(game.resumeGameController.ArePendingGameAssetsDownloaded());
             new GameObject("ResumeGameWindowView").AddComponent<ResumeGameWindowView>().OnResumeGameButtonClicked();
@@ -361,46 +222,28 @@ public class ResumeGameTests
             Assert.Equal(resumed.StageData, game.lobbyController.currentStage);
             Assert.True(game.gameFlowController.CurrentGameFlowExists());
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == BingoPopGame.GameSceneController.sceneName, 300));
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void SavedRoundOfAnotherAccountIsNotOffered()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartedGame.Start(server);
             game.resumeGameController.SaveGameLogicConfig(RoundOnFirstStage(game, "someone-else"));
 
             game.resumeGameController.LoadSavedDataFromDisk(game);
 
             Assert.True(game.resumeGameController.SavedDataExists());
             Assert.False(game.resumeGameController.SavedDataLoadedSuccessfully());
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void CrashedRoundIsRefundedOnceWhenResumeIsOff()
     {
-        string resources;
-        Server.GameServer server = StartedGame.ServerWithReferenceData(data =>
+        TestGame.WithGame(ResumeOffRefundOn, (server, game) =>
         {
-            data["M25_Features"] = new JArray(
-                new JObject { ["reference"] = "resume_game", ["enabled"] = true, ["value"] = false },
-                new JObject { ["reference"] = "RefundOnCrash", ["enabled"] = true, ["value"] = true });
-        }, out resources);
-        try
-        {
-            BingoPop game = StartedGame.Start(server);
             int tokens = game.Inventory.Tokens;
             int coins = game.Inventory.Coins;
             // What the card select and power-card screens record as a round starts, left behind by a crash.
@@ -413,27 +256,14 @@ public class ResumeGameTests
 
             Assert.Equal(tokens + 5, game.Inventory.Tokens);
             Assert.Equal(coins + 300, game.Inventory.Coins);
-        }
-        finally
-        {
-            server.Stop();
-            Directory.Delete(resources, true);
-        }
+        });
     }
 
     [Fact]
     public void RoundLeftByAPauseIsNotRefunded()
     {
-        string resources;
-        Server.GameServer server = StartedGame.ServerWithReferenceData(data =>
+        TestGame.WithGame(ResumeOffRefundOn, (server, game) =>
         {
-            data["M25_Features"] = new JArray(
-                new JObject { ["reference"] = "resume_game", ["enabled"] = true, ["value"] = false },
-                new JObject { ["reference"] = "RefundOnCrash", ["enabled"] = true, ["value"] = true });
-        }, out resources);
-        try
-        {
-            BingoPop game = StartedGame.Start(server);
             int tokens = game.Inventory.Tokens;
             game.lobbyController.CheckCrashInfo();
             PlayerPrefs.SetInt("did_finish_round", 0);
@@ -446,12 +276,7 @@ public class ResumeGameTests
             Assert.Equal(tokens, game.Inventory.Tokens);
             Assert.Equal(1, PlayerPrefs.GetInt("did_finish_round"));
             Assert.Equal(0, PlayerPrefs.GetInt("last_spent_tokens"));
-        }
-        finally
-        {
-            server.Stop();
-            Directory.Delete(resources, true);
-        }
+        });
     }
 }
 
@@ -464,12 +289,10 @@ public class InventoryMigrationTests
     [Fact]
     public void LevelCapMigrationTrimsXpOnceAndRecordsIt()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartedGame.Start(server);
             // The player's migration record, held on the server from an earlier session.
-            StartedGame.Post(server, "users/" + game.GetUserID() + "/inventory", new JObject { ["updates"] = new JObject { ["inventory_migration"] = new JObject { ["type"] = "MetadataItem", ["quantity"] = 1 } } });
+            TestGame.Post(server, "users/" + game.GetUserID() + "/inventory", new JObject { ["updates"] = new JObject { ["inventory_migration"] = new JObject { ["type"] = "MetadataItem", ["quantity"] = 1 } } });
             bool? queried = null;
             game.Inventory.QueryInventory(success => queried = success);
             Assert.True(EngineLoop.RunUntil(() => queried != null, 300));
@@ -483,20 +306,14 @@ public class InventoryMigrationTests
             game.Inventory.Transaction("xp", 100, "test", "migration_test");
             new MigrationController(game.Inventory).RunMigrations();
             Assert.Equal(XpForLevel500 + 100, game.Inventory.Xp);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void AtomicBatchHandsEachRequestItsOwnReply()
     {
-        Server.GameServer server = new Server.GameServer(StartedGame.FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartedGame.Start(server);
             List<string> order = new List<string>();
             string inventoryReply = null;
             string infoReply = null;
@@ -513,11 +330,7 @@ public class InventoryMigrationTests
             Assert.Equal(new[] { "inventory", "info", "dispatched" }, order);
             Assert.Equal(2, (int)JObject.Parse(inventoryReply)["inventory_version"]);
             Assert.Equal(30, (int)JObject.Parse(infoReply)["info"]["age"]);
-            Assert.Equal(4242, (int)StartedGame.ServerItem(server, game, "cash")["quantity"]);
-        }
-        finally
-        {
-            server.Stop();
-        }
+            Assert.Equal(4242, (int)TestGame.ServerItem(server, game, "cash")["quantity"]);
+        });
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Velrilix.Library.IAP;
@@ -14,49 +12,6 @@ using Xunit;
 [Collection("Start")]
 public class ServicesTests
 {
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // The start-up scene's objects, as the host example makes them, run until the game is ready.
-    private static BingoPop StartGame(Server.GameServer server, bool loadNetworkData = true)
-    {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "services-test-" + Guid.NewGuid()));
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-        rootObject.SetActive(true);
-
-        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
-        if (loadNetworkData)
-        {
-            LoadNetworkData(game);
-        }
-        return game;
-    }
-
-    // The network load the splash screen starts: reference data, inventory, IAP data, ...
-    private static void LoadNetworkData(BingoPop game)
-    {
-        game.UpdateRemoteData();
-        Assert.True(EngineLoop.RunUntil(() => game.IsGameReady(), 900));
-    }
-
     private static JObject ServerInventory(Server.GameServer server, BingoPop game)
     {
         using (HttpClient client = new HttpClient())
@@ -69,10 +24,8 @@ public class ServicesTests
     [Fact]
     public void TransactionIsSavedAndSentToServer()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
             int coins = inventory.Coins;
 
@@ -94,21 +47,16 @@ public class ServicesTests
             Assert.True(queried);
             Assert.Equal((int)onServer["version"], inventory.InventoryVersion);
             Assert.Equal(coins + 250, inventory.Coins);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void InventoryOutOfDateIsNotSentUntilQueried()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithServer(server =>
         {
             // Logged in: the server holds version 2 of the inventory, the game still its own first one.
-            BingoPop game = StartGame(server, false);
+            BingoPop game = TestGame.LoadContent();
             BPInventoryController inventory = game.Inventory;
 
             Assert.True(inventory.IsInventoryOutOfDate());
@@ -118,7 +66,7 @@ public class ServicesTests
             inventory.ForceSendInventory(success => sent = success);
             Assert.False(sent);
 
-            LoadNetworkData(game);
+            TestGame.LoadNetworkData(game);
 
             Assert.False(inventory.IsInventoryOutOfDate());
             Assert.Equal((int)ServerInventory(server, game)["version"], inventory.InventoryVersion);
@@ -127,11 +75,7 @@ public class ServicesTests
             inventory.ForceSendInventory(success => sent = success);
             EngineLoop.RunUntil(() => sent != null, 300);
             Assert.True(sent);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
@@ -139,21 +83,8 @@ public class ServicesTests
     {
         // The shipped reference data sells nothing for real money: the server here serves it with
         // one store item that names a store product.
-        string resources = Path.Combine(Path.GetTempPath(), "services-test-resources-" + Guid.NewGuid());
-        Directory.CreateDirectory(resources);
-        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources")))
+        TestGame.WithGame(data => data["M29_StoreItems"] = new JArray(new JObject { ["reference"] = "coins_small", ["enabled"] = true, ["productType"] = 2, ["inventoryName"] = "cash", ["quantity"] = 1000, ["cost"] = 0.99, ["currency"] = "USD", ["vendorProductId"] = "com.test.coins_small" }), (server, game) =>
         {
-            File.Copy(file, Path.Combine(resources, Path.GetFileName(file)));
-        }
-        string referenceDataFile = Path.Combine(resources, "ReferenceData.json");
-        JObject referenceData = JObject.Parse(File.ReadAllText(referenceDataFile));
-        referenceData["M29_StoreItems"] = new JArray(new JObject { ["reference"] = "coins_small", ["enabled"] = true, ["productType"] = 2, ["inventoryName"] = "cash", ["quantity"] = 1000, ["cost"] = 0.99, ["currency"] = "USD", ["vendorProductId"] = "com.test.coins_small" });
-        File.WriteAllText(referenceDataFile, referenceData.ToString());
-        Server.GameServer server = new Server.GameServer(FreePort());
-        server.ResourcesPath = resources;
-        try
-        {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
             bool? queried = null;
             game.m_paymentProvider.QueryServer(success => queried = success);
@@ -171,11 +102,6 @@ public class ServicesTests
             EngineLoop.RunFrames(30);
             Assert.Equal(coins, inventory.Coins);
             Assert.Empty(game.m_paymentProvider.GetUnclaimedPurchases());
-        }
-        finally
-        {
-            server.Stop();
-            Directory.Delete(resources, true);
-        }
+        });
     }
 }

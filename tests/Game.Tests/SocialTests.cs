@@ -1,10 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Velrilix.Framework.Casual;
@@ -18,41 +13,6 @@ using Xunit;
 [Collection("Start")]
 public class SocialTests
 {
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // The start-up scene's objects, as the host example makes them, run until the game is ready,
-    // then the network load the splash screen starts.
-    private static BingoPop StartGame(Server.GameServer server)
-    {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "social-test-" + Guid.NewGuid()));
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-        rootObject.SetActive(true);
-
-        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
-        game.UpdateRemoteData();
-        Assert.True(EngineLoop.RunUntil(() => game.IsGameReady(), 900));
-        return game;
-    }
-
     // A component whose Awake and Start need scene fields, on an inactive object so they never run.
     private static T Unstarted<T>() where T : Component
     {
@@ -61,37 +21,10 @@ public class SocialTests
         return gameObject.AddComponent<T>();
     }
 
-    // What another player's game sends to the server.
-    private static JObject Post(Server.GameServer server, string path, JObject body)
-    {
-        using (HttpClient client = new HttpClient())
-        {
-            HttpResponseMessage response = client.PostAsync("http://127.0.0.1:" + server.Port + "/" + path, new StringContent(body.ToString(), Encoding.UTF8, "application/json")).Result;
-            return JObject.Parse(response.Content.ReadAsStringAsync().Result);
-        }
-    }
-
-    // The server serves the shipped reference data changed by edit; returns the folder to delete.
-    private static string ServeReferenceData(Server.GameServer server, Action<JObject> edit)
-    {
-        string resources = Path.Combine(Path.GetTempPath(), "social-test-resources-" + Guid.NewGuid());
-        Directory.CreateDirectory(resources);
-        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources")))
-        {
-            File.Copy(file, Path.Combine(resources, Path.GetFileName(file)));
-        }
-        string referenceDataFile = Path.Combine(resources, "ReferenceData.json");
-        JObject referenceData = JObject.Parse(File.ReadAllText(referenceDataFile));
-        edit(referenceData);
-        File.WriteAllText(referenceDataFile, referenceData.ToString());
-        server.ResourcesPath = resources;
-        return resources;
-    }
-
     // The shipped reference data leaves the Leaderboards feature off; these tests turn it on.
-    private static string ServeLeaderboardsOn(Server.GameServer server)
+    private static void LeaderboardsOn(JObject data)
     {
-        return ServeReferenceData(server, data => ((JArray)data["M25_Features"]).Add(new JObject { ["reference"] = "Leaderboards", ["enabled"] = true, ["value"] = true }));
+        ((JArray)data["M25_Features"]).Add(new JObject { ["reference"] = "Leaderboards", ["enabled"] = true, ["value"] = true });
     }
 
     private static T Wait<T>(Action<Action<T>> start) where T : class
@@ -111,10 +44,8 @@ public class SocialTests
     [Fact]
     public void RestorePurchasesWithNothingPaidGrantsNothing()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             int coins = game.Inventory.Coins;
 
             Unstarted<BDRestorePurchases>().OnClick();
@@ -125,11 +56,7 @@ public class SocialTests
             bool newReceipts = false;
             game.m_paymentProvider.ProcessNewReceipts(any => newReceipts = any);
             Assert.False(newReceipts);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // A purchase the store took payment for but whose receipt the server refuses stays unfinished;
@@ -138,11 +65,8 @@ public class SocialTests
     public void RestoreRechecksPaidPurchaseAndGrantsNothingOnRefusedReceipt()
     {
         string vendorID = "com.test.restore." + Guid.NewGuid().ToString("N");
-        Server.GameServer server = new Server.GameServer(FreePort());
-        string resources = ServeReferenceData(server, data => data["M29_StoreItems"] = new JArray(new JObject { ["reference"] = "coins_small", ["enabled"] = true, ["productType"] = 2, ["inventoryName"] = "cash", ["quantity"] = 1000, ["cost"] = 0.99, ["currency"] = "USD", ["vendorProductId"] = vendorID }));
-        try
+        TestGame.WithGame(data => data["M29_StoreItems"] = new JArray(new JObject { ["reference"] = "coins_small", ["enabled"] = true, ["productType"] = 2, ["inventoryName"] = "cash", ["quantity"] = 1000, ["cost"] = 0.99, ["currency"] = "USD", ["vendorProductId"] = vendorID }), (server, game) =>
         {
-            BingoPop game = StartGame(server);
             int coins = game.Inventory.Coins;
             BillingStore.PayNextPurchase(vendorID);
             VelrilixPurchaseResult? result = null;
@@ -158,22 +82,15 @@ public class SocialTests
 
             Assert.Equal(coins, game.Inventory.Coins);
             Assert.Contains(BillingStore.PendingPurchases(), purchase => purchase[0] == vendorID);
-        }
-        finally
-        {
-            server.Stop();
-            Directory.Delete(resources, true);
-        }
+        });
     }
 
     // Job 31: the player makes a club, owns it, and it is the club the game finds for the player.
     [Fact]
     public void CreatedClubIsTheUsersClubWithTheUserAsOwner()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             ClubsController clubs = game.m_clubs;
 
             Tuple<ClubResponseCode, Club> created = Wait<Tuple<ClubResponseCode, Club>>(done => clubs.CreateClub(NewClub("Foxes", false), (code, club) => done(Tuple.Create(code, club))));
@@ -192,23 +109,17 @@ public class SocialTests
             Assert.Equal(created.Item2.ClubID, second.Item2.ClubID);
             ClubsResponse owls = Wait<Tuple<ClubResponseCode, ClubsResponse>>(done => clubs.ClubSearch("Owls", 0, 0, 100, 0, 1, "", "", "", 20, (code, response) => done(Tuple.Create(code, response)))).Item2;
             Assert.Empty(owls.clubs);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // Job 31: the player finds another player's open club by name, joins it and is listed as a member.
     [Fact]
     public void SearchFindsAnotherPlayersClubAndJoiningMakesItTheUsersClub()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartGame(server);
             ClubsController clubs = game.m_clubs;
-            Post(server, "clubs/clubs/create", new JObject
+            TestGame.Post(server, "clubs/clubs/create", new JObject
             {
                 ["club"] = new JObject { ["name"] = "Night Foxes", ["description"] = "", ["icon"] = "icon_2", ["lang"] = "en", ["region"] = "Americas", ["isPrivate"] = false, ["maxMemberCount"] = 10, ["minimumMemberLevel"] = 1 },
                 ["creator"] = new JObject { ["userId"] = "other-player", ["userData"] = "null,dauber,3,other-player,Sam", ["level"] = 3 },
@@ -227,23 +138,17 @@ public class SocialTests
             List<ClubMemberData> members = Wait<List<ClubMemberData>>(done => userClub.GetClubMembers((code, list) => done(list)));
             Assert.Contains(members, member => member.userId == game.GetUserID() && member.role == "MEMBER");
             Assert.Contains(members, member => member.userId == "other-player" && member.role == "OWNER");
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // Joining a private club is an application: the player is not a member until it is answered.
     [Fact]
     public void JoiningPrivateClubLeavesAnOpenApplication()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartGame(server);
             ClubsController clubs = game.m_clubs;
-            string clubId = (string)Post(server, "clubs/clubs/create", new JObject
+            string clubId = (string)TestGame.Post(server, "clubs/clubs/create", new JObject
             {
                 ["club"] = new JObject { ["name"] = "Closed Owls", ["isPrivate"] = true, ["maxMemberCount"] = 10 },
                 ["creator"] = new JObject { ["userId"] = "other-player", ["userData"] = "", ["level"] = 3 },
@@ -256,11 +161,7 @@ public class SocialTests
             Assert.Equal(game.GetUserID(), Assert.Single(applications.requests).userId);
             Tuple<ClubResponseCode, Club> userClub = Wait<Tuple<ClubResponseCode, Club>>(done => clubs.QueryUserClub((code, result) => done(Tuple.Create(code, result))));
             Assert.Null(userClub.Item2);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // Job 32: gifting without Facebook sign-in: no gifts come in, none were sent, and sending asks
@@ -268,10 +169,8 @@ public class SocialTests
     [Fact]
     public void GiftingWithoutFacebookHasNothingToReceiveOrSend()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             BPGifting gifting = game.gifting;
 
             bool sentQueried = false;
@@ -286,11 +185,7 @@ public class SocialTests
             Assert.False(answered);
             Assert.Empty(gifting.attemptingToSendToFacebookIDs);
             Assert.False(gifting.RecentlySentGiftTo("1000001"));
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     private static LeaderboardConfig WeeklyBoard()
@@ -304,17 +199,14 @@ public class SocialTests
     [Fact]
     public void LeaderboardQueryShowsPostedScoresRankedAndUserUnranked()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        string resources = ServeLeaderboardsOn(server);
-        try
+        TestGame.WithGame(LeaderboardsOn, (server, game) =>
         {
-            BingoPop game = StartGame(server);
             LeaderboardConfig config = WeeklyBoard();
             double start = (config.GetCurrentStartTime() - new DateTime(1970, 1, 1)).TotalSeconds;
             double end = (config.GetCurrentEndTime() - new DateTime(1970, 1, 1)).TotalSeconds;
             JObject board = new JObject { ["name"] = config.GetLeaderboardName(), ["startTime"] = start, ["endTime"] = end, ["expireTime"] = end + 86400 };
-            Post(server, "scoreboard/api/post", new JObject { ["leaderboards"] = new JArray(board), ["entity"] = new JObject { ["entityId"] = "other-player", ["data"] = "1000001,dauber_red,500" }, ["score"] = 40, ["absolute"] = false });
-            Post(server, "scoreboard/api/post", new JObject { ["leaderboards"] = new JArray(board), ["entity"] = new JObject { ["entityId"] = "other-player", ["data"] = "1000001,dauber_red,500" }, ["score"] = 2, ["absolute"] = false });
+            TestGame.Post(server, "scoreboard/api/post", new JObject { ["leaderboards"] = new JArray(board), ["entity"] = new JObject { ["entityId"] = "other-player", ["data"] = "1000001,dauber_red,500" }, ["score"] = 40, ["absolute"] = false });
+            TestGame.Post(server, "scoreboard/api/post", new JObject { ["leaderboards"] = new JArray(board), ["entity"] = new JObject { ["entityId"] = "other-player", ["data"] = "1000001,dauber_red,500" }, ["score"] = 2, ["absolute"] = false });
 
             Leaderboard leaderboard = Wait<Leaderboard>(done => game.m_leaderboards.GetLeaderboardData(config, game.GetUserID(), true, done));
 
@@ -323,23 +215,15 @@ public class SocialTests
             Assert.Equal(42, top.score);
             Assert.Equal(1, top.rank);
             Assert.Equal(0, leaderboard.self.rank);
-        }
-        finally
-        {
-            server.Stop();
-            Directory.Delete(resources, true);
-        }
+        });
     }
 
     // Posting to a leaderboard needs a Facebook connection, which sign-in never makes: nothing is sent.
     [Fact]
     public void LeaderboardPostWithoutFacebookSendsNothing()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        string resources = ServeLeaderboardsOn(server);
-        try
+        TestGame.WithGame(LeaderboardsOn, (server, game) =>
         {
-            BingoPop game = StartGame(server);
             LeaderboardConfig config = WeeklyBoard();
 
             bool answered = false;
@@ -350,22 +234,15 @@ public class SocialTests
             Leaderboard leaderboard = Wait<Leaderboard>(done => game.m_leaderboards.GetLeaderboardData(config, game.GetUserID(), true, done));
             Assert.Empty(leaderboard.top);
             Assert.Equal(0, leaderboard.self.rank);
-        }
-        finally
-        {
-            server.Stop();
-            Directory.Delete(resources, true);
-        }
+        });
     }
 
     // A score for a board whose period ends before it starts is refused before anything is sent.
     [Fact]
     public void ScorePostToInvalidBoardIsRefusedUnsent()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartGame(server);
             double now = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
             Velrilix.Library.Scoreboards.ScoreboardDefinition backwards = new Velrilix.Library.Scoreboards.ScoreboardDefinition("weekly_xp_backwards", now, now - 60, now + 86400);
 
@@ -378,22 +255,15 @@ public class SocialTests
             game.m_scoreboards.QueryScoreboard(new Velrilix.Library.Scoreboards.ScoreboardDefinition("weekly_xp_backwards", now - 60, now + 60, now + 86400), game.GetUserID(), 10, 0, 0, (success, response) => result = response);
             Assert.True(EngineLoop.RunUntil(() => result != null, 300));
             Assert.Empty(result.entityResults[game.GetUserID()][0].topEntities);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // The lobby's query for ended leaderboards: a valid answer moves the saved result time on.
     [Fact]
     public void LeaderboardResultQuerySavesResultTime()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        string resources = ServeLeaderboardsOn(server);
-        try
+        TestGame.WithGame(LeaderboardsOn, (server, game) =>
         {
-            BingoPop game = StartGame(server);
             double before = game.LoadScoreboardData().m_lastResultTime;
 
             bool? queried = null;
@@ -402,22 +272,15 @@ public class SocialTests
 
             Assert.True(queried);
             Assert.True(game.LoadScoreboardData().m_lastResultTime > before);
-        }
-        finally
-        {
-            server.Stop();
-            Directory.Delete(resources, true);
-        }
+        });
     }
 
     // Job 40: feedback from the lobby's feedback window reaches the server with the player's id.
     [Fact]
     public void SendFeedbackPostsQuestionWithUserId()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            BingoPop game = StartGame(server);
             FeedbackWindowView window = Unstarted<FeedbackWindowView>();
 
             window.SendFeedback("Sam", "sam@example.com", "The daubers are lovely", "8");
@@ -428,11 +291,7 @@ public class SocialTests
             Assert.Equal(game.GetUserID(), (string)question["user_id"]);
             Assert.Equal("The daubers are lovely", (string)question["question"]["text"]);
             Assert.Equal("8", (string)question["question"]["category"]);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // Feedback that fails the checks is not sent, and the window can send again. (The prompt that
@@ -440,10 +299,8 @@ public class SocialTests
     [Fact]
     public void FeedbackWithInvalidEmailIsNotSent()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame((server, game) =>
         {
-            StartGame(server);
             FeedbackWindowView window = Unstarted<FeedbackWindowView>();
 
             Assert.Throws<ArgumentException>(() => window.SendFeedback("Sam", "sam-at-example", "The daubers are lovely", "8"));
@@ -451,10 +308,6 @@ public class SocialTests
 
             Assert.False(window.sendingFeedback);
             Assert.Empty(server.Questions);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 }

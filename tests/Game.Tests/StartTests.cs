@@ -1,8 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Velrilix.Framework.Casual;
@@ -12,43 +8,12 @@ using Xunit;
 [Collection("Start")]
 public class StartTests
 {
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    private static BingoPop CreateStartUpScene()
-    {
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-        rootObject.SetActive(true);
-        return game;
-    }
-
     [Fact]
     public void StartLogsInNewUserAndLoadsReferenceData()
     {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid()));
-        Server.GameServer server = new Server.GameServer(FreePort());
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-        try
+        TestGame.WithServer(server =>
         {
-            BingoPop game = CreateStartUpScene();
+            BingoPop game = TestGame.CreateStartUpScene();
 
             bool reached = EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "SplashScreenView", 900);
 
@@ -58,11 +23,7 @@ public class StartTests
             Assert.True(game.m_casualContentLoader.IsGameReady());
             Assert.Equal(0, game.m_casualContentLoader.LoadSequenceFailures);
             Assert.NotEmpty(game.stages.GetEnabledStages());
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]

@@ -1,8 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Bingo.ReferenceData;
 using UnityEngine;
 using Velrilix.Framework.Casual.Sales;
@@ -14,47 +10,6 @@ using Xunit;
 [Collection("Start")]
 public class StoreTests
 {
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // The start-up scene's objects, as the host example makes them, then the network load the
-    // splash screen starts (reference data, inventory, IAP data).
-    private static BingoPop StartGame(Server.GameServer server)
-    {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "store-test-" + Guid.NewGuid()));
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-        rootObject.SetActive(true);
-
-        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
-        game.UpdateRemoteData();
-        Assert.True(EngineLoop.RunUntil(() => game.IsGameReady(), 900));
-        return game;
-    }
-
-    // Sets the player's holding of an item to the given quantity.
-    private static void Hold(BPInventoryController inventory, string item, int quantity)
-    {
-        inventory.Transaction(item, quantity - inventory.QuantityOfItem(item), "test", "store_test");
-    }
-
     private static void RunToEnd(System.Collections.IEnumerator routine)
     {
         while (routine.MoveNext())
@@ -66,12 +21,10 @@ public class StoreTests
     [Fact]
     public void CoinsBoughtWithCherriesInTheCoinStore()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
-            Hold(inventory, "tokens", 15);
+            TestGame.Hold(inventory, "tokens", 15);
             int coins = inventory.Coins;
 
             RDStore store = game.stores.GetAvailableStoreByType(RDStore.StoreType.Coins);
@@ -82,22 +35,16 @@ public class StoreTests
             Assert.True(bought);
             Assert.Equal(5, inventory.Tokens);
             Assert.Equal(coins + 1000, inventory.Coins);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void StorePurchaseWithoutEnoughCherriesBuysNothing()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
-            Hold(inventory, "tokens", 9);
+            TestGame.Hold(inventory, "tokens", 9);
             int coins = inventory.Coins;
 
             bool? bought = null;
@@ -106,24 +53,18 @@ public class StoreTests
             Assert.False(bought);
             Assert.Equal(9, inventory.Tokens);
             Assert.Equal(coins, inventory.Coins);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // Packs pay more from level 3 (the purchase scale of the player's level: coins x1.5).
     [Fact]
     public void StorePackIsScaledByThePlayersLevel()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
-            Hold(inventory, "xp", 150);
-            Hold(inventory, "tokens", 10);
+            TestGame.Hold(inventory, "xp", 150);
+            TestGame.Hold(inventory, "tokens", 10);
             int coins = inventory.Coins;
 
             bool? bought = null;
@@ -132,21 +73,15 @@ public class StoreTests
             Assert.True(bought);
             Assert.Equal(3, inventory.Level);
             Assert.Equal(coins + 1500, inventory.Coins);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // The cherry store sells for real money: the billing stand-in never takes the payment.
     [Fact]
     public void RealMoneyStoreItemIsNotPaidAndGrantsNothing()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
             int tokens = inventory.Tokens;
 
@@ -160,23 +95,17 @@ public class StoreTests
             Assert.False(bought);
             EngineLoop.RunFrames(30);
             Assert.Equal(tokens, inventory.Tokens);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // Job 17: the dauber store's list item bought with coins (confirm, then buy), then selected.
     [Fact]
     public void DauberBoughtWithCoinsAndSelected()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
-            Hold(inventory, "cash", 800);
+            TestGame.Hold(inventory, "cash", 800);
 
             RDStore store = game.stores.GetAvailableStoreByType(RDStore.StoreType.StandardDaubers);
             StoreItem dauber = game.storeItems.GetStoreItemsByProductType(RDStoreItem.ProductType.Dauber).Find(item => store.storeItemReferences.Contains(item.reference));
@@ -199,24 +128,18 @@ public class StoreTests
             view.OnClick();
             Assert.Equal(StoreItemGridView.State.Active, view.state);
             Assert.Equal("dauber_hearts", game.userController.GetActiveDauberName());
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // Only one owned dauber is active: selecting another one clears the first.
     [Fact]
     public void SelectingADauberDeselectsTheOther()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
-            Hold(inventory, "dauber_classic", 1);
-            Hold(inventory, "dauber_hearts", 1);
+            TestGame.Hold(inventory, "dauber_classic", 1);
+            TestGame.Hold(inventory, "dauber_hearts", 1);
             DauberItem classic = inventory.GetItem<DauberItem>("dauber_classic");
             DauberItem hearts = inventory.GetItem<DauberItem>("dauber_hearts");
 
@@ -226,11 +149,7 @@ public class StoreTests
             Assert.True(classic.IsActiveDauber());
             Assert.False(hearts.IsActiveDauber());
             Assert.Equal("dauber_classic", game.userController.GetActiveDauberName());
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // Job 18: the coin sale surfaces when the coin shop opens. Its window is a prefab, so the test
@@ -239,12 +158,10 @@ public class StoreTests
     [Fact]
     public void CoinSaleReservedAtCoinShopAndBought()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
-            Hold(inventory, "tokens", 30);
+            TestGame.Hold(inventory, "tokens", 30);
             int coins = inventory.Coins;
             Assert.Empty(game.dynamicSaleItems.GetActiveDynamicSales());
             BPDynamicSaleItem offered = (BPDynamicSaleItem)game.dynamicSaleItems.Get("coin_sale");
@@ -263,41 +180,28 @@ public class StoreTests
             Assert.Equal(coins + 5000, inventory.Coins);
             Assert.Equal(1, game.m_purchaseProfiler.GetSalesRecord(sale).PurchaseCount);
             Assert.Empty(game.dynamicSaleItems.GetActiveDynamicSales());
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void SaleIsNotSurfacedWhereItIsNotListed()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
-
             RunToEnd(game.dynamicSaleItems.ShowSalesAtSurfacePoint(BPDynamicSaleItemSurfacePoint.Lobby));
 
             Assert.Empty(game.dynamicSaleItems.GetActiveDynamicSales());
             Assert.Null(game.m_purchaseProfiler.GetSalesRecord(game.dynamicSaleItems.Get("coin_sale")));
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void SaleWithoutEnoughCherriesFailsAndStaysOnSale()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
-            Hold(inventory, "tokens", 19);
+            TestGame.Hold(inventory, "tokens", 19);
             int coins = inventory.Coins;
             game.dynamicSaleItems.Get("coin_sale").ReserveSalesRecord(true);
             BPDynamicSaleItem sale = game.dynamicSaleItems.GetSaleFromHud("coin_sale");
@@ -310,11 +214,7 @@ public class StoreTests
             Assert.Equal(coins, inventory.Coins);
             Assert.Equal(0, game.m_purchaseProfiler.GetSalesRecord(sale).PurchaseCount);
             Assert.Same(sale, game.dynamicSaleItems.GetSaleFromHud("coin_sale"));
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     // Job 21: the store's "watch a video for cherries" button; no ad is ever ready, so nothing is
@@ -322,10 +222,8 @@ public class StoreTests
     [Fact]
     public void VideoAdForCherriesGrantsNothingWhenNoAdIsReady()
     {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
+        TestGame.WithGame(game =>
         {
-            BingoPop game = StartGame(server);
             BPInventoryController inventory = game.Inventory;
             int tokens = inventory.Tokens;
             int viewsRemaining = game.userController.VideoAdCherryViewsRemaining();
@@ -344,10 +242,6 @@ public class StoreTests
             Assert.Equal(tokens, inventory.Tokens);
             Assert.Equal(viewsRemaining, game.userController.VideoAdCherryViewsRemaining());
             Assert.False(button.button2.interactable);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 }

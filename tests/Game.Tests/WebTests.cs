@@ -1,7 +1,4 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Velrilix.Legacy;
 using Velrilix.Library.VelrilixTime;
@@ -12,25 +9,6 @@ using Xunit;
 [Collection("Start")]
 public class WebTests
 {
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    private static Server.GameServer StartServer()
-    {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "web-test-" + Guid.NewGuid()));
-        Server.GameServer server = new Server.GameServer(FreePort());
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-        return server;
-    }
-
     private static VelrilixWebController CreateWebController(int port)
     {
         VelrilixRequest.bUseLegacyAuthentication = false;
@@ -42,8 +20,7 @@ public class WebTests
     [Fact]
     public void LoginThroughAuthenticatorGetsUserIdSavesCredentialAndSetsServerTime()
     {
-        Server.GameServer server = StartServer();
-        try
+        TestGame.WithServer(server =>
         {
             GameObject gameObject = new GameObject("BingoPop");
             gameObject.SetActive(false);
@@ -61,18 +38,13 @@ public class WebTests
             Assert.Equal(game.authenticator.credential.UserId, VelrilixCredential.Load().UserId);
             Assert.Equal(game.authenticator.credential.UserId, game.userController.UserID);
             Assert.True(game.m_time.IsTimeAccurate());
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void FailedRequestReportsFailureToItsCaller()
     {
-        Server.GameServer server = StartServer();
-        try
+        TestGame.WithServer(server =>
         {
             VelrilixWebController web = CreateWebController(server.Port);
             bool? result = null;
@@ -83,18 +55,13 @@ public class WebTests
             Assert.False(result);
             Assert.True(answered.HasError());
             Assert.Null(answered.json);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void UpdateHeaderReachesUpdatesController()
     {
-        Server.GameServer server = StartServer();
-        try
+        TestGame.WithServer(server =>
         {
             VelrilixWebController web = CreateWebController(server.Port);
             UpdatesController updates = new UpdatesController();
@@ -107,18 +74,13 @@ public class WebTests
 
             Assert.True(updates.AreForceUpdatesAvailable());
             Assert.Equal("99.0.0", updates.update.toVersion);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 
     [Fact]
     public void ServerTimePingSetsTheClock()
     {
-        Server.GameServer server = StartServer();
-        try
+        TestGame.WithServer(server =>
         {
             CreateWebController(server.Port);
             VelrilixTimeController time = new VelrilixTimeController();
@@ -128,10 +90,6 @@ public class WebTests
 
             Assert.True(EngineLoop.RunUntil(() => time.IsTimeAccurate(), 300));
             Assert.InRange(time.UnixSecondsSinceEpoch(), DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 5, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 5);
-        }
-        finally
-        {
-            server.Stop();
-        }
+        });
     }
 }

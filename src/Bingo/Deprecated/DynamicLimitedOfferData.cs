@@ -126,7 +126,7 @@ namespace Bingo.Deprecated
         {
             if (BingoPop.Get() != null && BingoPop.Get().rewardWalletController != null)
             {
-                BingoPop.Get().rewardWalletController.AnimateToRewardWallet(BingoPop.Get().ConvertRewardToPurchase(rewardGroupName), isInstantClaim: true);
+                BingoPop.Get().rewardWalletController.AnimateToRewardWallet(BingoPop.Get().ConvertRewardToPurchase(rewardGroupName), alreadyApplied: true);
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 
 using Bingo.ReferenceData;
+using Velrilix.Framework.Casual;
 
 
 namespace Bingo.Deprecated
@@ -28,17 +29,35 @@ namespace Bingo.Deprecated
         public float accumulatedItemsThresholdMultiplier;
 
         /// <summary>
+        /// The bank of a limited-time offer document, for the offer windows: the reverse of
+        /// RDDynamicLimitedOffer.ConvertFromND for the fields the bank reads.
+        /// </summary>
+        public static PiggyBankDynamicLimitedOfferData FromOffer(RDDynamicLimitedOffer offer)
+        {
+            PiggyBankDynamicLimitedOfferData piggyBank = new PiggyBankDynamicLimitedOfferData();
+            piggyBank.name = offer.name;
+            piggyBank.iteration = offer.iteration;
+            piggyBank.rewardGroupName = offer.rewardGroupName;
+            piggyBank.accumulatedItemsThresholdMultiplier = offer.accumulatedItemsThresholdMultiplier;
+            foreach (RDDynamicLimitedOffer.DynamicIcon icon in offer.icons)
+            {
+                piggyBank.icons.Add(new DynamicIcon { multiplier = icon.multiplier });
+            }
+            return piggyBank;
+        }
+
+        /// <summary>
         /// Get the base reward for this offer.  This should be the only reward in the offer.
         /// </summary>
-        public Bingo.ReferenceData.Reward BaseReward()
+        public Reward BaseReward()
         {
             // Only a group returning exactly one reward counts; a random or sequential group can
             // return a different reward on each call.
             if (rewardGroup != null && 
-                rewardGroup.GetRewards() != null && 
-                rewardGroup.GetRewards().Count == 1)
+                rewardGroup.GetRewards(this.inventory) != null && 
+                rewardGroup.GetRewards(this.inventory).Count == 1)
             {
-                return rewardGroup.GetRewards()[0];
+                return rewardGroup.GetRewards(this.inventory)[0];
             }
 
             return null;
@@ -63,7 +82,7 @@ namespace Bingo.Deprecated
                     }
                     else
                     {
-                        Bingo.ReferenceData.Reward baseReward = this.BaseReward();
+                        Reward baseReward = this.BaseReward();
                         if (baseReward != null && baseReward.IsScalable)
                         {
                             float purchaseScaleToCache = BingoPop.Get().purchaseScales.GetPurchaseScaleForItem(baseReward.ItemName, BingoPop.Get().Inventory.Level);

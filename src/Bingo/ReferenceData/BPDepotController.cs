@@ -139,6 +139,12 @@ namespace Bingo.ReferenceData
 
 		public bool isDeluxe;
 
+		[Description("Shown as an event icon on the lobby HUD (ShowStageUnlockHudAction), when locked only with showInEventHudWhenLocked")]
+		public bool showInEventHud;
+		public bool showInEventHudWhenLocked;
+		public string eventHudTextLocked;
+		public string eventHudTextUnlocked;
+
 		[EntityReference("StageArt", true)]
 		public string m_stageArtReference;
 

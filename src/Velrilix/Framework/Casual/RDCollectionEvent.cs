@@ -44,6 +44,8 @@ namespace Velrilix.Framework.Casual
 		public string collectionURLImage = string.Empty;
 
 		public float rewardScaleFactor = 1f;
+		[Description("Below 1, a dauber among the tier rewards is built from fragments of this size")]
+		public float dauberRewardFraction = 1f;
 		/// <summary>
 		/// Multiplies each tier's amountRequired; the result is truncated to int.
 		/// </summary>

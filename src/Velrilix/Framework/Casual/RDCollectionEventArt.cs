@@ -33,6 +33,8 @@ namespace Velrilix.Framework.Casual
 		public string adventurePathBingusBody = string.Empty;
 		public string adventurePathRoad = string.Empty;
 		public string builderBaseImagePath = string.Empty;
+		public string adventurePathRoadDetail = string.Empty;
+		public string stageShortcut;
 
 		public bool showRewards = true;
 

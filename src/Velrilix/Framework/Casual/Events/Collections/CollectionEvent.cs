@@ -48,6 +48,8 @@ namespace Velrilix.Framework.Casual.Events.Collections
 		public string adventurePathBingusBody { get { return m_art.adventurePathBingusBody; } }
 		public string adventurePathRoad { get { return m_art.adventurePathRoad; } }
 		public string builderBaseImagePath { get { return m_art.builderBaseImagePath; } }
+		public string adventurePathDetail { get { return m_art.adventurePathRoadDetail; } }
+		public string StageShortcut { get { return m_art.stageShortcut; } }
 
 		public string rewardTabImage { get { return m_art.rewardTabImage; } }
 
@@ -82,6 +84,11 @@ namespace Velrilix.Framework.Casual.Events.Collections
 		public bool showRewards { get { return m_art.showRewards; } }
 
 		public float rewardScaleFactor { get { return m_event.rewardScaleFactor; } }
+
+		public float dauberRewardFraction { get { return m_event.dauberRewardFraction; } }
+
+		// The dauber among the current mountain's tier rewards, kept once CollectionEvents finds it.
+		public string foundFragmentDauber;
 
 		public bool useScale { get { return m_dataSet.useScale; } }
 

@@ -214,6 +214,60 @@ public class CollectionEvents : DepotController
     }
 
     /// <summary>
+    /// Active events whose dauber rewards are handed out in fragments (dauberRewardFraction below
+    /// 1) and that have a dauber among the current mountain's rewards.
+    /// </summary>
+    public List<CollectionEvent> FindAllActiveCollectionsWithFragmentDaubers()
+    {
+        List<CollectionEvent> result = new List<CollectionEvent>();
+        foreach (CollectionEvent data in GetAllActiveCollections(m_game.m_time.UtcNow()))
+        {
+            if (data.dauberRewardFraction < 1.0f)
+            {
+                CacheFragmentDauberForCollection(data);
+                if (data.foundFragmentDauber != null)
+                {
+                    result.Add(data);
+                }
+            }
+        }
+        return result;
+    }
+
+    public HashSet<string> FindAllFragmentDaubersInActiveEvents()
+    {
+        HashSet<string> result = new HashSet<string>();
+        foreach (CollectionEvent data in FindAllActiveCollectionsWithFragmentDaubers())
+        {
+            result.Add(data.foundFragmentDauber);
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Keeps the first reward of the current mountain's tiers whose name contains "dauber"; an
+    /// event without one is scanned again on the next call.
+    /// </summary>
+    private void CacheFragmentDauberForCollection(CollectionEvent data)
+    {
+        if (data.foundFragmentDauber != null) return;
+
+        foreach (var tier in data.GetCurrentTierSet(m_game.m_inventory.QuantityOfItem(data.currency)))
+        {
+            RewardGroup rewardGroup = data.GetRewardForTier(tier.TierNumber);
+            if (rewardGroup == null) continue;
+            foreach (Reward reward in rewardGroup.Rewards)
+            {
+                if (reward.ItemName.Contains("dauber"))
+                {
+                    data.foundFragmentDauber = reward.ItemName;
+                    return;
+                }
+            }
+        }
+    }
+
+    /// <summary>
     /// Seen flags live only in this instance's memory; an unknown event counts as not seen.
     /// </summary>
     public bool HasSeenPopup(CollectionEvent cEvent)
