@@ -30,13 +30,5 @@ namespace Velrilix.Core
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			return new FileStream(path, FileMode.Create, FileAccess.Write);
 		}
-
-		/// <summary>
-		/// Writes what is buffered in the stream to the file at path.
-		/// </summary>
-		public static void SaveStream(Stream stream, string path)
-		{
-			stream.Flush();
-		}
 	}
 }

@@ -21,8 +21,6 @@ namespace Velrilix.Framework.Casual
 			m_time = time;
 		}
 
-		public string Reference { get { return m_data.reference; } }
-
 		private DateTime Now()
 		{
 			return m_time != null ? m_time.UtcNow() : DateTime.UtcNow;

@@ -15,11 +15,6 @@ namespace Velrilix.Framework.Casual
 			get { return ((CasualDataStoreModel)m_dataStoreController.GetBaseStoreData()).LocalNotificationEvents; }
 		}
 
-		public RDLocalNotificationEvent Get(string reference)
-		{
-			return m_events.Get(reference);
-		}
-
 		/// <summary>
 		/// The earliest event still to come for the notification; null when none is.
 		/// </summary>

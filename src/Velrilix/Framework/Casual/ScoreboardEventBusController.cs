@@ -19,11 +19,6 @@ namespace Velrilix.Framework.Casual
 			}
 		}
 
-		public void UnregisterListener(IScoreboardEventBusListener listener)
-		{
-			m_listeners.Remove(listener);
-		}
-
 		public void DispatchEvent(int eventType, int eventValue)
 		{
 			ScoreboardEventBusEvent busEvent = new ScoreboardEventBusEvent(eventType, eventValue);

@@ -48,11 +48,6 @@ namespace Velrilix.Library.Animation
 			SetTranslation(null, offset, true, false);
 		}
 
-		public void TranslateLocal(Vector3 from, Vector3 to)
-		{
-			SetTranslation(from, to, false, false);
-		}
-
 		/// <summary>
 		/// Turns the local rotation by the euler angles.
 		/// </summary>
@@ -74,13 +69,6 @@ namespace Velrilix.Library.Animation
 		{
 			m_scale = true;
 			m_scaleFrom = from;
-			m_scaleTo = to;
-		}
-
-		public void ScaleLocalTo(Vector3 to)
-		{
-			m_scale = true;
-			m_scaleFrom = null;
 			m_scaleTo = to;
 		}
 

@@ -18,11 +18,6 @@ namespace Velrilix.Framework.Casual.Sales
 
 		private DepotEntity<RDLTOSet> m_LTOSets { get { return ((CasualDataStoreModel)m_dataStoreController.GetBaseStoreData()).LTOSets; } }
 
-		public RDLTOSet Get(string reference)
-		{
-			return m_LTOSets.Get(reference);
-		}
-
 		/// <summary>
 		/// The first set, in document order, that lists the sale; null when none does.
 		/// </summary>

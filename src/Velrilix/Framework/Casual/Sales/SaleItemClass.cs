@@ -52,11 +52,6 @@ namespace Velrilix.Framework.Casual.Sales
 			return m_saleData.paymentType;
 		}
 
-		public string GetVendorProductID()
-		{
-			return m_saleData.vendorProductID;
-		}
-
 		public List<Product> GetProducts()
 		{
 			return m_products;

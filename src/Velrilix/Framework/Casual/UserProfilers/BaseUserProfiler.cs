@@ -84,8 +84,6 @@ namespace Velrilix.Framework.Casual.UserProfilers
 
 		public string BuildVersion() { return VelrilixSettings.BuildVersion; }
 
-		public string AdjustAttribute(string key) { return m_getAdjustAttribute != null ? m_getAdjustAttribute(key) : string.Empty; }
-
 		public virtual string LastCompletedStage() { return string.Empty; }
 
 		public virtual bool UnlockedStage(string stageRef) { return false; }
