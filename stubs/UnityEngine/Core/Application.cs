@@ -73,11 +73,6 @@ namespace UnityEngine
 			get { return false; }
 		}
 
-		public static bool isMobilePlatform
-		{
-			get { return false; }
-		}
-
 		public static bool isPlaying
 		{
 			get { return true; }
@@ -114,8 +109,6 @@ namespace UnityEngine
 		}
 
 		public static bool runInBackground { get; set; }
-
-		public static int targetFrameRate { get; set; }
 
 		public static void OpenURL(string url)
 		{
@@ -313,22 +306,12 @@ namespace UnityEngine
 			return false;
 		}
 
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return false;
-		}
-
 		public static bool GetMouseButton(int button)
 		{
 			return false;
 		}
 
 		public static bool GetMouseButtonDown(int button)
-		{
-			return false;
-		}
-
-		public static bool GetMouseButtonUp(int button)
 		{
 			return false;
 		}

@@ -68,19 +68,6 @@ namespace UnityEngine
 		ARGB32 = 5
 	}
 
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
-	}
-
-	public enum TextureWrapMode
-	{
-		Repeat = 0,
-		Clamp = 1
-	}
-
 	public class Texture : Object
 	{
 		internal int m_width;
@@ -97,10 +84,6 @@ namespace UnityEngine
 			get { return m_height; }
 			set { m_height = value; }
 		}
-
-		public FilterMode filterMode { get; set; }
-
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	// Holds its pixels in memory; image files are not decoded (LoadImage leaves a blank 8x8 texture, as Unity
@@ -178,24 +161,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Color32[] GetPixels32()
-		{
-			Color32[] result = new Color32[m_pixels.Length];
-			for (int i = 0; i < result.Length; i++)
-			{
-				result[i] = m_pixels[i];
-			}
-			return result;
-		}
-
-		public void SetPixels32(Color32[] colors)
-		{
-			for (int i = 0; i < colors.Length && i < m_pixels.Length; i++)
-			{
-				m_pixels[i] = colors[i];
-			}
-		}
-
 		// Pixels live in memory only: nothing to upload.
 		public void Apply()
 		{
@@ -267,11 +232,6 @@ namespace UnityEngine
 			get { return m_rect; }
 		}
 
-		public Rect textureRect
-		{
-			get { return m_rect; }
-		}
-
 		public Vector2 pivot
 		{
 			get { return m_pivot; }
@@ -310,11 +270,6 @@ namespace UnityEngine
 			get { return 0; }
 		}
 
-		public int channels
-		{
-			get { return 1; }
-		}
-
 		public int frequency
 		{
 			get { return 44100; }
@@ -328,11 +283,6 @@ namespace UnityEngine
 			Shader shader = new Shader();
 			shader.name = name;
 			return shader;
-		}
-
-		public static int PropertyToID(string name)
-		{
-			return Animator.StringToHash(name);
 		}
 	}
 
@@ -354,8 +304,6 @@ namespace UnityEngine
 		}
 
 		public Shader shader { get; set; }
-
-		public int renderQueue { get; set; }
 
 		public Color color
 		{
@@ -380,19 +328,12 @@ namespace UnityEngine
 			return m_values.TryGetValue(name, out value) && value is T ? (T)value : fallback;
 		}
 
-		public bool HasProperty(string name)
-		{
-			return m_values.ContainsKey(name);
-		}
-
 		public void SetFloat(string name, float value) { m_values[name] = value; }
 		public float GetFloat(string name) { return Get(name, 0f); }
 		public void SetInt(string name, int value) { m_values[name] = (float)value; }
 		public int GetInt(string name) { return (int)Get(name, 0f); }
 		public void SetColor(string name, Color value) { m_values[name] = value; }
 		public Color GetColor(string name) { return Get(name, Color.white); }
-		public void SetVector(string name, Vector4 value) { m_values[name] = value; }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetTexture(string name, Texture value) { m_values[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 	}
@@ -479,8 +420,6 @@ namespace UnityEngine
 		public bool Equals(Hash128 other) { return m_u64_0 == other.m_u64_0 && m_u64_1 == other.m_u64_1; }
 		public override bool Equals(object obj) { return obj is Hash128 && Equals((Hash128)obj); }
 		public override int GetHashCode() { return m_u64_0.GetHashCode() ^ m_u64_1.GetHashCode(); }
-		public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }
-		public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
 
 		public override string ToString()
 		{
@@ -494,11 +433,6 @@ namespace UnityEngine
 		public static AssetBundle LoadFromMemory(byte[] binary)
 		{
 			return binary == null || binary.Length == 0 ? null : new AssetBundle();
-		}
-
-		public static AssetBundle LoadFromFile(string path)
-		{
-			return System.IO.File.Exists(path) ? new AssetBundle() : null;
 		}
 
 		public Object LoadAsset(string name)
@@ -590,11 +524,6 @@ namespace UnityEngine
 		{
 			s_cached.Clear();
 			return true;
-		}
-
-		public static bool CleanCache()
-		{
-			return ClearCache();
 		}
 
 		public static bool ready

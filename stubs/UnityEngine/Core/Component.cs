@@ -237,13 +237,6 @@ namespace UnityEngine
 		[NonSerialized]
 		internal bool m_onEnableSent;
 
-		public bool useGUILayout { get; set; }
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			EngineLoop.AddInvoke(this, methodName, time, -1f);
@@ -307,11 +300,6 @@ namespace UnityEngine
 				started.m_methodName = methodName;
 			}
 			return started;
-		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
 		}
 
 		public void StopCoroutine(IEnumerator routine)

@@ -5,19 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
 	public enum TextAnchor
 	{
 		UpperLeft = 0,
@@ -31,21 +18,13 @@ namespace UnityEngine
 		LowerRight = 8
 	}
 
-	public class RuntimeAnimatorController : Object
-	{
-	}
-
 	public struct AnimatorStateInfo
 	{
 		internal int m_FullPath;
 		internal int m_Name;
-		internal float m_NormalizedTime;
 		internal float m_Length;
 
 		public int fullPathHash { get { return m_FullPath; } }
-		public int shortNameHash { get { return m_Name; } }
-		public int nameHash { get { return m_FullPath; } }
-		public float normalizedTime { get { return m_NormalizedTime; } }
 		public float length { get { return m_Length; } }
 
 		public bool IsName(string name)
@@ -61,15 +40,7 @@ namespace UnityEngine
 		{
 		}
 
-		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-		{
-		}
-
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-		{
-		}
-
-		public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash)
 		{
 		}
 
@@ -87,10 +58,6 @@ namespace UnityEngine
 		int m_stateHash;
 
 		public float speed { get; set; } = 1f;
-
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-
-		public bool applyRootMotion { get; set; }
 
 		public bool isInitialized
 		{
@@ -130,10 +97,6 @@ namespace UnityEngine
 		public void SetFloat(int id, float value) { m_parameters[id] = value; }
 		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 		public float GetFloat(int id) { return Get(id, 0f); }
-		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-		public void SetInteger(int id, int value) { m_parameters[id] = value; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-		public int GetInteger(int id) { return Get(id, 0); }
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void SetTrigger(int id) { m_triggers.Add(id); }
 		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
@@ -155,7 +118,6 @@ namespace UnityEngine
 			AnimatorStateInfo info = new AnimatorStateInfo();
 			info.m_FullPath = m_stateHash;
 			info.m_Name = m_stateHash;
-			info.m_NormalizedTime = 1f;
 			return info;
 		}
 
@@ -172,11 +134,6 @@ namespace UnityEngine
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
 		{
 			return null;
-		}
-
-		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-		{
-			return new T[0];
 		}
 
 		public void StopPlayback()
@@ -227,7 +184,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
 
 		public bool isPlaying
@@ -255,20 +211,6 @@ namespace UnityEngine
 		{
 			m_playing = false;
 		}
-
-		public void UnPause()
-		{
-			m_playing = clip != null;
-		}
-	}
-
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
 	}
 
 	// A camera looking down +z at the screen: world x/y map to screen pixels with the screen centre at the
@@ -276,14 +218,8 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize { get; set; } = 5f;
-		public bool orthographic { get; set; } = true;
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public Color backgroundColor { get; set; }
-		public CameraClearFlags clearFlags { get; set; }
-		public int cullingMask { get; set; } = -1;
 
 		public static Camera main
 		{
@@ -341,27 +277,6 @@ namespace UnityEngine
 			Vector3 c = transform.position;
 			return new Vector3((position.x - Screen.width / 2f) / PixelsPerUnit + c.x, (position.y - Screen.height / 2f) / PixelsPerUnit + c.y, c.z + position.z);
 		}
-
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 s = WorldToScreenPoint(position);
-			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
-		}
-
-		public Vector3 ScreenToViewportPoint(Vector3 position)
-		{
-			return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
-		}
-
-		public Vector3 ViewportToScreenPoint(Vector3 position)
-		{
-			return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
-		}
 	}
 
 	public enum RenderMode
@@ -377,26 +292,10 @@ namespace UnityEngine
 		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
 		public float scaleFactor { get; set; } = 1f;
-		public float referencePixelsPerUnit { get; set; } = 100f;
-		public bool overrideSorting { get; set; }
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public float planeDistance { get; set; } = 100f;
-		public bool pixelPerfect { get; set; }
 
 		public bool isRootCanvas
 		{
 			get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; }
-		}
-
-		public Canvas rootCanvas
-		{
-			get
-			{
-				Canvas[] canvases = GetComponentsInParent<Canvas>(true);
-				return canvases[canvases.Length - 1];
-			}
 		}
 
 		// Layout is not computed here: nothing to bring up to date.
@@ -417,21 +316,14 @@ namespace UnityEngine
 	public sealed class CanvasRenderer : Component
 	{
 		Color m_color = Color.white;
-		float m_alpha = 1f;
 		Material m_material;
 		Texture m_texture;
 		Mesh m_mesh;
 
-		public bool cull { get; set; }
-		public int materialCount { get; set; }
-
 		public void SetColor(Color color) { m_color = color; }
 		public Color GetColor() { return m_color; }
-		public void SetAlpha(float alpha) { m_alpha = alpha; }
-		public float GetAlpha() { return m_alpha; }
 		public void SetMaterial(Material material, Texture texture) { m_material = material; m_texture = texture; }
 		public void SetMaterial(Material material, int index) { m_material = material; }
-		public Material GetMaterial() { return m_material; }
 		public void SetTexture(Texture texture) { m_texture = texture; }
 		public void SetMesh(Mesh mesh) { m_mesh = mesh; }
 
@@ -448,9 +340,6 @@ namespace UnityEngine
 		Material m_material;
 
 		public bool enabled { get; set; } = true;
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		public Material material
@@ -463,12 +352,6 @@ namespace UnityEngine
 				}
 				return m_material;
 			}
-			set { m_material = value; }
-		}
-
-		public Material sharedMaterial
-		{
-			get { return material; }
 			set { m_material = value; }
 		}
 
@@ -488,8 +371,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 
 		public override Bounds bounds
 		{
@@ -522,12 +403,6 @@ namespace UnityEngine
 			set { Array.Resize(ref m_positions, value); }
 		}
 
-		public int numPositions
-		{
-			get { return positionCount; }
-			set { positionCount = value; }
-		}
-
 		public void SetVertexCount(int count)
 		{
 			positionCount = count;
@@ -543,21 +418,10 @@ namespace UnityEngine
 			return m_positions[index];
 		}
 
-		public void SetPositions(Vector3[] positions)
-		{
-			m_positions = (Vector3[])positions.Clone();
-		}
-
 		public void SetWidth(float start, float end)
 		{
 			startWidth = start;
 			endWidth = end;
-		}
-
-		public void SetColors(Color start, Color end)
-		{
-			startColor = start;
-			endColor = end;
 		}
 	}
 
@@ -583,7 +447,6 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
 	}
 
@@ -619,8 +482,6 @@ namespace UnityEngine
 			public MinMaxGradient startColor { get { return m_system.startColor; } set { m_system.startColor = value.color; } }
 			public MinMaxCurve startSize { get { return m_system.startSize; } set { m_system.startSize = value.constant; } }
 			public MinMaxCurve startSpeed { get { return m_system.startSpeed; } set { m_system.startSpeed = value.constant; } }
-			public MinMaxCurve startLifetime { get { return m_system.startLifetime; } set { m_system.startLifetime = value.constant; } }
-			public float simulationSpeed { get { return m_system.playbackSpeed; } set { m_system.playbackSpeed = value; } }
 		}
 
 		public struct EmissionModule
@@ -628,7 +489,6 @@ namespace UnityEngine
 			internal ParticleSystem m_system;
 
 			public bool enabled { get { return m_system.enableEmission; } set { m_system.enableEmission = value; } }
-			public MinMaxCurve rateOverTime { get { return m_system.emissionRate; } set { m_system.emissionRate = value.constant; } }
 		}
 
 		public struct MinMaxCurve
@@ -673,8 +533,6 @@ namespace UnityEngine
 		public float startLifetime { get; set; } = 5f;
 		public float emissionRate { get; set; } = 10f;
 		public bool enableEmission { get; set; } = true;
-		public float playbackSpeed { get; set; } = 1f;
-		public bool playOnAwake { get; set; } = true;
 
 		public MainModule main
 		{
@@ -694,11 +552,6 @@ namespace UnityEngine
 		public bool isPlaying
 		{
 			get { return m_playing; }
-		}
-
-		public bool isStopped
-		{
-			get { return !m_playing && m_particles.Count == 0; }
 		}
 
 		public void Play()
@@ -772,21 +625,7 @@ namespace UnityEngine
 		public Vector3 position;
 		public Vector3 normal;
 		public Color32 color;
-		public Vector2 uv0;
-		public Vector2 uv1;
 		public Vector4 tangent;
-
-		public static UIVertex simpleVert
-		{
-			get
-			{
-				UIVertex v = new UIVertex();
-				v.normal = Vector3.back;
-				v.color = Color.white;
-				v.tangent = new Vector4(1f, 0f, 0f, -1f);
-				return v;
-			}
-		}
 	}
 
 	// Editor-only drawing aids: the colour is held, nothing is drawn.
@@ -835,13 +674,6 @@ namespace UnityEngine
 			ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out world);
 			localPoint = rect.InverseTransformPoint(world);
 			return true;
-		}
-
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-		{
-			Vector2 local;
-			ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local);
-			return rect.rect.Contains(local);
 		}
 	}
 }

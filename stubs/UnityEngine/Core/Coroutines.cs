@@ -23,10 +23,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -43,51 +39,6 @@ namespace UnityEngine
 
 		public virtual void Reset()
 		{
-		}
-	}
-
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float m_waitUntil;
-
-		public WaitForSecondsRealtime(float time)
-		{
-			m_waitUntil = Time.realtimeSinceStartup + time;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return Time.realtimeSinceStartup < m_waitUntil; }
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		Func<bool> m_predicate;
-
-		public WaitUntil(Func<bool> predicate)
-		{
-			m_predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !m_predicate(); }
-		}
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> m_predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			m_predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return m_predicate(); }
 		}
 	}
 

@@ -79,11 +79,6 @@ namespace UnityEngine
 			Log(LogType.Error, tag + ": " + Debug.Text(message));
 		}
 
-		public void LogFormat(LogType logType, string format, params object[] args)
-		{
-			LogFormat(logType, null, format, args);
-		}
-
 		public void LogFormat(LogType logType, Object context, string format, params object[] args)
 		{
 			if (IsLogTypeAllowed(logType))
@@ -163,16 +158,6 @@ namespace UnityEngine
 			s_logger.Log(LogType.Log, message);
 		}
 
-		public static void LogFormat(string format, params object[] args)
-		{
-			s_logger.LogFormat(LogType.Log, null, format, args);
-		}
-
-		public static void LogFormat(Object context, string format, params object[] args)
-		{
-			s_logger.LogFormat(LogType.Log, context, format, args);
-		}
-
 		public static void LogWarning(object message)
 		{
 			s_logger.Log(LogType.Warning, message);
@@ -181,16 +166,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context)
 		{
 			s_logger.Log(LogType.Warning, message);
-		}
-
-		public static void LogWarningFormat(string format, params object[] args)
-		{
-			s_logger.LogFormat(LogType.Warning, null, format, args);
-		}
-
-		public static void LogWarningFormat(Object context, string format, params object[] args)
-		{
-			s_logger.LogFormat(LogType.Warning, context, format, args);
 		}
 
 		public static void LogError(object message)
@@ -203,16 +178,6 @@ namespace UnityEngine
 			s_logger.Log(LogType.Error, message);
 		}
 
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			s_logger.LogFormat(LogType.Error, null, format, args);
-		}
-
-		public static void LogErrorFormat(Object context, string format, params object[] args)
-		{
-			s_logger.LogFormat(LogType.Error, context, format, args);
-		}
-
 		public static void LogException(Exception exception)
 		{
 			s_logger.LogException(exception, null);
@@ -221,11 +186,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context)
 		{
 			s_logger.LogException(exception, context);
-		}
-
-		public static void LogAssertion(object message)
-		{
-			s_logger.Log(LogType.Assert, message);
 		}
 	}
 }

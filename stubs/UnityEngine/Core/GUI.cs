@@ -71,7 +71,6 @@ namespace UnityEngine
 	public sealed class GUISettings
 	{
 		public Color cursorColor { get; set; } = Color.white;
-		public Color selectionColor { get; set; } = Color.cyan;
 	}
 
 	public sealed class GUISkin : ScriptableObject
@@ -79,8 +78,6 @@ namespace UnityEngine
 		public GUISettings settings { get; } = new GUISettings();
 		public GUIStyle box { get; set; } = new GUIStyle();
 		public GUIStyle label { get; set; } = new GUIStyle();
-		public GUIStyle textField { get; set; } = new GUIStyle();
-		public GUIStyle textArea { get; set; } = new GUIStyle();
 		public GUIStyle button { get; set; } = new GUIStyle();
 	}
 
@@ -91,7 +88,6 @@ namespace UnityEngine
 
 		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static int depth { get; set; }
 		public static bool enabled { get; set; } = true;
 

@@ -58,8 +58,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public bool isStatic { get; set; }
-
 		public SceneManagement.Scene scene
 		{
 			get { return SceneManagement.SceneManager.GetActiveScene(); }
@@ -96,15 +94,6 @@ namespace UnityEngine
 				return;
 			}
 			Lifecycle.ChangeHierarchy(this, () => m_activeSelf = value);
-		}
-
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform child in m_transform.m_children.ToArray())
-			{
-				child.m_gameObject.SetActiveRecursively(state);
-			}
-			SetActive(state);
 		}
 
 		public bool CompareTag(string tag)
@@ -422,11 +411,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);
@@ -445,26 +429,11 @@ namespace UnityEngine
 			}
 			return result.ToArray();
 		}
-
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			return new GameObject(type.ToString());
-		}
 	}
 
 	public enum SendMessageOptions
 	{
 		RequireReceiver = 0,
 		DontRequireReceiver = 1
-	}
-
-	public enum PrimitiveType
-	{
-		Sphere = 0,
-		Capsule = 1,
-		Cylinder = 2,
-		Cube = 3,
-		Plane = 4,
-		Quad = 5
 	}
 }

@@ -64,12 +64,6 @@ namespace UnityEngine
 			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		}
 
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
 		{
 			return LerpUnclamped(a, b, Mathf.Clamp01(t));
@@ -105,12 +99,6 @@ namespace UnityEngine
 			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
 		}
 
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			return angle == 0f ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-		}
-
 		public static Quaternion LookRotation(Vector3 forward)
 		{
 			return LookRotation(forward, Vector3.up);
@@ -139,13 +127,6 @@ namespace UnityEngine
 			}
 			float s2 = (float)Math.Sqrt(1f + f.z - r.x - u.y) * 2f;
 			return new Quaternion((f.x + r.z) / s2, (f.y + u.z) / s2, 0.25f * s2, (r.y - u.x) / s2);
-		}
-
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			Vector3 axis = Vector3.Cross(fromDirection, toDirection);
-			float angle = Vector3.Angle(fromDirection, toDirection);
-			return axis.sqrMagnitude < 1E-12f ? identity : AngleAxis(angle, axis);
 		}
 
 		static Quaternion Normalize(Quaternion q)
@@ -210,14 +191,6 @@ namespace UnityEngine
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color grey { get { return gray; } }
 
-		public float this[int index]
-		{
-			get { return index == 0 ? r : index == 1 ? g : index == 2 ? b : a; }
-			set { if (index == 0) r = value; else if (index == 1) g = value; else if (index == 2) b = value; else a = value; }
-		}
-
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-
 		public static Color Lerp(Color a, Color b, float t)
 		{
 			return LerpUnclamped(a, b, Mathf.Clamp01(t));
@@ -226,54 +199,6 @@ namespace UnityEngine
 		public static Color LerpUnclamped(Color a, Color b, float t)
 		{
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
-
-		public static Color HSVToRGB(float H, float S, float V)
-		{
-			if (S == 0f)
-			{
-				return new Color(V, V, V);
-			}
-			float h = Mathf.Repeat(H, 1f) * 6f;
-			int i = (int)Math.Floor(h);
-			float f = h - i;
-			float p = V * (1f - S);
-			float q = V * (1f - S * f);
-			float t = V * (1f - S * (1f - f));
-			switch (i)
-			{
-				case 0: return new Color(V, t, p);
-				case 1: return new Color(q, V, p);
-				case 2: return new Color(p, V, t);
-				case 3: return new Color(p, q, V);
-				case 4: return new Color(t, p, V);
-				default: return new Color(V, p, q);
-			}
-		}
-
-		public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
-		{
-			float max = Math.Max(rgb.r, Math.Max(rgb.g, rgb.b));
-			float min = Math.Min(rgb.r, Math.Min(rgb.g, rgb.b));
-			float d = max - min;
-			V = max;
-			S = max == 0f ? 0f : d / max;
-			if (d == 0f)
-			{
-				H = 0f;
-			}
-			else if (max == rgb.r)
-			{
-				H = Mathf.Repeat((rgb.g - rgb.b) / d, 6f) / 6f;
-			}
-			else if (max == rgb.g)
-			{
-				H = ((rgb.b - rgb.r) / d + 2f) / 6f;
-			}
-			else
-			{
-				H = ((rgb.r - rgb.g) / d + 4f) / 6f;
-			}
 		}
 
 		public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
@@ -353,11 +278,6 @@ namespace UnityEngine
 
 		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
 
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-		{
-			return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-		}
-
 		public float x { get { return m_XMin; } set { m_XMin = value; } }
 		public float y { get { return m_YMin; } set { m_YMin = value; } }
 		public float width { get { return m_Width; } set { m_Width = value; } }
@@ -382,11 +302,6 @@ namespace UnityEngine
 			return Contains(new Vector2(point.x, point.y));
 		}
 
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-		}
-
 		public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
 		public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
 
@@ -409,7 +324,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
 		public Vector3 min { get { return m_Center - m_Extents; } }
 		public Vector3 max { get { return m_Center + m_Extents; } }
 
@@ -419,21 +333,11 @@ namespace UnityEngine
 			Vector3 hi = max;
 			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
 		}
-
-		public void Encapsulate(Vector3 point)
-		{
-			Vector3 lo = Vector3.Min(min, point);
-			Vector3 hi = Vector3.Max(max, point);
-			m_Center = (lo + hi) * 0.5f;
-			m_Extents = (hi - lo) * 0.5f;
-		}
 	}
 
 	public static class Mathf
 	{
 		public const float PI = 3.14159274f;
-		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = 0.0174532924f;
 		public const float Rad2Deg = 57.29578f;
 		public static readonly float Epsilon = float.Epsilon;
@@ -441,9 +345,7 @@ namespace UnityEngine
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Tan(float f) { return (float)Math.Tan(f); }
-		public static float Asin(float f) { return (float)Math.Asin(f); }
 		public static float Acos(float f) { return (float)Math.Acos(f); }
-		public static float Atan(float f) { return (float)Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
@@ -512,16 +414,6 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
 
-		public static float LerpAngle(float a, float b, float t)
-		{
-			float delta = Repeat(b - a, 360f);
-			if (delta > 180f)
-			{
-				delta -= 360f;
-			}
-			return a + delta * Clamp01(t);
-		}
-
 		public static float InverseLerp(float a, float b, float value)
 		{
 			return a != b ? Clamp01((value - a) / (b - a)) : 0f;
@@ -532,22 +424,9 @@ namespace UnityEngine
 			return Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
 		}
 
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = -2f * t * t * t + 3f * t * t;
-			return to * t + from * (1f - t);
-		}
-
 		public static float Repeat(float t, float length)
 		{
 			return Clamp(t - Floor(t / length) * length, 0f, length);
-		}
-
-		public static float PingPong(float t, float length)
-		{
-			t = Repeat(t, length * 2f);
-			return length - Math.Abs(t - length);
 		}
 
 		public static float DeltaAngle(float current, float target)
@@ -559,15 +438,6 @@ namespace UnityEngine
 		public static bool Approximately(float a, float b)
 		{
 			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		}
-
-		public static bool IsPowerOfTwo(int value) { return value > 0 && (value & (value - 1)) == 0; }
-
-		public static int NextPowerOfTwo(int value)
-		{
-			int p = 1;
-			while (p < value) { p <<= 1; }
-			return p;
 		}
 	}
 
@@ -620,21 +490,6 @@ namespace UnityEngine
 		{
 			get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
 		}
-
-		public static Color ColorHSV()
-		{
-			return Color.HSVToRGB(value, value, value);
-		}
-	}
-
-	public enum WrapMode
-	{
-		Once = 1,
-		Loop = 2,
-		PingPong = 4,
-		Default = 0,
-		ClampForever = 8,
-		Clamp = 1
 	}
 
 	public struct Keyframe
@@ -643,14 +498,6 @@ namespace UnityEngine
 		public float value;
 		public float inTangent;
 		public float outTangent;
-
-		public Keyframe(float time, float value)
-		{
-			this.time = time;
-			this.value = value;
-			inTangent = 0f;
-			outTangent = 0f;
-		}
 
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
@@ -665,8 +512,6 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
-		public WrapMode preWrapMode;
-		public WrapMode postWrapMode;
 
 		public AnimationCurve(params Keyframe[] keys)
 		{
@@ -681,24 +526,6 @@ namespace UnityEngine
 		public int length
 		{
 			get { return keys.Length; }
-		}
-
-		public int AddKey(float time, float value)
-		{
-			return AddKey(new Keyframe(time, value));
-		}
-
-		public int AddKey(Keyframe key)
-		{
-			System.Collections.Generic.List<Keyframe> list = new System.Collections.Generic.List<Keyframe>(keys);
-			int i = 0;
-			while (i < list.Count && list[i].time < key.time)
-			{
-				i++;
-			}
-			list.Insert(i, key);
-			keys = list.ToArray();
-			return i;
 		}
 
 		// Hermite interpolation between the keys, as Unity's curves; clamped outside them.
@@ -742,11 +569,6 @@ namespace UnityEngine
 		{
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
-
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
-		}
 	}
 
 	public struct GradientColorKey
@@ -778,12 +600,6 @@ namespace UnityEngine
 	{
 		public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			this.colorKeys = colorKeys;
-			this.alphaKeys = alphaKeys;
-		}
 
 		public Color Evaluate(float time)
 		{

@@ -31,8 +31,6 @@ namespace UnityEngine
 			set { SetName(value); }
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		internal virtual string GetName()
 		{
 			return m_name;
@@ -41,16 +39,6 @@ namespace UnityEngine
 		internal virtual void SetName(string value)
 		{
 			m_name = value;
-		}
-
-		public int GetInstanceID()
-		{
-			return m_instanceId;
-		}
-
-		internal bool IsAlive()
-		{
-			return !m_destroyed;
 		}
 
 		static bool IsNull(Object o)
@@ -170,20 +158,6 @@ namespace UnityEngine
 				return;
 			}
 			EngineLoop.QueueDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (IsNull(obj))
-			{
-				return;
-			}
-			EngineLoop.DestroyNow(obj);
-		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			DestroyImmediate(obj);
 		}
 
 		public static void DestroyObject(Object obj)

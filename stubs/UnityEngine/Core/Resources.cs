@@ -104,40 +104,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
-		}
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> result = new List<T>();
-			foreach (Object o in LoadAll(path, typeof(T)))
-			{
-				result.Add((T)o);
-			}
-			return result.ToArray();
-		}
-
-		// Every loadable file in the folder (text files as TextAssets).
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			List<Object> result = new List<Object>();
-			string dir = Path.Combine(Root, path);
-			if (Directory.Exists(dir))
-			{
-				foreach (string file in Directory.GetFiles(dir))
-				{
-					Object o = Load(Path.Combine(path, Path.GetFileNameWithoutExtension(file)), systemTypeInstance);
-					if (o != null && !result.Contains(o))
-					{
-						result.Add(o);
-					}
-				}
-			}
-			return result.ToArray();
-		}
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			s_loaded.Clear();
@@ -153,24 +119,6 @@ namespace UnityEngine
 					s_loaded.Remove(entry.Key);
 				}
 			}
-		}
-
-		public static ResourceRequest LoadAsync(string path)
-		{
-			return LoadAsync(path, typeof(Object));
-		}
-
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object
-		{
-			return LoadAsync(path, typeof(T));
-		}
-
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			ResourceRequest request = new ResourceRequest();
-			request.m_asset = Load(path, type);
-			request.Complete();
-			return request;
 		}
 	}
 
@@ -211,16 +159,6 @@ namespace UnityEngine
 			AsyncOperation op = new AsyncOperation();
 			op.Complete();
 			return op;
-		}
-	}
-
-	public class ResourceRequest : AsyncOperation
-	{
-		internal Object m_asset;
-
-		public Object asset
-		{
-			get { return m_asset; }
 		}
 	}
 }

@@ -6,18 +6,13 @@ namespace UnityEngine
 		static float s_time;
 		static float s_unscaledTime;
 		static float s_deltaTime;
-		static float s_unscaledDeltaTime;
 		static float s_levelLoadTime;
 		static int s_frameCount;
 
 		public static float timeScale = 1f;
-		public static float maximumDeltaTime = 0.333333343f;
 
 		public static float time { get { return s_time; } }
 		public static float deltaTime { get { return s_deltaTime; } }
-		public static float unscaledTime { get { return s_unscaledTime; } }
-		public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
-		public static float smoothDeltaTime { get { return s_deltaTime; } }
 		public static float realtimeSinceStartup { get { return s_unscaledTime; } }
 		public static float timeSinceLevelLoad { get { return s_time - s_levelLoadTime; } }
 		public static float fixedTime { get { return s_time; } }
@@ -33,7 +28,6 @@ namespace UnityEngine
 		internal static void Advance(float step)
 		{
 			s_frameCount++;
-			s_unscaledDeltaTime = step;
 			s_unscaledTime += step;
 			s_deltaTime = step * timeScale;
 			s_time += s_deltaTime;
@@ -49,7 +43,6 @@ namespace UnityEngine
 			s_time = 0f;
 			s_unscaledTime = 0f;
 			s_deltaTime = 0f;
-			s_unscaledDeltaTime = 0f;
 			s_levelLoadTime = 0f;
 			s_frameCount = 0;
 			timeScale = 1f;

@@ -195,11 +195,6 @@ namespace UnityEngine
 			return m_children[index];
 		}
 
-		public int GetChildCount()
-		{
-			return m_children.Count;
-		}
-
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -225,11 +220,6 @@ namespace UnityEngine
 				t = next;
 			}
 			return t;
-		}
-
-		public Transform FindChild(string name)
-		{
-			return Find(name);
 		}
 
 		public bool IsChildOf(Transform parent)
@@ -319,11 +309,6 @@ namespace UnityEngine
 			return rotation * direction;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
 		public void Translate(Vector3 translation)
 		{
 			Translate(translation, Space.Self);
@@ -390,27 +375,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			Vector3 d = worldPosition - position;
-			if (d.sqrMagnitude > 0f)
-			{
-				rotation = Quaternion.LookRotation(d);
-			}
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return m_children.ToArray().GetEnumerator();
@@ -419,20 +383,6 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		public enum Edge
-		{
-			Left = 0,
-			Right = 1,
-			Top = 2,
-			Bottom = 3
-		}
-
-		public enum Axis
-		{
-			Horizontal = 0,
-			Vertical = 1
-		}
-
 		internal Vector2 m_anchoredPosition;
 		internal Vector2 m_anchorMin = new Vector2(0.5f, 0.5f);
 		internal Vector2 m_anchorMax = new Vector2(0.5f, 0.5f);
@@ -468,12 +418,6 @@ namespace UnityEngine
 		{
 			get { return m_anchoredPosition; }
 			set { m_anchoredPosition = value; }
-		}
-
-		public Vector3 anchoredPosition3D
-		{
-			get { return new Vector3(m_anchoredPosition.x, m_anchoredPosition.y, m_localPosition.z); }
-			set { m_anchoredPosition = new Vector2(value.x, value.y); m_localPosition.z = value.z; }
 		}
 
 		public Vector2 anchorMin
@@ -540,53 +484,6 @@ namespace UnityEngine
 				Vector2 offset = value - offsetMax;
 				m_sizeDelta += offset;
 				m_anchoredPosition += Vector2.Scale(offset, m_pivot);
-			}
-		}
-
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			RectTransform parentRect = m_parent as RectTransform;
-			Vector2 parentSize = parentRect == null ? Vector2.zero : parentRect.rect.size;
-			int i = (int)axis;
-			Vector2 delta = m_sizeDelta;
-			delta[i] = size - parentSize[i] * (m_anchorMax[i] - m_anchorMin[i]);
-			m_sizeDelta = delta;
-		}
-
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-			bool end = edge == Edge.Top || edge == Edge.Right;
-			float anchor = end ? 1f : 0f;
-			Vector2 v = m_anchorMin;
-			v[axis] = anchor;
-			m_anchorMin = v;
-			v = m_anchorMax;
-			v[axis] = anchor;
-			m_anchorMax = v;
-			v = m_sizeDelta;
-			v[axis] = size;
-			m_sizeDelta = v;
-			v = m_anchoredPosition;
-			v[axis] = end ? -inset - size * (1f - m_pivot[axis]) : inset + size * m_pivot[axis];
-			m_anchoredPosition = v;
-		}
-
-		public void GetLocalCorners(Vector3[] fourCornersArray)
-		{
-			Rect r = rect;
-			fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-			fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-			fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-			fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-		}
-
-		public void GetWorldCorners(Vector3[] fourCornersArray)
-		{
-			GetLocalCorners(fourCornersArray);
-			for (int i = 0; i < 4; i++)
-			{
-				fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
 			}
 		}
 	}

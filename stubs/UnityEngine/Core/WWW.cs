@@ -168,11 +168,6 @@ namespace UnityEngine
 			get { return AssetBundle.LoadFromMemory(bytes); }
 		}
 
-		public void LoadImageIntoTexture(Texture2D texture)
-		{
-			texture.LoadImage(bytes);
-		}
-
 		public void Dispose()
 		{
 			m_cancel.Cancel();

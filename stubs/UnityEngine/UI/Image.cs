@@ -11,25 +11,10 @@ namespace UnityEngine.UI
 			Filled
 		}
 
-		public enum FillMethod
-		{
-			Horizontal,
-			Vertical,
-			Radial90,
-			Radial180,
-			Radial360
-		}
-
 		public enum OriginHorizontal
 		{
 			Left,
 			Right
-		}
-
-		public enum OriginVertical
-		{
-			Bottom,
-			Top
 		}
 
 		[SerializeField]
@@ -38,8 +23,6 @@ namespace UnityEngine.UI
 		Type m_Type = Type.Simple;
 		[SerializeField]
 		bool m_PreserveAspect;
-		[SerializeField]
-		FillMethod m_FillMethod = FillMethod.Radial360;
 		[SerializeField]
 		float m_FillAmount = 1f;
 		[SerializeField]
@@ -68,12 +51,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_PreserveAspect; }
 			set { m_PreserveAspect = value; }
-		}
-
-		public FillMethod fillMethod
-		{
-			get { return m_FillMethod; }
-			set { m_FillMethod = value; }
 		}
 
 		public float fillAmount

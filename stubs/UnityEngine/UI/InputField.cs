@@ -1,5 +1,4 @@
-// Stands in for the Unity engine: UnityEngine.UI.InputField. It holds its text; a change raises onValueChanged,
-// and the end of an edit (a test's onEndEdit.Invoke) reaches onEndEdit's listeners.
+// Stands in for the Unity engine: UnityEngine.UI.InputField. It holds its text; a change raises onValueChanged.
 using System;
 using UnityEngine.Events;
 
@@ -8,11 +7,6 @@ namespace UnityEngine.UI
 	public class InputField : Selectable
 	{
 		[Serializable]
-		public class SubmitEvent : UnityEvent<string>
-		{
-		}
-
-		[Serializable]
 		public class OnChangeEvent : UnityEvent<string>
 		{
 		}
@@ -20,7 +14,6 @@ namespace UnityEngine.UI
 		[SerializeField]
 		protected string m_Text = string.Empty;
 
-		public SubmitEvent onEndEdit = new SubmitEvent();
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
 
 		public string text

@@ -6,8 +6,6 @@ namespace UnityEngine.UI
 {
 	public struct SpriteState
 	{
-		public Sprite highlightedSprite { get; set; }
-		public Sprite pressedSprite { get; set; }
 		public Sprite disabledSprite { get; set; }
 	}
 
@@ -24,12 +22,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_Interactable; }
 			set { m_Interactable = value; }
-		}
-
-		public Graphic targetGraphic
-		{
-			get { return m_TargetGraphic; }
-			set { m_TargetGraphic = value; }
 		}
 
 		public Image image

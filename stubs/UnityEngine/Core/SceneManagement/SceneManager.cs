@@ -15,17 +15,11 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		internal string m_name;
-		internal int m_buildIndex;
 		internal int m_handle;
 
 		public string name
 		{
 			get { return m_name; }
-		}
-
-		public int buildIndex
-		{
-			get { return m_buildIndex; }
 		}
 
 		public int handle
@@ -38,40 +32,11 @@ namespace UnityEngine.SceneManagement
 			get { return "Assets/Scenes/" + m_name + ".unity"; }
 		}
 
-		public bool isLoaded
-		{
-			get { return m_handle != 0 && SceneManager.IsLoaded(this); }
-		}
-
 		public bool IsValid()
 		{
 			return m_handle != 0;
 		}
 
-		public int rootCount
-		{
-			get { return GetRootGameObjects().Length; }
-		}
-
-		// Every root object belongs to the active scene here.
-		public GameObject[] GetRootGameObjects()
-		{
-			List<GameObject> roots = new List<GameObject>();
-			if (m_handle == SceneManager.GetActiveScene().m_handle)
-			{
-				foreach (GameObject go in EngineLoop.AllGameObjects())
-				{
-					if (go.transform.parent == null)
-					{
-						roots.Add(go);
-					}
-				}
-			}
-			return roots.ToArray();
-		}
-
-		public static bool operator ==(Scene a, Scene b) { return a.m_handle == b.m_handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.m_handle != b.m_handle; }
 		public override bool Equals(object other) { return other is Scene && ((Scene)other).m_handle == m_handle; }
 		public override int GetHashCode() { return m_handle; }
 	}
@@ -109,7 +74,6 @@ namespace UnityEngine.SceneManagement
 		{
 			Scene scene = new Scene();
 			scene.m_name = name;
-			scene.m_buildIndex = buildIndex;
 			scene.m_handle = s_nextHandle++;
 			return scene;
 		}
@@ -140,23 +104,6 @@ namespace UnityEngine.SceneManagement
 			return true;
 		}
 
-		public static Scene GetSceneAt(int index)
-		{
-			return s_loaded[index];
-		}
-
-		public static Scene GetSceneByName(string name)
-		{
-			foreach (Scene scene in s_loaded)
-			{
-				if (scene.name == name)
-				{
-					return scene;
-				}
-			}
-			return new Scene();
-		}
-
 		public static void LoadScene(string sceneName)
 		{
 			LoadScene(sceneName, LoadSceneMode.Single);
@@ -175,42 +122,6 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
 		{
 			Queue(null, sceneBuildIndex, mode, new AsyncOperation());
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-		{
-			AsyncOperation op = new AsyncOperation();
-			Queue(sceneName, -1, mode, op);
-			return op;
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-		{
-			return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-		{
-			AsyncOperation op = new AsyncOperation();
-			Queue(null, sceneBuildIndex, mode, op);
-			return op;
-		}
-
-		public static AsyncOperation UnloadSceneAsync(string sceneName)
-		{
-			Scene scene = GetSceneByName(sceneName);
-			s_loaded.Remove(scene);
-			Action<Scene> handler = sceneUnloaded;
-			if (handler != null && scene.IsValid())
-			{
-				handler(scene);
-			}
-			return AsyncOperation.Completed();
 		}
 
 		// The load happens at the start of the next frame (held while allowSceneActivation is false).
