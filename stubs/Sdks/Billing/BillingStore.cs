@@ -13,11 +13,6 @@ public static class BillingStore
 
 	public static bool IsInitialized { get; private set; }
 
-	public static List<string> Products
-	{
-		get { return new List<string>(s_products); }
-	}
-
 	// Lists the products asked for; the store is ready once it has.
 	public static bool Initialize(List<string> vendorIDs)
 	{

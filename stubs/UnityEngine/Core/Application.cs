@@ -93,11 +93,6 @@ namespace UnityEngine
 			get { return "2017.4.40f1"; }
 		}
 
-		public static string identifier
-		{
-			get { return "com.standin.bingo"; }
-		}
-
 		public static SystemLanguage systemLanguage
 		{
 			get { return SystemLanguage.English; }
@@ -292,16 +287,6 @@ namespace UnityEngine
 		}
 
 		public static bool GetKeyDown(KeyCode key)
-		{
-			return false;
-		}
-
-		public static bool GetKeyDown(string name)
-		{
-			return false;
-		}
-
-		public static bool GetKey(KeyCode key)
 		{
 			return false;
 		}

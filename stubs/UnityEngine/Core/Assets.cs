@@ -49,11 +49,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes
-		{
-			get { return m_bytes; }
-		}
-
 		public override string ToString()
 		{
 			return text;
@@ -132,41 +127,13 @@ namespace UnityEngine
 			return (Color[])m_pixels.Clone();
 		}
 
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] block = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-			{
-				for (int i = 0; i < blockWidth; i++)
-				{
-					block[j * blockWidth + i] = GetPixel(x + i, y + j);
-				}
-			}
-			return block;
-		}
-
 		public void SetPixels(Color[] colors)
 		{
 			Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length));
 		}
 
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			for (int j = 0; j < blockHeight; j++)
-			{
-				for (int i = 0; i < blockWidth; i++)
-				{
-					SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-				}
-			}
-		}
-
 		// Pixels live in memory only: nothing to upload.
 		public void Apply()
-		{
-		}
-
-		public void Apply(bool updateMipmaps)
 		{
 		}
 
@@ -189,7 +156,6 @@ namespace UnityEngine
 		Rect m_rect;
 		Vector2 m_pivot;
 		float m_pixelsPerUnit;
-		Vector4 m_border;
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
@@ -201,16 +167,6 @@ namespace UnityEngine
 			return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
 		}
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude)
-		{
-			return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
-		}
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
-		{
-			return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
-		}
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
 		{
 			Sprite sprite = new Sprite();
@@ -218,7 +174,6 @@ namespace UnityEngine
 			sprite.m_rect = rect;
 			sprite.m_pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
 			sprite.m_pixelsPerUnit = pixelsPerUnit;
-			sprite.m_border = border;
 			return sprite;
 		}
 
@@ -230,21 +185,6 @@ namespace UnityEngine
 		public Rect rect
 		{
 			get { return m_rect; }
-		}
-
-		public Vector2 pivot
-		{
-			get { return m_pivot; }
-		}
-
-		public float pixelsPerUnit
-		{
-			get { return m_pixelsPerUnit; }
-		}
-
-		public Vector4 border
-		{
-			get { return m_border; }
 		}
 
 		public Bounds bounds
@@ -263,16 +203,6 @@ namespace UnityEngine
 		public float length
 		{
 			get { return 0f; }
-		}
-
-		public int samples
-		{
-			get { return 0; }
-		}
-
-		public int frequency
-		{
-			get { return 44100; }
 		}
 	}
 
@@ -305,18 +235,6 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 
-		public Color color
-		{
-			get { return GetColor("_Color"); }
-			set { SetColor("_Color", value); }
-		}
-
-		public Texture mainTexture
-		{
-			get { return GetTexture("_MainTex"); }
-			set { SetTexture("_MainTex", value); }
-		}
-
 		internal override Object CloneAsset()
 		{
 			return new Material(this);
@@ -329,9 +247,6 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(string name, float value) { m_values[name] = value; }
-		public float GetFloat(string name) { return Get(name, 0f); }
-		public void SetInt(string name, int value) { m_values[name] = (float)value; }
-		public int GetInt(string name) { return (int)Get(name, 0f); }
 		public void SetColor(string name, Color value) { m_values[name] = value; }
 		public Color GetColor(string name) { return Get(name, Color.white); }
 		public void SetTexture(string name, Texture value) { m_values[name] = value; }
@@ -361,11 +276,6 @@ namespace UnityEngine
 		{
 			get { return 16; }
 		}
-
-		public bool dynamic
-		{
-			get { return true; }
-		}
 	}
 
 	public sealed class Mesh : Object
@@ -377,17 +287,6 @@ namespace UnityEngine
 		public Color32[] colors32 { get; set; } = new Color32[0];
 		public Color[] colors { get; set; } = new Color[0];
 		public int[] triangles { get; set; } = new int[0];
-
-		public void Clear()
-		{
-			vertices = new Vector3[0];
-			normals = new Vector3[0];
-			uv = new Vector2[0];
-			uv2 = new Vector2[0];
-			colors32 = new Color32[0];
-			colors = new Color[0];
-			triangles = new int[0];
-		}
 	}
 
 	public struct Hash128 : IEquatable<Hash128>
@@ -399,22 +298,6 @@ namespace UnityEngine
 		{
 			m_u64_0 = ((ulong)u32_1 << 32) | u32_0;
 			m_u64_1 = ((ulong)u32_3 << 32) | u32_2;
-		}
-
-		public bool isValid
-		{
-			get { return m_u64_0 != 0 || m_u64_1 != 0; }
-		}
-
-		public static Hash128 Parse(string hashString)
-		{
-			string s = (hashString ?? "").PadRight(32, '0');
-			uint[] parts = new uint[4];
-			for (int i = 0; i < 4; i++)
-			{
-				parts[i] = Convert.ToUInt32(s.Substring(i * 8, 8), 16);
-			}
-			return new Hash128(parts[0], parts[1], parts[2], parts[3]);
 		}
 
 		public bool Equals(Hash128 other) { return m_u64_0 == other.m_u64_0 && m_u64_1 == other.m_u64_1; }
@@ -433,11 +316,6 @@ namespace UnityEngine
 		public static AssetBundle LoadFromMemory(byte[] binary)
 		{
 			return binary == null || binary.Length == 0 ? null : new AssetBundle();
-		}
-
-		public Object LoadAsset(string name)
-		{
-			return null;
 		}
 
 		public Object LoadAsset(string name, Type type)
@@ -460,19 +338,9 @@ namespace UnityEngine
 			return new Object[0];
 		}
 
-		public T[] LoadAllAssets<T>() where T : Object
-		{
-			return new T[0];
-		}
-
 		public string[] GetAllAssetNames()
 		{
 			return new string[0];
-		}
-
-		public bool Contains(string name)
-		{
-			return false;
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)
@@ -514,22 +382,6 @@ namespace UnityEngine
 		{
 			return s_cached.Contains(url + "#" + version);
 		}
-
-		public static bool IsVersionCached(string url, Hash128 hash)
-		{
-			return s_cached.Contains(url + "#" + hash);
-		}
-
-		public static bool ClearCache()
-		{
-			s_cached.Clear();
-			return true;
-		}
-
-		public static bool ready
-		{
-			get { return true; }
-		}
 	}
 
 	public enum CursorMode
@@ -546,7 +398,5 @@ namespace UnityEngine
 		{
 			Cursor.texture = texture;
 		}
-
-		public static bool visible { get; set; } = true;
 	}
 }

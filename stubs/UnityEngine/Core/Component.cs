@@ -20,12 +20,6 @@ namespace UnityEngine
 			get { return m_gameObject == null ? null : m_gameObject.m_transform; }
 		}
 
-		public string tag
-		{
-			get { return m_gameObject.tag; }
-			set { m_gameObject.tag = value; }
-		}
-
 		internal override string GetName()
 		{
 			return m_gameObject == null ? base.GetName() : m_gameObject.name;
@@ -43,11 +37,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return m_gameObject.CompareTag(tag);
-		}
-
 		public T GetComponent<T>()
 		{
 			return m_gameObject.GetComponent<T>();
@@ -58,24 +47,9 @@ namespace UnityEngine
 			return m_gameObject.GetComponent(type);
 		}
 
-		public Component GetComponent(string type)
-		{
-			return m_gameObject.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_gameObject.GetComponents<T>();
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			m_gameObject.GetComponents<T>(results);
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_gameObject.GetComponents(type);
 		}
 
 		public T GetComponentInChildren<T>()
@@ -88,16 +62,6 @@ namespace UnityEngine
 			return m_gameObject.GetComponentInChildren<T>(includeInactive);
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return m_gameObject.GetComponentInChildren(type);
-		}
-
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			return m_gameObject.GetComponentInChildren(type, includeInactive);
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return m_gameObject.GetComponentsInChildren<T>();
@@ -108,99 +72,14 @@ namespace UnityEngine
 			return m_gameObject.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			m_gameObject.GetComponentsInChildren<T>(results);
-		}
-
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			m_gameObject.GetComponentsInChildren<T>(includeInactive, results);
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return m_gameObject.GetComponentsInChildren(type);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return m_gameObject.GetComponentsInChildren(type, includeInactive);
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			return m_gameObject.GetComponentInParent<T>();
 		}
 
-		public T GetComponentInParent<T>(bool includeInactive)
-		{
-			return m_gameObject.GetComponentInParent<T>(includeInactive);
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			return m_gameObject.GetComponentInParent(type);
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return m_gameObject.GetComponentsInParent<T>();
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return m_gameObject.GetComponentsInParent<T>(includeInactive);
-		}
-
-		public Component[] GetComponentsInParent(Type type)
-		{
-			return m_gameObject.GetComponentsInParent(type);
-		}
-
-		public Component[] GetComponentsInParent(Type type, bool includeInactive)
-		{
-			return m_gameObject.GetComponentsInParent(type, includeInactive);
-		}
-
 		public void SendMessage(string methodName)
 		{
 			m_gameObject.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			m_gameObject.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			m_gameObject.SendMessage(methodName, options);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_gameObject.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			m_gameObject.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			m_gameObject.BroadcastMessage(methodName, parameter);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			m_gameObject.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_gameObject.SendMessageUpwards(methodName, value, options);
 		}
 	}
 
@@ -247,24 +126,9 @@ namespace UnityEngine
 			EngineLoop.AddInvoke(this, methodName, time, repeatRate);
 		}
 
-		public void CancelInvoke()
-		{
-			EngineLoop.CancelInvoke(this, null);
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			EngineLoop.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return EngineLoop.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineLoop.IsInvoking(this, methodName);
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -281,11 +145,6 @@ namespace UnityEngine
 			return Coroutines.Start(this, routine, null);
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			IEnumerator routine = Messages.Call(this, methodName, value) as IEnumerator;
@@ -300,16 +159,6 @@ namespace UnityEngine
 				started.m_methodName = methodName;
 			}
 			return started;
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Coroutines.Stop(this, c => c.m_routine == routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Coroutines.Stop(this, c => c == routine);
 		}
 
 		public void StopCoroutine(string methodName)

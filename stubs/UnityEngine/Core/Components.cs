@@ -64,11 +64,6 @@ namespace UnityEngine
 			get { return m_gameObject != null && m_gameObject.activeInHierarchy; }
 		}
 
-		public int layerCount
-		{
-			get { return 1; }
-		}
-
 		// Unity hashes names to ints; any stable hash serves (FNV-1a).
 		public static int StringToHash(string name)
 		{
@@ -93,9 +88,7 @@ namespace UnityEngine
 		public void SetBool(int id, bool value) { m_parameters[id] = value; }
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public bool GetBool(int id) { return Get(id, false); }
-		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public void SetFloat(int id, float value) { m_parameters[id] = value; }
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 		public float GetFloat(int id) { return Get(id, 0f); }
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void SetTrigger(int id) { m_triggers.Add(id); }
@@ -103,10 +96,6 @@ namespace UnityEngine
 		public void ResetTrigger(int id) { m_triggers.Remove(id); }
 
 		public void Play(string stateName) { Play(StringToHash(stateName), -1, 0f); }
-		public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, 0f); }
-		public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
-		public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
-		public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
 
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
@@ -145,32 +134,14 @@ namespace UnityEngine
 	{
 		public AnimationClip clip { get; set; }
 
-		public bool isPlaying
-		{
-			get { return false; }
-		}
-
 		public bool Play()
 		{
 			return clip != null;
-		}
-
-		public bool Play(string animation)
-		{
-			return false;
-		}
-
-		public void Stop()
-		{
 		}
 	}
 
 	public class AnimationClip : Object
 	{
-		public float length
-		{
-			get { return 0f; }
-		}
 	}
 
 	// Holds its clip and play state; a playing clip ends after its length (0 for placeholder clips) unless looping.
@@ -184,7 +155,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool mute { get; set; }
-		public float time { get; set; }
 
 		public bool isPlaying
 		{
@@ -197,17 +167,7 @@ namespace UnityEngine
 			m_playEnd = Time.time + (clip == null ? 0f : clip.length);
 		}
 
-		public void Play(ulong delay)
-		{
-			Play();
-		}
-
 		public void Stop()
-		{
-			m_playing = false;
-		}
-
-		public void Pause()
 		{
 			m_playing = false;
 		}
@@ -218,8 +178,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize { get; set; } = 5f;
-		public float depth { get; set; }
-		public Color backgroundColor { get; set; }
 
 		public static Camera main
 		{
@@ -254,11 +212,6 @@ namespace UnityEngine
 		public int pixelHeight
 		{
 			get { return Screen.height; }
-		}
-
-		public float aspect
-		{
-			get { return (float)Screen.width / Screen.height; }
 		}
 
 		float PixelsPerUnit
@@ -306,7 +259,6 @@ namespace UnityEngine
 
 	public sealed class CanvasGroup : Behaviour
 	{
-		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
 		public bool ignoreParentGroups { get; set; }
@@ -321,18 +273,9 @@ namespace UnityEngine
 		Mesh m_mesh;
 
 		public void SetColor(Color color) { m_color = color; }
-		public Color GetColor() { return m_color; }
 		public void SetMaterial(Material material, Texture texture) { m_material = material; m_texture = texture; }
-		public void SetMaterial(Material material, int index) { m_material = material; }
 		public void SetTexture(Texture texture) { m_texture = texture; }
 		public void SetMesh(Mesh mesh) { m_mesh = mesh; }
-
-		public void Clear()
-		{
-			m_mesh = null;
-			m_material = null;
-			m_texture = null;
-		}
 	}
 
 	public class Renderer : Component
@@ -340,7 +283,6 @@ namespace UnityEngine
 		Material m_material;
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		public Material material
 		{
@@ -355,12 +297,6 @@ namespace UnityEngine
 			set { m_material = value; }
 		}
 
-		public Material[] materials
-		{
-			get { return new[] { material }; }
-			set { m_material = value.Length > 0 ? value[0] : null; }
-		}
-
 		public virtual Bounds bounds
 		{
 			get { return new Bounds(transform.position, Vector3.zero); }
@@ -370,7 +306,6 @@ namespace UnityEngine
 	public sealed class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
 
 		public override Bounds bounds
 		{
@@ -394,8 +329,6 @@ namespace UnityEngine
 		public bool useWorldSpace { get; set; } = true;
 		public float startWidth { get; set; } = 1f;
 		public float endWidth { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
-		public Color endColor { get; set; } = Color.white;
 
 		public int positionCount
 		{
@@ -411,11 +344,6 @@ namespace UnityEngine
 		public void SetPosition(int index, Vector3 position)
 		{
 			m_positions[index] = position;
-		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return m_positions[index];
 		}
 
 		public void SetWidth(float start, float end)
@@ -439,15 +367,10 @@ namespace UnityEngine
 		public int fontSize { get; set; }
 		public float characterSize { get; set; } = 1f;
 		public Font font { get; set; }
-		public FontStyle fontStyle { get; set; }
-		public TextAnchor anchor { get; set; }
-		public TextAlignment alignment { get; set; }
-		public bool richText { get; set; } = true;
 	}
 
 	public class Collider2D : Behaviour
 	{
-		public Vector2 offset { get; set; }
 	}
 
 	public sealed class BoxCollider2D : Collider2D
@@ -455,7 +378,7 @@ namespace UnityEngine
 		public Vector2 size { get; set; } = Vector2.one;
 	}
 
-	// Counts the particles it emits; with no simulation they live until cleared or the system is stopped.
+	// Holds the particles it emits; with no simulation they live until SetParticles replaces them.
 	public sealed class ParticleSystem : Component
 	{
 		public struct Particle
@@ -467,62 +390,11 @@ namespace UnityEngine
 			public float startLifetime { get; set; }
 			public float startSize { get; set; }
 			public float size { get; set; }
-			public float rotation { get; set; }
 			public Color32 color { get; set; }
 			public Color32 startColor { get; set; }
 		}
 
-		public struct MainModule
-		{
-			internal ParticleSystem m_system;
-
-			public float duration { get { return m_system.duration; } set { m_system.duration = value; } }
-			public bool loop { get { return m_system.loop; } set { m_system.loop = value; } }
-			public int maxParticles { get { return m_system.maxParticles; } set { m_system.maxParticles = value; } }
-			public MinMaxGradient startColor { get { return m_system.startColor; } set { m_system.startColor = value.color; } }
-			public MinMaxCurve startSize { get { return m_system.startSize; } set { m_system.startSize = value.constant; } }
-			public MinMaxCurve startSpeed { get { return m_system.startSpeed; } set { m_system.startSpeed = value.constant; } }
-		}
-
-		public struct EmissionModule
-		{
-			internal ParticleSystem m_system;
-
-			public bool enabled { get { return m_system.enableEmission; } set { m_system.enableEmission = value; } }
-		}
-
-		public struct MinMaxCurve
-		{
-			public float constant;
-
-			public MinMaxCurve(float constant)
-			{
-				this.constant = constant;
-			}
-
-			public static implicit operator MinMaxCurve(float constant)
-			{
-				return new MinMaxCurve(constant);
-			}
-		}
-
-		public struct MinMaxGradient
-		{
-			public Color color;
-
-			public MinMaxGradient(Color color)
-			{
-				this.color = color;
-			}
-
-			public static implicit operator MinMaxGradient(Color color)
-			{
-				return new MinMaxGradient(color);
-			}
-		}
-
 		List<Particle> m_particles = new List<Particle>();
-		bool m_playing;
 
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;
@@ -533,61 +405,6 @@ namespace UnityEngine
 		public float startLifetime { get; set; } = 5f;
 		public float emissionRate { get; set; } = 10f;
 		public bool enableEmission { get; set; } = true;
-
-		public MainModule main
-		{
-			get { return new MainModule { m_system = this }; }
-		}
-
-		public EmissionModule emission
-		{
-			get { return new EmissionModule { m_system = this }; }
-		}
-
-		public int particleCount
-		{
-			get { return m_particles.Count; }
-		}
-
-		public bool isPlaying
-		{
-			get { return m_playing; }
-		}
-
-		public void Play()
-		{
-			m_playing = true;
-		}
-
-		public void Play(bool withChildren)
-		{
-			m_playing = true;
-		}
-
-		public void Stop()
-		{
-			m_playing = false;
-		}
-
-		public void Stop(bool withChildren)
-		{
-			m_playing = false;
-		}
-
-		public void Pause()
-		{
-			m_playing = false;
-		}
-
-		public void Clear()
-		{
-			m_particles.Clear();
-		}
-
-		public void Clear(bool withChildren)
-		{
-			m_particles.Clear();
-		}
 
 		public void Emit(int count)
 		{
@@ -623,9 +440,7 @@ namespace UnityEngine
 	public struct UIVertex
 	{
 		public Vector3 position;
-		public Vector3 normal;
 		public Color32 color;
-		public Vector4 tangent;
 	}
 
 	// Editor-only drawing aids: the colour is held, nothing is drawn.
@@ -646,10 +461,6 @@ namespace UnityEngine
 		}
 
 		public static void DrawIcon(Vector3 center, string name)
-		{
-		}
-
-		public static void DrawIcon(Vector3 center, string name, bool allowScaling)
 		{
 		}
 	}

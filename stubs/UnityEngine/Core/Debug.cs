@@ -173,19 +173,9 @@ namespace UnityEngine
 			s_logger.Log(LogType.Error, message);
 		}
 
-		public static void LogError(object message, Object context)
-		{
-			s_logger.Log(LogType.Error, message);
-		}
-
 		public static void LogException(Exception exception)
 		{
 			s_logger.LogException(exception, null);
-		}
-
-		public static void LogException(Exception exception, Object context)
-		{
-			s_logger.LogException(exception, context);
 		}
 	}
 }

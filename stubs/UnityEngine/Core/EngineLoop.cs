@@ -226,11 +226,6 @@ namespace UnityEngine
 			s_invokes.RemoveAll(e => e.target == (object)target && (method == null || e.method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return s_invokes.Exists(e => e.target == (object)target && (method == null || e.method == method));
-		}
-
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry e in s_invokes.ToArray())

@@ -20,22 +20,11 @@ namespace UnityEngine
 		public int right { get; set; }
 		public int top { get; set; }
 		public int bottom { get; set; }
-
-		public int horizontal
-		{
-			get { return left + right; }
-		}
-
-		public int vertical
-		{
-			get { return top + bottom; }
-		}
 	}
 
 	public class GUIStyleState
 	{
 		public Color textColor { get; set; } = Color.black;
-		public Texture2D background { get; set; }
 	}
 
 	[System.Serializable]
@@ -59,13 +48,10 @@ namespace UnityEngine
 		public string name { get; set; } = "";
 		public int fontSize { get; set; }
 		public Font font { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public TextAnchor alignment { get; set; }
 		public bool wordWrap { get; set; }
-		public bool richText { get; set; }
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
 		public RectOffset padding { get; set; } = new RectOffset();
-		public RectOffset margin { get; set; } = new RectOffset();
 	}
 
 	public sealed class GUISettings
@@ -76,9 +62,6 @@ namespace UnityEngine
 	public sealed class GUISkin : ScriptableObject
 	{
 		public GUISettings settings { get; } = new GUISettings();
-		public GUIStyle box { get; set; } = new GUIStyle();
-		public GUIStyle label { get; set; } = new GUIStyle();
-		public GUIStyle button { get; set; } = new GUIStyle();
 	}
 
 	public static class GUI
@@ -87,9 +70,7 @@ namespace UnityEngine
 		static string s_nextControlName = "";
 
 		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
 		public static int depth { get; set; }
-		public static bool enabled { get; set; } = true;
 
 		public static GUISkin skin
 		{
@@ -115,27 +96,7 @@ namespace UnityEngine
 			return "";
 		}
 
-		public static string TextField(Rect position, string text)
-		{
-			return text;
-		}
-
 		public static string TextField(Rect position, string text, int maxLength)
-		{
-			return text;
-		}
-
-		public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
-		{
-			return text;
-		}
-
-		public static string TextArea(Rect position, string text)
-		{
-			return text;
-		}
-
-		public static string TextArea(Rect position, string text, int maxLength)
 		{
 			return text;
 		}

@@ -58,11 +58,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public SceneManagement.Scene scene
-		{
-			get { return SceneManagement.SceneManager.GetActiveScene(); }
-		}
-
 		public bool activeSelf
 		{
 			get { return m_activeSelf; }
@@ -79,12 +74,6 @@ namespace UnityEngine
 				Transform parent = m_transform.m_parent;
 				return parent == null || parent.m_gameObject.activeInHierarchy;
 			}
-		}
-
-		public bool active
-		{
-			get { return activeSelf; }
-			set { SetActive(value); }
 		}
 
 		public void SetActive(bool value)
@@ -354,11 +343,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter)
 		{
 			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
 		}
 
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)

@@ -35,11 +35,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static bool Has(object target, string name)
-		{
-			return Find(target.GetType(), name, -1) != null;
-		}
-
 		// Calls a message with no parameters; logs what it throws, as Unity does. Returns what the method returns.
 		internal static object Call(object target, string name)
 		{

@@ -106,21 +106,6 @@ namespace UnityEngine
 			return Instantiator.Instantiate(original, parent, false, null, null);
 		}
 
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return Instantiator.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Instantiator.Instantiate(original, null, false, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Instantiator.Instantiate(original, parent, false, position, rotation);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Instantiator.Instantiate(original, null, false, null, null);
@@ -141,11 +126,6 @@ namespace UnityEngine
 			return (T)Instantiator.Instantiate(original, null, false, position, rotation);
 		}
 
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Instantiator.Instantiate(original, parent, false, position, rotation);
-		}
-
 		public static void Destroy(Object obj)
 		{
 			Destroy(obj, 0f);
@@ -158,16 +138,6 @@ namespace UnityEngine
 				return;
 			}
 			EngineLoop.QueueDestroy(obj, t);
-		}
-
-		public static void DestroyObject(Object obj)
-		{
-			Destroy(obj);
-		}
-
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
 		}
 
 		public static void DontDestroyOnLoad(Object target)

@@ -134,13 +134,6 @@ namespace UnityEngine
 			get { return m_isDone; }
 		}
 
-		public float progress
-		{
-			get { return m_isDone ? 1f : m_progress; }
-		}
-
-		public int priority { get; set; }
-
 		public bool allowSceneActivation { get; set; } = true;
 
 		internal void Complete()

@@ -70,30 +70,9 @@ namespace UnityEngine
 			set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale
 		{
 			get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
-		}
-
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
 		}
 
 		public Transform parent
@@ -195,33 +174,6 @@ namespace UnityEngine
 			return m_children[index];
 		}
 
-		public Transform Find(string name)
-		{
-			Transform t = this;
-			foreach (string part in name.Split('/'))
-			{
-				if (part.Length == 0)
-				{
-					continue;
-				}
-				Transform next = null;
-				foreach (Transform child in t.m_children)
-				{
-					if (child.name == part)
-					{
-						next = child;
-						break;
-					}
-				}
-				if (next == null)
-				{
-					return null;
-				}
-				t = next;
-			}
-			return t;
-		}
-
 		public bool IsChildOf(Transform parent)
 		{
 			for (Transform t = this; t != null; t = t.m_parent)
@@ -287,11 +239,6 @@ namespace UnityEngine
 			return m_parent == null ? p : m_parent.TransformPoint(p);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			Vector3 p = m_parent == null ? point : m_parent.InverseTransformPoint(point);
@@ -299,34 +246,14 @@ namespace UnityEngine
 			return new Vector3(Divide(p.x, m_localScale.x), Divide(p.y, m_localScale.y), Divide(p.z, m_localScale.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z)
-		{
-			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 TransformDirection(Vector3 direction)
 		{
 			return rotation * direction;
 		}
 
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
 		}
 
 		public void Rotate(Vector3 eulerAngles)
@@ -350,11 +277,6 @@ namespace UnityEngine
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
 			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 		}
 
 		public void Rotate(Vector3 axis, float angle)

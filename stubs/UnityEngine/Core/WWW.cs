@@ -178,17 +178,7 @@ namespace UnityEngine
 			return LoadFromCacheOrDownload(url, version.ToString());
 		}
 
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
-		{
-			return LoadFromCacheOrDownload(url, version.ToString());
-		}
-
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash)
-		{
-			return LoadFromCacheOrDownload(url, hash.ToString());
-		}
-
-		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc)
 		{
 			return LoadFromCacheOrDownload(url, hash.ToString());
 		}
@@ -239,11 +229,6 @@ namespace UnityEngine
 		public void AddBinaryData(string fieldName, byte[] contents)
 		{
 			AddBinaryData(fieldName, contents, null, null);
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
-		{
-			AddBinaryData(fieldName, contents, fileName, null);
 		}
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)

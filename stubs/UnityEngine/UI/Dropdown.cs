@@ -12,7 +12,6 @@ namespace UnityEngine.UI
 		public class OptionData
 		{
 			public string text { get; set; }
-			public Sprite image { get; set; }
 
 			public OptionData(string text)
 			{

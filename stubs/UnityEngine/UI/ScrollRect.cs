@@ -22,8 +22,6 @@ namespace UnityEngine.UI
 		[SerializeField]
 		bool m_Horizontal = true;
 		[SerializeField]
-		bool m_Vertical = true;
-		[SerializeField]
 		ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
 		Vector2 m_Velocity;
@@ -45,12 +43,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_Horizontal; }
 			set { m_Horizontal = value; }
-		}
-
-		public bool vertical
-		{
-			get { return m_Vertical; }
-			set { m_Vertical = value; }
 		}
 
 		public Vector2 velocity

@@ -11,8 +11,6 @@ namespace UnityEngine.UI
 		[SerializeField]
 		int m_FontSize = 14;
 		[SerializeField]
-		FontStyle m_FontStyle = FontStyle.Normal;
-		[SerializeField]
 		float m_LineSpacing = 1f;
 		[SerializeField]
 		bool m_RichText = true;
@@ -45,12 +43,6 @@ namespace UnityEngine.UI
 			set { m_FontSize = value; }
 		}
 
-		public FontStyle fontStyle
-		{
-			get { return m_FontStyle; }
-			set { m_FontStyle = value; }
-		}
-
 		public float lineSpacing
 		{
 			get { return m_LineSpacing; }
@@ -81,11 +73,6 @@ namespace UnityEngine.UI
 				}
 				return longest * m_FontSize * 0.5f;
 			}
-		}
-
-		public virtual float preferredHeight
-		{
-			get { return m_Text.Split('\n').Length * m_FontSize * m_LineSpacing; }
 		}
 	}
 }

@@ -6,8 +6,8 @@ namespace Velrilix.Library.Audio
 {
 	/// <summary>
 	/// Plays the game's sounds through AudioSources on one kept object, by category (each with
-	/// its volume and mute setting). Sound events are looked up in the sound banks added with
-	/// AddSoundBank. Looping audio (music) has one source per category and can crossfade.
+	/// its volume and mute setting). Sound events are looked up in its sound banks (none are added
+	/// yet). Looping audio (music) has one source per category and can crossfade.
 	/// </summary>
 	public class VelrilixSoundController
 	{
@@ -44,11 +44,6 @@ namespace Velrilix.Library.Audio
 
 		public virtual void LoadContent()
 		{
-		}
-
-		public void AddSoundBank(VelrilixSoundBank soundBank)
-		{
-			m_soundBanks.Add(soundBank);
 		}
 
 		/// <summary>

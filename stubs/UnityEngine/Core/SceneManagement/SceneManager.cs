@@ -22,21 +22,6 @@ namespace UnityEngine.SceneManagement
 			get { return m_name; }
 		}
 
-		public int handle
-		{
-			get { return m_handle; }
-		}
-
-		public string path
-		{
-			get { return "Assets/Scenes/" + m_name + ".unity"; }
-		}
-
-		public bool IsValid()
-		{
-			return m_handle != 0;
-		}
-
 		public override bool Equals(object other) { return other is Scene && ((Scene)other).m_handle == m_handle; }
 		public override int GetHashCode() { return m_handle; }
 	}
@@ -104,19 +89,9 @@ namespace UnityEngine.SceneManagement
 			return true;
 		}
 
-		public static void LoadScene(string sceneName)
-		{
-			LoadScene(sceneName, LoadSceneMode.Single);
-		}
-
 		public static void LoadScene(string sceneName, LoadSceneMode mode)
 		{
 			Queue(sceneName, -1, mode, new AsyncOperation());
-		}
-
-		public static void LoadScene(int sceneBuildIndex)
-		{
-			LoadScene(sceneBuildIndex, LoadSceneMode.Single);
 		}
 
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)

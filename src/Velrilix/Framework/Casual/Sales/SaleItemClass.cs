@@ -172,25 +172,6 @@ namespace Velrilix.Framework.Casual.Sales
 		}
 
 		/// <summary>
-		/// Buys this sale for the player; hard and soft currency sales are paid from the inventory.
-		/// </summary>
-		public void Purchase(Action<VelrilixPurchaseResult> onComplete)
-		{
-			VelrilixPurchasePayload payload = GetCustomPayload();
-			string payloadJSON = payload.ToJSON();
-			LogPurchaseState(VelrilixPurchaseResult.Starting, payloadJSON);
-			SaleItemPaymentType paymentType = GetSalePaymentType();
-			Pay(payload, paymentType == SaleItemPaymentType.HardCurrency || paymentType == SaleItemPaymentType.SoftCurrency, result =>
-			{
-				LogPurchaseState(result, payloadJSON);
-				if (onComplete != null)
-				{
-					onComplete(result);
-				}
-			});
-		}
-
-		/// <summary>
 		/// Pays the price and grants the payload. Offline nothing is sold. A virtual purchase takes
 		/// the price in hard currency (soft for a soft currency sale) and fails when the player has
 		/// too little; a real-money purchase goes to the payment provider, whose grant gives the items.

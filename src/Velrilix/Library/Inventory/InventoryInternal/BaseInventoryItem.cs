@@ -80,11 +80,6 @@ namespace Velrilix.Library.Inventory.InventoryInternal
 			return m_viewModel.TryGetValue(key, out value) ? value : null;
 		}
 
-		public bool ContainsKeyAndValueNotNull(string key)
-		{
-			return GetViewModelValue(key) != null;
-		}
-
 		public Dictionary<string, object> ViewModel()
 		{
 			return m_viewModel;
@@ -142,11 +137,7 @@ namespace Velrilix.Library.Inventory.InventoryInternal
 
 		public bool SetItemTrait(string traitKey, int traitValue) { return SetItemTrait(traitKey, traitValue.ToString()); }
 
-		public bool SetItemTrait(string traitKey, long traitValue) { return SetItemTrait(traitKey, traitValue.ToString()); }
-
 		public bool SetItemTrait(string traitKey, double traitValue) { return SetItemTrait(traitKey, traitValue.ToString()); }
-
-		public bool SetItemTrait(string traitKey, bool traitValue) { return SetItemTrait(traitKey, traitValue.ToString()); }
 
 		public string GetTraitString(string traitKey, string defaultValue = null)
 		{
