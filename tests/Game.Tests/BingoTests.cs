@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using BingoPopGame;
 using UnityEngine;
@@ -14,7 +13,6 @@ using GameController = BingoPopGame.GameController;
 public class BingoTests
 {
     private const int Seed = 27;
-    private const float FrameTime = 1f / 30f;
 
     // Starts the game as the host does until its content is ready, then sets up a one-card round on
     // stage1 (MultiBingo, 5x5) and runs its start countdown until the round is in progress.
@@ -23,30 +21,11 @@ public class BingoTests
         BingoPop game = TestGame.LoadContent();
 
         // BaseCardSelectView: ResetGameConfig, SetNumberOfCards, SetCardBet, StartGame, FinalizeGameConfiguration.
-        BPGameLogicConfig config = new BPGameLogicConfig(game.stages.GetStage("stage1"));
-        config.SetNumberOfCards(1);
-        config.SetBetInterval(0, false);
-        config.InitializeRewardDistributionLogic();
-        config.SetJackpots(new List<int>());
+        BPGameLogicConfig config = TestGame.RoundConfig(game, "stage1", 1);
         config.m_rngFeatureEnabled = game.features.GetValue("new_bingo_rng");
 
         // GameSceneController.StartGame and SetupNewGame.
-        config.randomSeed = Seed;
-        UnityEngine.Random.InitState(config.randomSeed);
-        GameController controller = new GameController(new BPGameSummaryData(config));
-        controller.NewGame(config);
-        controller.StartGameCountdown();
-        for (int frame = 0; frame < 300 && controller.GetState() == BPGameLogic.GameState.Starting; frame++)
-        {
-            controller.Update(FrameTime);
-        }
-        Assert.Equal(BPGameLogic.GameState.InProgress, controller.GetState());
-        return controller;
-    }
-
-    private static int DaubedCount(CardData card)
-    {
-        return Enumerable.Range(0, card.GetRowCount()).Sum(row => Enumerable.Range(0, card.GetColumnCount()).Count(column => card.IsCellDaubed(row, column)));
+        return TestGame.StartRound(config, Seed);
     }
 
     [Fact]
@@ -61,17 +40,8 @@ public class BingoTests
             // Each frame the player daubs every called number on the card, as a tap on its cell does.
             for (int frame = 0; frame < 10000 && card.GetBingoCount() == 0 && controller.GetState() == BPGameLogic.GameState.InProgress; frame++)
             {
-                controller.Update(FrameTime);
-                for (int row = 0; row < card.GetRowCount(); row++)
-                {
-                    for (int column = 0; column < card.GetColumnCount(); column++)
-                    {
-                        if (!card.IsCellDaubed(row, column) && data.m_calledNumbers.Contains(card.GetCellNumber(row, column)))
-                        {
-                            controller.OnCellTouched(column, row, 0);
-                        }
-                    }
-                }
+                controller.Update(TestGame.FrameTime);
+                TestGame.DaubCalledNumbers(controller, data, card);
             }
 
             // On this seed the 18th call completes column 3 (all five cells daubed); the player is first to bingo.
@@ -95,7 +65,7 @@ public class BingoTests
             CardData card = data.m_bingoCards[0];
             for (int frame = 0; frame < 300 && data.m_calledNumbers.Count < 3; frame++)
             {
-                controller.Update(FrameTime);
+                controller.Update(TestGame.FrameTime);
             }
             Assert.Equal(3, data.m_calledNumbers.Count);
 
@@ -104,7 +74,7 @@ public class BingoTests
             controller.OnCellTouched(cell.column, cell.row, 0);
 
             Assert.False(card.IsCellDaubed(cell.row, cell.column));
-            Assert.Equal(1, DaubedCount(card));
+            Assert.Equal(1, TestGame.DaubedCount(card));
         });
     }
 
@@ -118,7 +88,7 @@ public class BingoTests
 
             Assert.True(card.IsFreeDaub(2, 2));
             Assert.True(card.IsCellDaubed(2, 2));
-            Assert.Equal(1, DaubedCount(card));
+            Assert.Equal(1, TestGame.DaubedCount(card));
         });
     }
 }

@@ -15,8 +15,6 @@ using Xunit;
 [Collection("Start")]
 public class EventPopupTests
 {
-    private const float FrameTime = 1f / 30f;
-
     // A schedule whose only slot is over: documents on it are never active.
     private static void AddPastSchedule(JObject data)
     {
@@ -143,17 +141,8 @@ public class EventPopupTests
         Velrilix.Framework.Casual.Bingo.CardData card = data.m_bingoCards[0];
         for (int frame = 0; frame < 20000 && controller.GetState() <= BPGameLogic.GameState.InProgress && card.GetBingoCount() < 4; frame++)
         {
-            controller.Update(FrameTime);
-            for (int row = 0; row < card.GetRowCount(); row++)
-            {
-                for (int column = 0; column < card.GetColumnCount(); column++)
-                {
-                    if (!card.IsCellDaubed(row, column) && data.m_calledNumbers.Contains(card.GetCellNumber(row, column)))
-                    {
-                        controller.OnCellTouched(column, row, 0);
-                    }
-                }
-            }
+            controller.Update(TestGame.FrameTime);
+            TestGame.DaubCalledNumbers(controller, data, card);
         }
         return summary;
     }

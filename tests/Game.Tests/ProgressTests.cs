@@ -1,9 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using BingoPopGame;
 using UnityEngine;
 using Velrilix.Framework.Casual;
@@ -14,67 +10,6 @@ using Xunit;
 [Collection("Start")]
 public class ProgressTests
 {
-    private const float FrameTime = 1f / 30f;
-
-    private static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    // The start-up scene's objects, as the host example makes them, run until the game's data is
-    // loaded (reference data, inventory).
-    private static BingoPop StartGame(Server.GameServer server)
-    {
-        EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "progress-test-" + Guid.NewGuid()));
-        server.Start();
-        Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", server.Port.ToString());
-
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
-        GameObject gameObject = new GameObject("BingoPop");
-        gameObject.SetActive(false);
-        BingoPop game = gameObject.AddComponent<BingoPop>();
-        game.m_adjust = adjust;
-        gameObject.SetActive(true);
-        GameObject rootObject = new GameObject("LoadRootViewController");
-        rootObject.SetActive(false);
-        rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-        rootObject.SetActive(true);
-
-        Assert.True(EngineLoop.RunUntil(() => game.m_casualContentLoader.IsGameReady(), 900));
-        game.UpdateRemoteData();
-        Assert.True(EngineLoop.RunUntil(() => game.IsGameReady(), 900));
-        return game;
-    }
-
-    private static void WithGame(Action<BingoPop> test)
-    {
-        Server.GameServer server = new Server.GameServer(FreePort());
-        try
-        {
-            test(StartGame(server));
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
-    // A one-card round on stage1 as the card select screen configures it.
-    private static BPGameLogicConfig RoundConfig(BingoPop game)
-    {
-        BPGameLogicConfig config = new BPGameLogicConfig(game.stages.GetStage("stage1"));
-        config.SetNumberOfCards(1);
-        config.SetBetInterval(0, false);
-        config.InitializeRewardDistributionLogic();
-        config.SetJackpots(new List<int>());
-        return config;
-    }
-
     // The game scene's stage set-up (GameSceneController.LoadStageConfigurationData) on the round's config.
     private class StageSetup : GameSceneController
     {
@@ -89,7 +24,7 @@ public class ProgressTests
     // Plays the round to its end as the game scene does, the player daubing every called number.
     private static BPGameSummaryData PlayRound(BingoPop game)
     {
-        BPGameLogicConfig config = RoundConfig(game);
+        BPGameLogicConfig config = TestGame.RoundConfig(game, "stage1", 1);
         config.randomSeed = 1234;
         UnityEngine.Random.InitState(config.randomSeed);
         // GameSceneController.StartGame: the stage's reward tiles, daub xp and bingo rewards.
@@ -104,17 +39,8 @@ public class ProgressTests
         Velrilix.Framework.Casual.Bingo.CardData card = data.m_bingoCards[0];
         for (int frame = 0; frame < 20000 && controller.GetState() <= BPGameLogic.GameState.InProgress && card.GetBingoCount() == 0; frame++)
         {
-            controller.Update(FrameTime);
-            for (int row = 0; row < card.GetRowCount(); row++)
-            {
-                for (int column = 0; column < card.GetColumnCount(); column++)
-                {
-                    if (!card.IsCellDaubed(row, column) && data.m_calledNumbers.Contains(card.GetCellNumber(row, column)))
-                    {
-                        controller.OnCellTouched(column, row, 0);
-                    }
-                }
-            }
+            controller.Update(TestGame.FrameTime);
+            TestGame.DaubCalledNumbers(controller, data, card);
         }
         Assert.True(card.GetBingoCount() > 0);
         return summary;
@@ -126,7 +52,7 @@ public class ProgressTests
     [Fact]
     public void FinishedRoundPaysOutAndLevelsUp()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             BPGameSummaryData summary = PlayRound(game);
             int levelBefore = game.Inventory.Level;
@@ -174,7 +100,7 @@ public class ProgressTests
     [Fact]
     public void LevelFollowsXpTableThenLinearCurve()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             Bingo.ReferenceData.LevelRequirements levels = game.levelRequirements;
             Assert.Equal(1, levels.GetLevelForXP(49));
@@ -190,7 +116,7 @@ public class ProgressTests
     [Fact]
     public void TutorialStepIsStoredInTutorialStates()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             TutorialController tutorial = game.tutorialController;
             Assert.False(tutorial.IsTutorialStepComplete(TutorialController.TutorialStep.JakesShakesTutorial));
@@ -208,7 +134,7 @@ public class ProgressTests
     [Fact]
     public void TutorialOldStepNamesAreConverted()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             MetadataItem states = game.Inventory.GetItem<MetadataItem>("tutorial_states");
             states.SetItemTrait("ClickedLobbySwitch", "true");
@@ -226,7 +152,7 @@ public class ProgressTests
     [Fact]
     public void FinishedRoundAdvancesGoal()
     {
-        WithGame(game =>
+        TestGame.WithGame(game =>
         {
             BPGameSummaryData summary = PlayRound(game);
             summary.FinalizeRoundData();

@@ -15,8 +15,6 @@ using GameController = BingoPopGame.GameController;
 [Collection("Start")]
 public class RoundTests
 {
-    private const float FrameTime = 1f / 30f;
-
     // The started game, run until the content is ready.
     private static void WithGame(Action<BingoPop> test)
     {
@@ -50,46 +48,14 @@ public class RoundTests
         }
     }
 
-    // BaseCardSelectView.StartGame and FinalizeGameConfiguration for a config built in the test.
-    private static BPGameLogicConfig Config(BingoPop game, string stageRef, int cards)
-    {
-        BPGameLogicConfig config = new BPGameLogicConfig(game.stages.GetStage(stageRef));
-        config.SetNumberOfCards(cards);
-        config.SetBetInterval(0, false);
-        config.InitializeRewardDistributionLogic();
-        config.SetJackpots(new List<int>());
-        return config;
-    }
-
-    // GameSceneController.SetupNewGame: the controller is created and its countdown run out.
-    private static GameController StartRound(BPGameLogicConfig config, int seed)
-    {
-        config.randomSeed = seed;
-        UnityEngine.Random.InitState(config.randomSeed);
-        GameController controller = new GameController(new BPGameSummaryData(config));
-        controller.NewGame(config);
-        controller.StartGameCountdown();
-        for (int frame = 0; frame < 300 && controller.GetState() == BPGameLogic.GameState.Starting; frame++)
-        {
-            controller.Update(FrameTime);
-        }
-        Assert.Equal(BPGameLogic.GameState.InProgress, controller.GetState());
-        return controller;
-    }
-
     // Steps the round until it is over (the game scene quits it once the round-over countdown ends).
     private static void RunUntilRoundOver(GameController controller)
     {
         for (int frame = 0; frame < 20000 && controller.GetState() != BPGameLogic.GameState.RoundOver; frame++)
         {
-            controller.Update(FrameTime);
+            controller.Update(TestGame.FrameTime);
         }
         Assert.Equal(BPGameLogic.GameState.RoundOver, controller.GetState());
-    }
-
-    private static int DaubedCount(CardData card)
-    {
-        return Enumerable.Range(0, card.GetRowCount()).Sum(row => Enumerable.Range(0, card.GetColumnCount()).Count(column => card.IsCellDaubed(row, column)));
     }
 
     // Job 7: the lobby starts the stage's flow (LobbyController.ShowCardSelect); the card select
@@ -133,7 +99,7 @@ public class RoundTests
         WithGame(game =>
         {
             game.Inventory.Transaction("tokens", 25, "test_grant", "test");
-            BPGameLogicConfig config = Config(game, "stage2", 3);
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 3);
 
             Assert.False(GameScene.For(config).ChargeForGame());
             Assert.Equal(25, game.Inventory.Tokens);
@@ -229,7 +195,7 @@ public class RoundTests
         WithGame(game =>
         {
             game.Inventory.Transaction("cash", 50, "test_grant", "test");
-            game.m_CurrentGameConfig = Config(game, "stage2", 2);
+            game.m_CurrentGameConfig = TestGame.RoundConfig(game, "stage2", 2);
             PowerCardsView view = PaidPowerCards();
             Assert.False(view.ShouldSkip());
             view.Setup();
@@ -254,7 +220,7 @@ public class RoundTests
         WithGame(game =>
         {
             game.Inventory.Transaction("cash", 19, "test_grant", "test");
-            game.m_CurrentGameConfig = Config(game, "stage2", 2);
+            game.m_CurrentGameConfig = TestGame.RoundConfig(game, "stage2", 2);
             PowerCardsView view = PaidPowerCards();
             view.Setup();
 
@@ -278,7 +244,7 @@ public class RoundTests
         WithGame(game =>
         {
             game.Inventory.Transaction("cash", 50, "test_grant", "test");
-            game.m_CurrentGameConfig = Config(game, "stage1", 2);
+            game.m_CurrentGameConfig = TestGame.RoundConfig(game, "stage1", 2);
             PowerCardsView view = PowerCards();
 
             Assert.True(view.ShouldSkip());
@@ -306,8 +272,8 @@ public class RoundTests
         WithGame(game =>
         {
             game.Inventory.Transaction("tokens", 20, "test_grant", "test");
-            BPGameLogicConfig config = Config(game, "stage2", 1);
-            GameController controller = StartRound(config, 5);
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 1);
+            GameController controller = TestGame.StartRound(config, 5);
             BPGameData data = controller.GetGameData();
 
             RunUntilRoundOver(controller);
@@ -330,8 +296,8 @@ public class RoundTests
         WithGame(game =>
         {
             game.Inventory.Transaction("tokens", 4, "test_grant", "test");
-            BPGameLogicConfig config = Config(game, "stage2", 1);
-            GameController controller = StartRound(config, 5);
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 1);
+            GameController controller = TestGame.StartRound(config, 5);
             RunUntilRoundOver(controller);
             int calls = controller.GetGameData().m_calledNumbers.Count;
 
@@ -340,7 +306,7 @@ public class RoundTests
             Assert.Equal(4, game.Inventory.Tokens);
             Assert.Equal(BPGameLogic.GameState.RoundOver, controller.GetState());
             Assert.False(controller.m_gameSummaryData.m_extraCallsPurchased);
-            controller.Update(FrameTime);
+            controller.Update(TestGame.FrameTime);
             Assert.Equal(calls, controller.GetGameData().m_calledNumbers.Count);
         });
     }
@@ -350,10 +316,10 @@ public class RoundTests
     {
         WithGame(game =>
         {
-            BPGameLogicConfig config = Config(game, "stage1", 1);
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "stage1", 1);
             AddBots(game, config);
             Assert.Equal(3, config.m_botTimingData.Count);
-            GameController controller = StartRound(config, 11);
+            GameController controller = TestGame.StartRound(config, 11);
 
             RunUntilRoundOver(controller);
 
@@ -371,22 +337,22 @@ public class RoundTests
     {
         WithGame(game =>
         {
-            BPGameLogicConfig config = Config(game, "stage1", 1);
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "stage1", 1);
             config.AddPowerup(new BPPowerupData(game.Catalogs.GetPowerupItem("extra_daub"), new Velrilix.Framework.Casual.RewardGroup()));
-            GameController controller = StartRound(config, 3);
+            GameController controller = TestGame.StartRound(config, 3);
             BPGameData data = controller.GetGameData();
             CardData card = data.m_bingoCards[0];
 
             for (int frame = 0; frame < 2000 && data.m_calledNumbers.Count < 6; frame++)
             {
-                controller.Update(FrameTime);
+                controller.Update(TestGame.FrameTime);
             }
-            Assert.Equal(1, DaubedCount(card));
+            Assert.Equal(1, TestGame.DaubedCount(card));
             for (int frame = 0; frame < 2000 && data.m_calledNumbers.Count < 7; frame++)
             {
-                controller.Update(FrameTime);
+                controller.Update(TestGame.FrameTime);
             }
-            Assert.Equal(2, DaubedCount(card));
+            Assert.Equal(2, TestGame.DaubedCount(card));
         });
     }
 
@@ -397,13 +363,13 @@ public class RoundTests
     {
         WithGame(game =>
         {
-            BPGameLogicConfig config = Config(game, "stage2", 3);
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 3);
             Assert.True(config.UseAutoDaub());
-            GameController controller = StartRound(config, 9);
+            GameController controller = TestGame.StartRound(config, 9);
             BPGameData data = controller.GetGameData();
             for (int frame = 0; frame < 2000 && data.m_calledNumbers.Count < 10; frame++)
             {
-                controller.Update(FrameTime);
+                controller.Update(TestGame.FrameTime);
             }
 
             foreach (CardData card in data.m_bingoCards)

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using BingoPopGame;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,6 +15,9 @@ using Xunit;
 // scene's objects as the host example makes them, run by the engine loop.
 internal static class TestGame
 {
+    // The engine loop's fixed frame time, by which the tests step a round's controller.
+    public const float FrameTime = 1f / 30f;
+
     public static int FreePort()
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
@@ -151,5 +157,52 @@ internal static class TestGame
             HttpResponseMessage response = client.PostAsync("http://127.0.0.1:" + server.Port + "/" + path, new StringContent(body.ToString(), Encoding.UTF8, "application/json")).Result;
             return JObject.Parse(response.Content.ReadAsStringAsync().Result);
         }
+    }
+
+    // BaseCardSelectView.StartGame and FinalizeGameConfiguration for a config built in the test.
+    public static BPGameLogicConfig RoundConfig(BingoPop game, string stageRef, int cards)
+    {
+        BPGameLogicConfig config = new BPGameLogicConfig(game.stages.GetStage(stageRef));
+        config.SetNumberOfCards(cards);
+        config.SetBetInterval(0, false);
+        config.InitializeRewardDistributionLogic();
+        config.SetJackpots(new List<int>());
+        return config;
+    }
+
+    // GameSceneController.SetupNewGame: the controller is created and its countdown run out.
+    public static BingoPopGame.GameController StartRound(BPGameLogicConfig config, int seed)
+    {
+        config.randomSeed = seed;
+        UnityEngine.Random.InitState(config.randomSeed);
+        BingoPopGame.GameController controller = new BingoPopGame.GameController(new BPGameSummaryData(config));
+        controller.NewGame(config);
+        controller.StartGameCountdown();
+        for (int frame = 0; frame < 300 && controller.GetState() == BPGameLogic.GameState.Starting; frame++)
+        {
+            controller.Update(FrameTime);
+        }
+        Assert.Equal(BPGameLogic.GameState.InProgress, controller.GetState());
+        return controller;
+    }
+
+    // The player daubs every called number on the card, as a tap on its cell does.
+    public static void DaubCalledNumbers(BingoPopGame.GameController controller, BPGameData data, Velrilix.Framework.Casual.Bingo.CardData card)
+    {
+        for (int row = 0; row < card.GetRowCount(); row++)
+        {
+            for (int column = 0; column < card.GetColumnCount(); column++)
+            {
+                if (!card.IsCellDaubed(row, column) && data.m_calledNumbers.Contains(card.GetCellNumber(row, column)))
+                {
+                    controller.OnCellTouched(column, row, 0);
+                }
+            }
+        }
+    }
+
+    public static int DaubedCount(Velrilix.Framework.Casual.Bingo.CardData card)
+    {
+        return Enumerable.Range(0, card.GetRowCount()).Sum(row => Enumerable.Range(0, card.GetColumnCount()).Count(column => card.IsCellDaubed(row, column)));
     }
 }
