@@ -101,6 +101,7 @@ namespace Server
 			AddGiftingRoutes();
 			AddFeedbackRoutes();
 			AddAnnouncementRoutes();
+			AddAssetRoutes();
 		}
 
 		public void Start()

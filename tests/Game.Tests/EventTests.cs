@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Bingo.ReferenceData;
+using BingoPopGame;
 using UnityEngine;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Events.Collections;
@@ -189,6 +191,54 @@ public class EventTests
 
             Assert.True(farm.IsCropUnlocked(pumpkin));
             Assert.Equal(20, farm.GetCurrentTier().amountRequired);
+        });
+    }
+
+    // The game scene's stage set-up (GameSceneController.LoadStageConfigurationData) on the round's config.
+    private class StageSetup : GameSceneController
+    {
+        public void Load(BingoPop game, BPGameLogicConfig config)
+        {
+            m_ActiveGame = game;
+            m_gameConfig = config;
+            LoadStageConfigurationData();
+        }
+    }
+
+    // The events' bundles (M25_RemoteBundles) download once from the server's assets route while the
+    // lobby keeps asking for them (LobbySceneController.CheckForUpdates, the HUD's active collections);
+    // then both events count as active and a round on the farm's stage lays farm-seed tiles. A bundle
+    // the data does not list is not served.
+    [Fact]
+    public void EventBundlesDownloadOnceThenTheFarmLaysSeedTiles()
+    {
+        TestGame.WithServer(server =>
+        {
+            List<string> log = new List<string>();
+            Application.logMessageReceived += (message, stackTrace, type) => log.Add(message);
+            BingoPop game = TestGame.LoadStartUp();
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                game.m_collectionEvents.GetAllActiveCollections(game.m_time.UtcNow());
+                game.farmCollectionEvents.DownloadActiveEventBundles();
+                return game.m_assetController.IsBundleDownloaded("acorn_event") && game.m_assetController.IsBundleDownloaded("farm_spring");
+            }, 300));
+            Assert.Single(log, "Queuing acorn_event for download.");
+            Assert.Single(log, "Queuing farm_spring for download.");
+            DateTime now = game.m_time.UtcNow();
+            Assert.Equal("farm_spring", Assert.Single(game.farmCollectionEvents.GetActiveCollectionEvents(now)).EventReference());
+            Assert.True(game.m_collectionEvents.Get("acorn_hunt").IsResourceActive(now));
+
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "stage1", 1);
+            GameObject sceneObject = new GameObject("BingoGameScene");
+            sceneObject.SetActive(false);
+            sceneObject.AddComponent<StageSetup>().Load(game, config);
+            GameController controller = TestGame.StartRound(config, 1234);
+            Assert.Contains(controller.GetGameData().m_bingoCards[0].m_cells.SelectMany(row => row),
+                cell => ((BPCardCellData)cell).GetCellRewards().Exists(reward => reward.GetReward().ItemName == "farm_seeds"));
+
+            game.m_assetController.DownloadAssetBundle("winter_event");
+            Assert.True(EngineLoop.RunUntil(() => game.m_assetController.GetBundle("winter_event").status == Velrilix.Library.AssetBundles.AssetBundleData.Status.Error, 300));
         });
     }
 

@@ -212,8 +212,8 @@ namespace Velrilix.Library.AssetBundles
 			}
 			
 			AssetBundleData bundle = assetBundles[bundleName];
-			// Already downloaded
-			if(bundle.status == AssetBundleData.Status.Downloaded)
+			// Already downloaded, or being downloaded
+			if(bundle.status == AssetBundleData.Status.Downloaded || bundle.status == AssetBundleData.Status.DownloadingFromServer)
 			{
 				return;
 			}
