@@ -43,6 +43,7 @@ public class BPInventoryController: InventoryController {
 		if (catalogs.GetPetItem(reference) != null) { return PetItem.InventoryItemType; }
 		if (catalogs.GetEventTicketItem(reference) != null) { return Velrilix.Framework.Casual.Events.EventTicketItem.InventoryItemType; }
 		if (catalogs.GetGoalSetItem(reference) != null) { return Velrilix.Framework.Casual.Goals.GoalSetItem.InventoryItemType; }
+		if (catalogs.GetAllDripItems().Exists(drip => drip.reference == reference)) { return DripItem.InventoryItemType; }
 		return base.ItemTypeOf(reference);
 	}
 
