@@ -143,6 +143,28 @@ public class AccountTests
         });
     }
 
+    // The lobby's age check (LobbySceneController.CheckForUserAge, the last step of OnSceneLoaded)
+    // opens the age window for a new player (its prefab is not written, so opening it stops there),
+    // and no more once an age at the required one is stored.
+    [Fact]
+    public void LobbyAsksANewPlayersAgeUntilItIsStored()
+    {
+        TestGame.WithGame(game =>
+        {
+            GameObject lobbyObject = new GameObject("LobbyView");
+            lobbyObject.SetActive(false);
+            LobbySceneController lobby = lobbyObject.AddComponent<LobbySceneController>();
+            System.Reflection.MethodInfo checkForUserAge = typeof(LobbySceneController).GetMethod("CheckForUserAge", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+            Exception opened = Assert.Throws<System.Reflection.TargetInvocationException>(() => checkForUserAge.Invoke(lobby, null)).InnerException;
+            Assert.IsType<ArgumentException>(opened);
+            Assert.Contains("LobbySceneController.CheckForUserAge", opened.StackTrace);
+
+            PlayerPrefs.SetInt(UserAgeWindowController.UserAgePrefKey, 18);
+            checkForUserAge.Invoke(lobby, null);
+        });
+    }
+
     // Under-age answers store no age, show the warning and, at the fourth, block the input; the count
     // starts again once the timeout has passed since the last try.
     [Fact]

@@ -96,7 +96,8 @@ public class ProgressTests
         });
     }
 
-    // The xp table: the level is the highest whose xp is reached; past the table the curve is linear.
+    // The xp table: the level is the highest whose xp is reached; the table runs to level 60, where
+    // the linear curve (6832 xp a level) takes over, each level needing more xp than the last.
     [Fact]
     public void LevelFollowsXpTableThenLinearCurve()
     {
@@ -105,9 +106,37 @@ public class ProgressTests
             Bingo.ReferenceData.LevelRequirements levels = game.levelRequirements;
             Assert.Equal(1, levels.GetLevelForXP(49));
             Assert.Equal(2, levels.GetLevelForXP(50));
-            Assert.Equal(3, levels.GetLevelForXP(228473));
+            Assert.Equal(60, levels.GetLevelForXP(228473));
             Assert.Equal(61, levels.GetLevelForXP(221642 + 6832));
             Assert.Equal(221642 + 6832 * 2, levels.GetXPForLevel(62));
+            for (int level = 2; level <= 62; level++)
+            {
+                Assert.True(levels.GetXPForLevel(level) > levels.GetXPForLevel(level - 1));
+                Assert.Equal(level, levels.GetLevelForXP(levels.GetXPForLevel(level)));
+            }
+        });
+    }
+
+    // A new player starts with the shipped inventory (cherries, coins, xp, scratchers) and the farm
+    // event's items as their catalogue defines them; the next start reads every critical item back
+    // from the saved inventory.
+    [Fact]
+    public void NewPlayersInventoryIsThereAtTheNextStart()
+    {
+        TestGame.WithServer(server =>
+        {
+            List<string> log = new List<string>();
+            Application.logMessageReceived += (message, stackTrace, type) => log.Add(message);
+            BingoPop game = TestGame.LoadStartUp();
+            Assert.Equal(new[] { 20, 1000, 0, 3 }, new[] { game.Inventory.Tokens, game.Inventory.Coins, game.Inventory.Xp, game.Inventory.QuantityOfItem("bingo_scratcher") });
+            Assert.NotNull(game.Inventory.GetItem<CollectionItem>("farm_progress"));
+
+            new GameObject("Button").AddComponent<BDGoToSplashScreen>().OnClick();
+            EngineLoop.RunFrames(2);
+            game = TestGame.LoadStartUp();
+
+            Assert.Equal(new[] { 20, 1000, 0, 3 }, new[] { game.Inventory.Tokens, game.Inventory.Coins, game.Inventory.Xp, game.Inventory.QuantityOfItem("bingo_scratcher") });
+            Assert.DoesNotContain(log, line => line.StartsWith("Inventory failure") || line.StartsWith("Error missing item definition"));
         });
     }
 

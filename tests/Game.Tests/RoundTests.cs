@@ -66,7 +66,7 @@ public class RoundTests
     {
         WithGame(game =>
         {
-            game.Inventory.Transaction("tokens", 100, "test_grant", "test");
+            TestGame.Hold(game.Inventory, "tokens", 100);
             game.lobbyController.currentStage = game.stages.GetStage("stage2");
             game.lobbyController.ShowCardSelect(true);
             // The update check passed: the flow is at the intro scene.
@@ -98,7 +98,7 @@ public class RoundTests
     {
         WithGame(game =>
         {
-            game.Inventory.Transaction("tokens", 25, "test_grant", "test");
+            TestGame.Hold(game.Inventory, "tokens", 25);
             BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 3);
 
             Assert.False(GameScene.For(config).ChargeForGame());
@@ -194,7 +194,7 @@ public class RoundTests
     {
         WithGame(game =>
         {
-            game.Inventory.Transaction("cash", 50, "test_grant", "test");
+            TestGame.Hold(game.Inventory, "cash", 50);
             game.m_CurrentGameConfig = TestGame.RoundConfig(game, "stage2", 2);
             PowerCardsView view = PaidPowerCards();
             Assert.False(view.ShouldSkip());
@@ -219,7 +219,7 @@ public class RoundTests
     {
         WithGame(game =>
         {
-            game.Inventory.Transaction("cash", 19, "test_grant", "test");
+            TestGame.Hold(game.Inventory, "cash", 19);
             game.m_CurrentGameConfig = TestGame.RoundConfig(game, "stage2", 2);
             PowerCardsView view = PaidPowerCards();
             view.Setup();
@@ -243,7 +243,7 @@ public class RoundTests
     {
         WithGame(game =>
         {
-            game.Inventory.Transaction("cash", 50, "test_grant", "test");
+            TestGame.Hold(game.Inventory, "cash", 50);
             game.m_CurrentGameConfig = TestGame.RoundConfig(game, "stage1", 2);
             PowerCardsView view = PowerCards();
 
@@ -271,7 +271,7 @@ public class RoundTests
     {
         WithGame(game =>
         {
-            game.Inventory.Transaction("tokens", 20, "test_grant", "test");
+            TestGame.Hold(game.Inventory, "tokens", 20);
             BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 1);
             GameController controller = TestGame.StartRound(config, 5);
             BPGameData data = controller.GetGameData();
@@ -295,7 +295,7 @@ public class RoundTests
     {
         WithGame(game =>
         {
-            game.Inventory.Transaction("tokens", 4, "test_grant", "test");
+            TestGame.Hold(game.Inventory, "tokens", 4);
             BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 1);
             GameController controller = TestGame.StartRound(config, 5);
             RunUntilRoundOver(controller);

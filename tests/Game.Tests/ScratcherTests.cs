@@ -63,6 +63,21 @@ public class ScratcherTests
         return numbers;
     }
 
+    // The lobby's scratcher button is shown (feature enable_scratchers), and a new player holds the
+    // scratchers a card is scratched with.
+    [Fact]
+    public void ScratcherButtonIsShownToANewPlayerWithScratchers()
+    {
+        TestGame.WithGame(game =>
+        {
+            GameObject button = new GameObject("ScratcherButton");
+            button.AddComponent<BDScratcherButton>();
+
+            Assert.True(button.activeSelf);
+            Assert.True(ScratcherController.HasScratchCards());
+        });
+    }
+
     // Job 14: every number of the card scratched, the auto-daubed card fills its four bingos and the
     // round is over.
     [Fact]

@@ -1,12 +1,14 @@
+using System;
 using System.Collections.Generic;
 using Bingo.ReferenceData;
 using UnityEngine;
+using UnityEngine.UI;
 using Velrilix.Framework.Casual.Sales;
 using Velrilix.Library.IAP;
 using Xunit;
 
-// Buying in the stores as the started game does it: currency packs (Stores), daubers, limited-time
-// offers (DynamicSaleItems) and video ads, with the store data shipped in src/Resources/ReferenceData.json.
+// Buying in the stores as the started game does it: currency packs (Stores), daubers, cherry crates,
+// limited-time offers (DynamicSaleItems) and video ads, with the store data shipped in src/Resources/ReferenceData.json.
 [Collection("Start")]
 public class StoreTests
 {
@@ -17,88 +19,116 @@ public class StoreTests
         }
     }
 
-    // Job 15: the coin store sells 1,000 coins for 10 cherries.
+    // Job 15: the lobby's stores open: their windows are prefabs, not written, so opening one stops
+    // at its prefab, not at the maintenance window. The coin and cherry tabs sell their packs through
+    // the payment provider, as StoreItemView.TryPurchase buys them: priced, and never paid.
     [Fact]
-    public void CoinsBoughtWithCherriesInTheCoinStore()
+    public void StoresOpenAndSellTheirPacksForRealMoney()
     {
         TestGame.WithGame(game =>
         {
+            game.tutorialController.SetMainTutorialComplete();
+            Assert.Contains("Bingo.Store.StoreView.ShowStore", Assert.Throws<ArgumentException>(() => game.lobbyController.ShowCashStore()).StackTrace);
+            Assert.Contains("Bingo.Store.StoreView.ShowStore", Assert.Throws<ArgumentException>(() => game.lobbyController.ShowCherryStore()).StackTrace);
+            Assert.Contains("Bingo.Store.DauberStoreView.ShowStore", Assert.Throws<ArgumentException>(() => game.lobbyController.ShowGeneralStore()).StackTrace);
+
             BPInventoryController inventory = game.Inventory;
-            TestGame.Hold(inventory, "tokens", 15);
             int coins = inventory.Coins;
-
-            RDStore store = game.stores.GetAvailableStoreByType(RDStore.StoreType.Coins);
-            StoreItem item = game.storeItems.GetStoreItemsFromStore(store)[0];
-            bool? bought = null;
-            game.stores.Purchase(item, success => bought = success, "shop", "coin_store");
-
-            Assert.True(bought);
-            Assert.Equal(5, inventory.Tokens);
-            Assert.Equal(coins + 1000, inventory.Coins);
-        });
-    }
-
-    [Fact]
-    public void StorePurchaseWithoutEnoughCherriesBuysNothing()
-    {
-        TestGame.WithGame(game =>
-        {
-            BPInventoryController inventory = game.Inventory;
-            TestGame.Hold(inventory, "tokens", 9);
-            int coins = inventory.Coins;
-
-            bool? bought = null;
-            game.stores.Purchase(game.storeItems.GetStoreItem("coins_1000"), success => bought = success, "shop", "coin_store");
-
-            Assert.False(bought);
-            Assert.Equal(9, inventory.Tokens);
+            int tokens = inventory.Tokens;
+            foreach (RDStore.StoreType type in new[] { RDStore.StoreType.Coins, RDStore.StoreType.Cherries })
+            {
+                StoreItem pack = game.storeItems.GetStoreItemsFromStore(game.stores.GetAvailableStoreByType(type))[0];
+                Assert.NotEmpty(game.m_paymentProvider.GetFormattedPrice(pack.vendorProductId));
+                VelrilixPurchaseResult? result = null;
+                game.m_paymentProvider.BingoLegacyPurchase(pack.vendorProductId, pack.rewardGroupName, (purchaseResult, product) => result = purchaseResult);
+                Assert.True(EngineLoop.RunUntil(() => result != null, 300));
+                Assert.Equal(VelrilixPurchaseResult.Failed, result);
+            }
+            EngineLoop.RunFrames(30);
             Assert.Equal(coins, inventory.Coins);
+            Assert.Equal(tokens, inventory.Tokens);
         });
     }
 
-    // Packs pay more from level 3 (the purchase scale of the player's level: coins x1.5).
+    // Packs pay more from level 3 (the purchase scale of the player's level: coins x1.5): the
+    // purchase's payload (BingoPop.ConvertRewardToPurchase) carries the scaled amount.
     [Fact]
     public void StorePackIsScaledByThePlayersLevel()
     {
         TestGame.WithGame(game =>
         {
-            BPInventoryController inventory = game.Inventory;
-            TestGame.Hold(inventory, "xp", 150);
-            TestGame.Hold(inventory, "tokens", 10);
-            int coins = inventory.Coins;
+            TestGame.Hold(game.Inventory, "xp", 150);
 
-            bool? bought = null;
-            game.stores.Purchase(game.storeItems.GetStoreItem("coins_1000"), success => bought = success, "shop", "coin_store");
+            VelrilixPurchasePayload payload = game.ConvertRewardToPurchase(game.storeItems.GetStoreItem("coins_1000").rewardGroupName);
 
-            Assert.True(bought);
-            Assert.Equal(3, inventory.Level);
-            Assert.Equal(coins + 1500, inventory.Coins);
+            Assert.Equal(3, game.Inventory.Level);
+            Assert.Equal(1500, payload.items["cash"]);
         });
     }
 
-    // The cherry store sells for real money: the billing stand-in never takes the payment.
+    // Cherry crates: back in the lobby (after the session's first visit), a player without a crate is
+    // offered the CherryDrip store's crate; the lobby's check counts the popup and opens it (its
+    // prefab is not written, so opening stops there). The popup, built as its prefab holds it, shows
+    // the crate's daily cherries, and its Claim opens the cherry store, whose crate panel finds no
+    // active crate and sells this one.
     [Fact]
-    public void RealMoneyStoreItemIsNotPaidAndGrantsNothing()
+    public void CherryCrateOfferedInTheLobbyAndClaimedInTheCherryStore()
     {
         TestGame.WithGame(game =>
         {
-            BPInventoryController inventory = game.Inventory;
-            int tokens = inventory.Tokens;
+            game.tutorialController.SetMainTutorialComplete();
+            ((BPUserProfiler)game.m_userProfiler).UpdateUserLocation(UserLocationState.Lobby);
+            ((BPUserProfiler)game.m_userProfiler).UpdateUserLocation(UserLocationState.Lobby);
+            GameObject lobbyObject = new GameObject("LobbyView");
+            lobbyObject.SetActive(false);
+            LobbySceneController lobby = lobbyObject.AddComponent<LobbySceneController>();
+            lobby.m_ActiveGame = game;
 
-            RDStore store = game.stores.GetAvailableStoreByType(RDStore.StoreType.Cherries);
-            StoreItem item = game.storeItems.GetStoreItemsFromStore(store)[0];
-            Assert.Equal("USD", item.currency);
-            bool? bought = null;
-            game.stores.Purchase(item, success => bought = success, "shop", "cherry_store");
-            EngineLoop.RunUntil(() => bought != null, 300);
+            Assert.Contains("CheckForUnpurchasedDripItemPopup", Assert.Throws<ArgumentException>(() => lobby.CheckForUnpurchasedDripItemPopup()).StackTrace);
+            Assert.Equal(1, game.Inventory.GetItem<DripItem>("cherry_crate").GetNumPopupsShown());
 
-            Assert.False(bought);
-            EngineLoop.RunFrames(30);
-            Assert.Equal(tokens, inventory.Tokens);
+            GameObject popupObject = new GameObject("CherryCrateInfoView");
+            popupObject.SetActive(false);
+            CherryCrateInfoPopup popup = popupObject.AddComponent<CherryCrateInfoPopup>();
+            popup.Title = popupObject.AddComponent<Text>();
+            popup.InfoTextOne = new GameObject("InfoOne").AddComponent<Text>();
+            popup.InfoTextTwo = new GameObject("InfoTwo").AddComponent<Text>();
+            popup.SavingsText = new GameObject("Savings").AddComponent<Text>();
+            popup.BackgroundImage = popupObject.AddComponent<Image>();
+            popup.ClaimButton = popupObject.AddComponent<BPUIButton>();
+            DialogView view = popupObject.AddComponent<DialogView>();
+            view.dialog = new GameObject("Dialog");
+            popup.SetChildView(view);
+            popupObject.SetActive(true);
+            popup.Setup(game, game.storeItems.GetStoreItemsFromStore(game.stores.GetAvailableStoreByType(RDStore.StoreType.CherryDrip))[0]);
+
+            Assert.Equal("Collect 5 Cherries every day for 7 days!", popup.InfoTextTwo.text);
+            Assert.Contains("Bingo.Store.StoreView.ShowStore", Assert.Throws<ArgumentException>(() => popup.ClaimButtonPressed()).StackTrace);
+            Assert.Null(game.storeItems.GetActiveDripItem(RDStoreItem.ProductType.CherryDrip));
         });
     }
 
-    // Job 17: the dauber store's list item bought with coins (confirm, then buy), then selected.
+    // The dauber store's list item (DauberStoreView: the daubers its store lists and the player does
+    // not own), with the item's view as the prefab holds it.
+    private static DauberItemGridView DauberView(StoreItem dauber)
+    {
+        GameObject viewObject = new GameObject("DauberItem");
+        viewObject.SetActive(false);
+        DauberItemGridView view = viewObject.AddComponent<DauberItemGridView>();
+        view.watchers = new List<StoreListViewStateWatcher>();
+        view.SetViewProductData(dauber);
+        view.UpdateState();
+        return view;
+    }
+
+    private static List<StoreItem> StoreDaubers(BingoPop game)
+    {
+        RDStore store = game.stores.GetAvailableStoreByType(RDStore.StoreType.StandardDaubers);
+        return game.storeItems.GetStoreItemsByProductType(RDStoreItem.ProductType.Dauber).FindAll(item => store.storeItemReferences.Contains(item.reference));
+    }
+
+    // Job 17: the dauber store sells two daubers; one is bought with coins (confirm, then buy), then
+    // selected.
     [Fact]
     public void DauberBoughtWithCoinsAndSelected()
     {
@@ -106,15 +136,10 @@ public class StoreTests
         {
             BPInventoryController inventory = game.Inventory;
             TestGame.Hold(inventory, "cash", 800);
+            List<StoreItem> daubers = StoreDaubers(game);
+            Assert.Equal(new[] { "dauber_hearts", "dauber_classic" }, daubers.ConvertAll(item => item.inventoryName));
 
-            RDStore store = game.stores.GetAvailableStoreByType(RDStore.StoreType.StandardDaubers);
-            StoreItem dauber = game.storeItems.GetStoreItemsByProductType(RDStoreItem.ProductType.Dauber).Find(item => store.storeItemReferences.Contains(item.reference));
-            GameObject viewObject = new GameObject("DauberItem");
-            viewObject.SetActive(false);
-            DauberItemGridView view = viewObject.AddComponent<DauberItemGridView>();
-            view.watchers = new List<StoreListViewStateWatcher>();
-            view.SetViewProductData(dauber);
-            view.UpdateState();
+            DauberItemGridView view = DauberView(daubers[0]);
             Assert.Equal(StoreItemGridView.State.BuyCoins, view.state);
 
             view.OnClick();
@@ -128,6 +153,24 @@ public class StoreTests
             view.OnClick();
             Assert.Equal(StoreItemGridView.State.Active, view.state);
             Assert.Equal("dauber_hearts", game.userController.GetActiveDauberName());
+        });
+    }
+
+    // With too few coins the buy opens the coin store (its window stops at the prefab) and buys nothing.
+    [Fact]
+    public void DauberWithTooFewCoinsOpensTheCoinStoreAndBuysNothing()
+    {
+        TestGame.WithGame(game =>
+        {
+            BPInventoryController inventory = game.Inventory;
+            TestGame.Hold(inventory, "cash", 249);
+            DauberItemGridView view = DauberView(StoreDaubers(game)[1]);
+
+            view.OnClick();
+            Assert.Contains("LobbyController.ShowImpulseCashStore", Assert.Throws<ArgumentException>(() => view.OnClick()).StackTrace);
+
+            Assert.Equal(249, inventory.Coins);
+            Assert.Equal(0, inventory.QuantityOfItem("dauber_classic"));
         });
     }
 
