@@ -244,4 +244,29 @@ public class StoreTests
             Assert.False(button.button2.interactable);
         });
     }
+
+    // Restore with two paid purchases whose receipts the server refuses: each is checked again and
+    // each answer is logged for its own transaction.
+    [Fact]
+    public void RestoreChecksEachOfTwoRefusedPurchases()
+    {
+        TestGame.WithGame((server, game) =>
+        {
+            StoreItem item = game.storeItems.GetStoreItemsFromStore(game.stores.GetAvailableStoreByType(RDStore.StoreType.Cherries))[0];
+            List<string[]> before = BillingStore.PendingPurchases();
+            for (int i = 0; i < 2; i++)
+            {
+                BillingStore.PayNextPurchase(item.vendorProductId);
+                bool? bought = null;
+                game.stores.Purchase(item, success => bought = success, "shop", "cherry_store");
+                Assert.True(EngineLoop.RunUntil(() => bought != null, 300));
+            }
+            List<string[]> paid = BillingStore.PendingPurchases().FindAll(purchase => !before.Exists(old => old[1] == purchase[1]));
+            Assert.Equal(2, paid.Count);
+
+            game.m_paymentProvider.RestorePurchases(null);
+            System.Func<string[], bool> answered = purchase => server.AnalyticsEvents.Exists(e => (string)e["event_info"]["name"] == "validation_failed" && (string)e["event_info"]["data"]["is_retry"] == "True" && (string)e["event_info"]["data"]["transaction_id"] == purchase[1]);
+            Assert.True(EngineLoop.RunUntil(() => { game.m_analogController.Flush(); return paid.TrueForAll(purchase => answered(purchase)); }, 300));
+        });
+    }
 }

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 
 namespace Velrilix.Library.IAP
 {
 	/// <summary>
 	/// Checks a purchase before it is granted. The game's validator does the check in
-	/// ValidateInternal and reports with OnValidationComplete; start and end are logged.
+	/// ValidateInternal and reports with OnValidationComplete; start and end are logged. One
+	/// validation runs at a time, so each answer goes to its own product; the others wait their turn.
 	/// </summary>
 	public abstract class VelrilixPaymentValidator
 	{
@@ -13,6 +15,7 @@ namespace Velrilix.Library.IAP
 		private VelrilixPaymentProduct m_product;
 		private bool m_isRetry;
 		private Action<VelrilixPaymentValidationResult> m_onComplete;
+		private readonly Queue<Action> m_waiting = new Queue<Action>();
 
 		public void Initialize(Action<string, VelrilixPurchasePayload, string, string, bool> onValidationStart,
 		                       Action<VelrilixPaymentValidationResult, string, VelrilixPurchasePayload, string, string, bool> onValidationComplete)
@@ -23,6 +26,11 @@ namespace Velrilix.Library.IAP
 
 		public void Validate(VelrilixPaymentProduct product, bool isRetry, Action<VelrilixPaymentValidationResult> onComplete)
 		{
+			if (m_product != null)
+			{
+				m_waiting.Enqueue(() => Validate(product, isRetry, onComplete));
+				return;
+			}
 			m_product = product;
 			m_isRetry = isRetry;
 			m_onComplete = onComplete;
@@ -48,6 +56,10 @@ namespace Velrilix.Library.IAP
 			if (onComplete != null)
 			{
 				onComplete(result);
+			}
+			if (m_product == null && m_waiting.Count > 0)
+			{
+				m_waiting.Dequeue()();
 			}
 		}
 	}
