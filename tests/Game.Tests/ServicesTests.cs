@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -75,6 +76,28 @@ public class ServicesTests
             inventory.ForceSendInventory(success => sent = success);
             EngineLoop.RunUntil(() => sent != null, 300);
             Assert.True(sent);
+        });
+    }
+
+    // A change saved but not yet sent is kept through the next start's network load, then sent.
+    [Fact]
+    public void UnsentChangeSurvivesTheNetworkLoadAfterARestartAndIsSent()
+    {
+        TestGame.WithGame((server, game) =>
+        {
+            game.Inventory.Transaction("cash", 250, "test", "services_test");
+            bool? sent = null;
+            game.Inventory.ForceSendInventory(success => sent = success);
+            Assert.True(EngineLoop.RunUntil(() => sent != null, 300));
+            int coins = game.Inventory.Coins + 10;
+            game.Inventory.Transaction("cash", 10, "test", "services_test");
+            Assert.True(game.Inventory.Save());
+
+            EngineLoop.Reset();
+            game = TestGame.LoadStartUp();
+
+            Assert.Equal(coins, game.Inventory.Coins);
+            Assert.True(EngineLoop.RunUntil(() => ServerInventory(server, game)["items"].Any(item => (string)item["ref"] == "cash" && (int)item["quantity"] == coins), 300));
         });
     }
 

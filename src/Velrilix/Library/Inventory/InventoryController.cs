@@ -550,6 +550,8 @@ namespace Velrilix.Library.Inventory
 
 		/// <summary>
 		/// Fetches the server's inventory; on success it replaces the local items and is saved.
+		/// Changes not yet sent, made on the inventory version the server still holds, are kept
+		/// and stay to be sent.
 		/// </summary>
 		public virtual void QueryInventory(Action<bool> onComplete)
 		{
@@ -569,7 +571,17 @@ namespace Velrilix.Library.Inventory
 				{
 					if (!string.IsNullOrEmpty(response.ResponseText))
 					{
+						string localToken = InventoryToken;
+						List<BaseInventoryItem> unsent = new List<BaseInventoryItem>(m_Dirty.Values);
 						parseJson(response.ResponseText, true);
+						if (localToken == ServerToken)
+						{
+							foreach (BaseInventoryItem item in unsent)
+							{
+								StoreItem(item);
+								MarkDirty(item);
+							}
+						}
 						Save();
 					}
 					usingDefaultInventory = false;
