@@ -168,7 +168,7 @@ public class UserController : VelrilixController
             hardReset = firstTime == false;
 
             UserID = BingoPop.Get().authenticator.credential.UserId;
-            BingoPop.Get().m_analogController.LogUserIDChange(firstTime);
+            BingoPop.Get().m_analogController.LogUserIDChange(cachedOldUserId);
             BingoPop.Get().analytics.SendLegacyLog("application", "user_id_update", parameters);
             
             if (hardReset)

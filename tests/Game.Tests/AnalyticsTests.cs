@@ -44,4 +44,32 @@ public class AnalyticsTests
             Assert.InRange(Time.time - flushedAt, 60f, 62f);
         });
     }
+
+    // The next start is against a server that does not know the saved account (another player is
+    // its user 1): the login gives a new user id, and the change is logged with the old one.
+    [Fact]
+    public void UserIdChangeAtLoginLogsTheOldId()
+    {
+        TestGame.WithGame(game =>
+        {
+            string oldId = game.GetUserID();
+            Server.GameServer other = new Server.GameServer(TestGame.FreePort());
+            other.Start();
+            try
+            {
+                TestGame.Post(other, "users/login_with_credential", new JObject());
+                System.Environment.SetEnvironmentVariable("BINGO_SERVER_PORT", other.Port.ToString());
+                EngineLoop.Reset();
+                game = TestGame.LoadContent();
+                Assert.NotEqual(oldId, game.GetUserID());
+
+                game.m_analogController.Flush();
+                Assert.True(EngineLoop.RunUntil(() => other.AnalyticsEvents.Exists(e => (string)e["event_info"]["name"] == "update_user_id" && (string)e["event_info"]["data"]["old_user_id"] == oldId && !(bool)e["event_info"]["data"]["new_user"]), 300));
+            }
+            finally
+            {
+                other.Stop();
+            }
+        });
+    }
 }

@@ -129,7 +129,7 @@ namespace Velrilix.Framework.Casual
 
 		public void LogAppInstall() { Queue(new ApplicationInstall()); }
 
-		public void LogUserIDChange(bool newUser) { Queue(new ApplicationUpdateUserId(newUser)); }
+		public void LogUserIDChange(string oldUserId) { Queue(new ApplicationUpdateUserId(string.IsNullOrEmpty(oldUserId), oldUserId)); }
 
 		public void LogMatchStart(Guid matchID, Dictionary<string, object> matchData)
 		{

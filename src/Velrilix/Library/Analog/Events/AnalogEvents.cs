@@ -45,9 +45,9 @@ namespace Velrilix.Library.Analog.Events
 	[Serializable]
 	public class ApplicationUpdateUserId : BaseEvent
 	{
-		public ApplicationUpdateUserId(bool newUser)
+		public ApplicationUpdateUserId(bool newUser, string oldUserId = null)
 		{
-			event_info = new EventInfo(new ApplicationUpdateUserIdEventData(newUser));
+			event_info = new EventInfo(new ApplicationUpdateUserIdEventData(newUser) { oldUserId = oldUserId });
 			event_info.type = "application";
 			event_info.name = "update_user_id";
 		}
