@@ -10,7 +10,8 @@ public static class BPLocalization
 		Localizations localization = CasualGame.Get().m_localization;
 		if (localization.GetCultureCode() != cultureCode)
 		{
-			localization.ChangeLanguage(cultureCode);
+			// The culture of the code's language: a code of no listed language reads as English.
+			localization.SetCurrentLanguage(localization.GetLanguageFromCode(cultureCode));
 		}
 	}
 }

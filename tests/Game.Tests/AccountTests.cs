@@ -170,21 +170,41 @@ public class AccountTests
         });
     }
 
-    // Job 38: the language button switches the culture, and the texts read from its string table.
+    private static void ClickLanguageButton(string languageCode)
+    {
+        BDLanguageSelect select = new GameObject("Language").AddComponent<BDLanguageSelect>();
+        select.button = select.gameObject.AddComponent<BPUIButton>();
+        select.languageCode = languageCode;
+        select.OnClick();
+    }
+
+    // Job 38: the options list the selectable languages of the shipped data; the language button
+    // switches the culture, and the texts read from its string table.
     [Fact]
     public void LanguageSelectSwitchesTheTextsCulture()
     {
         TestGame.WithGame(game =>
         {
+            Assert.True(game.features.GetValue("use_localization"));
+            Assert.Equal(new[] { "en", "de" }, game.cultureFunnels.SelectableCultures().ConvertAll(culture => culture.culture));
             Assert.Equal("Later", LM.Text("BP#Later"));
-            BDLanguageSelect select = new GameObject("German").AddComponent<BDLanguageSelect>();
-            select.button = select.gameObject.AddComponent<BPUIButton>();
-            select.languageCode = "de";
 
-            select.OnClick();
+            ClickLanguageButton("de");
 
             Assert.Equal("de", Velrilix.Framework.Casual.Localizations.Get().GetCultureCode());
             Assert.Equal("Später", LM.Text("BP#Later"));
+        });
+    }
+
+    // A code the game does not know leaves the culture (and what the next start loads) as it was.
+    [Fact]
+    public void UnknownLanguageCodeChangesNothing()
+    {
+        TestGame.WithGame(game =>
+        {
+            ClickLanguageButton("xx");
+
+            Assert.Equal("en", Velrilix.Framework.Casual.Localizations.Get().GetCultureCode());
         });
     }
 }
