@@ -66,6 +66,20 @@ public class BingoPopNotifications : CasualNotification
         return prefEnabled > 0;
     }
 
+    /// <summary>
+    /// The player's choice for the type, kept under the key LocalPlayerPrefEnabled reads; on
+    /// until the player turns it off.
+    /// </summary>
+    public bool NotificationsEnabled(ENotificationType type)
+    {
+        return PlayerPrefs.GetInt(mc_sPlayerPrefsPrefix + type, 1) > 0;
+    }
+
+    public void SetNotificationsEnabled(ENotificationType type, bool enabled)
+    {
+        PlayerPrefs.SetInt(mc_sPlayerPrefsPrefix + type, enabled ? 1 : 0);
+    }
+
     // ------------------------------------------------------------------------
     NotificationData CreateAllPetsReturnedNotification()
     {

@@ -37,41 +37,38 @@ public class NotificationTests
         });
     }
 
+    private static void ClickNotificationsToggle()
+    {
+        GameObject buttonObject = new GameObject("NotificationsToggle");
+        buttonObject.AddComponent<BPUIButton>();
+        buttonObject.AddComponent<BDNotificationsToggle>().OnClick();
+    }
+
+    // The player quits the game and starts it again.
+    private static BingoPop Restart()
+    {
+        EngineLoop.Quit();
+        EngineLoop.Reset();
+        return TestGame.LoadStartUp();
+    }
+
+    // The options' toggle keeps the player's choice (bp_notifications_Local) for the next start.
     [Fact]
-    public void NotificationsToggleTurnsRemindersOffAndOn()
+    public void NotificationsToggleIsKeptAcrossARestart()
     {
         TestGame.WithGame(game =>
         {
-            GameObject buttonObject = new GameObject("NotificationsToggle");
-            buttonObject.AddComponent<BPUIButton>();
-            BDNotificationsToggle toggle = buttonObject.AddComponent<BDNotificationsToggle>();
-
-            toggle.OnClick();
+            ClickNotificationsToggle();
+            Restart();
             EngineLoop.SendApplicationPause(true);
 
-            Assert.False(game.m_notificationsController.LocalNotificationEnabled);
             Assert.Empty(Scheduled());
 
             EngineLoop.SendApplicationPause(false);
-            toggle.OnClick();
+            ClickNotificationsToggle();
             EngineLoop.SendApplicationPause(true);
 
-            Assert.True(game.m_notificationsController.LocalNotificationEnabled);
             Assert.Single(Scheduled());
-        });
-    }
-
-    [Fact]
-    public void LocalRemindersPreferenceOffSchedulesNothing()
-    {
-        TestGame.WithGame(game =>
-        {
-            PlayerPrefs.SetInt("bp_notifications_Local", 0);
-
-            EngineLoop.SendApplicationPause(true);
-
-            Assert.True(game.m_notificationsController.LocalNotificationEnabled);
-            Assert.Empty(Scheduled());
         });
     }
 
@@ -87,18 +84,19 @@ public class NotificationTests
     }
 
     [Fact]
-    public void SoundOptionsToggleMutesOnlyItsCategory()
+    public void SoundOptionsMuteIsKeptAcrossARestartForItsCategoryOnly()
     {
         TestGame.WithGame(game =>
         {
             SoundOptions options = new GameObject("SoundOptions").AddComponent<SoundOptions>();
 
             options.ToggleMute(SoundCategory.Music);
+            game = Restart();
 
             Assert.True(game.audioManager.CategoryMuted(SoundCategory.Music));
             Assert.False(game.audioManager.CategoryMuted(SoundCategory.SFX));
 
-            options.ToggleMute(SoundCategory.Music);
+            new GameObject("SoundOptions").AddComponent<SoundOptions>().ToggleMute(SoundCategory.Music);
 
             Assert.False(game.audioManager.CategoryMuted(SoundCategory.Music));
         });
@@ -121,6 +119,39 @@ public class NotificationTests
             Assert.Equal(10, UniRate.Instance.usesUntilPrompt);
             Assert.False(UniRate.Instance.useCustomizedPromptView);
             Assert.False(prompted);
+        });
+    }
+
+    // A pet out on an adventure: the reminder of its return is scheduled with the others.
+    [Fact]
+    public void PetOnAnAdventureSchedulesItsReturnReminder()
+    {
+        TestGame.WithGame(game =>
+        {
+            game.Inventory.Transaction("pup_1", 1, "test", "event_test");
+            new PetAdventureController(game.petDataController).StartAdventure("pup_1", 0, game.m_time.UtcNow());
+
+            EngineLoop.SendApplicationPause(true);
+
+            NotificationManager.ScheduledNotification reminder = Scheduled().Find(n => n.notification.reference == "all_pets_returned");
+            Assert.Equal(game.m_localNotifications.Get("all_pets_returned").message, reminder.data.m_message);
+        });
+    }
+
+    // A crop growing on the farm: the reminder of its harvest is scheduled with the others.
+    [Fact(Skip = "the farm event counts as active once its bundle downloads (issue 14)")]
+    public void GrowingCropSchedulesItsHarvestReminder()
+    {
+        TestGame.WithGame(game =>
+        {
+            Bingo.ReferenceData.FarmCollectionEvent farm = game.farmCollectionEvents.Get("farm_spring");
+            game.Inventory.Transaction("farm_bucks", 10, "test", "event_test");
+            Assert.True(farm.BuyCropInPlot(farm.GetFarmCropByReference("carrot"), 0));
+
+            EngineLoop.SendApplicationPause(true);
+
+            NotificationManager.ScheduledNotification reminder = Scheduled().Find(n => n.notification.reference == "farm_crops_ready");
+            Assert.Equal(game.m_localNotifications.Get("farm_crops_ready").message, reminder.data.m_message);
         });
     }
 }

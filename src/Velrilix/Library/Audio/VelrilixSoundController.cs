@@ -6,8 +6,9 @@ namespace Velrilix.Library.Audio
 {
 	/// <summary>
 	/// Plays the game's sounds through AudioSources on one kept object, by category (each with
-	/// its volume and mute setting). Sound events are looked up in its sound banks (none are added
-	/// yet). Looping audio (music) has one source per category and can crossfade.
+	/// its volume and mute setting; the mute is kept in PlayerPrefs for the next start). Sound
+	/// events are looked up in its sound banks (none are added yet). Looping audio (music) has
+	/// one source per category and can crossfade.
 	/// </summary>
 	public class VelrilixSoundController
 	{
@@ -18,6 +19,9 @@ namespace Velrilix.Library.Audio
 			public AudioSource loopingSource;
 			public AudioSource fadingSource;
 		}
+
+		// PlayerPrefs key of a category's mute, followed by the category's number.
+		private const string MutedPrefKeyPrefix = "velrilix_sound_muted_";
 
 		private Dictionary<int, Category> m_categories = new Dictionary<int, Category>();
 		private List<VelrilixSoundBank> m_soundBanks = new List<VelrilixSoundBank>();
@@ -31,7 +35,7 @@ namespace Velrilix.Library.Audio
 		{
 			foreach (KeyValuePair<int, CategoryInitData> category in categories)
 			{
-				m_categories[category.Key] = new Category { volume = category.Value.m_fVolume };
+				m_categories[category.Key] = new Category { volume = category.Value.m_fVolume, muted = PlayerPrefs.GetInt(MutedPrefKeyPrefix + category.Key, 0) > 0 };
 			}
 		}
 
@@ -226,6 +230,7 @@ namespace Velrilix.Library.Audio
 		public void SetCategoryMuted(int category, bool muted)
 		{
 			GetCategory(category).muted = muted;
+			PlayerPrefs.SetInt(MutedPrefKeyPrefix + category, muted ? 1 : 0);
 			ForEachSource(category, source => source.mute = muted);
 		}
 

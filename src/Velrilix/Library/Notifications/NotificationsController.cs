@@ -11,6 +11,14 @@ namespace Velrilix.Library.Notifications
 
 		public bool LocalNotificationEnabled { get; private set; }
 
+		/// <summary>
+		/// The manager the game created to schedule its local notifications.
+		/// </summary>
+		public NotificationManager LocalNotificationManager
+		{
+			get { return m_localNotificationManager; }
+		}
+
 		public NotificationsController(NotificationManager localNotificationManager)
 		{
 			m_localNotificationManager = localNotificationManager;
