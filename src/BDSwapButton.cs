@@ -25,6 +25,8 @@ public class BDSwapButton : ButtonDelegate {
 		
 		AnalyticsEventLog log = BPAnalyticsLogger.Get().FindOrCreate(GameLogType.Game, GameLogEvent.CardSwap, false);
 		log.IncrementEventData("button_click", 1);
+		// Queued at once: nothing else sends this log.
+		log.Send();
 		base.OnClick();
 	}
 

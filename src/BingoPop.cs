@@ -839,6 +839,8 @@ public class BingoPop : CasualGame
         dialogManager = new DialogManager();
         serverVersionMonitor = new ServerVersionMonitor();
         debugging = new Debugging();
+        // The legacy event logger (BPAnalyticsLogger.Get() returns the last one made).
+        new BPAnalyticsLogger();
     }
 
     public override string SoftCurrencyName()
@@ -951,6 +953,8 @@ public class BingoPop : CasualGame
         this.velrilixDevice = new VelrilixDevice();
         this.serverVersionMonitor.Initialize();
         this.debugging.Initialize();
+        BPAnalyticsLogger.Get().Initialize();
+        BPAnalyticsLoggerConfig.Setup();
         this.hudIcons.Initialize(m_time);
         (products as Products).Initialize(
                 Inventory, purchaseScales,
@@ -1192,6 +1196,8 @@ public class BingoPop : CasualGame
       {
         this.audioManager.Update(deltaTime);
       }
+
+      BPAnalyticsLogger.Get().Update(deltaTime);
 
       return true;
     }

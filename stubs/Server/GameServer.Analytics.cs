@@ -1,5 +1,5 @@
 // Stands in for the game's server: the analytics events the game posts to the user-analytics
-// service, kept in the order they came.
+// service, and the legacy event logs it posts to the user's logs, each kept in the order they came.
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -8,6 +8,7 @@ namespace Server
 	public partial class GameServer
 	{
 		private readonly List<JObject> m_analyticsEvents = new List<JObject>();
+		private readonly List<JObject> m_eventLogs = new List<JObject>();
 
 		/// <summary>The events received, oldest first, each as the game sent it (event_info, event_time).</summary>
 		public List<JObject> AnalyticsEvents
@@ -17,6 +18,18 @@ namespace Server
 				lock (m_lock)
 				{
 					return new List<JObject>(m_analyticsEvents);
+				}
+			}
+		}
+
+		/// <summary>The legacy event logs received, oldest first, each as the game sent it (event_type, event_name, event_data, ...).</summary>
+		public List<JObject> EventLogs
+		{
+			get
+			{
+				lock (m_lock)
+				{
+					return new List<JObject>(m_eventLogs);
 				}
 			}
 		}
@@ -37,6 +50,20 @@ namespace Server
 				}
 				return new Reply(new JObject { ["received"] = events.Count });
 			});
+			// Body {logs: [log, ...]}: the batch the legacy event logger (BPAnalyticsLogger) posts.
+			On("POST", "users/{id}/logs", call => WithUser(call, user =>
+			{
+				JArray logs = call.Body["logs"] as JArray;
+				if (logs == null)
+				{
+					return Reply.Error(400, "no logs");
+				}
+				foreach (JObject log in logs.Children<JObject>())
+				{
+					m_eventLogs.Add(log);
+				}
+				return new Reply(new JObject { ["received"] = logs.Count });
+			}));
 		}
 	}
 }

@@ -44,4 +44,25 @@ public class AnalyticsTests
             Assert.InRange(Time.time - flushedAt, 60f, 62f);
         });
     }
+
+    // The in-round card swap is logged through the legacy event logger (BPAnalyticsLogger), which
+    // posts its queue to the user's logs every 20 seconds.
+    [Fact]
+    public void CardSwapInARoundIsPostedToTheUsersLogs()
+    {
+        TestGame.WithGame((server, game) =>
+        {
+            TestGame.StartRound(TestGame.RoundConfig(game, "stage1", 2), 1234);
+            BDSwapButton swap = new GameObject("SwapButton").AddComponent<BDSwapButton>();
+            swap.mScroll = swap.gameObject.AddComponent<UnityEngine.UI.ScrollRect>();
+
+            swap.OnClick();
+
+            Assert.True(EngineLoop.RunUntil(() => server.EventLogs.Exists(l => (string)l["event_name"] == "card_swap"), (int)(21 / EngineLoop.FixedDeltaTime)));
+            JObject log = server.EventLogs.Find(l => (string)l["event_name"] == "card_swap");
+            Assert.Equal("game", (string)log["event_type"]);
+            Assert.Equal(1, (int)log["event_data"]["button_click"]);
+            Assert.Equal(game.GetUserID(), (string)log["user_id"]);
+        });
+    }
 }
