@@ -77,8 +77,8 @@ namespace Bingo.ReferenceData
 
           var stage = BingoPop.Get().stages.GetStage(stageEvent.StageRef);
           // Active events start downloading their stage asset bundle so the stage is ready when
-          // opened.
-          if (!BingoPop.Get().m_assetController.IsBundleDownloaded(stage.assetBundle))
+          // opened; a stage without a bundle is ready as it is (Stage.IsPackageReady).
+          if (!string.IsNullOrEmpty(stage.assetBundle) && !BingoPop.Get().m_assetController.IsBundleDownloaded(stage.assetBundle))
           {
             BingoPop.Get().m_assetController.DownloadAssetBundle(stage.assetBundle);
           }

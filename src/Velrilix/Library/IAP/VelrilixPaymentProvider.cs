@@ -300,7 +300,7 @@ namespace Velrilix.Library.IAP
 		{
 			if (m_logPurchaseComplete != null && product != null)
 			{
-				m_logPurchaseComplete(result, product, null);
+				m_logPurchaseComplete(result, product, new Dictionary<string, object>());
 			}
 			if (onComplete != null)
 			{
