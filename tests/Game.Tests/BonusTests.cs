@@ -125,12 +125,15 @@ public class BonusTests
             Assert.Equal(1, game.Inventory.QuantityOfItem("rabbit_6"));
             Assert.Equal(cash + 300, game.Inventory.Coins);
             Assert.Equal(1, game.Inventory.QuantityOfItem("gacha_rigged_pulls"));
+            // The prize pet is one of the pets the pet scene lists (M29_PetItems).
+            Assert.Equal("rabbit_6", Assert.Single(game.petDataController.GetAllInventoryPets()).Ref);
 
             // Then the box's prize tier: one of its pets.
             GachaRollResult roll = Assert.Single(gacha.PurchaseGachaBox(box));
             Assert.Equal(30, game.Inventory.QuantityOfItem("gacha_tickets"));
             Assert.False(roll.isDuplicate);
             Assert.Equal(1, game.Inventory.QuantityOfItem(roll.rewards[0].ItemName));
+            Assert.Equal(2, game.petDataController.GetNumberOfOwnedPets());
         });
     }
 

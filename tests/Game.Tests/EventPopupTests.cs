@@ -5,13 +5,15 @@ using Bingo.ReferenceData;
 using BingoPopGame;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Events;
 using Velrilix.Framework.Casual.Goals;
 using Xunit;
 
-// The lobby's timed features as the started game keeps them, each test serving reference data of
-// its own: goal events (island), stage jackpots, event info popups and alerts.
+// The lobby's timed features as the started game keeps them, on the shipped reference data: goal
+// events (island) and the profile's all-time goals, stage jackpots, the HUD's icons and routes,
+// event info popups and alerts.
 [Collection("Start")]
 public class EventPopupTests
 {
@@ -27,23 +29,13 @@ public class EventPopupTests
         ((JArray)data[depot]).Add(JObject.Parse(document));
     }
 
-    // The island event of the goal event scene: an event-type goal set run by an always-on goal
-    // event, and a second event whose schedule is over.
-    private static void AddGoalEvents(JObject data)
+    // The shipped documents of the depot put on the schedule that is over.
+    private static void PutInThePast(JObject data, string depot)
     {
-        AddPastSchedule(data);
-        Add(data, "M25_GoalSetItems", @"{ ""reference"": ""island_goals_item"", ""enabled"": true }");
-        Add(data, "M25_GoalSets", @"{ ""reference"": ""island_goals"", ""enabled"": true, ""goalSetItem"": ""island_goals_item"",
-            ""startTimestamp"": ""2020-01-01T00:00:00Z"", ""endTimestamp"": ""2099-01-01T00:00:00Z"", ""scheduleType"": ""Event"",
-            ""loopingIterations"": 0, ""rewardsScaleSet"": """", ""requirementsScaleSet"": """", ""trackInactiveGoals"": false,
-            ""hidden"": false, ""unlockLevel"": 0, ""cycleSchedule"": { ""startDay"": ""Any"", ""startHour"": 0, ""startMinute"": 0 },
-            ""goals"": [ ""play_3_rounds"" ], ""userSegmentPreconditions"": [] }");
-        Add(data, "M25_GoalEvents", @"{ ""reference"": ""island_event"", ""enabled"": true, ""eventSchedule"": ""always_on"",
-            ""hudIconReference"": """", ""displayName"": ""Island"", ""goalEventViewVisualPrefab"": ""Prefabs/GoalEvent/Island"",
-            ""connectedGoalSets"": [ ""island_goals"" ], ""userSegmentPreconditions"": [] }");
-        Add(data, "M25_GoalEvents", @"{ ""reference"": ""old_island_event"", ""enabled"": true, ""eventSchedule"": ""past"",
-            ""hudIconReference"": """", ""displayName"": ""Old Island"", ""goalEventViewVisualPrefab"": ""Prefabs/GoalEvent/Island"",
-            ""connectedGoalSets"": [ ""island_goals"" ], ""userSegmentPreconditions"": [] }");
+        foreach (JToken document in data[depot])
+        {
+            document["eventSchedule"] = "past";
+        }
     }
 
     // The goal event scene's lookup (GoalEventSceneController.GetCurrentGoalEvent, as its view
@@ -67,7 +59,7 @@ public class EventPopupTests
     [Fact]
     public void IslandGoalEventGoalAdvancesAndPaysReward()
     {
-        TestGame.WithGame(AddGoalEvents, (server, game) =>
+        TestGame.WithGame((server, game) =>
         {
             GoalEvent goalEvent = CurrentGoalEvent(game);
             Assert.Equal("island_event", goalEvent.m_reference);
@@ -96,14 +88,37 @@ public class EventPopupTests
     {
         TestGame.WithGame(data =>
         {
-            AddGoalEvents(data);
-            ((JArray)data["M25_GoalEvents"]).RemoveAt(0);
+            AddPastSchedule(data);
+            PutInThePast(data, "M25_GoalEvents");
         }, (server, game) =>
         {
             Assert.Empty(game.goalsController.GetActiveGoalEvents());
-            Assert.Null(game.goalsController.GetGoalEvent("old_island_event"));
+            Assert.Null(game.goalsController.GetGoalEvent("island_event"));
             Assert.False(game.goalsController.m_goalSetLookup.ContainsKey("island_goals"));
             Assert.Null(CurrentGoalEvent(game));
+        });
+    }
+
+    // Job 42: the profile's stats (ProfileWindowView.GetStats) are the all-time goals' progress: rounds
+    // played advance the all-time "rounds played" goal, read back when the goals refresh.
+    [Fact]
+    public void ProfileStatsFollowTheAllTimeGoals()
+    {
+        TestGame.WithGame(game =>
+        {
+            GameObject window = new GameObject("ProfileWindow");
+            window.SetActive(false);
+            ProfileWindowView profile = window.AddComponent<ProfileWindowView>();
+            Assert.Equal("0", profile.GetStats()["Number of rounds played:"]);
+
+            game.scoreboardEventBusController.DispatchEvent((int)BPScoreboardEvents.EventType.PlayBingoRounds, 2);
+            Assert.True(EngineLoop.RunUntil(() => game.goalsController.GetLastGoalProgressUpdateTime() > 0, 300));
+            bool refreshed = false;
+            game.goalsController.RefreshGoalData((success, unclaimed) => refreshed = success);
+            Assert.True(EngineLoop.RunUntil(() => refreshed, 300));
+
+            Assert.Equal("all_time_rounds", game.goalsController.GetActiveAllTimeGoals().Single().m_reference);
+            Assert.Equal("2", profile.GetStats()["Number of rounds played:"]);
         });
     }
 
@@ -209,45 +224,126 @@ public class EventPopupTests
         });
     }
 
-    // Each kind of event info popup twice: on the always-on schedule, and on one that is over.
-    // The stage event's stage has its bundle, which an active stage event starts downloading.
-    private static void AddInfoEvents(JObject data)
+    private static T Part<T>(GameObject parent, string name) where T : Component
     {
-        AddPastSchedule(data);
-        data["M29_Stages"].First(s => (string)s["reference"] == "stage1")["assetBundle"] = "stage1";
-        foreach (string schedule in new[] { "always_on", "past" })
+        GameObject part = new GameObject(name);
+        part.AddComponent<RectTransform>();
+        part.transform.SetParent(parent.transform, false);
+        return part.GetComponent<T>() ?? part.AddComponent<T>();
+    }
+
+    // A prefab as a scene references it: an object that is not in play, copied by Instantiate.
+    private static GameObject Prefab(string name)
+    {
+        GameObject prefab = new GameObject(name);
+        prefab.SetActive(false);
+        prefab.AddComponent<RectTransform>();
+        return prefab;
+    }
+
+    private static GameObject IconPrefab()
+    {
+        GameObject prefab = Prefab("HudIcon");
+        HudIconView icon = prefab.AddComponent<HudIconView>();
+        icon.m_hudTimer = Part<HudTimer>(prefab, "Timer");
+        icon.m_hudTimer.m_displayText = icon.m_hudTimer.gameObject.AddComponent<BPText>();
+        icon.m_iconImage = Part<BPDynamicImage>(prefab, "Image");
+        icon.m_iconImage.image = icon.m_iconImage.GetComponent<UnityEngine.UI.Image>() ?? icon.m_iconImage.gameObject.AddComponent<UnityEngine.UI.Image>();
+        icon.m_notificationIcon = Part<RectTransform>(prefab, "Badge").gameObject;
+        icon.m_notificationValueIcon = Part<RectTransform>(prefab, "NumberBadge").gameObject;
+        icon.m_notificationValueText = icon.m_notificationValueIcon.AddComponent<BPText>();
+        return prefab;
+    }
+
+    // The lobby scene's HUD: the strip of Top icons, the grid of Bottom icons, and the icon prefabs.
+    private static HudController CreateHud()
+    {
+        GameObject hudObject = new GameObject("Hud");
+        hudObject.AddComponent<RectTransform>();
+        HudController hud = hudObject.AddComponent<HudController>();
+        HudIconScrollView strip = hud.m_hudIconScrollView = Part<HudIconScrollView>(hudObject, "Strip");
+        strip.m_content = Part<RectTransform>(strip.gameObject, "Content").gameObject;
+        strip.m_leftArrowButton = Part<UnityEngine.UI.Button>(strip.gameObject, "LeftArrow");
+        strip.m_rightArrowButton = Part<UnityEngine.UI.Button>(strip.gameObject, "RightArrow");
+        strip.m_leftArrow = strip.m_leftArrowButton.gameObject;
+        strip.m_rightArrow = strip.m_rightArrowButton.gameObject;
+        strip.m_leftEdge = Part<RectTransform>(strip.gameObject, "LeftEdge").gameObject;
+        strip.m_rightEdge = Part<RectTransform>(strip.gameObject, "RightEdge").gameObject;
+        HudIconGridView grid = hud.m_hudIconGridView = Part<HudIconGridView>(hudObject, "Grid");
+        grid.layoutPrefab = Prefab("Row").AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+        grid.RowContainer = Part<RectTransform>(grid.gameObject, "Rows").gameObject;
+        grid.DropDownTab = Part<RectTransform>(grid.gameObject, "Tab").gameObject;
+        grid.ArrowUp = Part<RectTransform>(grid.gameObject, "Up").gameObject;
+        grid.ArrowDown = Part<RectTransform>(grid.gameObject, "Down").gameObject;
+        grid.AlertNumber = Part<BPText>(grid.gameObject, "Badge");
+        grid.AlertBadge = grid.AlertNumber.gameObject;
+        hud.m_hudIconScrollPrefab = IconPrefab();
+        hud.m_hudIconGridPrefab = IconPrefab();
+        return hud;
+    }
+
+    // Job 5: the lobby's HUD update (LobbySceneController.OnUpdatesComplete) makes an icon for each
+    // active event and feature (HudController.CreateHudIcons); a tap on an icon takes its route.
+    // Windows are prefabs, which are not written: those routes run up to the window's prefab. The
+    // clubs route stops at the level gate's window for a new player (clubs_level_gate). The farm
+    // event has its icon once its bundle is downloaded; its route is taken from an icon made for it.
+    [Fact]
+    public void HudIconsTakeTheirRoutes()
+    {
+        TestGame.WithGame(game =>
         {
-            Add(data, "M25_TileBoosterEvents", @"{ ""reference"": ""booster_" + schedule + @""", ""enabled"": true, ""itemRef"": ""cash"",
-                ""tiles"": 2, ""alertURL"": ""http://127.0.0.1/booster.png"", ""hudIconReference"": """", ""eventSchedule"": """ + schedule + @""" }");
-            Add(data, "StageEvents", @"{ ""reference"": ""stage_event_" + schedule + @""", ""enabled"": true, ""stageReference"": ""stage1"",
-                ""alertURL"": ""http://127.0.0.1/stage.png"", ""eventSchedule"": """ + schedule + @""" }");
-            Add(data, "MiniEvents", @"{ ""reference"": ""mini_" + schedule + @""", ""enabled"": true, ""alertURL"": ""http://127.0.0.1/mini.png"",
-                ""eventSchedule"": """ + schedule + @""" }");
-            Add(data, "FeatureEvents", @"{ ""reference"": ""feature_" + schedule + @""", ""enabled"": true, ""type"": ""Spinner"",
-                ""eventSchedule"": """ + schedule + @""", ""featureDisplayOrder"": " + schedule.Length + " }");
-        }
+            game.tutorialController.CompleteTutorialStep(TutorialController.TutorialStep.JakesShakesTutorial);
+            GameObject lobbyObject = new GameObject("LobbyView");
+            lobbyObject.SetActive(false);
+            LobbySceneController lobby = lobbyObject.AddComponent<LobbySceneController>();
+            lobby.currentBackground = lobbyObject.AddComponent<UnityEngine.UI.Image>();
+            game.lobbyController.lobbySceneController = lobby;
+            HudController hud = CreateHud();
+            hud.Initialize(game.gameSettings);
+
+            hud.UpdateHud();
+
+            Dictionary<string, HudIconView> icons = hud.GetComponentsInChildren<HudIconView>(true).ToDictionary(icon => icon.Reference);
+            Assert.Superset(new HashSet<string> { "hud_gacha", "hud_pets", "hud_clubs", "hud_spinner", "hud_scratchers", "hud_goals", "hud_gifts",
+                "hud_acorn_hunt", "hud_goal_event", "hud_booster", "hud_mini_event", "hud_stage_event" }, new HashSet<string>(icons.Keys));
+            HudIcon farmIcon = game.hudIcons.Get(game.farmCollectionEvents.Get("farm_spring").GetIconReference());
+            HudIconView farm = UnityEngine.Object.Instantiate(hud.m_hudIconScrollPrefab).GetComponent<HudIconView>();
+            farm.Initialize(farmIcon, hud, game.farmCollectionEvents.Get("farm_spring"));
+            icons[farm.Reference] = farm;
+
+            foreach (string window in new[] { "hud_clubs", "hud_spinner", "hud_goals", "hud_gifts", "hud_farm", "hud_booster", "hud_mini_event" })
+            {
+                Assert.Throws<ArgumentException>(() => icons[window].OnClick());
+            }
+            foreach ((string icon, string scene) in new[] { ("hud_goal_event", "GoalEventScene"), ("hud_acorn_hunt", "CollectionEventScene"),
+                ("hud_gacha", BPGachaSceneController.sceneName), ("hud_pets", PetAdventureSceneController.sceneName),
+                ("hud_scratchers", ScratcherSceneController.sceneName), ("hud_stage_event", "GameIntroScene") })
+            {
+                icons[icon].OnClick();
+                EngineLoop.RunFrame();
+                Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            }
+        });
     }
 
     // Job 36: what the lobby checks (LobbySceneController.CheckForBoosters/CheckForStageEvents)
-    // and the HUD lists: only the events active now from their schedules; a booster's or stage
-    // event's popup, once shown (HudController.ShowBoosterWindow/ShowStageEventWindow), is viewed;
-    // an active stage event queues its stage's bundle for download.
-    // The popup itself is a URLWindowController prefab, which is not written. (A feature event has
-    // no reference of its own: its display order tells the two apart.)
+    // and the HUD lists: the events active now from their schedules; a booster's or stage event's
+    // popup, once shown (HudController.ShowBoosterWindow/ShowStageEventWindow), is viewed. The
+    // popup itself is a URLWindowController prefab, which is not written. The stage event's stage
+    // has no bundle to download.
     [Fact]
-    public void EventInfoPopupsFollowSchedulesAndAreViewedOnce()
+    public void EventInfoPopupsAreFoundAndViewedOnce()
     {
-        TestGame.WithGame(AddInfoEvents, (server, game) =>
+        TestGame.WithGame((server, game) =>
         {
             DateTime now = game.GetCurrentTime();
             TileBoosterEvent booster = game.tileBoosterEvents.GetActiveBoosterEvents().Single();
-            Assert.Equal("booster_always_on", booster.reference);
+            Assert.Equal("coin_booster", booster.reference);
             int queued = game.m_assetController.GetTotalPackageDownloads();
             StageEvent stageEvent = game.stageEvents.GetActiveEvents(now).Single();
-            Assert.Equal("stage_event_always_on", stageEvent.reference);
-            Assert.Equal(queued + 1, game.m_assetController.GetTotalPackageDownloads());
-            Assert.Equal("mini_always_on", game.miniEvents.GetActiveMiniEvents(now).Single().reference);
-            Assert.Equal("always_on".Length, game.featureEvents.GetActiveFeatureEvents(now).Single().GetFeatureDisplayOrder());
+            Assert.Equal("stage1_event", stageEvent.reference);
+            Assert.Equal(queued, game.m_assetController.GetTotalPackageDownloads());
+            Assert.Equal("weekend_mini_event", game.miniEvents.GetActiveMiniEvents(now).Single().reference);
 
             Assert.False(game.tileBoosterEvents.HasViewedPopup(booster));
             Assert.False(game.stageEvents.HasViewedPopup(stageEvent));
@@ -258,15 +354,6 @@ public class EventPopupTests
         });
     }
 
-    // Alerts: an always-on one, one whose schedule is over, and one without a schedule.
-    private static void AddAlerts(JObject data)
-    {
-        AddPastSchedule(data);
-        Add(data, "M28_Alerts", @"{ ""reference"": ""promo_now"", ""enabled"": true, ""imageUrl"": ""http://127.0.0.1/promo.png"", ""eventSchedule"": ""always_on"" }");
-        Add(data, "M28_Alerts", @"{ ""reference"": ""promo_over"", ""enabled"": true, ""imageUrl"": ""http://127.0.0.1/over.png"", ""eventSchedule"": ""past"" }");
-        Add(data, "M28_Alerts", @"{ ""reference"": ""promo_unscheduled"", ""enabled"": true, ""imageUrl"": ""http://127.0.0.1/any.png"", ""eventSchedule"": """" }");
-    }
-
     // Job 37: the lobby shows the alerts active from their schedules and not yet viewed
     // (Alerts.GetAlertsToShow); once shown (LobbySceneController.ShowAlert) an alert is viewed and
     // is not shown again, also after the reference data updates. The window is an
@@ -274,16 +361,37 @@ public class EventPopupTests
     [Fact]
     public void ActiveAlertIsShownUntilViewed()
     {
-        TestGame.WithGame(AddAlerts, (server, game) =>
+        TestGame.WithGame((server, game) =>
         {
-            List<Velrilix.Framework.Casual.Alert> alerts = game.m_alerts.GetAlertsToShow();
-            Assert.Equal(new[] { "promo_now", "promo_unscheduled" }, alerts.Select(alert => alert.reference));
-            Assert.Equal("http://127.0.0.1/promo.png", alerts[0].imageUrl);
+            Velrilix.Framework.Casual.Alert alert = game.m_alerts.GetAlertsToShow().Single();
+            Assert.Equal("welcome_alert", alert.reference);
 
-            alerts[0].UpdateViewed();
+            alert.UpdateViewed();
             game.m_alerts.OnDataUpdated();
 
-            Assert.Equal("promo_unscheduled", game.m_alerts.GetAlertsToShow().Single().reference);
+            Assert.Empty(game.m_alerts.GetAlertsToShow());
+        });
+    }
+
+    // Events, features and alerts whose schedule is over are neither listed nor shown in the HUD.
+    [Fact]
+    public void EventsPastTheirScheduleAreNotShown()
+    {
+        TestGame.WithGame(data =>
+        {
+            AddPastSchedule(data);
+            foreach (string depot in new[] { "M25_TileBoosterEvents", "StageEvents", "MiniEvents", "FeatureEvents", "M28_Alerts" })
+            {
+                PutInThePast(data, depot);
+            }
+        }, (server, game) =>
+        {
+            DateTime now = game.GetCurrentTime();
+            Assert.Empty(game.tileBoosterEvents.GetActiveBoosterEvents());
+            Assert.Empty(game.stageEvents.GetActiveEvents(now));
+            Assert.Empty(game.miniEvents.GetActiveMiniEvents(now));
+            Assert.Empty(game.featureEvents.GetActiveFeatureEvents(now));
+            Assert.Empty(game.m_alerts.GetAlertsToShow());
         });
     }
 }

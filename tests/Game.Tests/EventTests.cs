@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Bingo.ReferenceData;
+using BingoPopGame;
 using UnityEngine;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Events.Collections;
 using Xunit;
 
 // The game's events and collections as the started game joins them: Gone Fishing stars, collection
-// events, the farm, goal events and pet adventures, each on the shipped reference data.
+// events, the farm, goal events, pet adventures, the pet scene and pet snacks, each on the shipped
+// reference data.
 [Collection("Start")]
 public class EventTests
 {
@@ -222,6 +225,103 @@ public class EventTests
             Assert.True(adventures.GetInventoryPet("pup_1").IsAvailable());
             Assert.Null(adventures.GetPetDataForSlot(0));
             Assert.False(game.petDataController.HasUncollectedPets());
+        });
+    }
+
+    // An adventure slot of the pet scene, as its prefab holds it.
+    private static GameObject SlotPrefab()
+    {
+        GameObject prefab = new GameObject("AdventureSlot");
+        prefab.SetActive(false);
+        PetAdventureSlotView slot = prefab.AddComponent<PetAdventureSlotView>();
+        slot.slotAvailableGroup = new GameObject("Available");
+        slot.slotUnavailableGroup = new GameObject("Unavailable");
+        slot.adventureInProgressGroup = new GameObject("InProgress");
+        slot.adventureCompleteGroup = new GameObject("Complete");
+        slot.lockedGroup = new GameObject("Locked");
+        foreach (GameObject group in new[] { slot.slotAvailableGroup, slot.slotUnavailableGroup, slot.adventureInProgressGroup, slot.adventureCompleteGroup, slot.lockedGroup })
+        {
+            group.transform.SetParent(prefab.transform, false);
+        }
+        slot.lockedText = slot.lockedGroup.AddComponent<BPText>();
+        slot.rarityImages = new UnityEngine.UI.Image[0];
+        return prefab;
+    }
+
+    // Job 34: the pet scene, as the HUD's pets route opens it (PetAdventureSceneController.Initialize),
+    // gives a first visitor the starter pet and snacks, then builds its view on the pet level set
+    // (pets_level_set): the XP bar's level, and one slot per unlock level, locked until the pets
+    // level reaches it (150 pet XP is level 3 of 5).
+    [Fact]
+    public void PetSceneBuildsItsSlotsOnThePetLevels()
+    {
+        TestGame.WithGame(game =>
+        {
+            game.Inventory.Transaction("pet_xp", 150, "test", "event_test");
+            GameObject sceneObject = new GameObject("PetAdventureScene");
+            sceneObject.SetActive(false);
+            PetAdventureSceneController scene = sceneObject.AddComponent<PetAdventureSceneController>();
+            scene.currentBackground = new GameObject("Background").AddComponent<UnityEngine.UI.Image>();
+            scene.lastBackground = new GameObject("LastBackground").AddComponent<UnityEngine.UI.Image>();
+            PetAdventureViewController view = scene.viewController = sceneObject.AddComponent<PetAdventureViewController>();
+            view.xpBar = new GameObject("XpBar").AddComponent<PetXPProgressBar>();
+            view.xpBar.xpLabel = view.xpBar.gameObject.AddComponent<BPText>();
+            view.levelUpRewardIcon = new GameObject("NextReward").AddComponent<UnityEngine.UI.Image>();
+            view.slotContainer = new GameObject("Slots");
+            view.adventureSlotPrefab = SlotPrefab();
+
+            scene.Initialize();
+
+            Assert.True(scene.isFirstVisit);
+            Assert.Equal(1, game.Inventory.QuantityOfItem("owl_1"));
+            Assert.Equal(1000, game.Inventory.QuantityOfItem("pet_snacks"));
+            Assert.Equal(3, game.petDataController.LevelSet.GetLevelForXP(150));
+            Assert.Equal("3", view.xpBar.xpLabel.TranslationKey);
+            PetAdventureSlotView[] slots = view.slotContainer.GetComponentsInChildren<PetAdventureSlotView>(true);
+            Assert.Equal(new[] { false, false, true }, slots.Select(slot => slot.lockedGroup.activeSelf));
+            Assert.Equal("Unlocks at\nPets Level 5", slots[2].lockedText.TranslationKey);
+        });
+    }
+
+    // The game scene's stage set-up (GameSceneController.LoadStageConfigurationData) on the round's config.
+    private class StageSetup : GameSceneController
+    {
+        public void Load(BingoPop game, BPGameLogicConfig config)
+        {
+            m_ActiveGame = game;
+            m_gameConfig = config;
+            LoadStageConfigurationData();
+        }
+    }
+
+    // Job 34's snacks: with pets on (enable_pets) the game scene lays pet snack tiles on a paid
+    // stage's cards (10 cherries a card at 3 snacks a cherry: 2 snacks a tile); those the player
+    // daubs are paid with the round.
+    [Fact]
+    public void PetSnackTilesArePaidWithTheRound()
+    {
+        TestGame.WithGame(game =>
+        {
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 1);
+            config.randomSeed = 5;
+            GameObject sceneObject = new GameObject("BingoGameScene");
+            sceneObject.SetActive(false);
+            sceneObject.AddComponent<StageSetup>().Load(game, config);
+            GameController controller = TestGame.StartRound(config, 5);
+            BPGameData data = controller.GetGameData();
+            for (int frame = 0; frame < 20000 && controller.GetState() <= BPGameLogic.GameState.InProgress; frame++)
+            {
+                controller.Update(TestGame.FrameTime);
+                TestGame.DaubCalledNumbers(controller, data, data.m_bingoCards[0]);
+            }
+
+            BPGameSummaryData summary = controller.m_gameSummaryData;
+            summary.FinalizeRoundData();
+            summary.PayoutGameWinnings();
+
+            int snacks = summary.GetFlattenGameRewards().Values.SelectMany(list => list).Where(reward => reward.itemName == "pet_snacks").Sum(reward => reward.totalValue);
+            Assert.InRange(snacks, 2, 24);
+            Assert.Equal(snacks, game.Inventory.QuantityOfItem("pet_snacks"));
         });
     }
 }

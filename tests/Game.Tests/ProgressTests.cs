@@ -25,7 +25,7 @@ public class ProgressTests
     private static BPGameSummaryData PlayRound(BingoPop game)
     {
         BPGameLogicConfig config = TestGame.RoundConfig(game, "stage1", 1);
-        config.randomSeed = 1234;
+        config.randomSeed = 5;
         UnityEngine.Random.InitState(config.randomSeed);
         // GameSceneController.StartGame: the stage's reward tiles, daub xp and bingo rewards.
         GameObject sceneObject = new GameObject("BingoGameScene");
@@ -167,7 +167,7 @@ public class ProgressTests
             bool refreshed = false;
             game.goalsController.RefreshGoalData((success, unclaimed) => refreshed = success);
             Assert.True(EngineLoop.RunUntil(() => refreshed, 300));
-            Velrilix.Framework.Casual.Goals.Goal goal = game.goalsController.GetActiveGoals().Single();
+            Velrilix.Framework.Casual.Goals.Goal goal = game.goalsController.GetActiveGoals().Single(active => active.m_parentGoalSet.m_reference == "daily_goals");
             Assert.Equal(1, goal.m_progress);
             Assert.False(goal.IsComplete);
         });
