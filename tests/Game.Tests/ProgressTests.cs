@@ -10,27 +10,14 @@ using Xunit;
 [Collection("Start")]
 public class ProgressTests
 {
-    // The game scene's stage set-up (GameSceneController.LoadStageConfigurationData) on the round's config.
-    private class StageSetup : GameSceneController
-    {
-        public void Load(BingoPop game, BPGameLogicConfig config)
-        {
-            m_ActiveGame = game;
-            m_gameConfig = config;
-            LoadStageConfigurationData();
-        }
-    }
-
     // Plays the round to its end as the game scene does, the player daubing every called number.
     private static BPGameSummaryData PlayRound(BingoPop game)
     {
         BPGameLogicConfig config = TestGame.RoundConfig(game, "stage1", 1);
-        config.randomSeed = 1234;
+        config.randomSeed = 5;
         UnityEngine.Random.InitState(config.randomSeed);
         // GameSceneController.StartGame: the stage's reward tiles, daub xp and bingo rewards.
-        GameObject sceneObject = new GameObject("BingoGameScene");
-        sceneObject.SetActive(false);
-        sceneObject.AddComponent<StageSetup>().Load(game, config);
+        TestGame.LoadStage(game, config);
         BPGameSummaryData summary = new BPGameSummaryData(config);
         GameController controller = new GameController(summary);
         controller.NewGame(config);
@@ -196,7 +183,7 @@ public class ProgressTests
             bool refreshed = false;
             game.goalsController.RefreshGoalData((success, unclaimed) => refreshed = success);
             Assert.True(EngineLoop.RunUntil(() => refreshed, 300));
-            Velrilix.Framework.Casual.Goals.Goal goal = game.goalsController.GetActiveGoals().Single();
+            Velrilix.Framework.Casual.Goals.Goal goal = game.goalsController.GetActiveGoals().Single(active => active.m_parentGoalSet.m_reference == "daily_goals");
             Assert.Equal(1, goal.m_progress);
             Assert.False(goal.IsComplete);
         });

@@ -159,6 +159,25 @@ internal static class TestGame
         }
     }
 
+    // The game scene's stage set-up (GameSceneController.LoadStageConfigurationData) on the round's
+    // config: the stage's reward tiles, daub xp and bingo rewards.
+    public static void LoadStage(BingoPop game, BPGameLogicConfig config)
+    {
+        GameObject sceneObject = new GameObject("BingoGameScene");
+        sceneObject.SetActive(false);
+        sceneObject.AddComponent<StageSetup>().Load(game, config);
+    }
+
+    private class StageSetup : GameSceneController
+    {
+        public void Load(BingoPop game, BPGameLogicConfig config)
+        {
+            m_ActiveGame = game;
+            m_gameConfig = config;
+            LoadStageConfigurationData();
+        }
+    }
+
     // BaseCardSelectView.StartGame and FinalizeGameConfiguration for a config built in the test.
     public static BPGameLogicConfig RoundConfig(BingoPop game, string stageRef, int cards)
     {
