@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Velrilix.Framework.Casual;
@@ -21,10 +22,31 @@ public class SocialTests
         return gameObject.AddComponent<T>();
     }
 
-    // The shipped reference data leaves the Leaderboards feature off; these tests turn it on.
-    private static void LeaderboardsOn(JObject data)
+    // A component as its prefab gives it: each GameObject, Transform and component field it declares
+    // filled with one of its own (built the same way, a few levels down), each list empty.
+    private static Component Built(Type type, int depth = 3)
     {
-        ((JArray)data["M25_Features"]).Add(new JObject { ["reference"] = "Leaderboards", ["enabled"] = true, ["value"] = true });
+        Component component = new GameObject(type.Name).AddComponent(type);
+        foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+        {
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(component, new GameObject(field.Name));
+            }
+            else if (field.FieldType == typeof(Transform))
+            {
+                field.SetValue(component, new GameObject(field.Name).transform);
+            }
+            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && depth > 0)
+            {
+                field.SetValue(component, Built(field.FieldType, depth - 1));
+            }
+            else if (field.FieldType == typeof(List<GameObject>))
+            {
+                field.SetValue(component, new List<GameObject>());
+            }
+        }
+        return component;
     }
 
     private static T Wait<T>(Action<Action<T>> start) where T : class
@@ -38,6 +60,27 @@ public class SocialTests
     private static ClubData NewClub(string name, bool isPrivate)
     {
         return new ClubData { name = name, description = "motto", icon = "icon_1", region = "Americas", lang = "en", isPrivate = isPrivate };
+    }
+
+    // The answer to a club request the player's game sends.
+    private static ClubResponseCode Answer(Action<Action<ClubResponseCode, string>> send)
+    {
+        return Wait<Tuple<ClubResponseCode, string>>(done => send((code, text) => done(Tuple.Create(code, text)))).Item1;
+    }
+
+    private static JObject Executor(string userId)
+    {
+        return new JObject { ["executor"] = new JObject { ["userId"] = userId, ["userData"] = "" } };
+    }
+
+    private static JArray ServerMembers(Server.GameServer server, string clubId)
+    {
+        return (JArray)TestGame.Get(server, "clubs/clubs/" + clubId + "/members")["members"];
+    }
+
+    private static List<ClubMemberData> Members(Club club)
+    {
+        return Wait<List<ClubMemberData>>(done => club.GetClubMembers((code, list) => done(list)));
     }
 
     // Job 16: restore purchases from the options window; the billing store holds no paid purchase.
@@ -164,6 +207,110 @@ public class SocialTests
         });
     }
 
+    // Job 31 in the club scene: the player makes a club (ClubViewController.CreateClub, paying the
+    // default configuration's cost), makes a player who joined an admin, removes them and leaves
+    // (ClubUpdateMemberWindowView's calls, ClubViewController.LeaveClub); the server and the player's
+    // club agree at each step.
+    [Fact]
+    public void ClubSceneCreatesClubAndOwnerManagesMemberAndLeaves()
+    {
+        TestGame.WithGame((server, game) =>
+        {
+            ClubSceneController scene = Unstarted<ClubSceneController>();
+            scene.m_ActiveGame = game;
+            ClubViewController controller = (ClubViewController)Built(typeof(ClubViewController));
+            controller.Initialize(scene);
+            Assert.True(EngineLoop.RunUntil(() => controller.m_activeView == controller.introView, 300));
+
+            TestGame.Hold(game.Inventory, "cash", 600);
+            controller.CreateClub(NewClub("Foxes", false));
+            Assert.True(EngineLoop.RunUntil(() => controller.m_activeView == controller.homeView, 300));
+            Assert.Equal(100, game.Inventory.Coins);
+            Club club = game.m_clubs.GetClub();
+            Assert.Equal(club.ClubID, (string)TestGame.Get(server, "clubs/clubs?userId=" + game.GetUserID())["clubs"][0]["id"]);
+            Assert.Equal(game.GetUserID(), club.OwnerID);
+
+            TestGame.Post(server, "clubs/clubs/" + club.ClubID + "/join", Executor("sam"));
+            Assert.Equal(ClubResponseCode.OK, Answer(done => club.ChangeRole("sam", Club.ClubRole.ADMIN, done)));
+            Assert.Contains(ServerMembers(server, club.ClubID), member => (string)member["userId"] == "sam" && (string)member["role"] == "ADMIN");
+            Assert.Contains(Members(club), member => member.userId == "sam" && member.role == "ADMIN");
+
+            Assert.Equal(ClubResponseCode.OK, Answer(done => club.KickUser("sam", done)));
+            Assert.Equal(game.GetUserID(), (string)Assert.Single(ServerMembers(server, club.ClubID))["userId"]);
+            Assert.Equal(game.GetUserID(), Assert.Single(Members(club)).userId);
+
+            controller.LeaveClub();
+            Assert.True(EngineLoop.RunUntil(() => game.m_clubs.GetClub() == null, 300));
+            Assert.Equal(controller.introView, controller.m_activeView);
+            Assert.Empty(TestGame.Get(server, "clubs/clubs?userId=" + game.GetUserID())["clubs"]);
+            Assert.Equal(14, (int)TestGame.Get(server, "clubs/clubs/" + club.ClubID)["errorCode"]);
+        });
+    }
+
+    // A member is refused what only an owner or admin may do, the owner can't leave a club that has
+    // members, and a club that has closed answers "not found"; the club stays as it was.
+    [Fact]
+    public void ClubRefusesMemberWithoutTheRoleOwnerLeavingAndClosedClub()
+    {
+        TestGame.WithGame((server, game) =>
+        {
+            ClubsController clubs = game.m_clubs;
+            string clubId = (string)TestGame.Post(server, "clubs/clubs/create", new JObject
+            {
+                ["club"] = new JObject { ["name"] = "Night Foxes", ["description"] = "motto", ["isPrivate"] = false, ["maxMemberCount"] = 10 },
+                ["creator"] = new JObject { ["userId"] = "sam", ["userData"] = "", ["level"] = 3 },
+            })["club"]["id"];
+            Assert.Equal(ClubResponseCode.OK, Answer(done => clubs.JoinClub(clubId, done)));
+            Club club = Wait<Tuple<ClubResponseCode, Club>>(done => clubs.QueryUserClub((code, result) => done(Tuple.Create(code, result)))).Item2;
+
+            Assert.Equal(ClubResponseCode.ExecutorNotAdminOwner, Answer(done => club.KickUser("sam", done)));
+            Assert.Equal(ClubResponseCode.ExecutorNotOwner, Answer(done => club.ChangeRole("sam", Club.ClubRole.OWNER, done)));
+            Assert.Equal(ClubResponseCode.ExecutorNotAdminOwner, Answer(done => club.UpdateClubProperty(new ClubData { description = "ours now", isPrivate = false }, done)));
+            Assert.Equal(ClubResponseCode.OwnerCannotLeaveClub, (ClubResponseCode)(int)TestGame.Post(server, "clubs/clubs/" + clubId + "/leave", Executor("sam"))["errorCode"]);
+            Assert.Equal(2, ServerMembers(server, clubId).Count);
+            JToken unchanged = TestGame.Get(server, "clubs/clubs/" + clubId)["club"];
+            Assert.Equal("sam", (string)unchanged["owner"]);
+            Assert.Equal("motto", (string)unchanged["description"]);
+
+            Assert.Equal(ClubResponseCode.OK, Answer(done => club.LeaveClub(done)));
+            Assert.Null(clubs.GetClub());
+            TestGame.Post(server, "clubs/clubs/" + clubId + "/leave", Executor("sam"));
+            Assert.Equal(ClubResponseCode.ClubNotFound, Answer(done => club.ChangeRole("sam", Club.ClubRole.MEMBER, done)));
+            Assert.Empty(Members(club));
+        });
+    }
+
+    // The owner of a private club answers applications (ClubMemberView's requests tab): an accepted
+    // player joins, a blocked one can't apply again. A player the owner invites joins on accepting.
+    [Fact]
+    public void OwnerAnswersApplicationsAndInvitedPlayerJoins()
+    {
+        TestGame.WithGame((server, game) =>
+        {
+            Club club = Wait<Tuple<ClubResponseCode, Club>>(done => game.m_clubs.CreateClub(NewClub("Closed Owls", true), (code, result) => done(Tuple.Create(code, result)))).Item2;
+            TestGame.Post(server, "clubs/clubs/" + club.ClubID + "/join", Executor("sam"));
+            TestGame.Post(server, "clubs/clubs/" + club.ClubID + "/join", Executor("kim"));
+            List<ClubJoinRequestData> requests = Wait<Tuple<ClubResponseCode, ClubJoinsResponse>>(done => club.GetJoinRequests((code, response) => done(Tuple.Create(code, response)))).Item2.requests;
+            Assert.Equal(new[] { "sam", "kim" }, requests.ConvertAll(request => request.userId));
+
+            Assert.Equal(ClubResponseCode.OK, Answer(done => club.RespondToJoinRequest(requests[0].id, Club.ClubJoinAction.ACCEPT, done)));
+            Assert.Equal(ClubResponseCode.OK, Answer(done => club.RespondToJoinRequest(requests[1].id, Club.ClubJoinAction.BLOCK, done)));
+            Assert.Contains(Members(club), member => member.userId == "sam" && member.role == "MEMBER");
+            Assert.Equal(2, club.CurrentMemberCount);
+            Assert.Equal(ClubResponseCode.UserBlockedByClub, (ClubResponseCode)(int)TestGame.Post(server, "clubs/clubs/" + club.ClubID + "/join", Executor("kim"))["errorCode"]);
+            Assert.Empty(Wait<Tuple<ClubResponseCode, ClubJoinsResponse>>(done => club.GetJoinRequests((code, response) => done(Tuple.Create(code, response)))).Item2.requests);
+
+            Assert.Equal(ClubResponseCode.OK, Answer(done => club.InviteUser("lee", done)));
+            Assert.Equal(ClubResponseCode.DuplicateInvitation, Answer(done => club.InviteUser("lee", done)));
+            JToken invite = Assert.Single(TestGame.Get(server, "clubs/invites?user=lee&openOnly=true")["invites"]);
+            Assert.Equal(club.ClubID, (string)invite["club"]["id"]);
+            JObject accept = Executor("lee");
+            accept["inviteId"] = invite["id"];
+            Assert.Equal(0, (int)TestGame.Post(server, "clubs/invites/accept", accept)["errorCode"]);
+            Assert.Contains(Members(club), member => member.userId == "lee");
+        });
+    }
+
     // Job 32: gifting without Facebook sign-in: no gifts come in, none were sent, and sending asks
     // nothing of Facebook or the server.
     [Fact]
@@ -188,20 +335,14 @@ public class SocialTests
         });
     }
 
-    private static LeaderboardConfig WeeklyBoard()
-    {
-        DateTime start = DateTime.UtcNow.AddDays(-1);
-        return new LeaderboardConfig("weekly_xp", start, start.AddDays(7)) { interval = TimeSpan.FromDays(7) };
-    }
-
-    // Job 30: another player's score is on the board the player's game queries; the player, who
-    // posted nothing, is unranked.
+    // Job 30: another player's xp is on the global xp board the lobby's button (BDLeaderboardGlobalXp)
+    // reads; the player, who posted nothing, is unranked.
     [Fact]
-    public void LeaderboardQueryShowsPostedScoresRankedAndUserUnranked()
+    public void GlobalXpBoardShowsPostedScoresRankedAndUserUnranked()
     {
-        TestGame.WithGame(LeaderboardsOn, (server, game) =>
+        TestGame.WithGame((server, game) =>
         {
-            LeaderboardConfig config = WeeklyBoard();
+            LeaderboardConfig config = game.m_leaderboardConfigs.Get("global:xp");
             double start = (config.GetCurrentStartTime() - new DateTime(1970, 1, 1)).TotalSeconds;
             double end = (config.GetCurrentEndTime() - new DateTime(1970, 1, 1)).TotalSeconds;
             JObject board = new JObject { ["name"] = config.GetLeaderboardName(), ["startTime"] = start, ["endTime"] = end, ["expireTime"] = end + 86400 };
@@ -218,22 +359,43 @@ public class SocialTests
         });
     }
 
-    // Posting to a leaderboard needs a Facebook connection, which sign-in never makes: nothing is sent.
+    // A round's score goes to its stage's weekly board (Stage.PostLeaderboardEvent, as the summary
+    // posts it) only with a Facebook connection, which sign-in never makes: the card select's board
+    // (Stage.GetLeaderboardViewData) stays empty.
     [Fact]
-    public void LeaderboardPostWithoutFacebookSendsNothing()
+    public void StageBoardPostWithoutFacebookSendsNothing()
     {
-        TestGame.WithGame(LeaderboardsOn, (server, game) =>
+        TestGame.WithGame(game =>
         {
-            LeaderboardConfig config = WeeklyBoard();
+            Stage stage = game.stages.GetStage("stage1");
 
-            bool answered = false;
-            game.m_leaderboards.PostEvent(config, game.GetUserID(), 25, success => answered = true);
+            stage.PostLeaderboardEvent(game.GetUserID(), 25);
             EngineLoop.RunFrames(30);
-            Assert.False(answered);
 
-            Leaderboard leaderboard = Wait<Leaderboard>(done => game.m_leaderboards.GetLeaderboardData(config, game.GetUserID(), true, done));
+            Leaderboard leaderboard = Assert.Single(Wait<List<Leaderboard>>(done => stage.GetLeaderboardViewData(done)));
+            Assert.Equal("Weekly", leaderboard.Title);
             Assert.Empty(leaderboard.top);
             Assert.Equal(0, leaderboard.self.rank);
+        });
+    }
+
+    // The prize of a stage board that ended (LeaderboardCommandProcessor): the reward scale set's
+    // group, scaled for the rank, waits among the received gifts.
+    [Fact]
+    public void StageBoardPrizeCommandGivesRankScaledGift()
+    {
+        TestGame.WithGame((server, game) =>
+        {
+            int gifts = game.gifting.receivedGifts.Count;
+            server.QueueCommand(game.GetUserID(), "leaderboard", new JObject { ["leaderboard"] = "stage1_weekly", ["rank"] = 1, ["stage"] = "stage1" });
+            server.QueueCommand(game.GetUserID(), "leaderboard", new JObject { ["leaderboard"] = "stage1_weekly", ["rank"] = 4, ["stage"] = "stage1" });
+
+            game.commandQueueController.QueryCommands();
+            Assert.True(EngineLoop.RunUntil(() => game.gifting.receivedGifts.Count == gifts + 2, 300));
+            ReceivedGiftData first = game.gifting.receivedGifts[gifts];
+            ReceivedGiftData fourth = game.gifting.receivedGifts[gifts + 1];
+            Assert.Equal(("tokens", 30, "tokens", 10), (first.currency, first.amount, fourth.currency, fourth.amount));
+            Assert.Equal("stage1", first.GetSourceSink());
         });
     }
 
@@ -262,7 +424,7 @@ public class SocialTests
     [Fact]
     public void LeaderboardResultQuerySavesResultTime()
     {
-        TestGame.WithGame(LeaderboardsOn, (server, game) =>
+        TestGame.WithGame((server, game) =>
         {
             double before = game.LoadScoreboardData().m_lastResultTime;
 
