@@ -107,25 +107,6 @@ public class EventPopupTests
         });
     }
 
-    // A stage1 jackpot (one card at max bet, one mega bingo), with every stage1 card drawn for a
-    // mega bingo (4 bingos) and the fourth bingo unlocked at any bet (stage1's cards cost m_cost, 0).
-    private static void AddJackpot(JObject data)
-    {
-        Add(data, "M25_JackpotEvents", @"{ ""reference"": ""stage1_jackpot"", ""enabled"": true, ""stageId"": ""stage1"",
-            ""maxTimeUntilJackpot"": 3600, ""payoutMultiplier"": 10, ""megaBingosRequired"": 1, ""name"": ""Mega"",
-            ""basePayoutMultiplier"": 1, ""cardsRequired"": 1, ""jackpotCardsUnlocked"": 1,
-            ""eventStartTime"": ""2020-01-01T00:00:00Z"", ""eventEndTime"": ""2099-01-01T00:00:00Z"",
-            ""minBotWinInterval"": 600, ""maxBotWinInterval"": 1200 }");
-        JObject stage = (JObject)data["M29_Stages"].First(s => (string)s["reference"] == "stage1");
-        stage["m_jackpotReferences"] = new JArray("stage1_jackpot");
-        stage["quadrupleBingoUnlockCost"] = 0;
-        JObject mode = (JObject)data["M27_Modes"].First(m => (string)m["reference"] == "multibingo");
-        mode["singleBingoRate"] = 0;
-        mode["doubleBingoRate"] = 0;
-        mode["tripleBingoRate"] = 0;
-        mode["megaBingoRate"] = 1;
-    }
-
     // Plays a one-card stage1 round to its end, or to the card's fourth bingo, as the game scene does, the
     // player daubing every called number.
     private static BPGameSummaryData PlayRound(BingoPop game, BPGameLogicConfig config)
@@ -147,13 +128,14 @@ public class EventPopupTests
         return summary;
     }
 
-    // Job 13: Stages builds stage1's jackpot with its payout from the max bet; the card select
-    // screen (BaseCardSelectView.StartGame) makes the card a jackpot card at max bet; a mega bingo
-    // on it wins the pot as a jackpot reward in tokens, paid out with the round.
+    // Job 13: Stages builds stage1's jackpot (stage1_jackpot: one card at max bet, one mega bingo)
+    // with its payout from the max bet; the card select screen (BaseCardSelectView.StartGame) makes
+    // the card a jackpot card at max bet; a mega bingo on it (four bingos, unlocked at stage1's cost)
+    // wins the pot as a jackpot reward in tokens, paid out with the round.
     [Fact]
     public void MegaBingoOnJackpotCardWinsJackpot()
     {
-        TestGame.WithGame(AddJackpot, (server, game) =>
+        TestGame.WithGame((server, game) =>
         {
             Stage stage = game.stages.GetStage("stage1");
             Jackpot jackpot = stage.GetAllJackpots().Single();
@@ -195,11 +177,7 @@ public class EventPopupTests
     [Fact]
     public void JackpotNeedsItsCardCount()
     {
-        TestGame.WithGame(data =>
-        {
-            AddJackpot(data);
-            data["M25_JackpotEvents"][0]["cardsRequired"] = 2;
-        }, (server, game) =>
+        TestGame.WithGame(data => data["M25_JackpotEvents"][0]["cardsRequired"] = 2, (server, game) =>
         {
             Stage stage = game.stages.GetStage("stage1");
             Assert.Empty(stage.GetAvailableJackpots(true, 1));

@@ -7,11 +7,13 @@ using Velrilix.Framework.Casual.Bingo;
 using Xunit;
 using GameController = BingoPopGame.GameController;
 
-// Choosing the bet and cards, the power cards, and a round's own rules (extra calls, power-ups,
-// bots, auto-daub, the end when the calls run out) as the started game joins them. The windows'
-// prefabs are not in the repo: a window is built here with the objects its prefab holds.
-// stage1 is free (MultiBingo without bet scaling, cost 0); stage2 costs 10 tokens a card, spins
-// the paid power-up slot machine and auto-daubs from 3 cards on.
+// The round's scenes, choosing the bet and cards, the Gone Fishing bait, the power cards, a round's
+// own rules (extra calls, power-ups, bots, auto-daub, the end when the calls run out), its postcard
+// tiles and the pirates map as the started game joins them. The windows' prefabs are not in the
+// repo: a window is built here with the objects its prefab holds.
+// stage1 is free (MultiBingo without bet scaling, cost 0) and has a postcard; stage2 costs 10
+// tokens a card, spins the paid power-up slot machine and auto-daubs from 3 cards on; fishing1 and
+// pirates1 are SpecialObject stages.
 [Collection("Start")]
 public class RoundTests
 {
@@ -46,6 +48,61 @@ public class RoundTests
             scene.m_ActiveGame = BingoPop.Get();
             return scene;
         }
+    }
+
+    // Once the flow's scene step has loaded the scene, its root object (the controller with its
+    // background images, as the scene holds it) starts and registers with the view stack, which
+    // initialises it.
+    private static T LoadScene<T>(BingoPop game, string sceneName, Action<T> prepare = null) where T : BaseSceneController
+    {
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == sceneName, 30));
+        GameObject gameObject = new GameObject(sceneName);
+        gameObject.SetActive(false);
+        T scene = gameObject.AddComponent<T>();
+        scene.lastBackground = new GameObject("LastBackground").AddComponent<UnityEngine.UI.Image>();
+        scene.currentBackground = new GameObject("CurrentBackground").AddComponent<UnityEngine.UI.Image>();
+        scene.transitionableViews = new TransitionView[0];
+        prepare?.Invoke(scene);
+        gameObject.SetActive(true);
+        Assert.True(EngineLoop.RunUntil(() => game.viewStackController.m_ActiveSceneController == scene, 30));
+        return scene;
+    }
+
+    // Job 9: the round's scenes, each loaded by stage1's flow, initialise with the stage's background
+    // (Stage.BackgroundSpritePath); the intro scene moves the flow on to the intro window. The game
+    // scene's round view is a prefab, which is not written: the round it starts stops at the view.
+    [Fact]
+    public void RoundScenesInitialiseWithTheStageBackground()
+    {
+        WithGame(game =>
+        {
+            game.lobbyController.currentStage = game.stages.GetStage("stage1");
+            string background = game.lobbyController.currentStage.BackgroundSpritePath;
+            game.lobbyController.ShowCardSelect(false);
+            Action<BaseSceneController> hasStageBackground = scene =>
+            {
+                Assert.Equal(background, scene.CurrentBackgroundSprite);
+                Assert.NotNull(scene.currentBackground.sprite);
+            };
+            hasStageBackground(LoadScene<GameIntroSceneController>(game, GameIntroSceneController.sceneName));
+            Assert.Equal(2, game.gameFlowController.currentStepIndex);
+
+            game.m_CurrentGameConfig = TestGame.RoundConfig(game, "stage1", 1);
+            game.gameFlowController.GoToStep(eGameFlowID.GameScene);
+            hasStageBackground(LoadScene<BingoPopGame.GameSceneController>(game, BingoPopGame.GameSceneController.sceneName, scene =>
+            {
+                scene.m_gameViewControllerTemplate = new GameObject("GameView").AddComponent<BingoPopGame.GameViewController>();
+                scene.m_gameObjectContainer = new GameObject("GameContainer");
+            }));
+
+            game.m_GameSummaryData = new BPGameSummaryData(game.m_CurrentGameConfig);
+            game.gameFlowController.GoToStep(eGameFlowID.GameSummaryScene);
+            hasStageBackground(LoadScene<GameSummarySceneController>(game, GameSummarySceneController.sceneName, scene =>
+            {
+                scene.viewController = new GameObject("GameSummaryView").AddComponent<GameSummaryViewController>();
+                scene.viewController.gameObject.SetActive(false);
+            }));
+        });
     }
 
     // Steps the round until it is over (the game scene quits it once the round-over countdown ends).
@@ -90,6 +147,170 @@ public class RoundTests
 
             Assert.True(GameScene.For(config).ChargeForGame());
             Assert.Equal(70, game.Inventory.Tokens);
+        });
+    }
+
+    // The bait window as its prefab holds it: the title, the cherry HUD in the foreground and a
+    // panel (image and cost) for each bait.
+    private static BaitView BaitWindow()
+    {
+        BaitView view = Window<BaitView>("BaitScreen");
+        view.GetComponent<WindowView>().foreground = new GameObject("Foreground");
+        view.BaitScreenText = Part<BPText>("BaitScreenText");
+        view.cherryHudView = new GameObject("CherryHud");
+        GoneFishingBaitPanel[] panels = Enumerable.Range(0, 3).Select(i =>
+        {
+            GoneFishingBaitPanel panel = Part<GoneFishingBaitPanel>("Bait" + i);
+            panel.BaitImage = panel.gameObject.AddComponent<UnityEngine.UI.Image>();
+            panel.BaitCost = Part<BPText>("BaitCost" + i);
+            panel.baitView = view;
+            return panel;
+        }).ToArray();
+        view.BaitOne = panels[0];
+        view.BaitTwo = panels[1];
+        view.BaitThree = panels[2];
+        return view;
+    }
+
+    // Job 12: a stage of the SpecialObject rule set (fishing1) starts the Gone Fishing flow; after
+    // the card select the flow is at the bait step, whose window offers fishing_config's three baits
+    // at the mode's costs; the bait chosen goes into the round's config and the flow moves on to the
+    // power cards.
+    [Fact]
+    public void GoneFishingFlowOffersTheBaitsAndTakesTheChosenOne()
+    {
+        WithGame(game =>
+        {
+            game.Inventory.Transaction("tokens", 100, "test_grant", "test");
+            game.lobbyController.currentStage = game.stages.GetStage("fishing1");
+            game.lobbyController.ShowCardSelect(true);
+            Assert.Equal("GoneFishing", game.gameFlowController.getCurrentFlow());
+            game.gameFlowController.GoToStep(eGameFlowID.CardSelectScreen);
+            BaseCardSelectView cardSelect = Window<BaseCardSelectView>("CardSelect");
+            cardSelect.Setup();
+            cardSelect.SetNumberOfCards(1);
+            Assert.True(cardSelect.StartGame());
+            EngineLoop.RunFrames(2);
+            Assert.Equal(4, game.gameFlowController.currentStepIndex);
+
+            BaitView bait = BaitWindow();
+            bait.Setup();
+            Assert.Equal(new[] { "Free", "15", "25" }, new[] { bait.BaitOne, bait.BaitTwo, bait.BaitThree }.Select(panel => panel.BaitCost.localizedTag));
+
+            bait.BaitThree.BaitButtonPressed();
+            EngineLoop.RunFrames(2);
+            Assert.Equal("super", game.m_CurrentGameConfig.m_baitType);
+            Assert.Equal(5, game.gameFlowController.currentStepIndex);
+        });
+    }
+
+    // The postcard screen's pieces panel as its prefab holds it: the add-pieces button, the postcard
+    // (its puzzle image and bevel) and the piece animator.
+    private static AddPiecesController AddPieces(Stage stage)
+    {
+        AddPiecesController controller = Part<AddPiecesController>("AddPieces");
+        controller.m_AddPiecesButton = Part<BPUIButton>("AddPiecesButton");
+        controller.pulseAnimator = Part<Animator>("Pulse");
+        controller.AnimatedPuzzleImage = new GameObject("AnimatedPuzzle");
+        controller.postcard = Part<PostcardView>("Postcard");
+        controller.postcard.puzzle = Part<PostcardRevealer>("Puzzle");
+        controller.postcard.puzzle.puzzleRenderer = controller.postcard.puzzle.gameObject.AddComponent<UnityEngine.UI.Image>();
+        controller.postcard.puzzleBevel = Part<UnityEngine.UI.Image>("Bevel");
+        controller.postcard.Setup(stage);
+        controller.PuzzleAnimator = Part<PuzzlePieceAnimator>("PieceAnimator");
+        controller.PuzzleAnimator.puzzlePiece = new GameObject("Piece");
+        controller.Initialize(stage);
+        return controller;
+    }
+
+    // Job 24: stage1's postcard. The card select gives each card two postcard tiles at the lowest
+    // bet (puzzleTilesPerBetMin) while the postcard is not complete, the game scene lays them on the
+    // card and the round's payout grants the daubed ones as unmerged pieces; the postcard screen
+    // (AddPiecesController) merges them into the postcard of two pieces. The completed postcard's
+    // reward (postcard_stage1, 20 tokens) is paid when the reward window closes; that window is a
+    // prefab, which is not written.
+    [Fact]
+    public void RoundPostcardTilesAreMergedIntoThePostcard()
+    {
+        WithGame(game =>
+        {
+            game.lobbyController.currentStage = game.stages.GetStage("stage1");
+            BaseCardSelectView cardSelect = Window<BaseCardSelectView>("CardSelect");
+            cardSelect.Setup();
+            cardSelect.SetNumberOfCards(1);
+            cardSelect.SetCardBet(0);
+            Assert.True(cardSelect.StartGame());
+            BPGameLogicConfig config = game.m_CurrentGameConfig;
+            Assert.Equal(2, config.m_currentPuzzleTilesPerCard);
+            // GameSceneController.StartGame seeds the round before the stage set-up places the tiles;
+            // on this seed the round daubs both.
+            UnityEngine.Random.InitState(5);
+            GameScene.For(config).LoadStageConfigurationData();
+            Assert.Equal(2, config.GetAllCardRewards().Count(reward => reward.RewardType == (int)EBPRewardType.PuzzleTile));
+
+            GameController controller = TestGame.StartRound(config, 5);
+            BPGameData data = controller.GetGameData();
+            for (int frame = 0; frame < 20000 && controller.GetState() != BPGameLogic.GameState.RoundOver; frame++)
+            {
+                controller.Update(TestGame.FrameTime);
+                TestGame.DaubCalledNumbers(controller, data, data.m_bingoCards[0]);
+            }
+            controller.m_gameSummaryData.FinalizeRoundData();
+            controller.m_gameSummaryData.PayoutGameWinnings();
+            Stage stage = config.StageData;
+            Assert.Equal(2, game.Inventory.QuantityOfItem(stage.UnmergedPuzzleName()));
+
+            AddPiecesController addPieces = AddPieces(stage);
+            Assert.True(addPieces.m_AddPiecesButton.gameObject.activeSelf);
+            addPieces.OnButtonClicked();
+
+            Assert.Equal(0, game.Inventory.QuantityOfItem(stage.UnmergedPuzzleName()));
+            Assert.Equal(2, game.Inventory.ActiveMergedPostcardPieces(stage));
+            Assert.Equal(stage.CurrentPostcardPieceCount(), addPieces.postcard.puzzle.pieces);
+            Assert.False(addPieces.m_AddPiecesButton.gameObject.activeSelf);
+        });
+    }
+
+    // The treasure chest window as its prefab holds it: the confirm button, the chest's animators and
+    // the reward's image and texts.
+    private static TreasureChestRedeemWindow ChestWindow(Stage stage)
+    {
+        TreasureChestRedeemWindow window = Window<TreasureChestRedeemWindow>("TreasureChestWindow");
+        window.confirmButton = Part<BPUIButton>("Confirm");
+        window.treasureChest = Part<Animator>("Chest");
+        window.ChestRewardAnim = Part<Animator>("ChestReward");
+        window.treasureGameObject = Part<BPDynamicImage>("Treasure");
+        window.TreasureText = Part<BPText>("TreasureText");
+        window.TreasureDescriptionText = Part<BPText>("TreasureDescription");
+        window.Configure(stage);
+        return window;
+    }
+
+    // Job 27: the pirates stage (pirates1, SpecialObject) lays its map pieces on the cards (the game
+    // scene's special objects). Once the merged pieces (PiratesMapView.AddPieces) fill the first map
+    // (3 pieces) the map is complete, and its chest (TreasureChestRedeemWindow.RedeemMap) counts the
+    // map and pays the map reward group (pirates_map_rewards: 300 coins); the next map has 5 pieces.
+    [Fact]
+    public void PiratesMapPiecesFillTheMapAndItsChestPays()
+    {
+        WithGame(game =>
+        {
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "pirates1", 1);
+            GameScene.For(config).LoadStageConfigurationData();
+            BPCardCellReward mapTile = config.GetAllCardRewards().Single(reward => reward.RewardType == (int)EBPRewardType.MapTile);
+            Stage stage = config.StageData;
+            Assert.Equal(ItemConstants.TreasureMap.Unmerged(stage.stageRef), mapTile.GetReward().ItemName);
+
+            Assert.Equal(3, stage.GetCurrentMapProgress());
+            TestGame.Hold(game.Inventory, ItemConstants.TreasureMap.Merged(stage.stageRef), 3);
+            Assert.Equal(0, stage.GetCurrentMapProgress());
+
+            int coins = game.Inventory.Coins;
+            ChestWindow(stage).RedeemMap();
+
+            Assert.Equal(1, game.Inventory.QuantityOfItem(ItemConstants.TreasureMap.Complete(stage.stageRef)));
+            Assert.Equal(coins + 300, game.Inventory.Coins);
+            Assert.Equal(5, stage.GetCurrentMapProgress());
         });
     }
 
