@@ -24,11 +24,6 @@ public class EventPopupTests
             ""timeSlots"": [ { ""startTimestamp"": ""2020-01-01T00:00:00Z"", ""endTimestamp"": ""2020-02-01T00:00:00Z"" } ] }"));
     }
 
-    private static void Add(JObject data, string depot, string document)
-    {
-        ((JArray)data[depot]).Add(JObject.Parse(document));
-    }
-
     // The shipped documents of the depot put on the schedule that is over.
     private static void PutInThePast(JObject data, string depot)
     {
@@ -122,25 +117,6 @@ public class EventPopupTests
         });
     }
 
-    // A stage1 jackpot (one card at max bet, one mega bingo), with every stage1 card drawn for a
-    // mega bingo (4 bingos) and the fourth bingo unlocked at any bet (stage1's cards cost m_cost, 0).
-    private static void AddJackpot(JObject data)
-    {
-        Add(data, "M25_JackpotEvents", @"{ ""reference"": ""stage1_jackpot"", ""enabled"": true, ""stageId"": ""stage1"",
-            ""maxTimeUntilJackpot"": 3600, ""payoutMultiplier"": 10, ""megaBingosRequired"": 1, ""name"": ""Mega"",
-            ""basePayoutMultiplier"": 1, ""cardsRequired"": 1, ""jackpotCardsUnlocked"": 1,
-            ""eventStartTime"": ""2020-01-01T00:00:00Z"", ""eventEndTime"": ""2099-01-01T00:00:00Z"",
-            ""minBotWinInterval"": 600, ""maxBotWinInterval"": 1200 }");
-        JObject stage = (JObject)data["M29_Stages"].First(s => (string)s["reference"] == "stage1");
-        stage["m_jackpotReferences"] = new JArray("stage1_jackpot");
-        stage["quadrupleBingoUnlockCost"] = 0;
-        JObject mode = (JObject)data["M27_Modes"].First(m => (string)m["reference"] == "multibingo");
-        mode["singleBingoRate"] = 0;
-        mode["doubleBingoRate"] = 0;
-        mode["tripleBingoRate"] = 0;
-        mode["megaBingoRate"] = 1;
-    }
-
     // Plays a one-card stage1 round to its end, or to the card's fourth bingo, as the game scene does, the
     // player daubing every called number.
     private static BPGameSummaryData PlayRound(BingoPop game, BPGameLogicConfig config)
@@ -162,13 +138,14 @@ public class EventPopupTests
         return summary;
     }
 
-    // Job 13: Stages builds stage1's jackpot with its payout from the max bet; the card select
-    // screen (BaseCardSelectView.StartGame) makes the card a jackpot card at max bet; a mega bingo
-    // on it wins the pot as a jackpot reward in tokens, paid out with the round.
+    // Job 13: Stages builds stage1's jackpot (stage1_jackpot: one card at max bet, one mega bingo)
+    // with its payout from the max bet; the card select screen (BaseCardSelectView.StartGame) makes
+    // the card a jackpot card at max bet; a mega bingo on it (four bingos, unlocked at stage1's cost)
+    // wins the pot as a jackpot reward in tokens, paid out with the round.
     [Fact]
     public void MegaBingoOnJackpotCardWinsJackpot()
     {
-        TestGame.WithGame(AddJackpot, (server, game) =>
+        TestGame.WithGame((server, game) =>
         {
             Stage stage = game.stages.GetStage("stage1");
             Jackpot jackpot = stage.GetAllJackpots().Single();
@@ -210,11 +187,7 @@ public class EventPopupTests
     [Fact]
     public void JackpotNeedsItsCardCount()
     {
-        TestGame.WithGame(data =>
-        {
-            AddJackpot(data);
-            data["M25_JackpotEvents"][0]["cardsRequired"] = 2;
-        }, (server, game) =>
+        TestGame.WithGame(data => data["M25_JackpotEvents"][0]["cardsRequired"] = 2, (server, game) =>
         {
             Stage stage = game.stages.GetStage("stage1");
             Assert.Empty(stage.GetAvailableJackpots(true, 1));
@@ -287,6 +260,7 @@ public class EventPopupTests
     // Windows are prefabs, which are not written: those routes run up to the window's prefab. The
     // clubs route stops at the level gate's window for a new player (clubs_level_gate). The farm
     // event has its icon once its bundle is downloaded; its route is taken from an icon made for it.
+    // The stage event's stage (pirates1) is played once the bundle its event started is downloaded.
     [Fact]
     public void HudIconsTakeTheirRoutes()
     {
@@ -315,6 +289,7 @@ public class EventPopupTests
             {
                 Assert.Throws<ArgumentException>(() => icons[window].OnClick());
             }
+            Assert.True(EngineLoop.RunUntil(() => game.m_assetController.IsBundleDownloaded("pirates1"), 300));
             foreach ((string icon, string scene) in new[] { ("hud_goal_event", "GoalEventScene"), ("hud_acorn_hunt", "CollectionEventScene"),
                 ("hud_gacha", BPGachaSceneController.sceneName), ("hud_pets", PetAdventureSceneController.sceneName),
                 ("hud_scratchers", ScratcherSceneController.sceneName), ("hud_stage_event", "GameIntroScene") })
@@ -329,8 +304,8 @@ public class EventPopupTests
     // Job 36: what the lobby checks (LobbySceneController.CheckForBoosters/CheckForStageEvents)
     // and the HUD lists: the events active now from their schedules; a booster's or stage event's
     // popup, once shown (HudController.ShowBoosterWindow/ShowStageEventWindow), is viewed. The
-    // popup itself is a URLWindowController prefab, which is not written. The stage event's stage
-    // has no bundle to download.
+    // popup itself is a URLWindowController prefab, which is not written. An active stage event
+    // queues its stage's bundle for download.
     [Fact]
     public void EventInfoPopupsAreFoundAndViewedOnce()
     {
@@ -341,8 +316,8 @@ public class EventPopupTests
             Assert.Equal("coin_booster", booster.reference);
             int queued = game.m_assetController.GetTotalPackageDownloads();
             StageEvent stageEvent = game.stageEvents.GetActiveEvents(now).Single();
-            Assert.Equal("stage1_event", stageEvent.reference);
-            Assert.Equal(queued, game.m_assetController.GetTotalPackageDownloads());
+            Assert.Equal("pirates1_event", stageEvent.reference);
+            Assert.Equal(queued + 1, game.m_assetController.GetTotalPackageDownloads());
             Assert.Equal("weekend_mini_event", game.miniEvents.GetActiveMiniEvents(now).Single().reference);
 
             Assert.False(game.tileBoosterEvents.HasViewedPopup(booster));
