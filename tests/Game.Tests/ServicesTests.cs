@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Velrilix.Library.IAP;
 using Xunit;
 
 // The services as the started game holds them: the inventory BingoPop.CreateInventory makes, kept in
@@ -98,33 +97,6 @@ public class ServicesTests
 
             Assert.Equal(coins, game.Inventory.Coins);
             Assert.True(EngineLoop.RunUntil(() => ServerInventory(server, game)["items"].Any(item => (string)item["ref"] == "cash" && (int)item["quantity"] == coins), 300));
-        });
-    }
-
-    [Fact]
-    public void UnpaidPurchaseGrantsNothing()
-    {
-        // The shipped reference data sells nothing for real money: the server here serves it with
-        // one store item that names a store product.
-        TestGame.WithGame(data => data["M29_StoreItems"] = new JArray(new JObject { ["reference"] = "coins_small", ["enabled"] = true, ["productType"] = 2, ["inventoryName"] = "cash", ["quantity"] = 1000, ["cost"] = 0.99, ["currency"] = "USD", ["vendorProductId"] = "com.test.coins_small" }), (server, game) =>
-        {
-            BPInventoryController inventory = game.Inventory;
-            bool? queried = null;
-            game.m_paymentProvider.QueryServer(success => queried = success);
-            EngineLoop.RunUntil(() => queried != null, 300);
-            Assert.True(queried);
-            string vendorID = "com.test.coins_small";
-            Assert.NotNull(game.m_paymentProvider.GetProduct(vendorID));
-            int coins = inventory.Coins;
-
-            VelrilixPurchaseResult? result = null;
-            game.m_paymentProvider.Purchase(vendorID, new VelrilixPurchasePayload(new Dictionary<string, int> { { "cash", 1000 } }, "services_test", 0), (purchaseResult, product) => result = purchaseResult);
-            EngineLoop.RunUntil(() => result != null, 300);
-
-            Assert.Equal(VelrilixPurchaseResult.Failed, result);
-            EngineLoop.RunFrames(30);
-            Assert.Equal(coins, inventory.Coins);
-            Assert.Empty(game.m_paymentProvider.GetUnclaimedPurchases());
         });
     }
 }

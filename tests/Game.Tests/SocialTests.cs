@@ -6,7 +6,6 @@ using UnityEngine;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.Leaderboards;
 using Velrilix.Library.Clubs;
-using Velrilix.Library.IAP;
 using Xunit;
 
 // The social jobs and restore purchases, run through the started game against the server stand-in:
@@ -99,32 +98,6 @@ public class SocialTests
             bool newReceipts = false;
             game.m_paymentProvider.ProcessNewReceipts(any => newReceipts = any);
             Assert.False(newReceipts);
-        });
-    }
-
-    // A purchase the store took payment for but whose receipt the server refuses stays unfinished;
-    // a restore checks it again and still grants nothing.
-    [Fact]
-    public void RestoreRechecksPaidPurchaseAndGrantsNothingOnRefusedReceipt()
-    {
-        string vendorID = "com.test.restore." + Guid.NewGuid().ToString("N");
-        TestGame.WithGame(data => data["M29_StoreItems"] = new JArray(new JObject { ["reference"] = "coins_small", ["enabled"] = true, ["productType"] = 2, ["inventoryName"] = "cash", ["quantity"] = 1000, ["cost"] = 0.99, ["currency"] = "USD", ["vendorProductId"] = vendorID }), (server, game) =>
-        {
-            int coins = game.Inventory.Coins;
-            BillingStore.PayNextPurchase(vendorID);
-            VelrilixPurchaseResult? result = null;
-            game.m_paymentProvider.Purchase(vendorID, new VelrilixPurchasePayload(new Dictionary<string, int> { { "cash", 1000 } }, "social_test", 0), (purchaseResult, product) => result = purchaseResult);
-            Assert.True(EngineLoop.RunUntil(() => result != null, 300));
-            Assert.Equal(VelrilixPurchaseResult.Failed, result);
-            Assert.Contains(BillingStore.PendingPurchases(), purchase => purchase[0] == vendorID);
-
-            bool? restored = null;
-            game.m_paymentProvider.RestorePurchases(done => restored = done);
-            Assert.True(EngineLoop.RunUntil(() => restored != null, 300));
-            EngineLoop.RunFrames(30);
-
-            Assert.Equal(coins, game.Inventory.Coins);
-            Assert.Contains(BillingStore.PendingPurchases(), purchase => purchase[0] == vendorID);
         });
     }
 

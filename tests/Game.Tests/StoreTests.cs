@@ -288,8 +288,8 @@ public class StoreTests
         });
     }
 
-    // Restore with two paid purchases whose receipts the server refuses: each is checked again and
-    // each answer is logged for its own transaction.
+    // Restore with two paid purchases whose receipts the server refuses: each is checked again, each
+    // answer is logged for its own transaction, nothing is granted and both stay unfinished.
     [Fact]
     public void RestoreChecksEachOfTwoRefusedPurchases()
     {
@@ -297,6 +297,7 @@ public class StoreTests
         {
             StoreItem item = game.storeItems.GetStoreItemsFromStore(game.stores.GetAvailableStoreByType(RDStore.StoreType.Cherries))[0];
             List<string[]> before = BillingStore.PendingPurchases();
+            int tokens = game.Inventory.Tokens;
             for (int i = 0; i < 2; i++)
             {
                 BillingStore.PayNextPurchase(item.vendorProductId);
@@ -310,6 +311,8 @@ public class StoreTests
             game.m_paymentProvider.RestorePurchases(null);
             System.Func<string[], bool> answered = purchase => server.AnalyticsEvents.Exists(e => (string)e["event_info"]["name"] == "validation_failed" && (string)e["event_info"]["data"]["is_retry"] == "True" && (string)e["event_info"]["data"]["transaction_id"] == purchase[1]);
             Assert.True(EngineLoop.RunUntil(() => { game.m_analogController.Flush(); return paid.TrueForAll(purchase => answered(purchase)); }, 300));
+            Assert.Equal(tokens, game.Inventory.Tokens);
+            Assert.True(paid.TrueForAll(purchase => BillingStore.PendingPurchases().Exists(pending => pending[1] == purchase[1])));
         });
     }
 }
