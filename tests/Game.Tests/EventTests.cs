@@ -220,7 +220,7 @@ public class EventTests
             Assert.True(game.m_collectionEvents.Get("acorn_hunt").IsResourceActive(now));
 
             BPGameLogicConfig config = TestGame.RoundConfig(game, "stage1", 1);
-            TestGame.LoadStage(game, config);
+            TestGame.GameScene.For(config).LoadStageConfigurationData();
             GameController controller = TestGame.StartRound(config, 1234);
             Assert.Contains(controller.GetGameData().m_bingoCards[0].m_cells.SelectMany(row => row),
                 cell => ((BPCardCellData)cell).GetCellRewards().Exists(reward => reward.GetReward().ItemName == "farm_seeds"));
@@ -328,7 +328,7 @@ public class EventTests
         {
             BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 1);
             config.randomSeed = 5;
-            TestGame.LoadStage(game, config);
+            TestGame.GameScene.For(config).LoadStageConfigurationData();
             GameController controller = TestGame.StartRound(config, 5);
             BPGameData data = controller.GetGameData();
             for (int frame = 0; frame < 20000 && controller.GetState() <= BPGameLogic.GameState.InProgress; frame++)

@@ -17,7 +17,7 @@ public class ProgressTests
         config.randomSeed = 5;
         UnityEngine.Random.InitState(config.randomSeed);
         // GameSceneController.StartGame: the stage's reward tiles, daub xp and bingo rewards.
-        TestGame.LoadStage(game, config);
+        TestGame.GameScene.For(config).LoadStageConfigurationData();
         BPGameSummaryData summary = new BPGameSummaryData(config);
         GameController controller = new GameController(summary);
         controller.NewGame(config);

@@ -34,22 +34,6 @@ public class RoundTests
         return controller;
     }
 
-    // The game scene's controller, inactive as in a scene not yet started; the config is the one
-    // GameSceneController.StartGame takes from BingoPop.m_CurrentGameConfig.
-    private class GameScene : BingoPopGame.GameSceneController
-    {
-        public static GameScene For(BPGameLogicConfig config)
-        {
-            GameObject gameObject = new GameObject("BingoGameScene");
-            gameObject.SetActive(false);
-            GameScene scene = gameObject.AddComponent<GameScene>();
-            scene.m_gameConfig = config;
-            // CasualSceneManager.RegisterSceneController hands the scene its game.
-            scene.m_ActiveGame = BingoPop.Get();
-            return scene;
-        }
-    }
-
     // Once the flow's scene step has loaded the scene, its root object (the controller with its
     // background images, as the scene holds it) starts and registers with the view stack, which
     // initialises it.
@@ -145,7 +129,7 @@ public class RoundTests
             Assert.Equal(30, PlayerPrefs.GetInt("last_spent_tokens"));
             Assert.Equal(4, game.gameFlowController.currentStepIndex);
 
-            Assert.True(GameScene.For(config).ChargeForGame());
+            Assert.True(TestGame.GameScene.For(config).ChargeForGame());
             Assert.Equal(70, game.Inventory.Tokens);
         });
     }
@@ -245,7 +229,7 @@ public class RoundTests
             // GameSceneController.StartGame seeds the round before the stage set-up places the tiles;
             // on this seed the round daubs both.
             UnityEngine.Random.InitState(1);
-            GameScene.For(config).LoadStageConfigurationData();
+            TestGame.GameScene.For(config).LoadStageConfigurationData();
             Assert.Equal(2, config.GetAllCardRewards().Count(reward => reward.RewardType == (int)EBPRewardType.PuzzleTile));
 
             GameController controller = TestGame.StartRound(config, 1);
@@ -296,7 +280,7 @@ public class RoundTests
         WithGame(game =>
         {
             BPGameLogicConfig config = TestGame.RoundConfig(game, "pirates1", 1);
-            GameScene.For(config).LoadStageConfigurationData();
+            TestGame.GameScene.For(config).LoadStageConfigurationData();
             BPCardCellReward mapTile = config.GetAllCardRewards().Single(reward => reward.RewardType == (int)EBPRewardType.MapTile);
             Stage stage = config.StageData;
             Assert.Equal(ItemConstants.TreasureMap.Unmerged(stage.stageRef), mapTile.GetReward().ItemName);
@@ -322,7 +306,7 @@ public class RoundTests
             TestGame.Hold(game.Inventory, "tokens", 25);
             BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 3);
 
-            Assert.False(GameScene.For(config).ChargeForGame());
+            Assert.False(TestGame.GameScene.For(config).ChargeForGame());
             Assert.Equal(25, game.Inventory.Tokens);
         });
     }

@@ -159,22 +159,19 @@ internal static class TestGame
         }
     }
 
-    // The game scene's stage set-up (GameSceneController.LoadStageConfigurationData) on the round's
-    // config: the stage's reward tiles, daub xp and bingo rewards.
-    public static void LoadStage(BingoPop game, BPGameLogicConfig config)
+    // The game scene's controller, inactive as in a scene not yet started; the config is the one
+    // GameSceneController.StartGame takes from BingoPop.m_CurrentGameConfig.
+    public class GameScene : BingoPopGame.GameSceneController
     {
-        GameObject sceneObject = new GameObject("BingoGameScene");
-        sceneObject.SetActive(false);
-        sceneObject.AddComponent<StageSetup>().Load(game, config);
-    }
-
-    private class StageSetup : GameSceneController
-    {
-        public void Load(BingoPop game, BPGameLogicConfig config)
+        public static GameScene For(BPGameLogicConfig config)
         {
-            m_ActiveGame = game;
-            m_gameConfig = config;
-            LoadStageConfigurationData();
+            GameObject gameObject = new GameObject("BingoGameScene");
+            gameObject.SetActive(false);
+            GameScene scene = gameObject.AddComponent<GameScene>();
+            scene.m_gameConfig = config;
+            // CasualSceneManager.RegisterSceneController hands the scene its game.
+            scene.m_ActiveGame = BingoPop.Get();
+            return scene;
         }
     }
 
