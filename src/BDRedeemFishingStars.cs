@@ -18,7 +18,7 @@ public class BDRedeemFishingStars : ButtonDelegate
 
       if (finalTier != initialTier)
       {
-         BingoPop.Get().userController.dailyBonusData.MaximumBonus();
+         BingoPop.Get().userController.RefreshDailyBonus();
       }
 
       view.CloseWindow();

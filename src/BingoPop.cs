@@ -539,6 +539,17 @@ public class BingoPop : CasualGame
             return (globalControllers[54] as GooglePlayController);
         }
     }
+
+    /// <summary>
+    /// The game's local notification manager, which BingoPop creates for its notifications controller.
+    /// </summary>
+    public BingoPopNotifications BPNotifications
+    {
+        get
+        {
+            return (m_notificationsController.LocalNotificationManager as BingoPopNotifications);
+        }
+    }
     
     public BingoEnvironment BingoEnvironment
     {

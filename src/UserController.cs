@@ -231,6 +231,14 @@ public class UserController : VelrilixController
         }
     }
 
+    /// <summary>
+    /// Recomputes the daily bonus's maximum, and so its interval, from the bonus items now held.
+    /// </summary>
+    public void RefreshDailyBonus()
+    {
+        dailyBonusData.MaximumBonus();
+    }
+
     public string GetTag()
     {
         string result = UserID ?? OfflineUserId;
