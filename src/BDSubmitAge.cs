@@ -5,7 +5,7 @@ public class BDSubmitAge : ButtonDelegate
 	public override void OnClick()
 	{
 		// Counts the attempt before submitting, so it is recorded even if the submit is rejected.
-		ConfirmAgeWindowView.IncrementTriedSetAge();
+		BingoPop.Get().googlePlayFileController.IncrementTriedSetAge();
 		this.confirmAgeWindowView.SubmitAge();
 	}
 }

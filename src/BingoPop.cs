@@ -19,6 +19,7 @@ using Velrilix.Framework.Casual.UserProfilers;
 using Velrilix.Library;
 using Velrilix.Library.Analog;
 using Velrilix.Library.Authentication;
+using Velrilix.Library.Casual.GooglePlay;
 using Velrilix.Library.Clubs;
 using Velrilix.Library.Inventory;
 using Velrilix.Library.IAP;
@@ -59,6 +60,7 @@ public class BingoPop : CasualGame
     public OfflineWarningHelper offlineWarningHelper;
     public ServerVersionMonitor serverVersionMonitor;
     public Debugging debugging;
+    public GooglePlayFileController googlePlayFileController;
 
     public BPGameSummaryData m_GameSummaryData;
     public long session_id;
@@ -839,6 +841,7 @@ public class BingoPop : CasualGame
         dialogManager = new DialogManager();
         serverVersionMonitor = new ServerVersionMonitor();
         debugging = new Debugging();
+        googlePlayFileController = new GooglePlayFileController();
         // The legacy event logger (BPAnalyticsLogger.Get() returns the last one made).
         new BPAnalyticsLogger();
     }

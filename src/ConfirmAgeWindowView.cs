@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Velrilix.Core;
 using Velrilix.Library.Web;
-using Newtonsoft.Json;
 
 /// <summary>
 /// Age gate shown before Google sign-in; 18 or over logs in, younger entries can lock the player
@@ -20,12 +19,6 @@ public class ConfirmAgeWindowView : WindowController
     private const int ageAllowed = 18;
 
     public static string PrefabPath = "Prefabs/LobbyView/ConfirmAgeView";
-
-    /// <summary>
-    /// The gate's state (tries, time of the first try, over-18 flag) is a GooglePlayDataStore kept
-    /// in PlayerPrefs as JSON.
-    /// </summary>
-    private const string AgeGateKey = "GooglePlayDataStore";
 
     public GameObject buttonWantToPlay;
     public GameObject buttonImAnAsshole;
@@ -83,10 +76,9 @@ public class ConfirmAgeWindowView : WindowController
     public override void Start()
     {
         double currentTime = BingoPop.Get().m_time.UnixSecondsSinceEpoch();
-        GooglePlayDataStore ageGate = LoadAgeGate();
-        double firstSeen = ageGate.timeSeen;
-        // Locked out only if both within 4 hours of the first try and the gate has been tried twice.
-        if (currentTime - firstSeen < fourHoursInSeconds && ageGate.triedSetAgeTwice)
+        double firstSeen = BingoPop.Get().googlePlayFileController.GetTimeFirstSeen();
+        // Locked out only if both within 4 hours of first sight and the gate has been seen twice.
+        if (currentTime - firstSeen < fourHoursInSeconds && BingoPop.Get().googlePlayFileController.HasSeenAgeGateTwice())
         {
             showLockedOutState();
         }
@@ -96,9 +88,7 @@ public class ConfirmAgeWindowView : WindowController
             // After the lockout expires, attempt counters reset so the player gets fresh tries.
             if (firstSeen != 0)
             {
-                ageGate.triedSetAgeOnce = ageGate.triedSetAgeTwice = false;
-                ageGate.timeSeen = 0;
-                SaveAgeGate(ageGate);
+                BingoPop.Get().googlePlayFileController.ResetTriedSetAgeStates();
             }
             showAgeSelectState();
         }
@@ -125,21 +115,19 @@ public class ConfirmAgeWindowView : WindowController
 
     public void SubmitAge()
     {
-        // Checks triedSetAgeOnce before triedSetAgeTwice, so the warning shows whenever the
+        // Checks HasSeenAgeGateOnce before HasSeenAgeGateTwice, so the warning shows whenever the
         // first is true.
-        GooglePlayDataStore ageGate = LoadAgeGate();
         if (selectedAge >= ageAllowed)
         {
-            ageGate.confirmedOver18 = true;
-            SaveAgeGate(ageGate);
-            BingoPop.Get().googlePlayController.InitializeGoogleGameServices(true);
+            BingoPop.Get().googlePlayFileController.SetIsOver18();
+            BingoPop.Get().userController.DoAutoLoginToGoogleGameServices();
             Hide();
         }
-        else if(ageGate.triedSetAgeOnce)
+        else if(BingoPop.Get().googlePlayFileController.HasSeenAgeGateOnce())
         {
             redDontBeStupidText.SetActive(true);
         }
-        else if (ageGate.triedSetAgeTwice)
+        else if (BingoPop.Get().googlePlayFileController.HasSeenAgeGateTwice())
         {
             showLockedOutState();
         }
@@ -150,36 +138,6 @@ public class ConfirmAgeWindowView : WindowController
         Dictionary<string, object> body = new Dictionary<string, object>();
         body.Add("info", info);
         VelrilixWebController.Get().Send(BingoPop.Get().userController.Endpoints.CensusInfo, VelrilixRequestType.POST, body);
-    }
-
-    /// <summary>
-    /// Counts a submitted age: the first try records its time, the second marks the gate as tried
-    /// twice.
-    /// </summary>
-    public static void IncrementTriedSetAge()
-    {
-        GooglePlayDataStore ageGate = LoadAgeGate();
-        if (!ageGate.triedSetAgeOnce)
-        {
-            ageGate.triedSetAgeOnce = true;
-            ageGate.timeSeen = BingoPop.Get().m_time.UnixSecondsSinceEpoch();
-        }
-        else
-        {
-            ageGate.triedSetAgeTwice = true;
-        }
-        SaveAgeGate(ageGate);
-    }
-
-    private static GooglePlayDataStore LoadAgeGate()
-    {
-        return JsonConvert.DeserializeObject<GooglePlayDataStore>(PlayerPrefs.GetString(AgeGateKey, "{}"));
-    }
-
-    private static void SaveAgeGate(GooglePlayDataStore ageGate)
-    {
-        PlayerPrefs.SetString(AgeGateKey, JsonConvert.SerializeObject(ageGate));
-        PlayerPrefs.Save();
     }
 
     public void showLockedOutState()

@@ -135,6 +135,11 @@ public class UserController : VelrilixController
         if (completion != null) completion();
     }
 
+    public void DoAutoLoginToGoogleGameServices()
+    {
+        BingoPop.Get().googlePlayController.InitializeGoogleGameServices(true);
+    }
+
     private void serviceNotReadyHandler(string error)
     {
         Debug.Log("AGSClient: Service is not ready. Error: " + error);
