@@ -62,24 +62,23 @@ public class CurrencyStoreListViewItem : ListViewItem
     {
         if (this.Product != null)
         {
-            this.cost.SetText(BingoPop.Get().m_paymentProvider.GetFormattedPrice(this.Product.vendorProductId), false, false);
+            this.cost.SetText(this.Product.formattedPrice, false, false);
             if (this.Product.productType == RDStoreItem.ProductType.Cherry)
                 this.quantity.SetText(TextHelper.AbbreviateQuantityWhenPossible(this.Product.quantity + this.Product.bonus), false, false);
             else
                 this.quantity.SetText(TextHelper.AddSpaceToThousands(this.Product.quantity + this.Product.bonus), false, false);
-            // The icon is the sprite of the product's first reward item.
-            this.icon.SetBaseSprite(InventoryHelper.GetInventoryItemSpritePath(BingoPop.Get().m_rewardGroups.GetRewardGroup(this.Product.rewardGroupName).Rewards[0].ItemName));
+            this.icon.image.sprite = Resources.Load<Sprite>("Sprites/Icons/Products/" + this.Product.imageName);
 
             // An empty banner text hides the badge. Otherwise the same text picks the badge style,
             // and the localized form is shown.
-            if (string.IsNullOrEmpty(this.Product.bannerText))
+            if (string.IsNullOrEmpty(BingoPop.Get().stores.GetBannerText(this.Product, false)))
             {
                 banner.gameObject.SetActive(false);
             }
             else
             {
                 banner.gameObject.SetActive(true);
-                SetBannerType(this.Product.bannerText);
+                SetBannerType(BingoPop.Get().stores.GetBannerText(this.Product, false));
             }
 
             // Falls back to the list parent; the cast throws if the parent is some other view.
@@ -160,6 +159,6 @@ public class CurrencyStoreListViewItem : ListViewItem
             default:
                 break;
         }
-        tmpText.SetText(BingoPop.Get().m_localization.TranslateString(this.Product.bannerTextLocalized, this.Product.bannerText), false, false);
+        tmpText.SetText(BingoPop.Get().stores.GetBannerText(this.Product, true), false, false);
     }
 }

@@ -59,12 +59,16 @@ public class CurrencyStoreSpecialListViewItem : ListViewItem
                 this.cost.SetText(this.Product.cost.ToString(), false, false);
             }
 
-            // The icon is the sprite of the offer's first reward item. Video offers get a WATCH AD
+            // Video offers take their icon from the slot machine icon folder and get a WATCH AD
             // header.
-            this.icon.SetBaseSprite(InventoryHelper.GetInventoryItemSpritePath(BingoPop.Get().m_rewardGroups.GetRewardGroup(this.Product.rewardGroupName).Rewards[0].ItemName));
             if (Product.currency == "video")
             {
+                this.icon.image.sprite = Resources.Load<Sprite>("Sprites/Icons/SlotMachine/" + this.Product.imageName);
                 this.header.SetText("BP#WATCH AD", true, false);
+            }
+            else
+            {
+                this.icon.image.sprite = Resources.Load<Sprite>("Sprites/Icons/Products/" + this.Product.imageName);
             }
             this.quantity.SetText(TextHelper.AbbreviateQuantityWhenPossible(this.Product.quantity), false, false);
         }

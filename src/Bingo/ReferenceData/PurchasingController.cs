@@ -81,6 +81,7 @@ namespace Bingo.ReferenceData
 		/// </summary>
 		public string currency;			// The currency type required to buy this product; replaces product type starting with Cherry Drip
 		public string inventoryName;
+		public string imageName;
 		public string bannerText;
 		public string bannerTextLocalized;
 		public int quantity;

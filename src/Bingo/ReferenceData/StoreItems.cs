@@ -123,6 +123,8 @@ namespace Bingo.ReferenceData
 
         public string currency { get { return m_storeItemData.currency; } }
 
+        public string imageName { get { return m_storeItemData.imageName; } }
+
         public string inventoryName { get { return m_storeItemData.inventoryName; } }
 
         public string name { get { return m_storeItemData.name; } }

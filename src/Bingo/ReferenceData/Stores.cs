@@ -94,6 +94,15 @@ namespace Bingo.ReferenceData
             return items;
         }
 
+        public string GetBannerText(StoreItem item, bool localized = true)
+        {
+            if (localized && !string.IsNullOrEmpty (item.bannerTextLocalized)) {
+                return BingoPop.Get().m_localization.TranslateString (item.bannerTextLocalized, item.bannerText);
+            }
+
+            return item.bannerText;
+        }
+
         /// <summary>
         /// Three products of the type, from the first whose scaled amount (quantity + bonus) covers
         /// the stage cost; the window shifts left to end within the list. Throws with fewer than three.

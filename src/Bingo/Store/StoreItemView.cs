@@ -138,11 +138,7 @@ namespace Bingo.Store
 
 		public string GetBannerText(StoreItem item, bool localized = true)
 		{
-			if (localized && !string.IsNullOrEmpty (item.bannerTextLocalized)) {
-				return BingoPop.Get().m_localization.TranslateString (item.bannerTextLocalized, item.bannerText);
-			}
-
-			return item.bannerText;
+			return BingoPop.Get().stores.GetBannerText(item, localized);
 		}
 
         public void OnItemClicked()
