@@ -109,8 +109,8 @@ public class Stages : DepotController
     }
 
     /// <summary>
-    /// Passing LobbyKey.None returns every enabled stage rather than only the stages whose key is
-    /// None.
+    /// Passing LobbyKey.None or LobbyKey.All returns every enabled stage rather than only the stages
+    /// whose key is the one passed.
     /// </summary>
     public List<Stage> AllStages(RDStage.LobbyKey lobbyKey)
     {
@@ -119,7 +119,7 @@ public class Stages : DepotController
 
         foreach (Stage stage in stages)
         {
-            if (stage.lobbyKey == lobbyKey || lobbyKey == RDStage.LobbyKey.None)
+            if (stage.lobbyKey == lobbyKey || lobbyKey == RDStage.LobbyKey.None || lobbyKey == RDStage.LobbyKey.All)
             {
                 result.Add(stage);
             }

@@ -83,6 +83,18 @@ public class ProgressTests
         });
     }
 
+    // A level-up to stage2's unlock level (50) finds stage2 as the stage it unlocks, as the level-up
+    // unlock views ask for it (UserController.StageUnlockedAtLevel).
+    [Fact]
+    public void LevelUpToStage2sLevelFindsStage2()
+    {
+        TestGame.WithGame(game =>
+        {
+            game.Inventory.Transaction("xp", game.levelRequirements.GetXPForLevel(50), "game_rewards", "stage1");
+            Assert.Equal("stage2", game.userController.StageUnlockedAtLevel(game.Inventory.Level).stageRef);
+        });
+    }
+
     // The xp table: the level is the highest whose xp is reached; the table runs to level 60, where
     // the linear curve (6832 xp a level) takes over, each level needing more xp than the last.
     [Fact]

@@ -255,6 +255,43 @@ public class RoundTests
         });
     }
 
+    // Job 12: a fishing1 round (SpecialObject) is won once 5 of its fish cells are daubed: the game
+    // scene lays fishing_config's 5 fish a card, and the player daubs every called number.
+    [Fact]
+    public void FishingRoundEndsInABingo()
+    {
+        WithGame(game =>
+        {
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "fishing1", 1);
+            // GameSceneController.StartGame seeds the round before the stage set-up lays the fish; on
+            // this seed the round daubs 5 of them.
+            UnityEngine.Random.InitState(2);
+            TestGame.GameScene.For(config).LoadStageConfigurationData();
+            GameController controller = TestGame.StartRound(config, 1);
+            BPGameData data = controller.GetGameData();
+            for (int frame = 0; frame < 20000 && controller.GetState() != BPGameLogic.GameState.RoundOver; frame++)
+            {
+                controller.Update(TestGame.FrameTime);
+                TestGame.DaubCalledNumbers(controller, data, data.m_bingoCards[0]);
+            }
+            Assert.Equal(1, data.m_bingoCards[0].GetBingoCount());
+        });
+    }
+
+    // The always-on coin booster lays 2 cash tiles a card, each worth the bet per card times the
+    // stage's coinTileMultiplierPerCardCost (stage2: 10 x 0.5 = 5 coins).
+    [Fact]
+    public void CoinBoosterTilesPayForTheBet()
+    {
+        WithGame(game =>
+        {
+            BPGameLogicConfig config = TestGame.RoundConfig(game, "stage2", 1);
+            TestGame.GameScene.For(config).LoadStageConfigurationData();
+            IEnumerable<BPCardCellReward> tiles = config.GetAllCardRewards().Where(reward => reward.RewardType == (int)EBPRewardType.StageTile && reward.GetReward().ItemName == "cash");
+            Assert.Equal(new[] { 5, 5 }, tiles.Select(tile => tile.GetReward().GetQuantity()));
+        });
+    }
+
     // The treasure chest window as its prefab holds it: the confirm button, the chest's animators and
     // the reward's image and texts.
     private static TreasureChestRedeemWindow ChestWindow(Stage stage)
@@ -270,7 +307,7 @@ public class RoundTests
         return window;
     }
 
-    // Job 27: the pirates stage (pirates1, SpecialObject) lays its map pieces on the cards (the game
+    // Job 27: the pirates stage (pirates1, SpecialObject) lays its 5 map pieces a card (the game
     // scene's special objects). Once the merged pieces (PiratesMapView.AddPieces) fill the first map
     // (3 pieces) the map is complete, and its chest (TreasureChestRedeemWindow.RedeemMap) counts the
     // map and pays the map reward group (pirates_map_rewards: 300 coins); the next map has 5 pieces.
@@ -281,9 +318,9 @@ public class RoundTests
         {
             BPGameLogicConfig config = TestGame.RoundConfig(game, "pirates1", 1);
             TestGame.GameScene.For(config).LoadStageConfigurationData();
-            BPCardCellReward mapTile = config.GetAllCardRewards().Single(reward => reward.RewardType == (int)EBPRewardType.MapTile);
             Stage stage = config.StageData;
-            Assert.Equal(ItemConstants.TreasureMap.Unmerged(stage.stageRef), mapTile.GetReward().ItemName);
+            IEnumerable<BPCardCellReward> mapTiles = config.GetAllCardRewards().Where(reward => reward.RewardType == (int)EBPRewardType.MapTile);
+            Assert.Equal(Enumerable.Repeat(ItemConstants.TreasureMap.Unmerged(stage.stageRef), 5), mapTiles.Select(mapTile => mapTile.GetReward().ItemName));
 
             Assert.Equal(3, stage.GetCurrentMapProgress());
             TestGame.Hold(game.Inventory, ItemConstants.TreasureMap.Merged(stage.stageRef), 3);
