@@ -89,12 +89,17 @@ public class RoundTests
         });
     }
 
-    // Steps the round until it is over (the game scene quits it once the round-over countdown ends).
-    private static void RunUntilRoundOver(GameController controller)
+    // Steps the round until it is over (the game scene quits it once the round-over countdown ends),
+    // daubing each called number on the given card, as a player would, after every frame.
+    private static void RunUntilRoundOver(GameController controller, CardData daubedCard = null)
     {
         for (int frame = 0; frame < 20000 && controller.GetState() != BPGameLogic.GameState.RoundOver; frame++)
         {
             controller.Update(TestGame.FrameTime);
+            if (daubedCard != null)
+            {
+                TestGame.DaubCalledNumbers(controller, controller.GetGameData(), daubedCard);
+            }
         }
         Assert.Equal(BPGameLogic.GameState.RoundOver, controller.GetState());
     }
@@ -234,11 +239,7 @@ public class RoundTests
 
             GameController controller = TestGame.StartRound(config, 1);
             BPGameData data = controller.GetGameData();
-            for (int frame = 0; frame < 20000 && controller.GetState() != BPGameLogic.GameState.RoundOver; frame++)
-            {
-                controller.Update(TestGame.FrameTime);
-                TestGame.DaubCalledNumbers(controller, data, data.m_bingoCards[0]);
-            }
+            RunUntilRoundOver(controller, data.m_bingoCards[0]);
             controller.m_gameSummaryData.FinalizeRoundData();
             controller.m_gameSummaryData.PayoutGameWinnings();
             Stage stage = config.StageData;
@@ -269,11 +270,7 @@ public class RoundTests
             TestGame.GameScene.For(config).LoadStageConfigurationData();
             GameController controller = TestGame.StartRound(config, 1);
             BPGameData data = controller.GetGameData();
-            for (int frame = 0; frame < 20000 && controller.GetState() != BPGameLogic.GameState.RoundOver; frame++)
-            {
-                controller.Update(TestGame.FrameTime);
-                TestGame.DaubCalledNumbers(controller, data, data.m_bingoCards[0]);
-            }
+            RunUntilRoundOver(controller, data.m_bingoCards[0]);
             Assert.Equal(1, data.m_bingoCards[0].GetBingoCount());
         });
     }
