@@ -29,14 +29,16 @@ public class AccelerometerRotation : MonoBehaviour
 			// + 90 = 0.
 			float angle = Mathf.Atan2(acceleration.y, acceleration.x) * 180f / 3.1416f + 90f;
 			smoothRotation[currentSample] = angle;
-			// Ring buffer holding the last 10 angles; the rotation is their plain average.
+			// Ring buffer holding the last 10 angles; the rotation is their circular average.
 			currentSample = (currentSample + 1) % samples;
-			float averageRotation = 0f;
+			float sumSin = 0f;
+			float sumCos = 0f;
 			for (int i = 0; i < samples; i++)
 			{
-				averageRotation += smoothRotation[i];
+				sumSin += Mathf.Sin(smoothRotation[i] * Mathf.Deg2Rad);
+				sumCos += Mathf.Cos(smoothRotation[i] * Mathf.Deg2Rad);
 			}
-			averageRotation /= (float)samples;
+			float averageRotation = Mathf.Atan2(sumSin, sumCos) * Mathf.Rad2Deg;
 			base.transform.rotation = Quaternion.AngleAxis(averageRotation, new Vector3(0f, 0f, 1f));
 		}
 	}
