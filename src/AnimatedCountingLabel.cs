@@ -173,9 +173,9 @@ public class AnimatedCountingLabel : MonoBehaviour
 
         VelrilixAnim.Get().Scale(gameObject, gameObject.transform.localScale, baseTextScale * textScaleFactor, durationOfEachAnimation, delegate
         {
-          // The text shrinks back to a unit scale rather than baseTextScale, so a non-1 prefab
-          // scale is lost after the first pulse.
-          VelrilixAnim.Get().Scale(gameObject, baseTextScale * textScaleFactor, new Vector3(1.0f, 1.0f, 1.0f), durationOfEachAnimation, null, 0f, VelrilixAnimEaseType.BounceOut, null);
+          // The text shrinks back to baseTextScale, so the prefab scale is kept after each
+          // pulse.
+          VelrilixAnim.Get().Scale(gameObject, baseTextScale * textScaleFactor, baseTextScale, durationOfEachAnimation, null, 0f, VelrilixAnimEaseType.BounceOut, null);
         }, 0f, VelrilixAnimEaseType.BounceIn, null);
 
       }
