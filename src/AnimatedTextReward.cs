@@ -55,8 +55,8 @@ public class AnimatedTextReward : MonoBehaviour
         bg.color = Color.clear;
         float fadeInPercentage = 0.15f;
         VelrilixAnimBase fadeInBkg = VelrilixAnim.Get().GenerateChangeColor(bg, new Color(1, 1, 1, 1), duration * fadeInPercentage, null, 0, VelrilixAnimEaseType.EaseOutCubic);
-        // Both fade chains destroy obj when they finish; this background chain ends first.
-        VelrilixAnimBase fadeOutBkg = VelrilixAnim.Get().GenerateChangeColor(bg, new Color(1, 1, 1, 0), duration * (1 - fadeInPercentage) - 0.1f, delegate () { Destroy(obj); }, 0, VelrilixAnimEaseType.EaseInExp);
+        // Only the text fade chain destroys obj when it finishes; this background chain ends first.
+        VelrilixAnimBase fadeOutBkg = VelrilixAnim.Get().GenerateChangeColor(bg, new Color(1, 1, 1, 0), duration * (1 - fadeInPercentage) - 0.1f, null, 0, VelrilixAnimEaseType.EaseInExp);
         animChain = new VelrilixAnimChain();
         animChain.Append(fadeInBkg);
         animChain.Append(fadeOutBkg);
