@@ -33,9 +33,6 @@ public class AnnouncementSceneController : GenericSceneController
 		transitionOutTime = 0.3f;
 
 		nextButton.interactable = false;
-
-		// Asks for the lobby transition as soon as the scene wakes.
-		BingoPop.Get().viewStackController.TransitionTo("LobbyView");
 	}
 
 	void OnEnable()
@@ -64,8 +61,7 @@ public class AnnouncementSceneController : GenericSceneController
 	}
 
 	/// <summary>
-	/// With an empty list and firstAnnouncement set, this goes to the else branch and indexes the
-	/// list at -1.
+	/// With an empty list and firstAnnouncement set, this goes straight to the lobby.
 	/// </summary>
 	public void ShowNextAnnouncement(bool firstAnnouncement)
 	{
@@ -73,6 +69,14 @@ public class AnnouncementSceneController : GenericSceneController
 		{
 			currentAnnouncementIndex = 0;
 			ShowAnnouncement();
+		}
+		else if (firstAnnouncement)
+		{
+			if (!transitionedToLobby)
+			{
+				transitionedToLobby = true;
+				BingoPop.Get().viewStackController.TransitionTo("LobbyView");
+			}
 		}
 		else
 		{
