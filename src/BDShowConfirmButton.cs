@@ -10,7 +10,7 @@ public class BDShowConfirmButton : ButtonDelegate
 	
 	public override void OnClick()
 	{
-		IStoreProductView storeProductInterface = storeProductInterfaceObject.GetComponent(typeof(IStoreProductView)) as IStoreProductView;
+		IStoreProductView storeProductInterface = storeProductInterfaceObject != null ? storeProductInterfaceObject.GetComponent(typeof(IStoreProductView)) as IStoreProductView : null;
 
 		// The store log is written only when a product view object is assigned. The flipper turns
 		// to the confirm buttons regardless.
