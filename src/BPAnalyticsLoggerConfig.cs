@@ -32,8 +32,8 @@ public static class BPAnalyticsLoggerConfig
 
     public static void appendContextData(Velrilix.Library.Analytics.AnalyticsEventLog log)
     {
-        // The Inventory check guards the inventory lookups below; userController is read again
-        // further down without a check.
+        // The Inventory check guards the inventory lookups below; userController is checked again
+        // further down before it is read.
         if (BingoPop.Get().userController != null && BingoPop.Get().Inventory != null)
         {
             log.ContextData("level", BingoPop.Get().Inventory.Level);
@@ -80,7 +80,7 @@ public static class BPAnalyticsLoggerConfig
                 log.ContextData("aid", velrilixDevice2.Attributes["aid"] as string);
             }
         }
-        string facebookId = BingoPop.Get().userController.facebookId;
+        string facebookId = BingoPop.Get().userController != null ? BingoPop.Get().userController.facebookId : null;
         if (facebookId != null)
         {
             log.ContextData("facebook_id", facebookId);
