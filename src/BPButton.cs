@@ -19,6 +19,7 @@ public class BPButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     public UnityEngine.UI.Image bgColor;
     public UnityEngine.UI.Outline outline;
     BPButtonColor.BPButtonColors oldBackgroundColor;
+    BPButtonColor.BPButtonColors enabledBackgroundColor;
     public BPButtonColor.BPButtonColors backgroundColor;
     public BPDynamicImage buttonBackground;
     public BPDynamicImage buttonIcon;
@@ -59,7 +60,7 @@ public class BPButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
                     }
                     if(gradientImage != null)
                     {
-                        SetBackgroundColor(oldBackgroundColor);
+                        SetBackgroundColor(enabledBackgroundColor);
                     }
                 }
                 else if (_state == State.Disabled)
@@ -88,6 +89,7 @@ public class BPButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
                     }
                     if(gradientImage != null)
                     {
+                        enabledBackgroundColor = backgroundColor;
                         SetBackgroundColor(BPButtonColor.BPButtonColors.Grey);
                     }
                     GetComponent<Button>().interactable = false;
