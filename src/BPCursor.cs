@@ -59,7 +59,7 @@ public static class BPCursor
 				}
 			}));
 		} else {
-			onLoaded(true);
+			onLoaded(cursorTextures.ContainsKey(cursorDir));
 		}
 	}
 }
