@@ -75,8 +75,8 @@ public class BPImageCacher : MonoBehaviour
 		
 		try
 		{
-			// A texture is still built after an error if some bytes arrived.
-			if ( String.IsNullOrEmpty( newDownload.www.error ) || newDownload.www.bytes.Length > 0 )
+			// A texture is built only when no error was reported.
+			if ( String.IsNullOrEmpty( newDownload.www.error ) )
 			{
 				texture = newDownload.www.texture;
 				sprite = Sprite.Create( texture, new Rect( 0, 0, texture.width, texture.height ), new Vector2( .5f, .5f ), pixelsPerUnit );
@@ -116,9 +116,9 @@ public class BPImageCacher : MonoBehaviour
 	{
 		foreach( string url in urls )
 		{
-			// In per-download mode, URLs already cached or already downloading report true at
-			// once, before any pending one finishes.
-			if ( !cachedImages.ContainsKey( url ) && !pendingDownloads.ContainsKey( url ) )
+			// In per-download mode, URLs already cached report true at once; URLs already
+			// downloading join the running download and report its outcome.
+			if ( !cachedImages.ContainsKey( url ) )
 			{
 				if ( callCompletionOnEachDownload )
 				{

@@ -179,4 +179,21 @@ public class LoadingTests
             Assert.Equal(LoadingSceneController.sceneName, SceneManager.GetActiveScene().name);
         });
     }
+
+    [Fact]
+    public void AnnouncementImageAskedForAgainWhileDownloadingReportsTheDownloadsOutcome()
+    {
+        TestGame.WithGame((server, game) =>
+        {
+            BPImageCacher images = new GameObject("AnnouncementImages").AddComponent<BPImageCacher>();
+            string url = "http://127.0.0.1:" + server.Port + "/images/missing.png";
+            images.DownloadImage(url, null);
+            bool? shown = null;
+            images.DownloadImage(url, success => shown = success);
+
+            Assert.True(EngineLoop.RunUntil(() => shown.HasValue, 300));
+            Assert.False(shown.Value);
+            Assert.False(images.cachedImages.ContainsKey(url));
+        });
+    }
 }
