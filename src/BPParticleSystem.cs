@@ -169,9 +169,9 @@ public class BPParticleSystem : MonoBehaviour {
         this.CancelDestroyTimer();
         if (this.autoDestroy && !this.looping)
         {
-            // The timer waits for the longer of emission duration and max particle lifetime, so
+            // The timer waits for emission duration plus max particle lifetime, so
             // the last particles finish before the object is destroyed.
-            this.destroyTimer = BPTimerController.ScheduleTimer(Mathf.Max(duration, startLifetimeRange.max), ()=>{
+            this.destroyTimer = BPTimerController.ScheduleTimer(duration + startLifetimeRange.max, ()=>{
                 NotifyAndDestroy.Object(gameObject);
             });
         }
@@ -249,7 +249,7 @@ public class BPParticleSystem : MonoBehaviour {
 
 		particle.transform.localScale = m_cachedScale;
 		// The spin speed is random up to rotationRate, and a coin flip decides its sign.
-		particle.rotationRate = Mathf.Deg2Rad*UnityEngine.Random.Range(0f,rotationRate);
+		particle.rotationRate = UnityEngine.Random.Range(0f,rotationRate);
 		if(UnityEngine.Random.Range(0,2)>0)
 		{
 			particle.rotationRate *=-1;
