@@ -133,7 +133,7 @@ public class BPProfilePicture : MonoBehaviour
             {
                 if (templatePicture) templatePicture.SetActive(false);
             }
-            else
+            else if (profilePicture != animatedPicture)
             {
                 NotifyAndDestroy.Object(profilePicture);
             }
