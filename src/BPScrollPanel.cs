@@ -82,6 +82,15 @@ public class BPScrollPanel : MonoBehaviour
                     isAutoScrolling = false;
                 }
             }
+            else
+            {
+                if(shouldReenableSnap)
+                {
+                    scrollSnap.snapEnabled = true;
+                    shouldReenableSnap = false;
+                }
+                isAutoScrolling = false;
+            }
         }
     }
 }
