@@ -346,7 +346,7 @@ public class BPStageLeaderboards {
     private Leader ParseLeader(object node) {
         // MiniJSON nulls and the literal string "null" both give null, and callers skip such
         // entries.
-        if (node.ToString() == "null") {
+        if (node == null || node.ToString() == "null") {
             return null;
         }
 
