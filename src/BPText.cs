@@ -92,6 +92,9 @@ public class BPText : MonoBehaviour {
 	void Awake()
     {
 		GetTextComponent();
+        SetColor(TextColor);
+        if (EnableTextOutline) SetOutline(OutlineColor);
+        if (EnableTextShadow) SetShadow(ShadowColor);
     }
 
 	public void Start() 
