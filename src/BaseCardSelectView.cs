@@ -20,6 +20,8 @@ public class BaseCardSelectView : WindowController
 
 	protected bool pendingViewReturn;
 
+	private System.Action m_onTemporarilyHidden;
+
 	public BPDynamicImage titleBubble;
 
 	protected Stage m_stageData;
@@ -324,6 +326,7 @@ public class BaseCardSelectView : WindowController
 	{
 		// Marks the hide as temporary so OnHideComplete doesn't leave to the lobby.
 		pendingViewReturn = true;
+		m_onTemporarilyHidden = onHidden;
 		this.Hide();
 	}
 
@@ -365,5 +368,14 @@ public class BaseCardSelectView : WindowController
 		}
 
 		base.OnHideComplete();
+
+		if (pendingViewReturn)
+		{
+			pendingViewReturn = false;
+			System.Action onHidden = m_onTemporarilyHidden;
+			m_onTemporarilyHidden = null;
+			if (onHidden != null)
+				onHidden();
+		}
 	}
 }
