@@ -13,8 +13,7 @@ public class BendText : BaseMeshEffect
    public float angleDeviation;
 
    /// <summary>
-   /// Bounds start at ±99 and are never reset, so they only widen across rebuilds and also include
-   /// 99.
+   /// Bounds are reset on each rebuild so they fit only the current vertices.
    /// </summary>
    private Vector2 m_minBounds = new Vector2(99,99);
    private Vector2 m_maxBounds = new Vector2(-99,-99);
@@ -24,6 +23,8 @@ public class BendText : BaseMeshEffect
       {
          vertStream.Clear();
       vh.GetUIVertexStream(vertStream);
+      m_minBounds = new Vector2(float.MaxValue, float.MaxValue);
+      m_maxBounds = new Vector2(float.MinValue, float.MinValue);
       for(int i=0;i<vertStream.Count; i++)
          {
             m_minBounds.x = Mathf.Min(vertStream[i].position.x, m_minBounds.x);
