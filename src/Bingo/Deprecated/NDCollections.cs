@@ -379,6 +379,11 @@ namespace Bingo.Deprecated
 		{
 			float num = GetProgressQuantity();
 			int num2 = 0;
+			int mountain = GetCurrentMountainTier().mountain;
+			if (mountain > 0)
+			{
+				num2 = GetFinalMountainTier(mountain - 1).GetScaledAmountRequired(this);
+			}
 			List<CollectionRewardData> mountainRewards = GetMountainRewards();
 			for (int i = 0; i < mountainRewards.Count; i++)
 			{
