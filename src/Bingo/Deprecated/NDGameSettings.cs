@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 using Velrilix.Core.Extensions;
@@ -50,21 +51,20 @@ namespace Bingo.Deprecated
                 {
                     // Repeated names overwrite, so the last value wins; every value is kept as
                     // text.
-                    newStore.gameSettings[record["name"].ToString()] = record["value"].ToString();
+                    newStore.gameSettings[record["name"].ToString()] = Convert.ToString(record["value"], CultureInfo.InvariantCulture);
                 }
             }
 
-            // GetSetting reads the active data, not newStore, so these values come from the store
-            // in place before this response, or nothing on first load.
-            if (GetSetting("max_user_data_stale_count") != null)
+            // These values are read from newStore, so they come from this response.
+            if (newStore.gameSettings.ContainsKey("max_user_data_stale_count"))
             {
                 // Convert.ToInt32 throws on text that is not an integer, unlike GetIntSetting.
-                BingoPop.Get().userController.maxUserDataStaleCount = Convert.ToInt32(GetSetting("max_user_data_stale_count"));
+                BingoPop.Get().userController.maxUserDataStaleCount = Convert.ToInt32(newStore.gameSettings["max_user_data_stale_count"]);
             }
 
-            if(GetSetting("reset_user_data_stale_count_time") != null)
+            if(newStore.gameSettings.ContainsKey("reset_user_data_stale_count_time"))
             {
-                BingoPop.Get().userController.resetUserDataStaleCountTime = Convert.ToSingle(GetSetting("reset_user_data_stale_count_time"));
+                BingoPop.Get().userController.resetUserDataStaleCountTime = Convert.ToSingle(newStore.gameSettings["reset_user_data_stale_count_time"], CultureInfo.InvariantCulture);
             }
 
             return true;
@@ -104,7 +104,7 @@ namespace Bingo.Deprecated
             }
 
             float value;
-            if ( !float.TryParse( s, out value ) )
+            if ( !float.TryParse( s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value ) )
             {
                 return defaultValue;
             }
