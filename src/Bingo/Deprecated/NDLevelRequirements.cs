@@ -46,6 +46,7 @@ namespace Bingo.Deprecated {
 		protected override bool ProcessJSON (ref object response, out NetworkDataStore newDataStore) {
 			NDLevelRequirementsStore newRequirements;
 			newDataStore = newRequirements = new NDLevelRequirementsStore ();
+			lastXpCache = -1;
 			foreach(Dictionary<string, object> node in (List<object>)((Dictionary<string,object>)response)["data"]) {
 				if (node.ContainsKeyAndValueNotNull("level") && node.ContainsKeyAndValueNotNull("xp")) {
 					// A duplicate level makes Add throw, and entries without both fields are
@@ -76,6 +77,7 @@ namespace Bingo.Deprecated {
 			if(!m_bDataLoaded)
 			{
 				Debug.LogWarning("Error: Accessing NDLevelRequirements before it's loaded!");
+				lastXpCache = -1;
 				return(lastLevelCache);
 			}
 
