@@ -29,13 +29,13 @@ namespace Bingo.Deprecated
 		{
 			var json_bot_vars = botJsonData.AsDictionary("bot_vars");
 			bot_type = botJsonData.AsString("bot_type", "default");
-			median_bingo_calls = botJsonData.AsFloat("median_bingo_calls", 24.05f);
-			bingo_rate_scale = botJsonData.AsFloat("bingo_rate_scale", 3.95f);
-			num_bingos = botJsonData.AsInt("num_bingos", 33);
-			min_num_calls = botJsonData.AsInt("min_num_calls", 6);
-			max_num_calls = botJsonData.AsInt("max_num_calls", 35);
-			seconds_per_call = botJsonData.AsFloat("seconds_per_call", 5.0f);
-			variance_timing = botJsonData.AsFloat("variance_timing", 2.0f);
+			median_bingo_calls = json_bot_vars.AsFloat("median_bingo_calls", 24.05f);
+			bingo_rate_scale = json_bot_vars.AsFloat("bingo_rate_scale", 3.95f);
+			num_bingos = json_bot_vars.AsInt("num_bingos", 33);
+			min_num_calls = json_bot_vars.AsInt("min_num_calls", 6);
+			max_num_calls = json_bot_vars.AsInt("max_num_calls", 35);
+			seconds_per_call = json_bot_vars.AsFloat("seconds_per_call", 5.0f);
+			variance_timing = json_bot_vars.AsFloat("variance_timing", 2.0f);
 		}
 		
 		/// <summary>
