@@ -83,7 +83,7 @@ namespace Bingo.Deprecated
 
         protected override Velrilix.Library.NetworkData.NetworkDataStore GenerateEmptyData()
         {
-            return new NetworkDataStore();
+            return new NDStoresData();
         }
 
         /// <summary>
