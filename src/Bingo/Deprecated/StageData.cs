@@ -931,7 +931,11 @@ namespace Bingo.Deprecated
 		public PuzzleRewardData GetCurrentPuzzleRewardForIndex( int index )
 		{
 			// puzzleRewards is only created when the JSON has a non-empty postcard_prizes list, so
-			// without one this line dereferences null.
+			// without one there is no reward to return.
+			if( puzzleRewards == null )
+			{
+				return null;
+			}
 			if( index < puzzleRewards.Count )
 			{
 				return puzzleRewards[ index ];
