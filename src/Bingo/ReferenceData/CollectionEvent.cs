@@ -365,6 +365,9 @@ namespace Bingo.ReferenceData
         {
             float quantity = GetProgressQuantity();
             var previousTier = 0;
+            var mountain = GetCurrentMountainTier().mountain;
+            if (mountain > 0)
+                previousTier = GetMountainCost(mountain - 1);
 
             var MountainRewards = GetMountainRewards();
             for (var i = 0; i < MountainRewards.Count; i++)
