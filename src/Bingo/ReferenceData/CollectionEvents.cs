@@ -171,6 +171,10 @@ namespace Bingo.ReferenceData
                 for (int i = 0; i < mountainDatas.Count; i++)
                 {
                     RewardGroup rewardGroup = BingoPop.Get().rewardGroups.GetRewardGroup(mountainDatas[i].rewardGroup);
+                    if (rewardGroup == null)
+                    {
+                        continue;
+                    }
                     for (int j = 0; j < rewardGroup.Rewards.Count; j++)
                     {
                         if (rewardGroup.Rewards[j].ItemName.Contains("dauber"))
