@@ -497,7 +497,9 @@ namespace Bingo.ReferenceData
 				}
 				
 				//Save to pending transact
-				values.Add(rewards[i].ItemName, rewardQuantity);
+				if (!values.ContainsKey(rewards[i].ItemName))
+					values.Add(rewards[i].ItemName, 0);
+				values[rewards[i].ItemName] += rewardQuantity;
 			}
 
 			m_inventory.Transaction(values, "slot_type_harvest_reward", "slot_type_harvested");
@@ -786,6 +788,9 @@ namespace Bingo.ReferenceData
 			List<FarmCollectionReward> mountainTiers = GetMountainRewards();
 
 			int currentRequirement = 0; //assume no progress
+			int mountain = GetCurrentMountainTier().mountain;
+			if (mountain > 0)
+				currentRequirement = GetMountainCost(mountain - 1);
 
 			for (int i = 0; i < mountainTiers.Count; ++i)
 			{
@@ -844,7 +849,7 @@ namespace Bingo.ReferenceData
 				int rewardAmount = reward.GetScaledAmountRequired(this);
 				// The last confirmed amount stops tiers that were already granted from being paid
 				// out again on a later call.
-				if (lastCollectedQty >= rewardAmount)
+				if (collectible == null || lastCollectedQty >= rewardAmount)
 					continue;
 
 				RewardGroup group = BingoPop.Get().m_rewardGroups.GetRewardGroup(reward.rewardGroupName);
