@@ -369,4 +369,17 @@ public class EventPopupTests
             Assert.Empty(game.m_alerts.GetAlertsToShow());
         });
     }
+
+    // A feature without a schedule is not listed, and the other features still are.
+    [Fact]
+    public void FeatureWithoutAScheduleIsNotListed()
+    {
+        TestGame.WithGame(data => data["FeatureEvents"][0]["eventSchedule"] = "", (server, game) =>
+        {
+            List<FeatureEvent> active = game.featureEvents.GetActiveFeatureEvents(game.GetCurrentTime());
+
+            Assert.DoesNotContain(active, feature => feature.featureType == FeatureType.Gacha);
+            Assert.Contains(active, feature => feature.featureType == FeatureType.Pets);
+        });
+    }
 }

@@ -88,7 +88,7 @@ namespace Bingo.ReferenceData
 		/// </summary>
 		public bool IsActiveByTime(DateTime now)
 		{
-			if (now >= m_schedule.StartTime() && now < m_schedule.EndTime().AddSeconds(1.0))
+			if (m_schedule != null && now >= m_schedule.StartTime() && now < m_schedule.EndTime().AddSeconds(1.0))
 			{
 				return true;
 			}
