@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Velrilix.Library.ReferenceData;
 
@@ -41,7 +42,7 @@ namespace Bingo.ReferenceData
 		public float GetFloat(string reference, float defaultValue)
 		{
 			var value = 0f;
-			if(Single.TryParse(GetString(reference), out value))
+			if(Single.TryParse(GetString(reference), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
 				return value;
 			return defaultValue;
 		}
