@@ -194,6 +194,8 @@ namespace Bingo.ReferenceData
 					
 					lastBotWinTime = dateOfLastIntervalStart;
 				}
+
+				UpdateLastWinnerNameBasedOnWinTime();
 			}
 		}
 		
