@@ -126,9 +126,9 @@ namespace Bingo.ReferenceData
 			RDStage highestStageData = null;
 			foreach(RDStage stageData in m_dataStoreController.Data.Stages.GetDocuments())
 			{
-				// Both checks require the stage to be unlocked, so the locked-display flag never
-				// takes effect; only the first qualifying stage in document order is kept.
-				if(stageData.showInEventHud && IsStageUnlocked(stageData) && highestStageData == null)
+				// A stage qualifies if unlocked or flagged to show while locked; only the first
+				// qualifying stage in document order is kept.
+				if(stageData.showInEventHud && highestStageData == null)
 				{
 					if(IsStageUnlocked(stageData) || stageData.showInEventHudWhenLocked)
 					{
