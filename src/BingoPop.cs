@@ -644,7 +644,7 @@ public class BingoPop : CasualGame
             this.Inventory,
             this.features,
             m_userAnalyticsController,
-            m_adjust.GetAttributionString,
+            key => m_adjust != null ? m_adjust.GetAttributionString(key) : string.Empty,
             GetCurrentTime
         );
     }
@@ -1113,7 +1113,7 @@ public class BingoPop : CasualGame
                         var dictionary = new Dictionary<string, object>
                         {
                             {"status", m_authenticator.m_authenticationStatus.ToString()},
-                            {"legacyUserID", this.authenticator.credential.UserId},
+                            {"legacyUserID", this.authenticator.credential?.UserId},
                             {"hothUserID", m_authenticator.GetUserID()},
                         };
 

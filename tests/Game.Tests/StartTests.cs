@@ -44,4 +44,23 @@ public class StartTests
         Assert.False(result);
         Assert.True(loader.IsGameReady());
     }
+
+    [Fact]
+    public void StartWithoutAdjustObjectStillReachesSplashScreen()
+    {
+        TestGame.WithServer(server =>
+        {
+            GameObject gameObject = new GameObject("BingoPop");
+            gameObject.SetActive(false);
+            BingoPop game = gameObject.AddComponent<BingoPop>();
+            gameObject.SetActive(true);
+            GameObject rootObject = new GameObject("LoadRootViewController");
+            rootObject.SetActive(false);
+            rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
+            rootObject.SetActive(true);
+
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "SplashScreenView", 900));
+            Assert.True(game.m_casualContentLoader.IsGameReady());
+        });
+    }
 }
