@@ -341,7 +341,7 @@ namespace BingoPopGame
 		/// </summary>
 		public override void SetNumberOfCards(int numberOfCards)
 		{
-			this.m_totalCards = Mathf.Clamp(numberOfCards, this.m_stageData.m_minNumberOfCards, this.m_stageData.GetMaxCards());
+			this.m_totalCards = this.m_stageData != null ? Mathf.Clamp(numberOfCards, this.m_stageData.m_minNumberOfCards, this.m_stageData.GetMaxCards()) : numberOfCards;
 
 			bool autoDaub = false;
 
