@@ -88,9 +88,11 @@ namespace BingoPopGame
             m_maxRoundBingos = logicData.m_maxBingosPerRound;
 
             m_availableExtraCalls = logicData.m_availableExtraCalls;
-            // StageData is read here without the null check used above, so a config with no
-            // StageData throws at this line.
-            m_callsBeforePowerup = logicData.StageData.m_powerupCallInterval;
+            // A config with no StageData keeps the default powerup call interval.
+            if (logicData.StageData != null)
+            {
+                m_callsBeforePowerup = logicData.StageData.m_powerupCallInterval;
+            }
         }
 
         /**
