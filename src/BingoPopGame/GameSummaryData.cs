@@ -202,6 +202,10 @@ namespace BingoPopGame {
 				}
 			}
 
+			if( BingoPop.Get() == null ) {
+				return;
+			}
+
 			//Get the jackpot system
 			Jackpots jackpots = BingoPop.Get().jackpots;
 
