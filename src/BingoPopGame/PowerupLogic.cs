@@ -185,7 +185,7 @@ namespace BingoPopGame
 
 			//PowerupData can contain multiple rewards, thus we need to get the list of rewards from the PowerupData
 			//Get the rewards
-			List<Reward> rewards = powerupData.GetRewardData();
+			List<Reward> rewards = powerupData.GetRewardData() ?? new List<Reward>();
 
 			//Build a list of rewardDatas
 			List<GameRewardData> rewardDatas = new List<GameRewardData>();
