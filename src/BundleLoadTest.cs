@@ -9,10 +9,15 @@ public class BundleLoadTest : MonoBehaviour {
 	/// reports an error.
 	/// </summary>
 	void Start () {
+		StartCoroutine(LoadBundle());
+	}
+
+	private System.Collections.IEnumerator LoadBundle () {
 		WWW www = new WWW("file://localhost/Users/devuser/Development/GameProject/BuiltBundles.and/Resources/Sprites/Stages/Themes/stage2/backgroundGame.jpg.and.unity3d");
+		yield return www;
 
 		if (!string.IsNullOrEmpty(www.error))
-			return;
+			yield break;
 
 		AssetBundle bundle = www.assetBundle;
 
