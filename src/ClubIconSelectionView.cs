@@ -54,7 +54,7 @@ public class ClubIconSelectionView : WindowController
             icons.RemoveRange(0, totalCells);
         }
 
-        if (icons.Count > 0)
+        if (icons.Count > 0 || pageData.Count == 0)
         {
             pageData.Add(icons);
         }
