@@ -47,8 +47,8 @@ public class ClubList : MonoBehaviour
 			return;
 		}
 
-		// ClearList empties the list stored by the previous call. If the same list instance is
-		// passed in again, it is emptied here before the loop and no rows appear.
+		// ClearList drops the list stored by the previous call without emptying it, so the same
+		// list instance may be passed in again.
 		ClearList();
 		m_scrollRect.verticalNormalizedPosition = 1;
 		m_clubData = clubData;
@@ -80,7 +80,7 @@ public class ClubList : MonoBehaviour
 		}
 		if (m_clubData != null)
 		{
-			m_clubData.Clear();
+			m_clubData = null;
 		}
 	}
 }
