@@ -126,12 +126,15 @@ public class ClubMemberView : ClubTabView
 
         m_club.GetJoinRequests((code, response) => 
             {
-                // The response code is not checked before reading response.requests.
-                m_clubRequestsList.RefreshList(response.requests, OnRequestAction);
+                // The lists are only updated when a requests list came back.
+                if (response != null && response.requests != null)
+                {
+                    m_clubRequestsList.RefreshList(response.requests, OnRequestAction);
 
-                bool requestsExist = (response.requests.Count > 0);
-                m_requestsNotifcation.SetActive(requestsExist);
-                m_noRequestsText.gameObject.SetActive(!requestsExist);
+                    bool requestsExist = (response.requests.Count > 0);
+                    m_requestsNotifcation.SetActive(requestsExist);
+                    m_noRequestsText.gameObject.SetActive(!requestsExist);
+                }
 
                 if (onComplete != null)
                 {
