@@ -406,6 +406,11 @@ public class CollectionData
     float currentProgress = GetProgressQuantity();
 
     int pointsRequired = 0;
+    int currentMountain = GetCurrentMountainTier().mountain;
+    if( currentMountain > 0 )
+    {
+      pointsRequired = GetFinalMountainTier( currentMountain - 1 ).GetScaledAmountRequired( this );
+    }
     List<CollectionRewardData> mountainRewards = GetMountainRewards();
     for( int i = 0; i < mountainRewards.Count; i++ )
     {
