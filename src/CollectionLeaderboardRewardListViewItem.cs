@@ -21,7 +21,7 @@ public class CollectionLeaderboardRewardListViewItem : MonoBehaviour
       // 2nd place
       // 3rd place
       // everybody else
-      if (lower == upper)
+      if (lower == upper && upper <= 3)
       {
          if (upper == 1)
          {
@@ -74,7 +74,7 @@ public class CollectionLeaderboardRewardListViewItem : MonoBehaviour
 
          rankText.fontSize = 32;
 
-         val = lower + "-" + upper;
+         val = lower == upper ? lower.ToString() : lower + "-" + upper;
       }
 
       // set label text and shrink for long text
