@@ -304,8 +304,8 @@ public class DialogController : MonoBehaviour
 
     private void RefreshTitle()
     {
-        // A localized title calls view without a null check, unlike the plain branch.
-        if (localized)
+        // Both branches skip the call while no view has been assigned.
+        if (localized && view != null)
         {
             view.SetTitle(LM.Text(title));
         }
