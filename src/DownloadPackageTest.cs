@@ -67,7 +67,15 @@ public class DownloadPackageTest : MonoBehaviour
 		// OnManifestLoaded tells them apart with serverManifestLoaded.
 		if (manifestWww != null && manifestWww.isDone)
 		{
-			OnManifestLoaded();
+			if (!string.IsNullOrEmpty(manifestWww.error))
+			{
+				Debug.Log(manifestWww.error);
+				manifestWww = null;
+			}
+			else
+			{
+				OnManifestLoaded();
+			}
 		}
 		if (streamingWww != null)
 		{
