@@ -132,7 +132,7 @@ public class DripItem : Item
 	}
 
 	/// <summary>
-	/// A date-formatted value becomes seconds from now rather than since the epoch; a plain number
+	/// A date-formatted value becomes seconds since the epoch; a plain number
 	/// is returned as it stands.
 	/// </summary>
 	private double GetDateTrait(string traitKey) {
@@ -144,7 +144,7 @@ public class DripItem : Item
 			DateTime utcDateTime;
 			if (DateTime.TryParse(valueString, out utcDateTime))
 			{
-				unSecondsSinceEpoch = CasualGame.Get().m_time.StringToDateTime(valueString, utcDateTime).Subtract(CasualGame.Get().m_time.UtcNow()).TotalSeconds;
+				unSecondsSinceEpoch = CasualGame.Get().m_time.UnixSecondsSinceEpoch(CasualGame.Get().m_time.StringToDateTime(valueString, utcDateTime));
 			} else if(!double.TryParse(valueString, out unSecondsSinceEpoch)) {
 				unSecondsSinceEpoch = DateUnset;
 			}

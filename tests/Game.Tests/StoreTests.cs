@@ -315,4 +315,18 @@ public class StoreTests
             Assert.True(paid.TrueForAll(purchase => BillingStore.PendingPurchases().Exists(pending => pending[1] == purchase[1])));
         });
     }
+
+    // A cherry crate whose expiry comes as a date, not Unix seconds, expires at that date: a day
+    // ahead it is not yet expired.
+    [Fact]
+    public void CherryCrateWithADateExpiryIsNotYetExpired()
+    {
+        TestGame.WithGame(game =>
+        {
+            DripItem crate = game.Inventory.GetItem<DripItem>("cherry_crate");
+            game.Inventory.SetItemTrait(crate, "expires_at", game.m_time.UtcNow().AddDays(1).ToString("o"));
+
+            Assert.False(crate.IsExpired(game.m_time.UnixSecondsSinceEpoch()));
+        });
+    }
 }
