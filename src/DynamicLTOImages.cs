@@ -74,7 +74,7 @@ public class DynamicLTOImages : MonoBehaviour
                     {
                         pendingDownloads.Remove(url);
                         www.Dispose();
-                        yield break;
+                        continue;
                     }
 
                     Sprite mySprite = null;
