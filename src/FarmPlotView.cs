@@ -85,6 +85,9 @@ public class FarmPlotView : MonoBehaviour
 	public void DestroyCrop()
 	{
 		m_PlotGlow.color = Color.clear;
+		m_CropName.text = string.Empty;
+		m_TimeRemaining.text = string.Empty;
+		m_BuyoutCost.text = string.Empty;
 
 		if ( m_Crop != null )
 		{
