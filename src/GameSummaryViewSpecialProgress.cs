@@ -92,7 +92,8 @@ public class GameSummaryViewSpecialProgress : MonoBehaviour
          ActualStarValue = (int) ValueToAnimateTo;
 
          // Becomes a 0-to-1 fraction of the new tier, not a star count.
-         ValueToAnimateTo = ValueToAnimateTo / (starsForReward[nextReward].m_starsForReward - StarOffsetValue);
+         savedTargetValue = starsForReward[nextReward].m_starsForReward - StarOffsetValue;
+         ValueToAnimateTo = ValueToAnimateTo / (float) savedTargetValue;
 
          return true;
       }
