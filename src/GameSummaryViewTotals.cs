@@ -140,12 +140,18 @@ public class GameSummaryViewTotals : MonoBehaviour {
 				break;
 			case "xp":
 				xp += amount;
-				XP.SetText(xp.ToString(), false, true);
-                XPContainer.SetActive(true);
+				if (null != XP) {
+					XP.SetText(xp.ToString(), false, true);
+				}
+                if (null != XPContainer) {
+                    XPContainer.SetActive(true);
+                }
 				break;
             case SpecialStageStupidHack:
                 stars += amount;
-                Stars.SetText(stars.ToString(), false, true);
+                if (null != Stars) {
+                    Stars.SetText(stars.ToString(), false, true);
+                }
                 break;
             default:
 				if(ItemConstants.Puzzle.IsPuzzlePiece(itemName)){
