@@ -194,7 +194,7 @@ public class GiftingWindowController : WindowController {
                 });
             } else {
                 GiftingWindowController.ShowGiftingError();
-                this.SetState(GiftingWindowStateType.Sending);
+                this.SetState(GiftingWindowStateType.Sending, () => { this.isProcessingRequest = false; });
             }
 
         });
@@ -241,7 +241,7 @@ public class GiftingWindowController : WindowController {
 
         // make this window go away even if we fail
         if (needsSend.Count == 0 || !facebookConnected) {
-            this.SetState(GiftingWindowStateType.Sending);
+            this.SetState(GiftingWindowStateType.Sending, () => { this.isProcessingRequest = false; });
         } else {
             BingoPop.Get().gifting.SendGiftsWithFacebook(needsSend.ToArray(), success, failure);
         }
