@@ -200,8 +200,12 @@ public class GiftingWindowSendingState : GiftingWindowState {
 		orderedFriends.Sort((f1, f2) => {
 			if (f1.state == GiftingFriend.State.Selected && f2.state != GiftingFriend.State.Selected) {
 				return -1;
+			} else if (f2.state == GiftingFriend.State.Selected && f1.state != GiftingFriend.State.Selected) {
+				return 1;
 			} else if (f1.state == GiftingFriend.State.SendConfirmed && f2.state != GiftingFriend.State.SendConfirmed) {
 				return 1;
+			} else if (f2.state == GiftingFriend.State.SendConfirmed && f1.state != GiftingFriend.State.SendConfirmed) {
+				return -1;
 			} else {
 				return 0;
 			}
