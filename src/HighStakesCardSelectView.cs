@@ -309,14 +309,13 @@ public class HighStakesCardSelectView : BaseCardSelectView
 
         foreach (var ticket in activeTickets)
         {
-            // An empty ref or an already-shown alert ends the whole loop and also skips the bundle
-            // download below.
-            if (string.IsNullOrEmpty(ticket.AlertRef)) { return; }
+            // An empty ref or an already-shown alert skips only this ticket.
+            if (string.IsNullOrEmpty(ticket.AlertRef)) { continue; }
 
             var alert = BingoPop.Get().m_alerts.GetAlert(ticket.AlertRef);
             if (alert == null || alert.HasShownThisSession())
             {
-                return;
+                continue;
             }
 
             var window = (WindowController.InstantiateWindowController(AlertWindowController.AlertWindowViewPrefab) as AlertWindowController);
