@@ -5,6 +5,8 @@ public class HoverToggle : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 {
     public GameObject toolTipObject;
     
+    private bool wasTouching;
+    
     /// <summary>
     /// The tooltip starts hidden. toolTipObject must be assigned.
     /// </summary>
@@ -14,15 +16,16 @@ public class HoverToggle : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     }
     
     /// <summary>
-    /// Hides the tooltip whenever no finger is touching, so a tooltip shown by a touch closes when
+    /// Hides the tooltip when the last finger stops touching, so a tooltip shown by a touch closes when
     /// the touch ends.
     /// </summary>
     void Update()
     {
-        if(Input.touchCount == 0)
+        if(Input.touchCount == 0 && wasTouching)
         {
             toolTipObject.SetActive(false);
         }
+        wasTouching = Input.touchCount > 0;
     }
     
     public virtual void OnPointerEnter(PointerEventData eventData)
