@@ -66,11 +66,11 @@ public class HudController : MonoBehaviour, IHudController {
 
     // A locked view is mid-transition and is left alone until its callback unlocks it.
     if (!m_hudIconScrollView.IsLocked()) {
-      // The view hides when it has no icons, and comes back in when icons exist anywhere, even if
-      // they all sit in the other view.
+      // The view hides when it has no icons, and comes back in when it has icons of its own
+      // again.
       if (top <= 0 && !m_hudIconScrollView.isInOutPosition) {
         m_hudIconScrollView.TransitionOutWithUnlock();
-      } else if (m_hudIconViews.Count > 0 && m_hudIconScrollView.isInOutPosition) {
+      } else if (top > 0 && m_hudIconScrollView.isInOutPosition) {
         m_hudIconScrollView.TransitionIn();
       }
     }
@@ -78,7 +78,7 @@ public class HudController : MonoBehaviour, IHudController {
     if (!m_hudIconGridView.IsLocked()) {
       if (bottom <= 0 && !m_hudIconGridView.isInOutPosition) {
         m_hudIconGridView.TransitionOutWithUnlock();
-      } else if (m_hudIconViews.Count > 0 && m_hudIconGridView.isInOutPosition) {
+      } else if (bottom > 0 && m_hudIconGridView.isInOutPosition) {
         m_hudIconGridView.TransitionIn();
       }
     }
@@ -214,10 +214,10 @@ public class HudController : MonoBehaviour, IHudController {
     foreach (var icon in m_hudIconViews) {
       if (icon.ResourceType == HudResourceType.FeatureEvent) {
         FeatureEvent featureEvent = BingoPop.Get().featureEvents.Get(icon.ResourceReference);
-        // This assumes every FeatureEvent icon still resolves; icons whose reference vanished are
-        // rebuilt away just before this runs.
-        if (featureEvent.featureType == FeatureType.Gifts ||
-            featureEvent.featureType == FeatureType.Pets) {
+        // An icon whose feature event no longer resolves gets no banner.
+        if (featureEvent != null &&
+            (featureEvent.featureType == FeatureType.Gifts ||
+            featureEvent.featureType == FeatureType.Pets)) {
           icon.ToggleOfflineBanner(!networkIsAvailable);
         }
       }
@@ -403,6 +403,9 @@ public class HudController : MonoBehaviour, IHudController {
 
   private void OnFeatureEventClicked(HudIconView icon) {
     FeatureEvent featureEvent = BingoPop.Get().featureEvents.Get(icon.ResourceReference);
+    if (featureEvent == null) {
+      return;
+    }
     bool networkIsAvailable = BingoPop.Get().m_networkStatus.IsNetworkAvailable();
 
     switch(featureEvent.featureType) {
