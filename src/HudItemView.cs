@@ -160,6 +160,7 @@ public class HudItemView : MonoBehaviour
 
 		if (!status)
 		{
+			closedBanner.SetActive(true);
 			isClosed = true;
 		}
 		else
