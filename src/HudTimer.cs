@@ -22,6 +22,7 @@ public class HudTimer : MonoBehaviour
     {
 		m_defaultText = defaultText;
 		m_showsTimer = showsTimer;
+		m_isTimerEnded = false;
         m_displayTimerEndTime = displayTimerEndTime;
         if (m_showsTimer)
         {

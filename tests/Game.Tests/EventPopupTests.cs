@@ -382,4 +382,22 @@ public class EventPopupTests
             Assert.Contains(active, feature => feature.featureType == FeatureType.Pets);
         });
     }
+
+    // A HUD timer set again with a new end time, after an earlier one ended, counts down again.
+    [Fact]
+    public void HudTimerCountsDownAgainAfterAnEarlierEnd()
+    {
+        TestGame.WithGame(game =>
+        {
+            HudTimer timer = Part<HudTimer>(Prefab("HudIcon"), "Timer");
+            timer.m_displayText = timer.gameObject.AddComponent<BPText>();
+            DateTime now = game.m_time.UtcNow();
+
+            timer.Initialize(now.AddMinutes(-1), true, "Ended");
+            Assert.Equal("Ended", timer.m_displayText.TranslationKey);
+            timer.Initialize(now.AddMinutes(30), true, "Ended");
+
+            Assert.NotEqual("Ended", timer.m_displayText.TranslationKey);
+        });
+    }
 }
