@@ -66,6 +66,10 @@ public class HyprAdsController : AdsController, HyprMediateListener
 		{
 			HyprMediate.ShowAd();
 		}
+		else
+		{
+			OnDisplayComplete(AdShowState.Failed);
+		}
 	}
 
 	public void HyprMediateAdStarted()
