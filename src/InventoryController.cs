@@ -124,6 +124,7 @@ public class InventoryController : VelrilixController
 				string json		= JSONHelper.ToJson( fullInventory, Formatting.None );
 
 				writer.WriteLine( json );
+				writer.Flush();
 
 				VelrilixFile.SaveStream( stream, savePath );
 				writer.Close();
@@ -289,7 +290,8 @@ public class InventoryController : VelrilixController
 		}
 
 		// Migrations run whether or not the fetch succeeded.
-		m_migrationController.RunMigrations();
+		if(m_migrationController != null)
+			m_migrationController.RunMigrations();
 
 		if(onComplete != null)
 			onComplete(success);
@@ -668,7 +670,15 @@ public class InventoryController : VelrilixController
 			}
 			else
 			{
-				VelrilixWebController.Get().Send(BingoPop.Get().userController.Endpoints.Inventory, VelrilixRequestType.POST, getParams, OnSendComplete, null, true);
+				VelrilixWebController.Get().Send(BingoPop.Get().userController.Endpoints.Inventory, VelrilixRequestType.POST, getParams,
+					(success, request) =>
+					{
+						if (OnInventorySent != null)
+							OnInventorySent(success);
+
+						OnSendComplete(success, request);
+					},
+					null, true);
 			}
 		}
 	}
