@@ -210,6 +210,7 @@ public class Jackpot
                 }
                 lastBotWinTime = currentCycle;
             }
+            UpdateLastWinnerNameBasedOnWinTime();
         }
     }
     
