@@ -41,7 +41,7 @@ public class JackpotStageViewController : MonoBehaviour
     private void CheckAndUpdateVisibility()
     {
 	    bool hasValidJackpots = m_stage.GetAllJackpots().Count > 0;
-	    bool shouldBeOnline = BingoPop.Get().IsOnlineAndTimeValid();
+	    bool shouldBeOnline = BingoPop.Get() != null && BingoPop.Get().IsOnlineAndTimeValid();
 
 	    m_stageJackpotsParent.SetActive(hasValidJackpots && shouldBeOnline);
     }
