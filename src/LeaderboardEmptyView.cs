@@ -11,8 +11,26 @@ public class LeaderboardEmptyView : MonoBehaviour {
     public LeaderboardsWindowState.Screen leaderboardType;
     public LeaderboardsWindowState.Board leaderboardBoard;
 
+    private ObservableCollection<LeaderboardData.Leader> observedLeaders;
+
     void Start() {
+        this.WatchLeaders();
         this.Style();
+    }
+
+    void OnDestroy() {
+        if (this.observedLeaders != null) {
+            this.observedLeaders.CollectionChanged -= this.OnLeadersChanged;
+            this.observedLeaders = null;
+        }
+    }
+
+    private void WatchLeaders() {
+        this.OnDestroy();
+        if (this.view != null && this.view.leaderboard != null) {
+            this.observedLeaders = this.GetLeaderCollection();
+            this.observedLeaders.CollectionChanged += this.OnLeadersChanged;
+        }
     }
 
     /// <summary>
@@ -52,6 +70,7 @@ public class LeaderboardEmptyView : MonoBehaviour {
         this.leaderboardType = newScreenType;
         this.leaderboardBoard = newBoardType;
 
+        this.WatchLeaders();
         this.Style();
     }
 }
