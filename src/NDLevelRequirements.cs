@@ -34,6 +34,7 @@ public class NDLevelRequirements : BPNetworkData
 	{
 		NDLevelRequirementsStore data;
 		newDataStore = data = new NDLevelRequirementsStore();
+		lastXpCache = -1;
 	    var jsondict = (Dictionary<string,object>)response;
 		foreach(var levelObject in (List<object>)jsondict["data"])
 		{
@@ -54,8 +55,8 @@ public class NDLevelRequirements : BPNetworkData
 	}
 	
 	/// <summary>
-	/// This single-entry cache returns the last result when the same xp is asked for again. It is
-	/// reset before the loaded check, so a call made before loading caches level 1 for that xp.
+	/// This single-entry cache returns the last result when the same xp is asked for again. A call
+	/// made before loading returns level 1 and is not cached.
 	/// </summary>
 	private int lastLevelCache = 0;
 	private int lastXpCache = -1;
@@ -74,6 +75,7 @@ public class NDLevelRequirements : BPNetworkData
         if (!m_bDataLoaded)
         {
             Debug.LogWarning("Error: Accessing NDLevelRequirements before it's loaded!");
+            lastXpCache = -1;
             return lastLevelCache;
         }
 	
