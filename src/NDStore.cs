@@ -169,12 +169,12 @@ public class NDStores : BPNetworkData
     }
 
     /// <summary>
-    /// The empty store is a plain NetworkDataStore, not NDStoresData, so the casts in the getters
-    /// fail until real data has loaded.
+    /// The empty store is an NDStoresData with no items, so the casts in the getters
+    /// succeed before real data has loaded.
     /// </summary>
     protected override NetworkDataStore GenerateEmptyData()
     {
-        return new NetworkDataStore();
+        return new NDStoresData();
     }
 
     protected override bool ProcessJSON(ref object response, out NetworkDataStore newDataStore)
