@@ -35,8 +35,8 @@ public class NDThemes : BPNetworkData
 		{
 			ThemeData data = ParseThemeData(node);
 			// Themes are keyed by name, so a later entry with the same name replaces an earlier
-			// one, and nodes without a name all share the null-string path.
-			NDThemesStore.themes[data.name] = data;
+			// one, and nodes without a name all share the empty-string key.
+			NDThemesStore.themes[data.name ?? string.Empty] = data;
 		}
 		
 		return true;
