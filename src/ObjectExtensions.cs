@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public static class ObjectExtensions {
 
@@ -68,7 +69,7 @@ public static class ObjectExtensions {
             return fallback;
         
         // Unparsable text throws here instead of returning the fallback.
-        return Convert.ToSingle(dict[key].ToString());
+        return Convert.ToSingle(Convert.ToString(dict[key], CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
     }
 
     /// <summary>
