@@ -126,7 +126,7 @@ public class PetAdventureSlotView : PetDetailsView
 		this.slotAvailableGroup.SetActive(this.state == PetAdventureSlotView.State.Available && this.state != PetAdventureSlotView.State.Locked);
 		this.slotUnavailableGroup.SetActive(this.state != PetAdventureSlotView.State.Available && this.state != PetAdventureSlotView.State.Locked);
 		this.adventureInProgressGroup.SetActive(this.state == PetAdventureSlotView.State.Adventure && this.state != PetAdventureSlotView.State.Locked);
-		this.adventureCompleteGroup.SetActive(this.state != PetAdventureSlotView.State.Adventure && this.state != PetAdventureSlotView.State.Locked);
+		this.adventureCompleteGroup.SetActive(this.state == PetAdventureSlotView.State.Collect && this.state != PetAdventureSlotView.State.Locked);
 		this.lockedGroup.SetActive(this.state == PetAdventureSlotView.State.Locked);
 		this.UpdateRarityColour();
 	}
