@@ -120,13 +120,12 @@ public class PowerCardsView : WindowController {
 
 		this.SetBackButtonAsCloseButton ();
 
-		// slotMachine is used here without the null check made above, so a missing slot machine
-		// reference fails at this line.
-		PowerupCardSlotCostData freeShow = slotMachine.GetCostLevel("free_hidden_powerup_slot_spin");
+		// With no slot machine there is no free level either.
+		PowerupCardSlotCostData freeShow = slotMachine != null ? slotMachine.GetCostLevel("free_hidden_powerup_slot_spin") : null;
 
-		// With a free level present, Initialize builds no lists or cost labels, matching the skip
-		// path in ShouldSkip.
-		this.Initialize (freeShow != null);
+		// With a free level present, or no slot machine, Initialize builds no lists or cost labels,
+		// matching the skip path in ShouldSkip.
+		this.Initialize (freeShow != null || slotMachine == null);
         StackableViewController sceneController = BingoPop.Get().viewStackController.m_ActiveSceneController as StackableViewController;
         if (sceneController.gameSceneID == UserController.GameSceneState.LobbyView) {
 			this.showOverlay = DialogController.ConditionalBool.True;
