@@ -198,6 +198,11 @@ public class ResumeGameController : VelrilixController
             string roundIDString = jsonObject.AsString(JSONKeys.roundIdentifier, string.Empty);
             string stageRefString = jsonObject.AsString(JSONKeys.stageRef, string.Empty);
             Stage stage = bingoPop.stages.GetStage(stageRefString);
+
+            if (stage == null)
+            {
+                return;
+            }
             
             int currentBetInterval = jsonObject.AsInt(JSONKeys.currentBetInterval, 0);
             // A missing card count falls back to 4. Other missing numbers fall back to 0.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -277,6 +278,38 @@ public class ResumeGameTests
             Assert.Equal(1, PlayerPrefs.GetInt("did_finish_round"));
             Assert.Equal(0, PlayerPrefs.GetInt("last_spent_tokens"));
         });
+    }
+
+    [Fact]
+    public void SavedRoundOnAStageNoLongerServedIsNotOffered()
+    {
+        TestGame.WithGame(data => ((JArray)data["M29_Stages"]).Add(StageCopy(data, "stage2", "stage2_retired")), (server, game) =>
+        {
+            BPGameLogicConfig round = new BPGameLogicConfig(game.stages.GetStage("stage2_retired"));
+            round.m_userID = game.GetUserID();
+            round.SetBetInterval(1, false);
+            round.SetNumberOfCards(2);
+            game.resumeGameController.SaveGameLogicConfig(round);
+            string file = Path.Combine(server.ResourcesPath, "ReferenceData.json");
+            JObject data = JObject.Parse(File.ReadAllText(file));
+            ((JArray)data["M29_Stages"]).Last.Remove();
+            File.WriteAllText(file, data.ToString());
+            new GameObject("Button").AddComponent<BDGoToSplashScreen>().OnClick();
+            EngineLoop.RunFrames(2);
+
+            game = TestGame.LoadStartUp();
+
+            Assert.Null(game.stages.GetStage("stage2_retired"));
+            Assert.True(game.resumeGameController.SavedDataExists());
+            Assert.False(game.resumeGameController.SavedDataLoadedSuccessfully());
+        });
+    }
+
+    private static JObject StageCopy(JObject data, string from, string reference)
+    {
+        JObject stage = (JObject)((JArray)data["M29_Stages"]).First(s => (string)s["reference"] == from).DeepClone();
+        stage["reference"] = reference;
+        return stage;
     }
 }
 
