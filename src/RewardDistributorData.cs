@@ -188,6 +188,12 @@ public class RewardDistributorData
 		//sort point values
 		itemPointAmounts.Sort();
 		
+		//three point amounts are needed to select from consecutive groups
+		if (itemPointAmounts.Count < 3)
+		{
+			return null;
+		}
+		
 		//find a point range that we'll select our rewards from.
 		//the GlobalMinTiles and CostToCherryStep will define target point amount.
 		//the group will then fetch three consecutive sections from the point-amounts array, and then select at random from there, iterating through as we build to the target point amount.
