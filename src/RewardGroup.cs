@@ -43,6 +43,7 @@ public class RewardGroup
     {
         RewardGroup group = new RewardGroup();
         group.GroupName = this.GroupName;
+        group.rewardType = this.rewardType;
         group.Rewards = new List<Bingo.ReferenceData.Reward>();
 
         foreach (Bingo.ReferenceData.Reward r in this.Rewards)
