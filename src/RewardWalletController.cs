@@ -45,7 +45,7 @@ public class RewardWalletController : VelrilixController
     public void CreditToRewardWallet(string key, int amount, Vector3 particleSpawnPos, string event_name, string source_sink, Action onComplete = null)
     {
         BingoPop.Get().Inventory.Transaction(key, amount, event_name, source_sink);
-        GetRewardWalletView().AddAnimation(key, amount, particleSpawnPos, event_name, source_sink, false, onComplete);
+        GetRewardWalletView().AddAnimation(key, amount, particleSpawnPos, event_name, source_sink, true, onComplete);
     }
 
     // alreadyApplied is true if the reward has already been credited and only the animation is wanted.
