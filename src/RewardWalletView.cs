@@ -84,6 +84,10 @@ public class RewardWalletView : WindowController
     /// </summary>
     private float StartupTimeout = 0f;
     public bool ForcedOpen = false;
+    /// <summary>
+    /// incremented whenever the forced-open timeout is replaced, so older timers no longer close it
+    /// </summary>
+    private int forceTimerGeneration = 0;
 
     /// <summary>
     /// Opens a transparent window with transitions. Only this window can finish the wallet open transition of rewards
@@ -187,6 +191,7 @@ public class RewardWalletView : WindowController
         // StopCoroutine by name only affects coroutines started on this behaviour, while the timer
         // runs on VelrilixSubroutineController.
         StopCoroutine("TimedOutForceClose");
+        forceTimerGeneration++;
         VelrilixSubroutineController.StartCoroutine(TimedOutForceClose(_timeout));
     }
 
@@ -197,10 +202,12 @@ public class RewardWalletView : WindowController
 
     IEnumerator TimedOutForceClose(float _duration)
     {
+        int generation = forceTimerGeneration;
         VelrilixDelay delay = new VelrilixDelay(_duration);
         while (delay.Run())
             yield return null;
-        StopForcedOpen();
+        if (generation == forceTimerGeneration)
+            StopForcedOpen();
     }
 
     /// <summary>
@@ -374,6 +381,12 @@ public class RewardWalletView : WindowController
         VelrilixDelay delay = new VelrilixDelay(COMPLETEDELAY);
         while (delay.Run())
             yield return null;
+
+        if (AnimationQueue.Count > 0)
+        {
+            ProcessAnimations();
+            yield break;
+        }
 
         // Close the view
         for (int i = 0; i < TransitionViews.Length; i++)
