@@ -59,7 +59,7 @@ public class ScaleAndFade : MonoBehaviour
 			m_scaleFinished = true;
 			if ( m_scaleFinished && m_fadeFinished )
 			{
-				UnityEngine.GameObject.Destroy( this );
+				UnityEngine.GameObject.Destroy( gameObject );
 			}
 		}
 	}
