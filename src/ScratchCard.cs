@@ -313,6 +313,7 @@ public class ScratchCard : MonoBehaviour
 		if (totalBingos > acceptedBingos) {
 			acceptedBingos = totalBingos;
 			if (acceptedBingos >= 4 && !prizeScreenActive) { //4 == max # of bingos on a scratcher board
+				bCardScratched = false;
         ShowCardCompleted ();
       }
 		}
@@ -556,6 +557,8 @@ public class ScratchCard : MonoBehaviour
 
 	public void ResetCard()
 	{
+		prizeScreenActive = false;
+		finishTimer = 0;
 		InitScratchCard();
 	}
 
