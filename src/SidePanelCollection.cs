@@ -216,7 +216,7 @@ public class SidePanelCollection : MonoBehaviour
     /// </summary>
     private void UpdateSpriteDictionary()
     {
-        foreach (string itemName in totals.Keys)
+        foreach (string itemName in GetCollectionValues().Keys)
         {
             if (this.sprites.ContainsKey(itemName) == false)
             {
@@ -226,9 +226,9 @@ public class SidePanelCollection : MonoBehaviour
                     {
                         if (success)
                         {
-                            // Add throws if the key already exists. That can happen when this
-                            // method runs again before an earlier async load finishes.
-                            sprites.Add(itemName, sprite);
+                            // Assigning by key also covers an entry stored by an earlier async
+                            // load of the same key that finished first.
+                            sprites[itemName] = sprite;
                         }
                     }, false);
                 }
