@@ -77,8 +77,12 @@ public class SpecialObjectDistributor
             return null;
         }
                 
-        // GetRandomItem returns null for an empty group, and ItemName below would then throw.
+        // GetRandomItem returns null for an empty group, and then no reward is picked.
         var itemDef = itemGroup.GetRandomItem();
+        if (itemDef == null)
+        {
+            return null;
+        }
 
         Reward reward = new Reward(itemDef.ItemName,1,1,1,1,itemDef.Weight);
         return reward;
