@@ -128,11 +128,11 @@ public class SpecialObjectStageConfig {
   }
 
   public int GetStarCountFromValue(float weight, string rarity) {
-    // Throws if the rarity has no payout list.
-    List<SpecialObjectItemPayout> payouts = m_itemPayouts[rarity];
+    // A rarity with no payout list yields null here.
+    List<SpecialObjectItemPayout> payouts = GetItemPayoutsForRarity(rarity);
 
-    // A zero or negative value, or an empty payout list, scores no stars.
-    if (weight <= 0 || payouts.Count == 0) {
+    // A zero or negative value, or a missing or empty payout list, scores no stars.
+    if (weight <= 0 || payouts == null || payouts.Count == 0) {
       return 0;
     }
     for (int i = 0; i < payouts.Count; i++) {
