@@ -47,7 +47,7 @@ public class StackableViewController : CasualSceneController
         {
             if (string.IsNullOrEmpty(m_lastBackgroundSprite))
             {
-                m_lastBackgroundSprite = DefaultBackgroundSpritePath;
+                m_lastBackgroundSprite = DefaultBackgroundSprite;
             }
             return m_lastBackgroundSprite;
         }
