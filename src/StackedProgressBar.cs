@@ -72,8 +72,15 @@ public class StackedProgressBar : MonoBehaviour {
 		}
 	}
 
-	void CreateHeadToHead(List<TeamData> teamList) {
+	private void ClearTeams() {
+		foreach (var view in teams.Values) {
+			if (view != null) Destroy(view.gameObject);
+		}
 		teams.Clear();
+	}
+
+	void CreateHeadToHead(List<TeamData> teamList) {
+		ClearTeams();
 		NormalizeScores(teamList);
 		GameObject instance = Instantiate(teamMaskPrefab);
 		instance.transform.SetParent(teamMaskContainer.transform, false);
@@ -96,7 +103,7 @@ public class StackedProgressBar : MonoBehaviour {
 	}
 
 	void CreateNTeams(List<TeamData> teamList) {
-		teams.Clear();
+		ClearTeams();
 		NormalizeScores(teamList);
 		// Ascending order, so the smallest team is stacked leftmost.
 		teamList.Sort();
