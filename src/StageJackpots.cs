@@ -102,10 +102,13 @@ public class StageJackpots : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Each call moves the flash to the next timer and stops the previous one. No bounds check: a
-	/// call past the last timer throws.
+	/// Each call moves the flash to the next timer and stops the previous one. A call past the last
+	/// timer does nothing.
 	/// </summary>
 	public void FlashJackpot() {
+		if (flashIndex + 1 >= m_jackpotTimerViews.Count) {
+			return;
+		}
 		flashIndex ++;		
 		m_jackpotTimerViews[flashIndex].m_starburst.SetActive(true);
         m_jackpotTimerViews[flashIndex].flashOn = true;
