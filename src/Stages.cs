@@ -232,9 +232,12 @@ public class Stages : DepotController
             if (jackpotData != null)
             {
                 var jackpot = new Jackpot(jackpotData);
-                // This dereferences modeData, so a stage with jackpots but no mode throws here
-                // even though the missing mode was only logged above.
-                jackpot.CalculatePayoutValues(currentBetPerCard, modeData.m_quadrupleBingoMultiplier);
+                // Payout values need the mode's multiplier, so they are only calculated when the
+                // stage has a mode.
+                if (modeData != null)
+                {
+                    jackpot.CalculatePayoutValues(currentBetPerCard, modeData.m_quadrupleBingoMultiplier);
+                }
                 jackpots.Add(jackpot);
             }
         }

@@ -383,6 +383,24 @@ public class EventPopupTests
         });
     }
 
+    // A stage whose mode is not in the data is still built, with its jackpot; the enabled stages list it.
+    [Fact]
+    public void StageWithoutItsModeStillGetsItsJackpot()
+    {
+        TestGame.WithGame(data =>
+        {
+            JToken stage2 = data["M29_Stages"].First(stage => (string)stage["reference"] == "stage2");
+            stage2["modeKey"] = "retired_mode";
+            stage2["m_jackpotReferences"] = new JArray("stage1_jackpot");
+        }, (server, game) =>
+        {
+            Stage stage = game.stages.GetStage("stage2");
+            Assert.NotNull(stage);
+            Assert.Equal("stage1_jackpot", stage.GetAllJackpots().Single().Reference);
+            Assert.Contains(stage, game.stages.GetEnabledStages());
+        });
+    }
+
     // A HUD timer set again with a new end time, after an earlier one ended, counts down again.
     [Fact]
     public void HudTimerCountsDownAgainAfterAnEarlierEnd()
