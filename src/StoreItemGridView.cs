@@ -172,7 +172,9 @@ public class StoreItemGridView : MonoBehaviour
 			break;
 		}
 		
-		UpdateState();
+		if (state != State.Waiting) {
+			UpdateState();
+		}
 	}
 
     /// <summary>
@@ -196,6 +198,7 @@ public class StoreItemGridView : MonoBehaviour
                 SetState(State.Waiting);
 
                 bool result = BingoPop.Get().userController.PurchaseItemWithVirtualCurrency(storeItemData.inventoryName, 1, "cash", (int)storeItemData.cost, "shop", storeItemData.inventoryName);
+                UpdateState();
             }
         }
         else if (storeItemData.currency == "tokens")
@@ -211,6 +214,7 @@ public class StoreItemGridView : MonoBehaviour
             {
                 SetState(State.Waiting);
                 bool result = BingoPop.Get().userController.PurchaseItemWithVirtualCurrency(storeItemData.inventoryName, 1, "tokens", (int)storeItemData.cost, "shop", storeItemData.inventoryName);
+                UpdateState();
             }
         }
         else if (!string.IsNullOrEmpty(storeItemData.vendorProductId))
@@ -262,5 +266,7 @@ public class StoreItemGridView : MonoBehaviour
             Debug.LogError("OnPurchaseComplete Exception");
             Debug.LogException(ex);
         }
+
+        UpdateState();
     }
 }

@@ -329,4 +329,27 @@ public class StoreTests
             Assert.False(crate.IsExpired(game.m_time.UnixSecondsSinceEpoch()));
         });
     }
+
+    // A store item that is not a dauber's (StoreItemGridView) shows the dauber it sells for coins as
+    // owned once the second click has bought it.
+    [Fact]
+    public void StoreItemBoughtWithCoinsShowsOwned()
+    {
+        TestGame.WithGame(game =>
+        {
+            TestGame.Hold(game.Inventory, "cash", 800);
+            GameObject viewObject = new GameObject("StoreItem");
+            viewObject.SetActive(false);
+            StoreItemGridView view = viewObject.AddComponent<StoreItemGridView>();
+            view.watchers = new List<StoreListViewStateWatcher>();
+            view.SetViewProductData(StoreDaubers(game)[0]);
+            view.UpdateState();
+
+            view.OnClick();
+            view.OnClick();
+
+            Assert.Equal(1, game.Inventory.QuantityOfItem("dauber_hearts"));
+            Assert.Equal(StoreItemGridView.State.Owned, view.state);
+        });
+    }
 }
