@@ -47,6 +47,7 @@ public class ThemedAnimation : MonoBehaviour
 		// Searches "<themes path><theme>/<sheet name>"; Start supplies the trailing slash between
 		// the themes path and the theme.
 		List<string> assetPaths = BingoPop.Get().Resources.GetAssetPathsMatching(spriteSheetThemesPath + theme + "/" + spriteSheetName);
+		subSprites.Clear();
 
 		foreach(string path in assetPaths)
 		{
