@@ -190,6 +190,11 @@ public class TreasureChestController : MonoBehaviour
 
             Vector3 target = endingPos;
             bpparticleWell.SetTarget(target);
+
+            if (onComplete != null)
+            {
+                onComplete();
+            }
         }
     }
 
