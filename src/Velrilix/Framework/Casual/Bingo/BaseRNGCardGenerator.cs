@@ -838,7 +838,7 @@ namespace Velrilix.Framework.Casual.Bingo
         private List<BallData> FinalizeRNGBalls(int[] ballNums, List<List<int> > uncalledNumbers, Dictionary<int, int> daubCount, Dictionary<int, int> bingoDaubCount, Dictionary<int, int> powerupNums)
         {
             List<BallData> combinedBallData = new List<BallData>();
-            int[] behindTheBalls = new int[m_gameConfig.m_totalBalls];
+            int[] behindTheBalls = new int[ballNums.Length];
             double trueShiftWeight = 0;
             bool shouldShuffleBalls = false;
             //shuffle balls
