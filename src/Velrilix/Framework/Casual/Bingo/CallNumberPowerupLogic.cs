@@ -121,7 +121,7 @@ namespace Velrilix.Framework.Casual.Bingo
         {
             // The longer delay applies right after a boundary, while the call count is a whole
             // multiple of the interval, including 0 at round start.
-            if(m_currentPowerup <= m_gameData.m_gamePowerups.Count && m_callsBeforePowerup == GetNumCallsUntilNextPowerup())
+            if(m_gameData.m_gamePowerups != null && m_currentPowerup <= m_gameData.m_gamePowerups.Count && m_callsBeforePowerup == GetNumCallsUntilNextPowerup())
             {
                 return m_delay;
             }
