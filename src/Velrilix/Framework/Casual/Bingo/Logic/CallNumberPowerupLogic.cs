@@ -119,8 +119,8 @@ namespace Velrilix.Framework.Casual.Bingo.Logic
         /// <returns></returns>
         public override float GetCallDelay(int nCallNumber)
         {
-            // m_gamePowerups is read here without a null check, unlike in OnBallCalled.
-            if (m_currentPowerup <= m_gameData.m_gamePowerups.Count)
+            // m_gamePowerups may be null when the game has no powerups, as in OnBallCalled.
+            if (m_gameData.m_gamePowerups != null && m_currentPowerup <= m_gameData.m_gamePowerups.Count)
             {
                 // True right after a release, so the call following a powerup uses the powerup
                 // delay.
