@@ -110,7 +110,7 @@ namespace Velrilix.Framework.Casual.Bingo.Logic
 
         /// <summary>
         /// Picks each card's line count from cumulative rates; for example rates 0.5, 0.3, 0.2 and
-        /// a roll of 0.6 give one line.
+        /// a roll of 0.6 give two lines.
         /// </summary>
         private List<int> GetNumberOfBingos()
         {
@@ -126,7 +126,7 @@ namespace Velrilix.Framework.Casual.Bingo.Logic
                     weight += m_gameConfig.GetBingoRate(j);
                     if (randomNum < weight)
                     {
-                        numBingosPerCard.Add(j);
+                        numBingosPerCard.Add(j + 1);
                         break;
                     }
                     else if (j == m_gameConfig.m_maxBingosPerCard - 1)     //in case randomNum is >= 1
