@@ -252,9 +252,9 @@ namespace Velrilix.Framework.Casual.BonusRound.Logic
 			int nCurrentRoundNumber = GetCurrentRoundNumber();
 			int nTotalRounds = GetTotalRounds();
 
-			// we're finished playing if we're on the last round or
+			// we're finished playing if we've played the last round or
 			// if we didn't get a reward, but we've already played at least one round
-			bool bPlayedAllRounds = nCurrentRoundNumber >= nTotalRounds - 1 || !m_bLastRoundWin && nCurrentRoundNumber > 0;
+			bool bPlayedAllRounds = nCurrentRoundNumber >= nTotalRounds || !m_bLastRoundWin && nCurrentRoundNumber > 0;
 			bool bIsRoundFinished = m_currentState == BonusRoundState.RoundEnd;
 
 			return bIsRoundFinished && bPlayedAllRounds;
