@@ -35,7 +35,7 @@ namespace Velrilix.Framework.Casual.BonusRound.Logic
 			{
 				nDieRoll -= m_config.m_values[i].m_nWeight;
 
-				if(nDieRoll <= 0)
+				if(nDieRoll < 0)
 				{
 					fValue = m_config.m_values[i].m_fValue;
 					sItemRef = m_config.m_values[i].m_sItemRef;
