@@ -518,10 +518,9 @@ namespace Velrilix.Framework.Casual
 		
 		public virtual UserProfilers.BaseUserProfiler CreateUserProfiler()
 		{
-			// m_adjust must be set here. Forming a delegate from a null m_adjust throws
-			// NullReferenceException, while Create only logs the missing Adjust object and carries
-			// on.
-			return new UserProfilers.BaseUserProfiler(m_inventory, m_features, m_userAnalyticsController, m_adjust.GetAttributionString, GetCurrentTime);
+			// m_adjust may be unset, since Create only logs the missing Adjust object and carries
+			// on. In that case the attribution string is empty.
+			return new UserProfilers.BaseUserProfiler(m_inventory, m_features, m_userAnalyticsController, key => m_adjust != null ? m_adjust.GetAttributionString(key) : string.Empty, GetCurrentTime);
 		}
 
 		public virtual Velrilix.Framework.Casual.Sales.PurchaseProfiler CreatePurchaseProfiler()
