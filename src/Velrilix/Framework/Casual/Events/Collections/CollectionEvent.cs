@@ -274,8 +274,11 @@ namespace Velrilix.Framework.Casual.Events.Collections
 
 			// Per-event overrides take precedence over the data set's reward group for that tier
 			// number.
-			if (m_event.tierRewardOverrides != null && m_event.tierRewardOverrides.ContainsKey(tierNumber))
-				return dataStore.RewardGroups.Get (m_event.tierRewardOverrides [tierNumber]).ConvertToRewardGroup ();
+			if (m_event.tierRewardOverrides != null && m_event.tierRewardOverrides.ContainsKey(tierNumber)) {
+				RDRewardGroup overrideReward = dataStore.RewardGroups.Get (m_event.tierRewardOverrides [tierNumber]);
+				if (overrideReward != null)
+					return overrideReward.ConvertToRewardGroup ();
+			}
 
 			foreach (var tierData in GetTiers()) {
 				if (tierData.TierNumber == tierNumber) {
