@@ -59,8 +59,8 @@ namespace Velrilix.Framework.Casual.Events.Collections
         public virtual void Setup(CollectionEvent collectionEvent, CollectionViewController controller, InventoryController inventoryController)
         {
             m_inventoryController = inventoryController;
-            // The reward queue exists only when the controller has a popup controller;
-            // OnRewardGranted and RunRewardScreens use it without a null check.
+            // The reward queue exists only when the controller has a popup controller; without
+            // one no reward screens are shown.
             if (controller.popupController != null)
             {
                 rewardQueue = controller.popupController.CreateRewardQueue(controller, inventoryController);
@@ -240,6 +240,10 @@ namespace Velrilix.Framework.Casual.Events.Collections
         /// </summary>
         public virtual void OnRewardGranted(List<Reward> rewards)
         {
+            if(rewardQueue == null)
+            {
+                return;
+            }
             foreach (var reward in rewards)
             {
                 rewardQueue.AddReward(reward, m_collectionEvent.GetEventNameWithIteration(), "redeem_collection_rewards", 1.0f);
@@ -337,6 +341,11 @@ namespace Velrilix.Framework.Casual.Events.Collections
         /// </summary>
         protected virtual void RunRewardScreens()
         {
+            if(rewardQueue == null)
+            {
+                RewardScreenComplete();
+                return;
+            }
             if(rewardQueue.IsRunning)
             {
                 return;
