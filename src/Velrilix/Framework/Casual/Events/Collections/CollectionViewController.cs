@@ -79,10 +79,13 @@ namespace Velrilix.Framework.Casual.Events.Collections
 
             LoadViewPrefab();
 
-            // m_collectionView is assigned in the load callback; this call assumes the load
-            // completes synchronously.
+            // m_collectionView is assigned in the load callback, which also refreshes the points;
+            // it may not be set yet if the load is asynchronous or fails.
             var currentPoints = GetCollectionPoints();
-            m_collectionView.OnPointsChanged(currentPoints, currentPoints);
+            if (m_collectionView != null)
+            {
+                m_collectionView.OnPointsChanged(currentPoints, currentPoints);
+            }
 
             if(popupController != null)
             {
