@@ -39,6 +39,7 @@ namespace Velrilix.Framework.Casual.Events.Collections {
 				collectionURL_Image.enabled = false;
 				imageCacher.DownloadImage(m_collectionEvent.collectionURLImage,
 										  (success, sprite) => {
+										  	if (!success) return;
 										  	collectionURL_Image.sprite = sprite;
 										  	collectionURL_Image.sprite = sprite;
 										  	collectionURL_Image.color = Color.clear;
