@@ -149,7 +149,7 @@ namespace Velrilix.Framework.Casual.GachaBox
 
 			foreach(var roll in previousRolls)
 			{
-				if(itemName == roll.rewards[0].ItemName)
+				if(roll.rewards != null && roll.rewards.Count > 0 && itemName == roll.rewards[0].ItemName)
 				{
 					return false;
 				}
