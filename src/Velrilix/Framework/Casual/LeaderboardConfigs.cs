@@ -182,7 +182,7 @@ namespace Velrilix.Framework.Casual
         {
             // LeaderboardScale defaults to 1 in the reference data.
             RewardScaleSet rewardScaleSet = m_rewardScaleSetsCntrl.Get(config.rewards, config.LeaderboardScale);
-            if(config.rewardOverrides != null && config.rewardOverrides.Count > 0)
+            if(rewardScaleSet != null && config.rewardOverrides != null && config.rewardOverrides.Count > 0)
             {
                 AddOverrideRewards(rewardScaleSet, config);
             }
