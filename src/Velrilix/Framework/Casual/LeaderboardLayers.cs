@@ -82,11 +82,16 @@ namespace Velrilix.Framework.Casual
 
         /// <summary>
         /// Returns the part before the first separator plus the full name, e.g. "club:abc" gives
-        /// ["club", "club:abc"]. A name without the separator makes Substring throw.
+        /// ["club", "club:abc"]. A name without the separator gives an empty list.
         /// </summary>
         protected List<string> ExtractExplicitLeaderboardNames(string leaderboardName)
         {
-            string rootLayerReference = leaderboardName.Substring(0, leaderboardName.IndexOf(LayerSeparatorChar));
+            int separatorIndex = leaderboardName.IndexOf(LayerSeparatorChar);
+            if (separatorIndex < 0)
+            {
+                return new List<string>();
+            }
+            string rootLayerReference = leaderboardName.Substring(0, separatorIndex);
             return new List<string> { rootLayerReference, leaderboardName };
         }
 
