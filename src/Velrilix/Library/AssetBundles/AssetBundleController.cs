@@ -147,12 +147,13 @@ namespace Velrilix.Library.AssetBundles
 			
 			if(assetBundles.ContainsKey(serverAssetData.bundleName))
 			{
-				// A newer server version replaces the stored entry, so a pack loaded from the old
-				// entry is no longer tracked. Shipped is cleared so the URL points at the server
+				// A newer server version replaces the stored entry after the old entry's pack is
+				// unloaded. Shipped is cleared so the URL points at the server
 				// rather than the app copy, and the reset status stops DownloadAssetBundle from
 				// skipping it.
 				if(assetBundles[serverAssetData.bundleName].version < serverAssetData.version)
 				{
+					assetBundles[serverAssetData.bundleName].UnloadBundle(false);
 					assetBundles[serverAssetData.bundleName]= serverAssetData;
 					assetBundles[serverAssetData.bundleName].isShippedWithBuild = false;
 					assetBundles[serverAssetData.bundleName].status = AssetBundleData.Status.NotInitialized;
@@ -343,9 +344,9 @@ namespace Velrilix.Library.AssetBundles
 		private void ProcessLoadingQueue()
 		{
 			finalizedLoadingKeys.Clear();
-			// Entries are not removed while iterating the dictionary; finished names are collected
-			// and removed after the loop.
-			foreach(string bundleName in queuedForLoad.Keys)
+			// The loop walks a copy of the keys, so finished entries are removed before their
+			// callbacks run.
+			foreach(string bundleName in new List<string>(queuedForLoad.Keys))
 			{
 				AssetBundleLoader loader = queuedForLoad[bundleName];
 				// if in process... skip
@@ -354,8 +355,8 @@ namespace Velrilix.Library.AssetBundles
 					continue; 
 				}
 				
-				// We're processing stuff in another loop, so mark this 'null loader' to be removed
-				finalizedLoadingKeys.Add(bundleName);
+				// Remove this finished loader before its callbacks run
+				queuedForLoad.Remove(bundleName);
 				
 				// Get the bundle definition
 				AssetBundleData bundleData = GetBundle(loader.bundleRequested);
@@ -389,6 +390,16 @@ namespace Velrilix.Library.AssetBundles
 						if(def.callback != null)
 						{
 							def.callback(assetBundle != null, assetBundle);
+						}
+					}
+				}
+				else
+				{
+					foreach(AssetBundleLoader.AssetDefinition def in loader.assetRequests)
+					{
+						if(def.callback != null)
+						{
+							def.callback(false, null);
 						}
 					}
 				}
@@ -431,7 +442,7 @@ namespace Velrilix.Library.AssetBundles
 				AssetBundleData retryDownload = null; 
 				
 				// Check if the download succeded or failed
-				if(String.IsNullOrEmpty( assetBundleDownloader.error)){
+				if(String.IsNullOrEmpty( assetBundleDownloader.error) && assetBundleDownloader.assetBundle != null){
 					currentDownload.status = AssetBundleData.Status.Downloaded;
 					// Unload the bundle afterwards.. we're just downloading it, we're not loading it at this point
 					if(currentDownload.GetAssetBundle() == null)			// We're already using this info
