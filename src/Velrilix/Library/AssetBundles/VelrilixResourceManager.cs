@@ -55,13 +55,13 @@ namespace Velrilix.Library.AssetBundles
         private void LoadCachedBundle(AssetBundleData bundleData, string assetName, Type resourceType, Action<bool, UnityEngine.Object> onComplete)
         {
             // The success flag from LoadBundle is not consulted; the asset lookup runs on the
-            // returned bundle either way.
+            // returned bundle whenever one is returned.
             m_assetController.LoadBundle(bundleData, (success, assetBundle) => {
                 //Remove it from the active load list
                 activeLoadList.Remove(bundleData.bundleName);
                 // The bundle name is removed from the active list first. Any request made after
                 // this point starts a new load instead of joining the queue.
-                UnityEngine.Object resource = assetBundle.LoadAsset(assetName, resourceType);
+                UnityEngine.Object resource = assetBundle != null ? assetBundle.LoadAsset(assetName, resourceType) : null;
                 // Queued requests for this bundle are answered before the request that started the
                 // load.
                 TriggerQueuedLoads(bundleData.bundleName);
