@@ -445,4 +445,19 @@ public class SocialTests
             Assert.Empty(server.Questions);
         });
     }
+
+    // A join requests query that nobody waits for still answers later ones.
+    [Fact]
+    public void JoinRequestsWithoutCallbackLeaveLaterQueriesAnswered()
+    {
+        TestGame.WithGame((server, game) =>
+        {
+            Club club = Wait<Tuple<ClubResponseCode, Club>>(done => game.m_clubs.CreateClub(NewClub("Closed Owls", true), (code, result) => done(Tuple.Create(code, result)))).Item2;
+            TestGame.Post(server, "clubs/clubs/" + club.ClubID + "/join", Executor("sam"));
+            club.GetJoinRequests(null);
+            EngineLoop.RunFrames(30);
+            List<ClubJoinRequestData> requests = Wait<Tuple<ClubResponseCode, ClubJoinsResponse>>(done => club.GetJoinRequests((code, response) => done(Tuple.Create(code, response)))).Item2.requests;
+            Assert.Equal("sam", Assert.Single(requests).userId);
+        });
+    }
 }

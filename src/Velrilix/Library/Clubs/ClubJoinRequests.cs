@@ -46,7 +46,10 @@ namespace Velrilix.Library.Clubs
 
         private void QueryJoinRequests(Action<ClubResponseCode, ClubJoinsResponse> onComplete)
         {
-            callbackQueue.Add(onComplete);
+            if (onComplete != null)
+            {
+                callbackQueue.Add(onComplete);
+            }
             if (queryInProgress)
             {
                 return;
