@@ -446,6 +446,19 @@ public class SocialTests
         });
     }
 
+    // A members query that nobody waits for still answers later ones.
+    [Fact]
+    public void ClubMembersWithoutCallbackLeaveLaterQueriesAnswered()
+    {
+        TestGame.WithGame(game =>
+        {
+            Club club = Wait<Tuple<ClubResponseCode, Club>>(done => game.m_clubs.CreateClub(NewClub("Foxes", false), (code, result) => done(Tuple.Create(code, result)))).Item2;
+            club.GetClubMembers(null);
+            EngineLoop.RunFrames(30);
+            Assert.Equal(game.GetUserID(), Assert.Single(Members(club)).userId);
+        });
+    }
+
     // A join requests query that nobody waits for still answers later ones.
     [Fact]
     public void JoinRequestsWithoutCallbackLeaveLaterQueriesAnswered()

@@ -85,7 +85,7 @@ namespace Velrilix.Library.Clubs
                 // Handle callback for all the queued requests with the latest body
                 for (int i = 0; i < callbackQueue.Count; i++)
                 {
-                    callbackQueue[i](respCode, result);
+                    callbackQueue[i]?.Invoke(respCode, result);
                 }
                 callbackQueue.Clear();
 
