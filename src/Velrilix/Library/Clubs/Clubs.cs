@@ -61,6 +61,10 @@ namespace Velrilix.Library.Clubs
             {
                 m_parameters.Add("nameMatch", nameMatch);
             }
+            if (minClubLevel > 0)
+            {
+                m_parameters.Add("minClubLevel", minClubLevel);
+            }
             if (minMembers > 0)
             {
                 m_parameters.Add("minMembers", minMembers);
