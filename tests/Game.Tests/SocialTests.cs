@@ -446,6 +446,18 @@ public class SocialTests
         });
     }
 
+    // Asking for a club that does not exist answers "not found" and no club.
+    [Fact]
+    public void QueryingMissingClubAnswersNoClub()
+    {
+        TestGame.WithGame(game =>
+        {
+            Tuple<ClubResponseCode, Club> queried = Wait<Tuple<ClubResponseCode, Club>>(done => game.m_clubs.QueryClub("999", (code, club) => done(Tuple.Create(code, club))));
+            Assert.Equal(ClubResponseCode.ClubNotFound, queried.Item1);
+            Assert.Null(queried.Item2);
+        });
+    }
+
     // A members query that nobody waits for still answers later ones.
     [Fact]
     public void ClubMembersWithoutCallbackLeaveLaterQueriesAnswered()

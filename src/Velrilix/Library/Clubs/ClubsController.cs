@@ -294,8 +294,8 @@ namespace Velrilix.Library.Clubs
 
                 ParseResponse<ClubResponse>(response, out responseCode, out parsedResponse);
 
-                // A Club is built whenever the body parsed, even if its club field is null.
-                if (parsedResponse != null)
+                // A Club is built only when the body parsed and carries a club.
+                if (parsedResponse != null && parsedResponse.club != null)
                 {
                     retrievedClub = new Club(m_endpoint, parsedResponse.club, m_GetUserID, m_userDataFactory, OnUserLeaveClub, timeController, m_webInterfaceCB);
                 }
