@@ -229,4 +229,17 @@ public class AccountTests
             Assert.Equal("en", Velrilix.Framework.Casual.Localizations.Get().GetCultureCode());
         });
     }
+
+    // A listed language without a string table of its own leaves the culture (and what the next
+    // start loads) as it was.
+    [Fact]
+    public void LanguageWithoutStringTableChangesNothing()
+    {
+        TestGame.WithGame(game =>
+        {
+            ClickLanguageButton("fr");
+
+            Assert.Equal("en", Velrilix.Framework.Casual.Localizations.Get().GetCultureCode());
+        });
+    }
 }

@@ -476,9 +476,6 @@ namespace Velrilix.Library.Localization
 
 		public void ChangeLanguage(string sLocale)
 		{
-			PlayerPrefs.SetString( mc_playerPrefsKey, sLocale );
-
-
 			object resource = Resources.Load (Path.Combine(mc_localizeSubDir, sLocale));
 
 			LocalizationData data = AsLocalizationData( resource );
@@ -486,8 +483,8 @@ namespace Velrilix.Library.Localization
 			if ( null != data )
 			{
 				ApplyLanguage(data);
-				// The locale is saved to PlayerPrefs even when loading fails, so an invalid choice
-				// persists to the next launch.
+				// The locale is saved to PlayerPrefs only when loading succeeds.
+				PlayerPrefs.SetString( mc_playerPrefsKey, sLocale );
 				m_currentLocale = sLocale;
 			}
 			else
@@ -521,13 +518,14 @@ namespace Velrilix.Library.Localization
 					continue;
 				}
 
-				// Image loads may finish after this loop; the lambda reads i when it runs, not
-				// when it was created.
-				data.GetTranslation( m_assets[i].TranslationKey, m_resources, (bSuccess,oData)=>
+				// Image loads may finish after this loop; the lambda uses the asset captured for
+				// this iteration.
+				ILocalizable localizable = m_assets[i];
+				data.GetTranslation( localizable.TranslationKey, m_resources, (bSuccess,oData)=>
 				{
 					if ( bSuccess )
 					{
-						m_assets[i].UpdateTranslation( oData );
+						localizable.UpdateTranslation( oData );
 					}
 				});
 			}
