@@ -94,11 +94,15 @@ namespace Velrilix.Library.NetworkData
 		{
 			// Counters are raised before QueryServer so a synchronous callback cannot drop them
 			// below zero too early.
-			m_activeQueries++;
-
-			if ( m_networkDataObjects[ dataObjectID ].IsCritical() )
+			// Only queries routed through OnQueryComplete are counted, since only it lowers the counters.
+			if ( onComplete == (Action<NetworkDataObject, bool>)OnQueryComplete )
 			{
-				m_activeCriticalQueries++;
+				m_activeQueries++;
+
+				if ( m_networkDataObjects[ dataObjectID ].IsCritical() )
+				{
+					m_activeCriticalQueries++;
+				}
 			}
 			
 			m_networkDataObjects[ dataObjectID ].QueryServer( onComplete );
