@@ -174,7 +174,7 @@ namespace Velrilix.Library.NetworkData
 
                 if (!string.IsNullOrEmpty(request.Text))
                 {
-                    LoadData(request.Text);
+                    success = LoadData(request.Text);
                 }
                 else if (request.m_Path != m_queryURL)
                 {
@@ -228,7 +228,9 @@ namespace Velrilix.Library.NetworkData
 
             jsonString = ReadSavedData();
 
-            if (String.IsNullOrEmpty(jsonString))
+            bool bSuccess = !String.IsNullOrEmpty(jsonString) && LoadData(jsonString);
+
+            if (bSuccess == false)
             {
                 if (DebugNetworkData)
                 {
@@ -237,9 +239,8 @@ namespace Velrilix.Library.NetworkData
 
                 //Attempt to read the defaults file
                 jsonString = ReadDefaults();
+                bSuccess = LoadData(jsonString);
             }
-
-            bool bSuccess = LoadData(jsonString);
 
             if (bSuccess == false)
             {
