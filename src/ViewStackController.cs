@@ -63,6 +63,7 @@ public class ViewStackController : CasualSceneManager
     public void RegisterViewController(StackableViewController view)
     {
         loadedView = view;
+        views[nextViewPath] = view;
     }
 
     protected override bool OnSceneLoaded()
