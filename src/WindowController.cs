@@ -152,7 +152,7 @@ public class WindowController : DialogController
     {
         isHiding = false;
 
-        if (BingoPop.Get() != null)
+        if (BingoPop.Get() != null && showHUDItems == HudVisibility.StoreHud)
         {
             // Reverses BringItemsToFront from Show.
             BingoPop.Get().hudItemController.SendItemsToBack();
