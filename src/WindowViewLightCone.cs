@@ -49,7 +49,7 @@ public class WindowViewLightCone : MonoBehaviour {
 	}
 
 	public void SetBackgroundAlpha(float alpha) {
-		var col = BGDim.color;
+		var col = BGColor;
 		var newColor = new Color(col.r, col.g, col.b, alpha);
 		BGColor = newColor;
 		BGDim.color = new Color(col.r, col.g, col.b, alpha);
