@@ -38,8 +38,9 @@ public class AnnouncementController
 
     public void ParseServerAnnouncements(List<object> node)
     {
-        // The order matters: merge first, then prune, sort, save, and only then acknowledge, so
-        // the server is never told about ids that were just removed.
+        // The order matters: clear the received flags, merge, then prune, sort, save, and only
+        // then acknowledge, so the server is never told about ids that were just removed.
+        foreach (Announcement item in announcements) item.ReceivedFromServer = false;
         ParseAnnouncements(node);
         DestroyUnneededAnnouncements();
         // List.Sort is not stable, so items with the same SortOrder may end up in any order.

@@ -181,6 +181,26 @@ public class LoadingTests
     }
 
     [Fact]
+    public void RepeatingAnnouncementTheServerNoLongerSendsIsRemoved()
+    {
+        TestGame.WithGame(game =>
+        {
+            AnnouncementController announcements = game.userController.announcements;
+            announcements.ParseServerAnnouncements(new List<object> { new Dictionary<string, object>
+            {
+                ["id"] = 8, ["url"] = "http://127.0.0.1/images/summer.png", ["min_view_time"] = 2, ["sort_order"] = 1,
+                ["only_once"] = false, ["end_at"] = DateTime.UtcNow.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ssZ"),
+            } });
+            Assert.Equal(8, Assert.Single(announcements.ActiveAnnouncements()).id);
+
+            // The operators deleted it: the next login's list no longer holds it.
+            announcements.ParseServerAnnouncements(new List<object>());
+
+            Assert.Empty(announcements.ActiveAnnouncements());
+        });
+    }
+
+    [Fact]
     public void AnnouncementImageAskedForAgainWhileDownloadingReportsTheDownloadsOutcome()
     {
         TestGame.WithGame((server, game) =>
