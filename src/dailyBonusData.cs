@@ -74,6 +74,7 @@ public class DailyBonusData
         if (node.ContainsKey("total_compound_time"))
         {
             totalCompoundTime = Convert.ToDouble(node["total_compound_time"].ToString());
+            serverCompoundTime = Convert.ToInt32(totalCompoundTime);
         }
         else
         {
@@ -216,6 +217,7 @@ public class DailyBonusData
     public bool ClaimDailyBonus()
     {
         if (!BingoPop.Get().m_time.IsTimeAccurate()) return false;
+        if (BingoPop.Get().Inventory.GetItem<MetadataItem>("daily_bonus") == null) return false;
         int cherriesAvailable = BingoPop.Get().userController.dailyBonusData.GetNumberOfCherriesAvailable();
 
         int newUnixBonusDate = Convert.ToInt32(BingoPop.Get().m_time.UnixSecondsSinceEpoch());
