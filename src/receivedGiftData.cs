@@ -96,13 +96,9 @@ public class ReceivedGiftData
         }
 
         string result = "friend_gift";
-        // A sender name takes priority over the gift's own tag, so the "velrilix_gift" branch is
-        // reached only when the name is null.
-        if (senderName != null)
-        {
-            result = senderName;
-        }
-        else if (IsVelrilixGift)
+        // A velrilix gift is tagged "velrilix_gift"; any other gift counts as a friend gift,
+        // whatever its sender name.
+        if (IsVelrilixGift)
         {
             result = "velrilix_gift";
         }
