@@ -47,9 +47,9 @@ namespace Velrilix.Framework.Casual.Events.Collections {
 				collectionURL_Image.enabled = false;
 				imageCacher.DownloadImage(m_collectionEvent.collectionURLImage,
 										  (success, sprite) => {
+										  	if (!success) return;
 										  	collectionURL_Image.sprite = sprite;
 										  	collectionURL_Image.sprite = sprite;
-										  	// The sprite is assigned even when success is false.
 										  	collectionURL_Image.color = Color.clear;
 										  	collectionURL_Image.enabled = true;
 										  	VelrilixAnim.Get().ChangeColor(collectionURL_Image, Color.white, DEFAULT_FADE_TIME);
