@@ -1633,6 +1633,10 @@ public class Stage
     /// </summary>
     public RDStage.PuzzleRewardData GetCurrentPuzzleRewardForIndex(int index)
     {
+        if (m_stageData.puzzleRewards == null)
+        {
+            return null;
+        }
         if (index < m_stageData.puzzleRewards.Count)
         {
             return m_stageData.puzzleRewards[index];

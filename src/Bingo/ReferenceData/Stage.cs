@@ -997,6 +997,10 @@ namespace Bingo.ReferenceData
         {
             // Indices past the configured list reuse the first entry marked unlimited, or null if
             // none is marked, which callers treat as zero pieces.
+            if (m_stageData.puzzleRewards == null)
+            {
+                return null;
+            }
             if (index < m_stageData.puzzleRewards.Count)
             {
                 return m_stageData.puzzleRewards[index];
