@@ -258,12 +258,10 @@ public class NDStages : BPNetworkData
         StageData firstUnplayedStage = null;
         foreach (StageData stageData in ((NDStagesStore)this.GetActiveData()).stages.Values)
         {
-            if (stageData.showInEventHud && stageData.IsStageUnlocked())
+            if (stageData.showInEventHud)
             {
                 if (firstUnplayedStage == null)
                 {
-                    // Because of the outer check this is always true here, so the locked-stage
-                    // flag has no effect.
                     if (stageData.IsStageUnlocked() || stageData.showInEventHudWhenLocked)
                     {
                         firstUnplayedStage = stageData;

@@ -272,7 +272,7 @@ namespace Bingo.Deprecated
             {
                 // Only the first qualifying stage found is kept, and dictionary order decides
                 // which one that is.
-                if (stage.showInEventHud && stage.IsStageUnlocked() && foundTimedStage == null)
+                if (stage.showInEventHud && foundTimedStage == null)
                 {
                     if (stage.IsStageUnlocked() || stage.showInEventHudWhenLocked)
                     {
