@@ -315,6 +315,12 @@ namespace Bingo.Deprecated
             // sort all items and then make sure we include the max
             xAllCachedPoints.Sort();
 
+            // three point amounts are needed to select from consecutive buckets
+            if (xAllCachedPoints.Count < 3)
+            {
+                return null;
+            }
+
             // Throws DivideByZeroException when globalMinTiles is 0.
             int nIdealBucketSize = nTotalIdealCollectionPoints / this.globalMinTiles;
 
@@ -334,8 +340,7 @@ namespace Bingo.Deprecated
                 }
             }
 
-            // Forces at least index 2 so three indexes exist; with fewer than three collection
-            // items, the indexing below throws.
+            // Forces at least index 2 so three indexes exist.
             if (nMaxBucketIndex < 2) // Always give back the min 3.
             {
                 nMaxBucketIndex = 2;
