@@ -346,4 +346,19 @@ public class EventTests
             Assert.Equal(snacks, game.Inventory.QuantityOfItem("pet_snacks"));
         });
     }
+
+    // A fish whose rarity the stage lists no payouts for scores no stars; the others still count.
+    [Fact]
+    public void GoneFishingRarityWithoutPayoutsScoresNoStars()
+    {
+        TestGame.WithGame(data => data["M25_SpecialObjectItems"].First(item => (string)item["reference"] == "fish_marlin")["m_rarityType"] = "legendary", (server, game) =>
+        {
+            Stage stage = game.stages.GetStage("fishing1");
+            game.Inventory.Transaction(new Dictionary<string, int> { { "fish_trout", 1 }, { "fish_marlin", 1 } }, "test", "event_test");
+            game.Inventory.GetItem<SpecialObjectItem>("fish_trout").SetStarValue(0.7f, game.Inventory);
+            game.Inventory.GetItem<SpecialObjectItem>("fish_marlin").SetStarValue(0.3f, game.Inventory);
+
+            Assert.Equal(2, stage.GetStarCount());
+        });
+    }
 }

@@ -155,13 +155,13 @@ namespace Bingo.ReferenceData
 		}
         
 	    /// <summary>
-	    /// A value at or above every max takes the last payout's rating. Throws when the rarity is
-	    /// missing from the payouts.
+	    /// A value at or above every max takes the last payout's rating. A rarity missing from the
+	    /// payouts scores no stars.
 	    /// </summary>
 	    public int GetStarCountFromValue(float weight, string rarity)
 	    {
-		    List<SpecialObjectItemPayout> payouts = m_itemPayouts[rarity];
-		    if (weight <= 0.0f || payouts.Count == 0)
+		    List<SpecialObjectItemPayout> payouts = GetItemPayoutsForRarity(rarity);
+		    if (weight <= 0.0f || payouts == null || payouts.Count == 0)
 		    {
 				return 0;
 		    }
