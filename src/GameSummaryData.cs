@@ -221,6 +221,11 @@ public class GameSummaryData
 			}
 		}
 
+		if (BingoPop.Get() == null)
+		{
+			return;
+		}
+
 		NDJackpotEventStore jackpotEventData = BingoPop.Get().networkDataController.GetDataStore(NetworkDataWrapper.eDataType.JACKPOT_EVENT_DATA) as NDJackpotEventStore;
 		if (m_TotalJackpotsWon > 0)
 		{
