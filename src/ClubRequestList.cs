@@ -47,8 +47,8 @@ public class ClubRequestList : MonoBehaviour
 			return;
 		}
 
-		// ClearList empties the previously stored list before the new one is assigned. Passing the
-		// same list instance again therefore leaves nothing to show.
+		// ClearList drops the previously stored list without emptying it, so the same list
+		// instance may be passed in again.
 		ClearList();
 		m_scrollRect.verticalNormalizedPosition = 1;
 		requestsData = clubRequestsData;
@@ -87,10 +87,10 @@ public class ClubRequestList : MonoBehaviour
 			m_clubRequestListItems = new List<ClubRequestListItem>();
 		}
 
-		// Clears the caller's previous list too, not just the rows built from it.
+		// Drops the caller's previous list without emptying it.
 		if (requestsData != null)
 		{
-			requestsData.Clear();
+			requestsData = null;
 		}
 
 	}
