@@ -487,6 +487,10 @@ namespace Velrilix.Framework.Casual.Leaderboards
 			// refresh the leaderboard stats because we do not have enough the user's stats from this response
 			CasualGame.Get().m_leaderboardLayers.QueryLayers( leaderboardBaseKey, leaderboardName, ( LeaderboardLayer parentLayer ) =>
 			{
+				if( parentLayer == null )
+				{
+					return;
+				}
 				GetLeaderboardData( parentLayer.m_leaderboardConfig, parentLayer.m_identifier, true, 
 				( Leaderboard leaderboard ) =>
 				{
