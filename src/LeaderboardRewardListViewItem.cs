@@ -21,9 +21,8 @@ public class LeaderboardRewardListViewItem : ListViewItem {
     private void Start() {
         string rank = string.Empty;
 
-        // A single rank above 3 matches none of these branches, so its rank text stays empty and
-        // it keeps the prefab styling.
-        if (this.info.rangeUpper == this.info.rangeLower) {
+        // A single rank above 3 takes the generic look, with the rank alone as its text.
+        if (this.info.rangeUpper == this.info.rangeLower && this.info.rangeUpper <= 3) {
             if (this.info.rangeUpper == 1) {
                 this.colouredRankBackground.image.sprite = Resources.Load<Sprite>(this.firstPlaceBackgroundPath);
                 this.colouredRankBackground.gameObject.SetActive(true);
@@ -60,7 +59,7 @@ public class LeaderboardRewardListViewItem : ListViewItem {
             this.rankText.GetTextComponent().lineSpacing = 1.0f;
             this.rankText.GetTextComponent().fontSize = 32;
             // For example, rangeLower 4 and rangeUpper 10 give "4-10".
-            rank = this.info.rangeLower + "-" + this.info.rangeUpper;
+            rank = this.info.rangeLower == this.info.rangeUpper ? this.info.rangeLower.ToString() : this.info.rangeLower + "-" + this.info.rangeUpper;
         }
 
         this.rankText.SetText(rank);
