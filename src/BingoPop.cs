@@ -970,11 +970,11 @@ public class BingoPop : CasualGame
         BPAnalyticsLogger.Get().Initialize();
         BPAnalyticsLoggerConfig.Setup();
         this.hudIcons.Initialize(m_time);
-        (products as Products).Initialize(
+        products.Initialize(
                 Inventory, purchaseScales,
                 features
         );
-        (saleItems as SaleItems).Initialize(
+        saleItems.Initialize(
                 m_paymentProvider,
                 products,
                 userSegments,
@@ -983,7 +983,7 @@ public class BingoPop : CasualGame
                 storeItems,
                 m_networkStatus.IsOnlineAndTimeValid
         );
-        (dynamicSaleItems as DynamicSaleItems).Initialize(
+        dynamicSaleItems.Initialize(
                 m_purchaseProfiler,
                 m_userProfiler,
                 m_schedules,
@@ -1178,7 +1178,7 @@ public class BingoPop : CasualGame
             {
                 contents.Add(reward.ItemName, 0);
             }
-            contents[reward.ItemName] += (int)Mathf.RoundToInt(reward.GetQuantity() * scale.GetMultiplier(reward.ItemName));
+            contents[reward.ItemName] += Mathf.RoundToInt(reward.GetQuantity() * scale.GetMultiplier(reward.ItemName));
         }
 
         return new VelrilixPurchasePayload(contents, rewardGroup, 1);

@@ -148,14 +148,14 @@ public class ClubHudController : MonoBehaviour, IHudController
 		List<IEvent> events = new List<IEvent>();
 		foreach (var collectionEvent in BingoPop.Get().m_collectionEvents.GetAllActiveCollections(time))
 		{
-			events.Add(collectionEvent as IEvent);
+			events.Add(collectionEvent);
 		}
 
 		foreach (var dynamicItem in BingoPop.Get().dynamicSaleItems.GetActiveDynamicSales())
 		{
 			var dynamicSale = dynamicItem as BPDynamicSaleItem;
 			if (dynamicSale != null && dynamicSale.IsVisible(time)) {
-				events.Add (dynamicSale as IEvent);
+				events.Add (dynamicSale);
 			}
 		}
 

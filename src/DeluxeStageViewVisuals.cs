@@ -35,7 +35,7 @@ public class DeluxeStageViewVisuals : MonoBehaviour {
 			// Clamped so the star counter never shows more completed puzzles than the stage has.
 			if (completed >= dStage.GetTotalPuzzleCount())
 				completed = dStage.GetTotalPuzzleCount();
-			DeluxePuzzleStarCount.SetStarCount((int) completed, (int) dStage.GetTotalPuzzleCount());
+			DeluxePuzzleStarCount.SetStarCount(completed, dStage.GetTotalPuzzleCount());
 		}
 	}
 	

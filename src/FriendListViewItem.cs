@@ -34,14 +34,14 @@ public class FriendListViewItem : ListViewItem {
 	protected virtual void Update() {
 		// Setup runs once, only after the picture object is active and an id is known, so items
 		// recycled before data arrives do not fetch for an empty id.
-		if (!this.isSetup && ((Component) this.pictureDynamicImage).gameObject.activeSelf && !string.IsNullOrEmpty(this.FacebookId)) {
+		if (!this.isSetup && this.pictureDynamicImage.gameObject.activeSelf && !string.IsNullOrEmpty(this.FacebookId)) {
 			this.isSetup = true;
 			this.Setup();
 		}
 	}
 
 	protected void Setup() {
-		if (!((bool) (UnityEngine.Object) this)) {
+		if (!this) {
 			return;
 		}
 		// The id "velrilix" gets fixed styling instead of a Graph lookup.
@@ -60,7 +60,7 @@ public class FriendListViewItem : ListViewItem {
 	}
 
 	public virtual void ApplyFacebookUserDataStyle(FacebookUserData data) {
-		if ((UnityEngine.Object) this.title == (UnityEngine.Object) null) {
+		if (this.title == null) {
 			return;
 		}
 		this.title.SetText(data.fullName, false, false);

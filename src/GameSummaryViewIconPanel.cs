@@ -49,7 +49,7 @@ public class GameSummaryViewIconPanel : MonoBehaviour {
         m_bShowByItemNameCounts = showByItemNameCounts;
 
 		foreach(RDRewardGroup.eRewardType type in rewards.Keys){
-			List<GameRewardData> list = (List<GameRewardData>)rewards[type];
+			List<GameRewardData> list = rewards[type];
 			foreach(GameRewardData data in list){
 				AddReward( data );
 			}

@@ -61,7 +61,7 @@ public class LTOView : BaseLTOView
 		base.Setup(offerData, payment, scales, hud);
 		// The buy button must already carry this component in the prefab; it is looked up here,
 		// not added.
-		BDBuyDynamicLimitedTimeOffer component = ((Component)buyButton).gameObject.GetComponent<BDBuyDynamicLimitedTimeOffer>();
+		BDBuyDynamicLimitedTimeOffer component = buyButton.gameObject.GetComponent<BDBuyDynamicLimitedTimeOffer>();
 		component.offerView = this;
 		DownloadImages();
 	}

@@ -226,7 +226,7 @@ public class LoadingSceneController : GenericSceneController {
 			owlBobbing += Time.deltaTime * 3;
 			// This adds a small cosine offset to y on every frame. The phase advances 3 rad/s,
 			// which gives a cycle of about 2.1 s.
-			pnt.y += (float)Math.Cos((double)owlBobbing) * 0.1f;
+			pnt.y += (float)Math.Cos(owlBobbing) * 0.1f;
 			OwlObject.GetRectTransform().anchoredPosition = pnt;
 
 			// RUN PERCENTAGES

@@ -202,7 +202,7 @@ public class LobbySceneController : BaseSceneController {
 		if (UniRate.Instance != null) {
 			float daysUntill = (float)BingoPop.Get().gameSettings.GetFloat ("ratingPromptDaysUntilPrompt", 3);
 			UniRate.Instance.daysUntilPrompt = daysUntill;
-			int usesUntill = (int)BingoPop.Get().gameSettings.GetInt ("ratingPromptUsesUntilPrompt", 10);
+			int usesUntill = BingoPop.Get().gameSettings.GetInt ("ratingPromptUsesUntilPrompt", 10);
 			UniRate.Instance.usesUntilPrompt = usesUntill;
 			if (BingoPop.Get().features.GetValue("new_rating_prompt")) {
 				UniRate.Instance.useCustomizedPromptView = true;

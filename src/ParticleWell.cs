@@ -59,7 +59,7 @@ public class ParticleWell : MonoBehaviour
 		this.eventHorizonSq = this.eventHorizon * this.eventHorizon;
 		// Periods under 0.15 seconds emit the whole burst at once; longer ones spread
 		// particleCount evenly, e.g. 20 particles over 2 seconds gives a rate of 10 per second.
-		if ((double)this.emissionPeriod < 0.15)
+		if (this.emissionPeriod < 0.15)
 		{
 			base.GetComponent<ParticleSystem>().emissionRate = 0f;
 			base.GetComponent<ParticleSystem>().Emit(this.particleCount);

@@ -68,7 +68,7 @@ public class PetAdventureController
 		inventoryPet.SetSlotIndex(slotNumber);
 		// The return time is the start plus the adventure duration in seconds; the pet is placed
 		// in the slot before timing starts.
-		inventoryPet.SetReturnTime(startTime.AddSeconds((double)adventureForPet.duration));
+		inventoryPet.SetReturnTime(startTime.AddSeconds(adventureForPet.duration));
 	}
 
 	public int GetBuyoutCost(int slotNumber)

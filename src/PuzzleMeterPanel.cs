@@ -68,7 +68,7 @@ public class PuzzleMeterPanel : MonoBehaviour
 
 		if( totalPuzzlesCompleted >= m_stageData.GetTotalPuzzleCount() )
 		{
-			meterFillAmount = (float)1;
+			meterFillAmount = 1;
 		}
 		else
 		{

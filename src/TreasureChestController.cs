@@ -176,7 +176,7 @@ public class TreasureChestController : MonoBehaviour
         // A count of zero or less spawns nothing, and onComplete is never called.
         if (particleSystemPrefab != null && particleCount > 0)
         {
-            GameObject obj = (GameObject)GameObject.Instantiate((UnityEngine.Object)Resources.Load(particleSystemPrefab));
+            GameObject obj = (GameObject)GameObject.Instantiate(Resources.Load(particleSystemPrefab));
 
             obj.transform.SetParent(this.GetRectTransform());
 

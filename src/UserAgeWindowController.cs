@@ -47,7 +47,7 @@ public class UserAgeWindowController : WindowController
         int timeoutMin = game.gameSettings.GetInt(UserAgeTimeoutSettingKey, 240);
 
         // Only keep track of attempts for a certain timespan.
-        if (game.m_time.UtcNow() > this.GetLastAttemptTime().AddMinutes((double) timeoutMin))
+        if (game.m_time.UtcNow() > this.GetLastAttemptTime().AddMinutes(timeoutMin))
         {
             PlayerPrefs.SetInt(UserAgeNumAttemptPrefKey, 0);
         }

@@ -94,7 +94,7 @@ public class WindowController : DialogController
     {
         timeSinceLastCheck += Time.deltaTime;
         // Check every 1/2 second.
-        if (timeSinceLastCheck > (600.0f / (float) 1200.0f))
+        if (timeSinceLastCheck > (600.0f / 1200.0f))
         {
             RefreshOnlineStatus();
             timeSinceLastCheck = 0;

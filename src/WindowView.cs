@@ -77,7 +77,7 @@ public class WindowView : DialogView
             break;
         }
 
-        viewObj = (GameObject) UnityEngine.Object.Instantiate(Resources.Load(prefab)) as GameObject;
+        viewObj = (GameObject) UnityEngine.Object.Instantiate(Resources.Load(prefab));
         // Parented under the main canvas so it is laid out in canvas space like the overlay.
         viewObj.transform.SetParent(CasualSceneManager.GetCanvasTransform(), false);
 

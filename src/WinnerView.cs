@@ -16,7 +16,7 @@ public class WinnerView : MonoBehaviour
 	
 	public static WinnerView InstantiateView(WinnerData winner)
 	{
-		GameObject instance = (GameObject)GameObject.Instantiate((UnityEngine.Object)Resources.Load("Prefabs/GameView/WinnerView"));
+		GameObject instance = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GameView/WinnerView"));
 		WinnerView view = instance.GetComponent<WinnerView>();
 		view.Configure (winner);
 		return view;

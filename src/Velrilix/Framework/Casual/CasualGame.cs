@@ -627,7 +627,7 @@ namespace Velrilix.Framework.Casual
 				// onComplete is called without a null check and always with true. The A/B
 				// assignments are logged only after it returns.
 				onComplete(true);
-				((CasualAnalog) m_analogController).LogABAssignments(m_jingot.GetABTestGroups());
+				m_analogController.LogABAssignments(m_jingot.GetABTestGroups());
 			});
 		}
 

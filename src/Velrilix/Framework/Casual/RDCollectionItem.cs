@@ -33,7 +33,7 @@ namespace Velrilix.Framework.Casual
 
 			// Splits maxPointsOnCell into equal bands, one per image. Example: 10 points and 3
 			// images give jump 4 and bands 0-4, 4-8 and 8-12.
-			int jump = (int)(maxPointsOnCell / pointImages.Count) + 1;
+			int jump = (maxPointsOnCell / pointImages.Count) + 1;
 
 			int lastValue = 0;
 			foreach (PointImage pointImage in pointImages)

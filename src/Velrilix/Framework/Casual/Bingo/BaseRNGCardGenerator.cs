@@ -866,7 +866,7 @@ namespace Velrilix.Framework.Casual.Bingo
                     foreach (KeyValuePair<int, int> entry in bingoDaubCount)
                     {
                         // add to the rand
-                        double addedNum = Math.Pow(trueShiftWeight, (double)entry.Value);
+                        double addedNum = Math.Pow(trueShiftWeight, entry.Value);
                         sum += addedNum;
                         if (roll <= sum)
                         {
@@ -921,7 +921,7 @@ namespace Velrilix.Framework.Casual.Bingo
                     foreach (KeyValuePair<int, int> entry in daubCount)
                     {
                         // add to the rand
-                        double addedNum = Math.Pow(trueShiftWeight, (double)entry.Value);
+                        double addedNum = Math.Pow(trueShiftWeight, entry.Value);
                         sum += addedNum;
                         if (roll <= sum)
                         {
@@ -1038,7 +1038,7 @@ namespace Velrilix.Framework.Casual.Bingo
             double sum = 0;
             foreach (KeyValuePair<int, int> entry in daubCount)
             {
-                sum += Math.Pow(shiftWeight, (double)entry.Value);
+                sum += Math.Pow(shiftWeight, entry.Value);
             }
             return sum;
         }

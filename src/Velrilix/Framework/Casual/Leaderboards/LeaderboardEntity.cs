@@ -17,8 +17,8 @@ namespace Velrilix.Framework.Casual.Leaderboards
 		/// </summary>
 		public LeaderboardEntity()
 		{
-			rank = (int)ScoreboardEntity.Defaults.Unranked;
-			score = (int)ScoreboardEntity.Defaults.Score;
+			rank = ScoreboardEntity.Defaults.Unranked;
+			score = ScoreboardEntity.Defaults.Score;
 			userID = ScoreboardEntity.Defaults.Entity;
 			userData = ScoreboardEntity.Defaults.Data;
 		}

@@ -59,7 +59,7 @@ namespace Velrilix.Framework.Casual.Events.Collections
                         }
                     });
             }
-            totalTiers = (int)collectionEvent.tiersPerMountain;
+            totalTiers = collectionEvent.tiersPerMountain;
             var currentTierSet = collectionEvent.GetCurrentTierSet(currentPoints);
             // Tabs are reused when there are enough and created only when more are needed;
             // SetAsFirstSibling puts later tabs behind earlier ones.
