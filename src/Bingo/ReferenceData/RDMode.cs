@@ -72,7 +72,7 @@ namespace Bingo.ReferenceData
 		public double RNGBingoShiftWeight				= 0.0;
 
 		public int m_powerupCallInterval 			= 7;
-		public int m_numberOfCalls 					= 33;
+		public int m_numberOfCalls 					= DEFAULT_NUMBER_OF_CALLS;
 
 		[EntityReference("M25_BingoPatterns", true)]
 		public string bingoPatternSet = "invalid";
