@@ -43,7 +43,7 @@ namespace Velrilix.Library.Authentication
 			if (File.Exists(m_credentialPath))
 			{
 				m_login = JSONHelper.Parse<VelrilixAuthLoginResponse>(File.ReadAllText(m_credentialPath));
-				m_login.DecodeJOT();
+				m_login.DecodeJWT();
 			}
 			return base.LoadContent();
 		}
@@ -78,7 +78,7 @@ namespace Velrilix.Library.Authentication
 				VelrilixAuthLoginResponse login = response.Success ? JSONHelper.Parse<VelrilixAuthLoginResponse>(response.ResponseText) : null;
 				if (login != null && login.IsValid())
 				{
-					login.DecodeJOT();
+					login.DecodeJWT();
 					m_login = login;
 					Directory.CreateDirectory(Path.GetDirectoryName(m_credentialPath));
 					File.WriteAllText(m_credentialPath, JSONHelper.ToJson(login));

@@ -6,7 +6,7 @@ using Velrilix.Core;
 namespace Velrilix.Library.Authentication
 {
 	/// <summary>
-	/// Base of the auth service's replies. DecodeJOT reads the user id ("sub") and expiry ("exp", Unix
+	/// Base of the auth service's replies. DecodeJWT reads the user id ("sub") and expiry ("exp", Unix
 	/// seconds) from the claims part of an access token (header.claims.signature, base64url JSON).
 	/// </summary>
 	public class VelrilixAuthData
@@ -19,7 +19,7 @@ namespace Velrilix.Library.Authentication
 			return true;
 		}
 
-		public void DecodeJOT(string token)
+		public void DecodeJWT(string token)
 		{
 			string[] parts = token.Split('.');
 			string claims = parts[1].Replace('-', '+').Replace('_', '/');

@@ -29,9 +29,9 @@ namespace Velrilix.Library.Authentication {
             return true;
         }
 
-        public void DecodeJOT()
+        public void DecodeJWT()
         {
-            DecodeJOT(access_token);
+            DecodeJWT(access_token);
         }
 
         /// <summary>
