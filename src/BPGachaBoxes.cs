@@ -29,16 +29,16 @@ public class BPGachaBoxes : GachaBoxes
 		{
 			return new List<GachaRollResult>();
 		}
-		List<GachaRollResult> list;
+		List<GachaRollResult> results;
 		if (ShouldRigBox(gachaBox.reference))
 		{
-			list = GetRiggedGachaResults(gachaBox, transaction);
+			results = GetRiggedGachaResults(gachaBox, transaction);
 		}
 		else
 		{
-			list = base.PurchaseGachaBox(gachaBox, transaction);
+			results = base.PurchaseGachaBox(gachaBox, transaction);
 		}
-		return list;
+		return results;
 	}
 
 	/// <summary>
@@ -48,7 +48,7 @@ public class BPGachaBoxes : GachaBoxes
 	public List<GachaRollResult> GetRiggedGachaResults(GachaBox gacha, bool transaction = true)
 	{
 		PlayerPrefs.SetInt("pulled_" + gacha.reference, 1);
-		Dictionary<string, int> dictionary = new Dictionary<string, int>();
+		Dictionary<string, int> deltas = new Dictionary<string, int>();
 		switch (gacha.reference)
 		{
 		case "box_common":
@@ -56,52 +56,52 @@ public class BPGachaBoxes : GachaBoxes
 			{
 				return base.PurchaseGachaBox(gacha, transaction);
 			}
-			dictionary.Add("tokens", 3);
-			dictionary.Add("rabbit_6", 1);
-			dictionary.Add("cash", 300);
+			deltas.Add("tokens", 3);
+			deltas.Add("rabbit_6", 1);
+			deltas.Add("cash", 300);
 			break;
 		case "box_rare":
 			if (BingoPop.Get().Inventory.QuantityOfItem("owl_7") > 0)
 			{
 				return base.PurchaseGachaBox(gacha, transaction);
 			}
-			dictionary.Add("tokens", 20);
-			dictionary.Add("owl_7", 1);
-			dictionary.Add("cash", 2000);
+			deltas.Add("tokens", 20);
+			deltas.Add("owl_7", 1);
+			deltas.Add("cash", 2000);
 			break;
 		case "box_epic":
 			if (BingoPop.Get().Inventory.QuantityOfItem("baby_owl_6") > 0)
 			{
 				return base.PurchaseGachaBox(gacha, transaction);
 			}
-			dictionary.Add("tokens", 50);
-			dictionary.Add("baby_owl_6", 1);
-			dictionary.Add("cash", 5000);
+			deltas.Add("tokens", 50);
+			deltas.Add("baby_owl_6", 1);
+			deltas.Add("cash", 5000);
 			break;
 		}
-		List<GachaRollResult> list = new List<GachaRollResult>();
+		List<GachaRollResult> results = new List<GachaRollResult>();
 		// One roll result per reward. The original rewards are the same as the given rewards, and
 		// none are marked as duplicates.
-		foreach (KeyValuePair<string, int> item2 in dictionary)
+		foreach (KeyValuePair<string, int> reward in deltas)
 		{
-			GachaRollResult item = new GachaRollResult
+			GachaRollResult result = new GachaRollResult
 			{
 				rewards = new List<Reward>
 				{
-					new Reward(item2.Key, item2.Value, item2.Value, 1, 1, 1f)
+					new Reward(reward.Key, reward.Value, reward.Value, 1, 1, 1f)
 				}
 			};
-			item.original = item.rewards;
-			item.isDuplicate = false;
-			list.Add(item);
+			result.original = result.rewards;
+			result.isDuplicate = false;
+			results.Add(result);
 		}
 		// Ticket cost and the fixed-pull counter are added only after the results are built, so
 		// they never show up as rewards.
-		dictionary.Add(gacha.ticketItem, -gacha.ticketCost);
-		dictionary.Add("gacha_rigged_pulls", 1);
+		deltas.Add(gacha.ticketItem, -gacha.ticketCost);
+		deltas.Add("gacha_rigged_pulls", 1);
 		// The source/sink name is the box reference plus "_rigged_pull".
-		ProcessGachaTransaction(dictionary, gacha.reference + "_rigged_pull");
-		return list;
+		ProcessGachaTransaction(deltas, gacha.reference + "_rigged_pull");
+		return results;
 	}
 
 	protected override void ProcessGachaTransaction(Dictionary<string, int> transactionDeltas, string sourceSink)
@@ -137,19 +137,19 @@ public class BPGachaBoxes : GachaBoxes
 	/// </summary>
 	private void UpdatePetsCollectedGoal(Dictionary<string, int> gachaResultDeltas)
 	{
-		int num = 0;
+		int petsCollected = 0;
 		ScoreboardEventBusController scoreboardEventController = CasualGame.Get().m_scoreboardEventController;
 		foreach (KeyValuePair<string, int> gachaResultDelta in gachaResultDeltas)
 		{
 			RDPetItem pet = BingoPop.Get().petDataController.GetPet(gachaResultDelta.Key);
 			if (pet != null)
 			{
-				num += gachaResultDelta.Value;
+				petsCollected += gachaResultDelta.Value;
 			}
 		}
-		if (scoreboardEventController != null && num > 0)
+		if (scoreboardEventController != null && petsCollected > 0)
 		{
-			scoreboardEventController.DispatchEvent(25, num);
+			scoreboardEventController.DispatchEvent(25, petsCollected);
 		}
 	}
 }

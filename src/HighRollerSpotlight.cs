@@ -58,9 +58,9 @@ public class HighRollerSpotlight : MonoBehaviour
         if(stage && stage != null)
         {
             Vector3 parentSpace;
-            var p1 = RectTransformUtility.WorldToScreenPoint(null, stage.GetRectTransform().position);
-            var r1 = transform.parent.gameObject.GetRectTransform();
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(r1, p1, null, out parentSpace);
+            var stageScreenPoint = RectTransformUtility.WorldToScreenPoint(null, stage.GetRectTransform().position);
+            var parentRect = transform.parent.gameObject.GetRectTransform();
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(parentRect, stageScreenPoint, null, out parentSpace);
             // Keeps the current y and follows the stage only on x.
             parentSpace.y = this.GetRectTransform().position.y; // Some lag while flipping the screen.
             this.GetRectTransform().position = parentSpace;

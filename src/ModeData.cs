@@ -125,8 +125,8 @@ public class ModeData
         && !string.IsNullOrEmpty(hiddenObject.finderItem)
         && BingoPop.Get().Inventory.HasItem( hiddenObject.finderItem ) )
       {
-        UserInventoryItem item2 = BingoPop.Get().Inventory.GetItem( hiddenObject.finderItem ) as UserInventoryItem;
-        if( item2.ExpiresIn() > 0 )
+        UserInventoryItem finderItem = BingoPop.Get().Inventory.GetItem( hiddenObject.finderItem ) as UserInventoryItem;
+        if( finderItem.ExpiresIn() > 0 )
           return true;
       }
     }

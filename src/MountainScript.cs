@@ -79,13 +79,13 @@ public class MountainScript : CollectionVisualizer {
 			} else if (isComplete) {
 				lineView.rewardText.SetText($"COMPLETED", true, false);
 			} else {
-				var num = reward.GetQuantity();
+				var quantity = reward.GetQuantity();
 				if (collection.useScale && reward.IsScalable) {
 					// Scaled quantities round up, e.g. 5 * 1.3 = 6.5 shows as 7.
-					num = Mathf.CeilToInt(num * collection.rewardScaleFactor);
+					quantity = Mathf.CeilToInt(quantity * collection.rewardScaleFactor);
 				}
 				// Never shows less than 1, even when scaling or data yields zero.
-				lineView.rewardText.SetText(Mathf.Max(1, num).ToString(), true, false);
+				lineView.rewardText.SetText(Mathf.Max(1, quantity).ToString(), true, false);
 			}
 
 			//spread out the rewards tiers in Y

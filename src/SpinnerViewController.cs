@@ -278,11 +278,11 @@ public class SpinnerViewController : MonoBehaviour
 		spinButtonCostText.text = spinCost.ToString();
 	}
 
-	void SetButtonsEnabled(bool flag)
+	void SetButtonsEnabled(bool interactable)
 	{
 		foreach (var button in buttonsToDisableOnSpin)
 		{
-			button.interactable = flag;
+			button.interactable = interactable;
 		}
 	}
 

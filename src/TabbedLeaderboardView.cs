@@ -178,18 +178,18 @@ public class TabbedLeaderboardView : MonoBehaviour
     /// Keeps the page choice when switching leaderboards, but falls back to ranks when the target
     /// has no rewards or there is no previous view.
     /// </summary>
-    protected void CopyLeaderboardViewState(LeaderboardView view1, LeaderboardView view2)
+    protected void CopyLeaderboardViewState(LeaderboardView previousView, LeaderboardView targetView)
     {
-        bool shouldDisplayRanks = view1 != null && view1.IsDisplayingRanks();
-        if (shouldDisplayRanks || !view2.m_rewardsView.HasRewards)
+        bool shouldDisplayRanks = previousView != null && previousView.IsDisplayingRanks();
+        if (shouldDisplayRanks || !targetView.m_rewardsView.HasRewards)
         {
-            view2.ShowRanks();
+            targetView.ShowRanks();
             m_ranksTab.SetSelected(true);
             m_rewardsTab.SetSelected(false);
         }
         else
         {
-            view2.ShowRewards();
+            targetView.ShowRewards();
             m_rewardsTab.SetSelected(true);
             m_ranksTab.SetSelected(false);
         }

@@ -105,10 +105,10 @@ namespace Bingo.ReferenceData
 			    bool hasItem = inventory.QuantityOfItem(item.reference) > 0;
 			    if (hasItem)
 			    {
-				    SpecialObjectItem item1 = inventory.GetItem<SpecialObjectItem>(item.reference);
-				    if (item1 != null)
+				    SpecialObjectItem specialObject = inventory.GetItem<SpecialObjectItem>(item.reference);
+				    if (specialObject != null)
 				    {
-					    float starValue = item1.m_starValue;
+					    float starValue = specialObject.m_starValue;
 					    count += GetStarCountFromValue(starValue, item.m_rarityType);
 				    }
 			    }

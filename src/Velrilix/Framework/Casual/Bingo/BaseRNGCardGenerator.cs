@@ -72,9 +72,9 @@ namespace Velrilix.Framework.Casual.Bingo
 
                 int wInx = 0;
                 int eInx = 0;
-                int num = bingoWins[i];
+                int bingosLeft = bingoWins[i];
 
-                List<PowerupLocation> powerupCells = SetupPowerups(currentColumnIndexConfigs, ref num, shuffledOrigPatterns, out wInx);
+                List<PowerupLocation> powerupCells = SetupPowerups(currentColumnIndexConfigs, ref bingosLeft, shuffledOrigPatterns, out wInx);
 
                 List<TileLocation> rewardCells = SetupCollectionItems();
 
@@ -91,11 +91,11 @@ namespace Velrilix.Framework.Casual.Bingo
                         // The restricted search shares undaubedPatterns as a running per-column
                         // ball minimum across all cards. Each card's winning pattern must fit
                         // within m_totalBalls together with the minimums of the earlier cards.
-                        GetRestrictedWinningPattern(ref wInx, wInx, num, new List<int>(shuffledPatterns), shuffledPatterns, ref found, undaubedPatterns);
+                        GetRestrictedWinningPattern(ref wInx, wInx, bingosLeft, new List<int>(shuffledPatterns), shuffledPatterns, ref found, undaubedPatterns);
                     }
                     else
                     {
-                        GetWinningPattern(ref wInx, wInx, num, new List<int>(shuffledPatterns), shuffledPatterns, ref found);
+                        GetWinningPattern(ref wInx, wInx, bingosLeft, new List<int>(shuffledPatterns), shuffledPatterns, ref found);
                     }
                 }
 
