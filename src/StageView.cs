@@ -511,11 +511,11 @@ public class StageView : MonoBehaviour
         stageAnimator.SetTrigger( state );
     }
 
-    protected virtual void SetLocked( bool text = true, bool animated = true )
+    protected virtual void SetLocked( bool useText = true, bool animated = true )
     {
         if( m_stage.unlockType == RDStage.UnlockType.Level )
         {
-            if( text )
+            if( useText )
             {
                 levelLockedLabel.gameObject.SetActive( true );
                 unlockLevel.SetText( m_stage.m_unlockValue.ToString() );
@@ -529,7 +529,7 @@ public class StageView : MonoBehaviour
         else if( m_stage.unlockType == RDStage.UnlockType.PostcardStarCount )
         {
             levelLockedLabel.gameObject.SetActive( true );
-            if( text )
+            if( useText )
             {
                 unlockLevel.SetText( m_stage.m_unlockValue.ToString() );
             }
