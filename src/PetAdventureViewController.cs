@@ -59,19 +59,19 @@ public class PetAdventureViewController : MonoBehaviour
 		int count = this.dataController.AdventureSet.slotUnlockLevels.Count;
 		for (int i = 0; i < count; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.adventureSlotPrefab);
-			gameObject.transform.SetParent(this.slotContainer.transform, false);
-			PetAdventureSlotView component = gameObject.GetComponent<PetAdventureSlotView>();
+			GameObject slotObject = UnityEngine.Object.Instantiate<GameObject>(this.adventureSlotPrefab);
+			slotObject.transform.SetParent(this.slotContainer.transform, false);
+			PetAdventureSlotView slotView = slotObject.GetComponent<PetAdventureSlotView>();
 			// If the prefab has no slot view, the slots built so far are kept and no states or
 			// timers are set up.
-			if (component == null)
+			if (slotView == null)
 			{
 				return;
 			}
-			this.slots.Add(component);
-			component.Setup(this.sceneController, i, new Action<int, int>(this.OnSlotBuyout), new Action<int>(this.OnSlotCollect), new Action<int>(this.OnSlotPetSelect));
-			string str = "Unlocks at\nPets Level " + this.dataController.GetUnlockLevelForSlot(i);
-			component.SetLockedMessage(str);
+			this.slots.Add(slotView);
+			slotView.Setup(this.sceneController, i, new Action<int, int>(this.OnSlotBuyout), new Action<int>(this.OnSlotCollect), new Action<int>(this.OnSlotPetSelect));
+			string lockedMessage = "Unlocks at\nPets Level " + this.dataController.GetUnlockLevelForSlot(i);
+			slotView.SetLockedMessage(lockedMessage);
 		}
 		this.UpdateSlotStates();
 		this.UpdateSlotTimers();
@@ -131,19 +131,19 @@ public class PetAdventureViewController : MonoBehaviour
 		RewardGroup rewardGroupForLevel = this.dataController.GetRewardGroupForLevel(nextLevel);
 		// Only the first reward of the next level's group is shown as the icon.
 		Reward reward = rewardGroupForLevel.GetRewards(BingoPop.Get().Inventory)[0];
-		string text = InventoryHelper.GetInventoryItemSpritePath(reward.ItemName, false);
-		if (string.IsNullOrEmpty(text))
+		string spritePath = InventoryHelper.GetInventoryItemSpritePath(reward.ItemName, false);
+		if (string.IsNullOrEmpty(spritePath))
 		{
 			// Items with no inventory sprite fall back to the pet catalog's detail icon.
 			RDPetItem petItem = BingoPop.Get().Catalogs.GetPetItem(reward.ItemName);
 			if (petItem != null)
 			{
-				text = petItem.detailIcon;
+				spritePath = petItem.detailIcon;
 			}
 		}
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(spritePath))
 		{
-			BingoPop.Get().Resources.LoadSprite(text, delegate(bool success, Sprite sprite)
+			BingoPop.Get().Resources.LoadSprite(spritePath, delegate(bool success, Sprite sprite)
 			{
 				if (success && sprite != null)
 				{
