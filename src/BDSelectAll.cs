@@ -29,7 +29,7 @@ public class BDSelectAll : ButtonDelegate
     }
 
     /// <summary>
-    /// In SelectAll state every friend is selected; otherwise only the friends in view are
+    /// In SelectAll state the friends in view are selected; otherwise every friend is
     /// deselected. The state then flips.
     /// </summary>
     public override void OnClick()
