@@ -6,6 +6,7 @@ using Facebook.Unity;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Velrilix.Core;
@@ -1416,7 +1417,7 @@ public class BingoPop : CasualGame
                 if (settingsString != null)
                 {
                     var settingsMaxTime = 0f;
-                    if (Single.TryParse(settingsString, out settingsMaxTime))
+                    if (Single.TryParse(settingsString, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out settingsMaxTime))
                     {
                         maxAppTime = settingsMaxTime;
                     }
