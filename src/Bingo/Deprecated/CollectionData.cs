@@ -50,13 +50,13 @@ namespace Bingo.Deprecated
 		{
 			float progressQuantity = GetProgressQuantity();
 			float potentialPointsQuantity = GetPotentialPointsQuantity();
-			float num = progressQuantity + potentialPointsQuantity;
+			float pointsWithRedeemable = progressQuantity + potentialPointsQuantity;
 			// The icon shows when owned plus redeemable points would pass the current tier's
 			// target, or, after completion, when unredeemed points remain and there is a
 			// leaderboard.
-			bool flag = !IsCollectionComplete() && GetCurrentMountainTier().GetScaledAmountRequired(this) < num;
-			bool flag2 = IsCollectionComplete() && potentialPointsQuantity > 0f;
-			return flag || (flag2 && hasLeaderboard);
+			bool passesCurrentTier = !IsCollectionComplete() && GetCurrentMountainTier().GetScaledAmountRequired(this) < pointsWithRedeemable;
+			bool hasPointsAfterCompletion = IsCollectionComplete() && potentialPointsQuantity > 0f;
+			return passesCurrentTier || (hasPointsAfterCompletion && hasLeaderboard);
 		}
 
 		public override string GetCollectionViewPrefabPath()
@@ -150,11 +150,11 @@ namespace Bingo.Deprecated
 				return;
 			}
 			string eventName = GetEventName();
-			int num = 0;
+			int redeemedPoints = 0;
 			foreach (Reward reward in rewardGroup.Rewards)
 			{
-				int num2 = BingoPop.Get().Inventory.QuantityOfItem(reward.ItemName);
-				if (num2 == 0)
+				int ownedQuantity = BingoPop.Get().Inventory.QuantityOfItem(reward.ItemName);
+				if (ownedQuantity == 0)
 				{
 					continue;
 				}
@@ -167,10 +167,10 @@ namespace Bingo.Deprecated
 				{
 					continue;
 				}
-				num += num2 * rDCollectionItem.points;
-				BingoPop.Get().Inventory.Transaction(reward.ItemName, -num2, eventName, "redeem_collectibles");
+				redeemedPoints += ownedQuantity * rDCollectionItem.points;
+				BingoPop.Get().Inventory.Transaction(reward.ItemName, -ownedQuantity, eventName, "redeem_collectibles");
 			}
-			BingoPop.Get().Inventory.Transaction(currency, num, eventName, "redeem_collectibles");
+			BingoPop.Get().Inventory.Transaction(currency, redeemedPoints, eventName, "redeem_collectibles");
 		}
 
 		[Obsolete]
@@ -226,11 +226,11 @@ namespace Bingo.Deprecated
 			{
 				return 0;
 			}
-			int num = 0;
+			int potentialPoints = 0;
 			foreach (Reward reward in rewardGroup.Rewards)
 			{
-				int num2 = BingoPop.Get().Inventory.QuantityOfItem(reward.ItemName);
-				if (num2 == 0)
+				int ownedQuantity = BingoPop.Get().Inventory.QuantityOfItem(reward.ItemName);
+				if (ownedQuantity == 0)
 				{
 					continue;
 				}
@@ -241,10 +241,10 @@ namespace Bingo.Deprecated
 				}
 				if (rDCollectionItem != null)
 				{
-					num += num2 * rDCollectionItem.points;
+					potentialPoints += ownedQuantity * rDCollectionItem.points;
 				}
 			}
-			return num;
+			return potentialPoints;
 		}
 
 		[Obsolete]
@@ -290,11 +290,11 @@ namespace Bingo.Deprecated
 		[Obsolete]
 		public CollectionRewardData GetFinalMountainTier(int mountainNumber)
 		{
-			int num = mountainNumber;
+			int mountain = mountainNumber;
 			CollectionRewardData collectionRewardData = null;
 			foreach (CollectionRewardData mountainReward in mountainRewards)
 			{
-				if (mountainReward.mountain == num && (collectionRewardData == null || mountainReward.tier > collectionRewardData.tier))
+				if (mountainReward.mountain == mountain && (collectionRewardData == null || mountainReward.tier > collectionRewardData.tier))
 				{
 					collectionRewardData = mountainReward;
 				}
@@ -333,9 +333,9 @@ namespace Bingo.Deprecated
 		[Obsolete]
 		public float OverallProgress()
 		{
-			float num = GetProgressQuantity();
-			float num2 = num / (float)mountainRewards[mountainRewards.Count - 1].GetScaledAmountRequired(this);
-			return num2;
+			float progress = GetProgressQuantity();
+			float overallProgress = progress / (float)mountainRewards[mountainRewards.Count - 1].GetScaledAmountRequired(this);
+			return overallProgress;
 		}
 
 		/// <summary>
@@ -346,57 +346,57 @@ namespace Bingo.Deprecated
 		[Obsolete]
 		public float MountainProgress()
 		{
-			float num = GetProgressQuantity();
+			float progress = GetProgressQuantity();
 			int mountain = GetCurrentMountainTier().mountain;
-			float num2 = 0f;
-			int num3 = 0;
+			float mountainProgress = 0f;
+			int previousTarget = 0;
 			if (mountain > 0)
 			{
-				num3 = GetFinalMountainTier(mountain - 1).GetScaledAmountRequired(this);
-				num -= (float)num3;
+				previousTarget = GetFinalMountainTier(mountain - 1).GetScaledAmountRequired(this);
+				progress -= (float)previousTarget;
 			}
 			List<CollectionRewardData> mountainRewards = GetMountainRewards();
 			for (int i = 0; i < mountainRewards.Count; i++)
 			{
-				int num4 = mountainRewards[i].GetScaledAmountRequired(this) - num3;
-				if (num > (float)num4)
+				int tierSpan = mountainRewards[i].GetScaledAmountRequired(this) - previousTarget;
+				if (progress > (float)tierSpan)
 				{
-					num2 += 1f;
+					mountainProgress += 1f;
 				}
-				else if (num > 0f)
+				else if (progress > 0f)
 				{
-					num2 += num / (float)num4;
+					mountainProgress += progress / (float)tierSpan;
 				}
-				num3 = mountainRewards[i].GetScaledAmountRequired(this);
-				num -= (float)num4;
+				previousTarget = mountainRewards[i].GetScaledAmountRequired(this);
+				progress -= (float)tierSpan;
 			}
-			num2 /= (float)mountainRewards.Count;
-			return num2;
+			mountainProgress /= (float)mountainRewards.Count;
+			return mountainProgress;
 		}
 
 		[Obsolete]
 		public float TierProgress()
 		{
-			float num = GetProgressQuantity();
-			int num2 = 0;
+			float progress = GetProgressQuantity();
+			int previousTarget = 0;
 			int mountain = GetCurrentMountainTier().mountain;
 			if (mountain > 0)
 			{
-				num2 = GetFinalMountainTier(mountain - 1).GetScaledAmountRequired(this);
+				previousTarget = GetFinalMountainTier(mountain - 1).GetScaledAmountRequired(this);
 			}
 			List<CollectionRewardData> mountainRewards = GetMountainRewards();
 			for (int i = 0; i < mountainRewards.Count; i++)
 			{
-				if (num > (float)mountainRewards[i].GetScaledAmountRequired(this))
+				if (progress > (float)mountainRewards[i].GetScaledAmountRequired(this))
 				{
-					num2 = mountainRewards[i].GetScaledAmountRequired(this);
+					previousTarget = mountainRewards[i].GetScaledAmountRequired(this);
 					continue;
 				}
 				// Progress within the first unreached tier is measured from the previous tier's
 				// target, e.g. at 15 between 10 and 20 it is 0.5.
-				num -= (float)num2;
-				float num3 = (float)mountainRewards[i].GetScaledAmountRequired(this) - (float)num2;
-				return num / num3;
+				progress -= (float)previousTarget;
+				float tierSpan = (float)mountainRewards[i].GetScaledAmountRequired(this) - (float)previousTarget;
+				return progress / tierSpan;
 			}
 			Debug.LogWarning("Tier Progress Failed");
 			return 0f;
@@ -416,9 +416,9 @@ namespace Bingo.Deprecated
 					continue;
 				}
 				string eventName = GetEventName();
-				string text = RewardItemName(mountainReward.mountain, mountainReward.tier);
-				int num = BingoPop.Get().Inventory.QuantityOfItem(text);
-				if (num != 0)
+				string tierItemName = RewardItemName(mountainReward.mountain, mountainReward.tier);
+				int markerQuantity = BingoPop.Get().Inventory.QuantityOfItem(tierItemName);
+				if (markerQuantity != 0)
 				{
 					continue;
 				}
@@ -435,10 +435,10 @@ namespace Bingo.Deprecated
 					{
 						scale = rewardScaleFactor;
 					}
-					rewardWindowQueue.AddReward(item, eventName, text, scale);
+					rewardWindowQueue.AddReward(item, eventName, tierItemName, scale);
 					// One tier entry per reward keeps the two queues aligned; the marker is
 					// granted with each claimed reward.
-					rewardWindowQueue.AddTierReward(text, eventName);
+					rewardWindowQueue.AddTierReward(tierItemName, eventName);
 					if (item.ItemName.Contains("dauber") && dauberRewardFraction < 1f)
 					{
 						TouchFragmentDauber(item);
@@ -469,8 +469,8 @@ namespace Bingo.Deprecated
 				dauberItem = (inventory.GetItem(reward.ItemName) as DauberItem);
 				inventory.SetItemTrait(reward.ItemName, DauberItem.FragmentProgressTraitKey, "0");
 			}
-			float num = DauberItem.LastSeenQuantity(dauberItem);
-			DauberItem.SetLastSeenQuantity(dauberItem, num);
+			float lastSeenQuantity = DauberItem.LastSeenQuantity(dauberItem);
+			DauberItem.SetLastSeenQuantity(dauberItem, lastSeenQuantity);
 		}
 
 		public void DoFragmentDauberAwarding(Reward reward)
@@ -478,14 +478,14 @@ namespace Bingo.Deprecated
 			InventoryController inventory = BingoPop.Get().Inventory;
 			DauberItem dauberItem = inventory.GetItem(reward.ItemName) as DauberItem;
 			float constructionProgress = dauberItem.GetConstructionProgress();
-			float num = dauberRewardFraction;
-			float num2 = constructionProgress + num;
+			float rewardFraction = dauberRewardFraction;
+			float newProgress = constructionProgress + rewardFraction;
 			// Clamped so progress never passes 1, e.g. 0.75 + 0.5 is stored as 1.
-			if (num2 >= DauberItem.CompleteDauberProgress)
+			if (newProgress >= DauberItem.CompleteDauberProgress)
 			{
-				num2 = 1f;
+				newProgress = 1f;
 			}
-			inventory.SetItemTrait(reward.ItemName, DauberItem.FragmentProgressTraitKey, num2.ToString());
+			inventory.SetItemTrait(reward.ItemName, DauberItem.FragmentProgressTraitKey, newProgress.ToString());
 			// A whole dauber is granted once the stored progress reaches completion.
 			if (dauberItem != null && dauberItem.GetConstructionProgress() >= DauberItem.CompleteDauberProgress)
 			{
