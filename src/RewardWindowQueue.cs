@@ -66,36 +66,36 @@ public class RewardWindowQueue
 				// zero for a positive quantity.
 				quantity = Mathf.CeilToInt((float)quantity * rewardQueueData.scale);
 			}
-			string text = reward.ItemName;
-			string text2 = InventoryHelper.GetInventoryItemSpritePath(reward.ItemName);
+			string itemLabel = reward.ItemName;
+			string imagePath = InventoryHelper.GetInventoryItemSpritePath(reward.ItemName);
 			RDDauberItem dauberItem = BingoPop.Get().Catalogs.GetDauberItem(reward.ItemName);
 			// Daubers get their own message and image, and the singular or plural name lookup
 			// below is skipped for them.
 			if (dauberItem != null)
 			{
 				message = GetMessageForDauber(dauberItem.reference);
-				text2 = GetImageForDauber(dauberItem.reference, text2);
+				imagePath = GetImageForDauber(dauberItem.reference, imagePath);
 			}
 			else
 			{
-				if (text == "tokens")
+				if (itemLabel == "tokens")
 				{
-					text = LM.Text((quantity <= 1) ? "BP#Cherry" : "BP#Cherries");
+					itemLabel = LM.Text((quantity <= 1) ? "BP#Cherry" : "BP#Cherries");
 				}
-				if (text == "cash")
+				if (itemLabel == "cash")
 				{
-					text = LM.Text((quantity <= 1) ? "BP#Coin" : "BP#Coins");
+					itemLabel = LM.Text((quantity <= 1) ? "BP#Coin" : "BP#Coins");
 				}
-				if (text == "bingo_scratcher")
+				if (itemLabel == "bingo_scratcher")
 				{
-					text = LM.Text((quantity <= 1) ? "BP#Scratcher" : "BP#Scratchers");
+					itemLabel = LM.Text((quantity <= 1) ? "BP#Scratcher" : "BP#Scratchers");
 				}
 				// The message is built here and not localized, which is why localizedMessage is
 				// turned off below.
-				message = "You have earned " + quantity + " " + text + ".";
+				message = "You have earned " + quantity + " " + itemLabel + ".";
 			}
 			shareRewardView = (ShareWindowView)WindowController.InstantiateWindowController(ShareWindowView.windowPrefab);
-			shareRewardView.Setup(message, text2, true, "BP#Claim!");
+			shareRewardView.Setup(message, imagePath, true, "BP#Claim!");
 			shareRewardView.localizedMessage = false;
 			shareRewardView.messageLabel.SetAlignment(TextAnchor.MiddleCenter);
 			// No close button, so confirming is the only way out and every shown reward goes
@@ -121,17 +121,17 @@ public class RewardWindowQueue
 	private string GetMessageForDauber(string itemRef)
 	{
 		StoreItem storeProductByRefName = BingoPop.Get().stores.GetStoreProductByRefName(itemRef);
-		string text = "Dauber";
+		string dauberName = "Dauber";
 		if (storeProductByRefName != null)
 		{
-			text = storeProductByRefName.GetName(true);
+			dauberName = storeProductByRefName.GetName(true);
 		}
 		DauberItem dauberItem = BingoPop.Get().networkDataController.Inventory.GetItem(itemRef) as DauberItem;
 		if (dauberItem != null && dauberItem.HasFragmentProgressTrait())
 		{
 			return "You have earned a dauber piece.";
 		}
-		return "You have earned 1 " + text + ".";
+		return "You have earned 1 " + dauberName + ".";
 	}
 
 	public int GetRewardQueueCount()
@@ -149,19 +149,19 @@ public class RewardWindowQueue
 		shareRewardView.Hide(0.5f);
 		// Captured before the window goes away so the wallet animation starts from the icon.
 		Vector3 position = shareRewardView.iconImage.GetRectTransform().position;
-		bool flag = false;
-		bool flag2 = false;
+		bool hadTierMarker = false;
+		bool tierMarkerGranted = false;
 		if (tierQueue.Count > 0)
 		{
-			flag = true;
+			hadTierMarker = true;
 			KeyValuePair<string, string> keyValuePair = tierQueue.Dequeue();
-			flag2 = BingoPop.Get().networkDataController.Inventory.Transaction(keyValuePair.Key, 1, keyValuePair.Value, keyValuePair.Key);
-			if (flag2)
+			tierMarkerGranted = BingoPop.Get().networkDataController.Inventory.Transaction(keyValuePair.Key, 1, keyValuePair.Value, keyValuePair.Key);
+			if (tierMarkerGranted)
 			{
 				BingoPop.Get().rewardWalletController.AnimateToRewardWallet(keyValuePair.Key, 1, position);
 			}
 		}
-		if (flag && !flag2)
+		if (hadTierMarker && !tierMarkerGranted)
 		{
 			GenericWindowView genericWindowView = (GenericWindowView)WindowController.InstantiateWindowController(GenericWindowView.windowViewGenericPrefab);
 			genericWindowView.Setup("BP#Sorry, something went wrong,\\nplease try again.", "Sprites/Dialogs/Modals/somethingWentWrong");
