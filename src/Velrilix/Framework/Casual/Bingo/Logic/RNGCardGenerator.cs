@@ -147,16 +147,16 @@ namespace Velrilix.Framework.Casual.Bingo.Logic
         private List<KeyValuePair<int, float>> ProcessBingoPatterns()
         {
             List<KeyValuePair<int, float>> bingoPatterns = new List<KeyValuePair<int, float>>();
-            foreach (string str in new List<string>(m_gameConfig.m_sbingoPatterns.Split(';')))
+            foreach (string pattern in new List<string>(m_gameConfig.m_sbingoPatterns.Split(';')))
             {
-                string str2 = str;
-                str2 = str2.Trim();
+                string trimmedPattern = pattern;
+                trimmedPattern = trimmedPattern.Trim();
                 string finalString = string.Empty;
-                foreach (string str3 in new List<string>(str2.Split(',')))
+                foreach (string cell in new List<string>(trimmedPattern.Split(',')))
                 {
-                    string str4 = str3;
-                    str4 = str4.Trim();
-                    finalString += str4;
+                    string trimmedCell = cell;
+                    trimmedCell = trimmedCell.Trim();
+                    finalString += trimmedCell;
                 }
                 finalString = finalString.Replace('X', '1').Replace('O', '0');
                 int numFreeSpaces = 0;
