@@ -61,26 +61,26 @@ public class LeaderboardRanksView : MonoBehaviour
 
 	protected LeaderboardEntityView InstantiateEntityView(LeaderboardEntity scoreEntry, GameObject rankPrefab)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(rankPrefab, this.m_ranksContainer);
-		LeaderboardEntityView component = gameObject.GetComponent<LeaderboardEntityView>();
-		if (component == null)
+		GameObject rankObject = UnityEngine.Object.Instantiate<GameObject>(rankPrefab, this.m_ranksContainer);
+		LeaderboardEntityView entityView = rankObject.GetComponent<LeaderboardEntityView>();
+		if (entityView == null)
 		{
 			return null;
 		}
-		component.Setup(scoreEntry);
-		return component;
+		entityView.Setup(scoreEntry);
+		return entityView;
 	}
 
 	protected LeaderboardEntityView InstantiateFakeEntityView(GameObject rankPrefab)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(rankPrefab, this.m_ranksContainer);
-		LeaderboardEntityView component = gameObject.GetComponent<LeaderboardEntityView>();
-		if (component == null)
+		GameObject rankObject = UnityEngine.Object.Instantiate<GameObject>(rankPrefab, this.m_ranksContainer);
+		LeaderboardEntityView entityView = rankObject.GetComponent<LeaderboardEntityView>();
+		if (entityView == null)
 		{
 			return null;
 		}
-		component.Setup();
-		return component;
+		entityView.Setup();
+		return entityView;
 	}
 
 	protected void CreateUnrankedSelfEntityView(LeaderboardEntity selfEntry, GameObject rankPrefab)
