@@ -78,15 +78,15 @@ public class PetDataController : DepotController
 	{
 		// Only pets with quantity above zero are included, in catalog order.
 		List<RDPetItem> allPetItems = BingoPop.Get().Catalogs.GetAllPetItems();
-		List<PetItem> list = new List<PetItem>();
+		List<PetItem> inventoryPets = new List<PetItem>();
 		foreach (RDPetItem current in allPetItems)
 		{
 			if (this.m_inventoryController.QuantityOfItem(current.reference) > 0)
 			{
-				list.Add(this.m_inventoryController.GetItem<PetItem>(current.reference));
+				inventoryPets.Add(this.m_inventoryController.GetItem<PetItem>(current.reference));
 			}
 		}
-		return list;
+		return inventoryPets;
 	}
 
 	private void CheckForMigrationRepairs()
@@ -217,9 +217,9 @@ public class PetDataController : DepotController
 
 	public void OnPetAdventureStart(string petReference)
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary.Add("pet_reference", petReference);
-		BingoPop.Get().analytics.SendLegacyLog(GameLogType.Pets, "pet_sent_out", dictionary);
+		Dictionary<string, object> logData = new Dictionary<string, object>();
+		logData.Add("pet_reference", petReference);
+		BingoPop.Get().analytics.SendLegacyLog(GameLogType.Pets, "pet_sent_out", logData);
 		BingoPop.Get().scoreboardEventBusController.DispatchEvent(BPScoreboardEvents.EventType.SendPetOnAdventure, 1);
 	}
 
@@ -227,9 +227,9 @@ public class PetDataController : DepotController
 	{
 		if (speedUp)
 		{
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			dictionary.Add("pet_reference", petReference);
-			BingoPop.Get().analytics.SendLegacyLog(GameLogType.Pets, "slot_speed_up", dictionary);
+			Dictionary<string, object> logData = new Dictionary<string, object>();
+			logData.Add("pet_reference", petReference);
+			BingoPop.Get().analytics.SendLegacyLog(GameLogType.Pets, "slot_speed_up", logData);
 		}
 		BingoPop.Get().scoreboardEventBusController.DispatchEvent(BPScoreboardEvents.EventType.UsePetSnacks, amountSpent);
 	}
