@@ -88,13 +88,13 @@ public class GiftingWindowOpeningState : GiftingWindowState {
             this.rewardPrefabs = new List<OpenedGiftRewardView>();
 			int index = 0;
             foreach (var data in this.summedGiftData) {
-                OpenedGiftRewardView component = InstantiateIconPrefab(data);
-                component.Setup(data);
+                OpenedGiftRewardView rewardView = InstantiateIconPrefab(data);
+                rewardView.Setup(data);
 
-                RectTransform rt = component.GetRectTransform();
+                RectTransform rt = rewardView.GetRectTransform();
                 rt.localPosition += new Vector3(index * this.PrefabSpacing, 0, 0);
 
-                this.rewardPrefabs.Add(component);
+                this.rewardPrefabs.Add(rewardView);
                 index++;
             }
 
@@ -153,9 +153,9 @@ public class GiftingWindowOpeningState : GiftingWindowState {
         root.transform.localPosition = Vector3.zero;
         root.transform.localScale = Vector3.one;
 
-        OpenedGiftRewardView component = root.GetComponent<OpenedGiftRewardView>();
-        component.Setup(aDescription, anImagePath, aSender, false);
-        return component;
+        OpenedGiftRewardView rewardView = root.GetComponent<OpenedGiftRewardView>();
+        rewardView.Setup(aDescription, anImagePath, aSender, false);
+        return rewardView;
     }
 
     private void ToggleRegiftButtonOn(bool showRegiftButton) {

@@ -58,14 +58,14 @@ public class LeaderboardRewardsView : MonoBehaviour
 
 	protected LeaderboardRewardView InstantiateRewardView(int rewardIndex, Velrilix.Framework.Casual.LeaderboardRewardType rewardType, RewardScaleSetEntry rewardEntry, GameObject rewardViewPrefab)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(rewardViewPrefab, this.m_rewardsContainer);
-		LeaderboardRewardView component = gameObject.GetComponent<LeaderboardRewardView>();
-		if (component == null)
+		GameObject rewardObject = UnityEngine.Object.Instantiate<GameObject>(rewardViewPrefab, this.m_rewardsContainer);
+		LeaderboardRewardView rewardView = rewardObject.GetComponent<LeaderboardRewardView>();
+		if (rewardView == null)
 		{
 			return null;
 		}
-		component.Setup(rewardIndex, this.GetRankText(rewardType, rewardEntry.m_lowerRank, rewardEntry.m_upperRank), rewardEntry.m_rewardGroup);
-		return component;
+		rewardView.Setup(rewardIndex, this.GetRankText(rewardType, rewardEntry.m_lowerRank, rewardEntry.m_upperRank), rewardEntry.m_rewardGroup);
+		return rewardView;
 	}
 
 	protected void InitializeDescriptionText(string description)
