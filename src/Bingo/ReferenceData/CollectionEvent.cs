@@ -427,15 +427,15 @@ namespace Bingo.ReferenceData
                     {
                         foreach (var rcReward in rewards)
                         {
-                            float num = 1f;
+                            float scale = 1f;
                             // Scaling applies only when both the tier and the single reward allow
                             // it.
                             if (reward.useScale && rcReward.IsScalable)
                             {
-                                num = m_eventData.rewardScaleFactor;
+                                scale = m_eventData.rewardScaleFactor;
                             }
 
-                            rewardQueue.AddReward(rcReward, eventNameWithIteration, rewardItemName, num);
+                            rewardQueue.AddReward(rcReward, eventNameWithIteration, rewardItemName, scale);
                             rewardQueue.AddTierReward(rewardItemName, eventNameWithIteration);
                             if (rcReward.ItemName.Contains("dauber") &&
                                 dauberRewardFraction < 1.0f)
