@@ -31,23 +31,23 @@ public class Alert : IHudable
 		PromoName = jsonNode.AsString("promo_name");
 		Active = jsonNode.AsBool("active");
 		Viewed = false;
-		string datetime = jsonNode.AsString("start_at");
-		Start = BingoPop.Get().time.StringToDateTime(datetime, System.DateTime.MaxValue);
-		string datetime2 = jsonNode.AsString("end_at");
-		End = BingoPop.Get().time.StringToDateTime(datetime2, System.DateTime.MinValue);
+		string startAt = jsonNode.AsString("start_at");
+		Start = BingoPop.Get().time.StringToDateTime(startAt, System.DateTime.MaxValue);
+		string endAt = jsonNode.AsString("end_at");
+		End = BingoPop.Get().time.StringToDateTime(endAt, System.DateTime.MinValue);
 		Rewards = new List<Reward>();
-		List<object> list = jsonNode.AsList("promo_items");
-		if (list == null)
+		List<object> promoItems = jsonNode.AsList("promo_items");
+		if (promoItems == null)
 		{
 			return;
 		}
-		foreach (object item in list)
+		foreach (object promoItem in promoItems)
 		{
-			if (item is Dictionary<string, object> jsonNode2)
+			if (promoItem is Dictionary<string, object> promoItemNode)
 			{
 				// The quantity is passed as both the minimum and maximum, so each promo reward is
 				// a fixed amount.
-				Rewards.Add(new Reward(jsonNode2.AsString("name"), jsonNode2.AsInt("quantity"), jsonNode2.AsInt("quantity"), 1, 1, 1f));
+				Rewards.Add(new Reward(promoItemNode.AsString("name"), promoItemNode.AsInt("quantity"), promoItemNode.AsInt("quantity"), 1, 1, 1f));
 			}
 		}
 	}
