@@ -81,37 +81,37 @@ namespace Bingo.Deprecated
 		/// </summary>
 		public string CultureFor(string culture, string tag = "default", int recursion = 0)
 		{
-			CultureFunnelData value;
+			CultureFunnelData cultureData;
 			NDCultureFunnelStore nDCultureFunnelStore = (NDCultureFunnelStore)GetActiveData();
-			if (nDCultureFunnelStore == null || !nDCultureFunnelStore.cultures.TryGetValue(culture, out value))
+			if (nDCultureFunnelStore == null || !nDCultureFunnelStore.cultures.TryGetValue(culture, out cultureData))
 			{
 				return "en";
 			}
-			if (!value.tags.TryGetValue(tag, out string value2) && !value.tags.TryGetValue("default", out value2))
+			if (!cultureData.tags.TryGetValue(tag, out string nextCulture) && !cultureData.tags.TryGetValue("default", out nextCulture))
 			{
 				return "en";
 			}
 			// The depth cap ends cycles like "a" -> "b" -> "a"; after 51 hops the current culture
 			// is returned as is.
-			if (culture == value2 || recursion > 50)
+			if (culture == nextCulture || recursion > 50)
 			{
 				return culture;
 			}
-			return CultureFor(value2, tag, recursion + 1);
+			return CultureFor(nextCulture, tag, recursion + 1);
 		}
 
 		public Dictionary<string, string> SelectableCultures()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			Dictionary<string, string> displayNames = new Dictionary<string, string>();
 			// Assumes active data is present; a null store throws here, unlike in CultureFor.
 			foreach (KeyValuePair<string, CultureFunnelData> culture in ((NDCultureFunnelStore)GetActiveData()).cultures)
 			{
 				if (culture.Value.selectable)
 				{
-					dictionary.Add(culture.Key, culture.Value.displayName);
+					displayNames.Add(culture.Key, culture.Value.displayName);
 				}
 			}
-			return dictionary;
+			return displayNames;
 		}
 
 		private CultureFunnelData ParseCultureFunnelData(string name, Dictionary<string, object> node)
