@@ -41,7 +41,7 @@ namespace BingoPopGame
 
 			setup = true;
 
-			int num = 1;
+			int ballNumber = 1;
 
 			for (int i = 0; i < 5; i++)
 			{
@@ -51,12 +51,12 @@ namespace BingoPopGame
 					newNum.transform.SetParent(GridColumn[i].transform, false);
 					Text textNum = newNum.GetComponent<Text>();
 					
-					textNum.text = num.ToString();
+					textNum.text = ballNumber.ToString();
 					textNum.color = Color.gray;
 					newNum.SetActive(true);
-					numbers.Add( num, textNum );
+					numbers.Add( ballNumber, textNum );
 
-					num++;
+					ballNumber++;
 				}
 			}
 		}
