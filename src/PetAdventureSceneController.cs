@@ -60,11 +60,11 @@ public class PetAdventureSceneController : BaseSceneController
 
 	private void AwardDefaultPetData()
 	{
-		Dictionary<string, int> dictionary = new Dictionary<string, int>();
-		dictionary.Add(PetAdventureSceneController.FirstPetKey, 1);
-		dictionary.Add("pet_snacks", 1000);
+		Dictionary<string, int> starterItems = new Dictionary<string, int>();
+		starterItems.Add(PetAdventureSceneController.FirstPetKey, 1);
+		starterItems.Add("pet_snacks", 1000);
 		// Grants the starter pet and 1000 snacks together in one transaction.
-		BingoPop.Get().Inventory.Transaction(dictionary, "pet_adventure", "first_pet");
+		BingoPop.Get().Inventory.Transaction(starterItems, "pet_adventure", "first_pet");
 	}
 
 	protected override void Update()

@@ -272,9 +272,9 @@ public class PetAdventureViewController : MonoBehaviour
 		BingoPop.Get().audioManager.FireSoundEvent(BPSoundEvents.EventKey.OnSpinnerPrizeCollect, -1, SoundCategory.SFX);
 		// The XP granted equals the adventure's scaled snack cost.
 		int adventureCost = this.dataController.GetAdventureCost(adventureForSlot);
-		Dictionary<string, int> dictionary = new Dictionary<string, int>();
-		dictionary.Add("pet_xp", adventureCost);
-		BingoPop.Get().Inventory.Transaction(dictionary, "pet_adventure", "adventure_xp");
+		Dictionary<string, int> xpGrant = new Dictionary<string, int>();
+		xpGrant.Add("pet_xp", adventureCost);
+		BingoPop.Get().Inventory.Transaction(xpGrant, "pet_adventure", "adventure_xp");
 		this.xpToast.SetText("+" + adventureCost + " Pet XP", true, false);
 		Vector3 position = this.slots[slotNumber].transform.position;
 		this.xpToast.GetRectTransform().position = position;
