@@ -44,20 +44,20 @@ public static class BPAnalyticsLoggerConfig
         }
         if (BingoPop.Get().velrilixDevice != null)
         {
-            string text = "n/a";
+            string platformName = "n/a";
             VelrilixDevice velrilixDevice = BingoPop.Get().velrilixDevice;
             // Non-iOS builds report their build_platform attribute; iOS, or a missing attribute,
             // falls back to the device model with digits, commas and dots stripped and
             // lower-cased.
             if (velrilixDevice.Attributes.ContainsKey("build_platform") && velrilixDevice.Attributes["build_platform"] as string != "ios")
             {
-                text = (velrilixDevice.Attributes["build_platform"] as string);
+                platformName = (velrilixDevice.Attributes["build_platform"] as string);
             }
             else
             {
-                text = Regex.Replace(SystemInfo.deviceModel, "[\\d,.]", string.Empty).ToLower();
+                platformName = Regex.Replace(SystemInfo.deviceModel, "[\\d,.]", string.Empty).ToLower();
             }
-            log.ContextData("platform", text);
+            log.ContextData("platform", platformName);
         }
         if (BingoPop.Get().m_networkStatus != null)
         {
@@ -66,18 +66,18 @@ public static class BPAnalyticsLoggerConfig
         }
         if (BingoPop.Get().velrilixDevice != null)
         {
-            VelrilixDevice velrilixDevice2 = BingoPop.Get().velrilixDevice;
-            if (velrilixDevice2.Attributes.ContainsKey("ifa"))
+            VelrilixDevice velrilixDevice = BingoPop.Get().velrilixDevice;
+            if (velrilixDevice.Attributes.ContainsKey("ifa"))
             {
-                log.ContextData("ifa", velrilixDevice2.Attributes["ifa"] as string);
+                log.ContextData("ifa", velrilixDevice.Attributes["ifa"] as string);
             }
-            if (velrilixDevice2.Attributes.ContainsKey("ifv"))
+            if (velrilixDevice.Attributes.ContainsKey("ifv"))
             {
-                log.ContextData("ifv", velrilixDevice2.Attributes["ifv"] as string);
+                log.ContextData("ifv", velrilixDevice.Attributes["ifv"] as string);
             }
-            if (velrilixDevice2.Attributes.ContainsKey("aid"))
+            if (velrilixDevice.Attributes.ContainsKey("aid"))
             {
-                log.ContextData("aid", velrilixDevice2.Attributes["aid"] as string);
+                log.ContextData("aid", velrilixDevice.Attributes["aid"] as string);
             }
         }
         string facebookId = BingoPop.Get().userController != null ? BingoPop.Get().userController.facebookId : null;
