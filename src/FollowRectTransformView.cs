@@ -50,21 +50,21 @@ public class FollowRectTransformView : MonoBehaviour
 		}
 		// Aims at the target's anchored position plus half its size. With size 100x40, that is an
 		// offset of (50, 20).
-		Vector2 vector = targetTransform.anchoredPosition + targetTransform.rect.size * 0.5f;
-		Vector2 vector2 = vector - this.GetRectTransform().anchoredPosition;
+		Vector2 targetPosition = targetTransform.anchoredPosition + targetTransform.rect.size * 0.5f;
+		Vector2 toTarget = targetPosition - this.GetRectTransform().anchoredPosition;
 		if (lockX)
 		{
-			vector2.x = 0f;
+			toTarget.x = 0f;
 		}
 		if (lockY)
 		{
-			vector2.y = 0f;
+			toTarget.y = 0f;
 		}
 		// Snaps when it is already exactly on target and slow enough, or when it is within
 		// snapThreshold.
-		if (currentVelocity.magnitude < maxSpeedToSnap && vector2.x == 0f && vector2.y == 0f || vector2.magnitude < snapThreshold)
+		if (currentVelocity.magnitude < maxSpeedToSnap && toTarget.x == 0f && toTarget.y == 0f || toTarget.magnitude < snapThreshold)
 		{
-			Vector2 anchoredPosition = vector;
+			Vector2 anchoredPosition = targetPosition;
 			// Locked axes keep their current value rather than jumping to the target.
 			if (lockX)
 			{
@@ -81,7 +81,7 @@ public class FollowRectTransformView : MonoBehaviour
 		{
 			// Adds acceleration toward the target, applies drag, then clamps the speed. With a
 			// dragFactor of 0.9, one tenth of the speed is lost each step.
-			currentVelocity += vector2.normalized * accelerationSpeed;
+			currentVelocity += toTarget.normalized * accelerationSpeed;
 			currentVelocity *= dragFactor;
 			if (currentVelocity.magnitude > maxSpeed)
 			{
