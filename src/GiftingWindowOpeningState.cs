@@ -111,8 +111,8 @@ public class GiftingWindowOpeningState : GiftingWindowState {
             // rewards pop out.
             OpenedGiftRewardView summedView = InstantiateIconPrefab("", "Sprites/Icons/iconGiantGift", "");
 
-            RectTransform rt2 = summedView.GetRectTransform();
-            rt2.localPosition += new Vector3(index * this.PrefabSpacing, 0, 0);
+            RectTransform summedRect = summedView.GetRectTransform();
+            summedRect.localPosition += new Vector3(index * this.PrefabSpacing, 0, 0);
 
             this.rewardPrefabs.Add(summedView);
         }, 0f);

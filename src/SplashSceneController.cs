@@ -107,9 +107,9 @@ public class SplashSceneController : GenericSceneController
 
 				// use a regular debug.log instead of a BPLog to avoid recursion problems
 				Debug.Log(stacktrace);
-				Dictionary<string, object> bag2 = new Dictionary<string, object>();
-				bag2.Add("stacktrace", stacktrace);
-				BingoPop.Get().analytics.SendLegacyLog("crash", "signal_crash", bag2);
+				Dictionary<string, object> crashData = new Dictionary<string, object>();
+				crashData.Add("stacktrace", stacktrace);
+				BingoPop.Get().analytics.SendLegacyLog("crash", "signal_crash", crashData);
 			}
 		}
 
