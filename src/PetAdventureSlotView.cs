@@ -107,8 +107,8 @@ public class PetAdventureSlotView : PetDetailsView
 	{
 		DateTime dateTime = BingoPop.Get().m_time.UtcNow();
 		TimeSpan adventureTimeRemaining = this.petItem.GetAdventureTimeRemaining(dateTime);
-		string text = BingoPop.Get().m_time.TimeSpanToHoursMinutesSecondsString(adventureTimeRemaining);
-		this.countdownText.SetText(text, true, false);
+		string timeRemainingText = BingoPop.Get().m_time.TimeSpanToHoursMinutesSecondsString(adventureTimeRemaining);
+		this.countdownText.SetText(timeRemainingText, true, false);
 		// Zero or negative remaining time moves the slot to Collect.
 		if (adventureTimeRemaining.TotalSeconds > 0.0)
 		{

@@ -71,20 +71,20 @@ public class QuickDaubSummaryView : WindowController
      // Weighted score: excellent counts fully, great counts half, good a third. E.g. 60/30/10
      // gives 60+15+3.33, floored to 78, which reads EXCELLENT.
      int quickDaubRating = Mathf.FloorToInt(excellentDaubPercentage + ((greatDaubPercentage / 2f) + (goodDaubPercentage / 3f)));
-     string text = "OK!";
+     string ratingText = "OK!";
      if (quickDaubRating > 70)
      {
-       text = "EXCELLENT!";
+       ratingText = "EXCELLENT!";
      }
      else if (quickDaubRating > 50)
      {
-       text = "GREAT!";
+       ratingText = "GREAT!";
      }
      else if(quickDaubRating > 30)
      {
-       text = "GOOD!";
+       ratingText = "GOOD!";
      }
-     summaryText.SetText(text, true);
+     summaryText.SetText(ratingText, true);
      scoreText.SetText(quickDaubRating.ToString(), true);
    }
 

@@ -22,41 +22,41 @@ namespace BingoPopGame
 
 		public void Configure(BallData ballData)
 		{
-			string text = string.Empty;
+			string columnLetter = string.Empty;
 			Sprite sprite = null;
 			// Column 4 and any out-of-range column both show as an O ball.
 			switch(ballData.m_column)
 			{
 				case 0:
 					sprite = BallRed;
-					text = "B";
+					columnLetter = "B";
 					break;
 
 				case 1:
 					sprite = BallYellow;
-					text = "I";
+					columnLetter = "I";
 					break;
 					
 				case 2:
 					sprite = BallPurple;
-					text = "N";
+					columnLetter = "N";
 					break;
 	                
 				case 3:
 					sprite = BallGreen;
-					text = "G";
+					columnLetter = "G";
 					break;
 	                
 				case 4:
 				default:
 					sprite = BallBlue;
-					text = "O";
+					columnLetter = "O";
 					break;
 			}
 
 	        background.GetComponent<Image>().sprite = sprite;
 			label.GetComponent<Text>().text = ballData.m_callNumber.ToString();
-			title.GetComponent<Text>().text = text;
+			title.GetComponent<Text>().text = columnLetter;
 
 			// seeing an issue where one ball reports to have no animator
 			m_Animator = GetComponent<Animator>();
