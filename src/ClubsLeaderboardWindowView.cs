@@ -37,9 +37,9 @@ public class ClubsLeaderboardWindowView : WindowController
 		}
         // The inner leaderboard is instantiated inside the wrapper's container so it closes with
         // the wrapper.
-        GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(ClubsLeaderboardWindowView.LeaderboardWindowPrefab), clubsLeaderboardWindowView.m_leaderboardWindowContainer.transform);
-        LeaderboardWindowView component = gameObject.GetComponent<LeaderboardWindowView>();
-		component.Setup(leaderboards);
+        GameObject leaderboardObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(ClubsLeaderboardWindowView.LeaderboardWindowPrefab), clubsLeaderboardWindowView.m_leaderboardWindowContainer.transform);
+        LeaderboardWindowView leaderboardWindowView = leaderboardObject.GetComponent<LeaderboardWindowView>();
+		leaderboardWindowView.Setup(leaderboards);
 		clubsLeaderboardWindowView.Setup(gotoLinkedEvent);
 		clubsLeaderboardWindowView.SetBackButtonAsCloseButton();
 		clubsLeaderboardWindowView.Show();

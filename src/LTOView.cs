@@ -61,8 +61,8 @@ public class LTOView : BaseLTOView
 		base.Setup(offerData, payment, scales, hud);
 		// The buy button must already carry this component in the prefab; it is looked up here,
 		// not added.
-		BDBuyDynamicLimitedTimeOffer component = buyButton.gameObject.GetComponent<BDBuyDynamicLimitedTimeOffer>();
-		component.offerView = this;
+		BDBuyDynamicLimitedTimeOffer buyOfferButton = buyButton.gameObject.GetComponent<BDBuyDynamicLimitedTimeOffer>();
+		buyOfferButton.offerView = this;
 		DownloadImages();
 	}
 

@@ -46,10 +46,10 @@ public class Tooltip : MonoBehaviour
 	{
 		// Parented to the canvas without keeping world position, so the prefab's local layout
 		// stays as authored.
-		Tooltip component = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(Tooltip.TooltipPrefab))).GetComponent<Tooltip>();
-		component.transform.SetParent(CasualSceneManager.GetCanvas().transform, false);
-		component.AdjustWidthAndHeight(size);
-		return component;
+		Tooltip tooltip = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(Tooltip.TooltipPrefab))).GetComponent<Tooltip>();
+		tooltip.transform.SetParent(CasualSceneManager.GetCanvas().transform, false);
+		tooltip.AdjustWidthAndHeight(size);
+		return tooltip;
 	}
 
 	private void Update()
