@@ -243,9 +243,9 @@ public class OptionsWindowView : WindowController
 				displayName = culture.displayName
 			});
 			
-			var obj = (GameObject)Instantiate(Resources.Load(LanguageButtonPrefabPath));
-			var bpButton = obj.GetComponent<BPUIButton>();
-			var languageButton = obj.GetComponent<BDLanguageSelect>();
+			var buttonObject = (GameObject)Instantiate(Resources.Load(LanguageButtonPrefabPath));
+			var bpButton = buttonObject.GetComponent<BPUIButton>();
+			var languageButton = buttonObject.GetComponent<BDLanguageSelect>();
 			languageButton.languageCode = culture.culture;
 			
 			bpButton.SetText(culture.displayName);

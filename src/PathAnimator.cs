@@ -106,17 +106,17 @@ public class PathAnimator : MonoBehaviour {
     
     protected virtual GameObject PrepareObject()
     {
-        GameObject obj = Instantiate(iconTemplate);
+        GameObject icon = Instantiate(iconTemplate);
         // Parented to the scene canvas without keeping world position, so the copy outlives the
         // template's parent.
-        obj.GetRectTransform().SetParent(CasualSceneManager.GetCanvas().transform, false);
+        icon.GetRectTransform().SetParent(CasualSceneManager.GetCanvas().transform, false);
         if (relative)
         {
             // Only relative mode places the copy at startPoint; otherwise it keeps the template's
             // position.
-            obj.transform.position = startPoint;
+            icon.transform.position = startPoint;
         }
-        obj.SetActive(true);
-        return obj;
+        icon.SetActive(true);
+        return icon;
     }
 }

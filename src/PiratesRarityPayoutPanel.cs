@@ -54,17 +54,17 @@ public class PiratesRarityPayoutPanel : RarityPayoutPanelView
         {
             // The template is cloned for each item and then hidden, so it must remain active until
             // the loop ends.
-            GameObject obj = Instantiate(m_TemplatePayoutView) as GameObject;
+            GameObject payoutView = Instantiate(m_TemplatePayoutView) as GameObject;
             BingoPop.Get().Resources.LoadSprite(_items[i].m_image, (bool success, Sprite sprite) =>
             {
                 if (success)
                 {
-                    obj.GetComponent<Image>().sprite = sprite;
+                    payoutView.GetComponent<Image>().sprite = sprite;
                 }
             });
 
 
-            obj.transform.SetParent(m_ObjectParent.transform, false);
+            payoutView.transform.SetParent(m_ObjectParent.transform, false);
         }
 
         m_TemplatePayoutView.SetActive(false);

@@ -81,11 +81,11 @@ public class SimpleSaleableView : DynamicSaleItemView
             imageObject.GetRectTransform().SetAsLastSibling();
         }
 
-        GameObject obj = Instantiate(Resources.Load(PRODUCT_PREFAB)) as GameObject;
-        obj.GetRectTransform().SetParent(m_productsPanel, false);
-        obj.GetRectTransform().SetAsLastSibling();
+        GameObject productObject = Instantiate(Resources.Load(PRODUCT_PREFAB)) as GameObject;
+        productObject.GetRectTransform().SetParent(m_productsPanel, false);
+        productObject.GetRectTransform().SetAsLastSibling();
 
-		obj.GetComponent<SimpleProductView>().Initialize(product, m_imageCacher);
+		productObject.GetComponent<SimpleProductView>().Initialize(product, m_imageCacher);
     }
 
     #endregion

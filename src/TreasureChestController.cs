@@ -176,13 +176,13 @@ public class TreasureChestController : MonoBehaviour
         // A count of zero or less spawns nothing, and onComplete is never called.
         if (particleSystemPrefab != null && particleCount > 0)
         {
-            GameObject obj = (GameObject)GameObject.Instantiate(Resources.Load(particleSystemPrefab));
+            GameObject particleWellObject = (GameObject)GameObject.Instantiate(Resources.Load(particleSystemPrefab));
 
-            obj.transform.SetParent(this.GetRectTransform());
+            particleWellObject.transform.SetParent(this.GetRectTransform());
 
-            obj.transform.position = startingPos;
+            particleWellObject.transform.position = startingPos;
 
-            BPParticleWell bpparticleWell = obj.GetComponent<BPParticleWell>();
+            BPParticleWell bpparticleWell = particleWellObject.GetComponent<BPParticleWell>();
             bpparticleWell.maxParticles = particleCount;
 
             // The reward object needs a SpriteRenderer; its sprite is used for the particles.
