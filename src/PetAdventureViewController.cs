@@ -198,7 +198,7 @@ public class PetAdventureViewController : MonoBehaviour
 				slotsUnlocked++;
 			}
 		}
-		List<RewardScreenView.RewardItem> list = new List<RewardScreenView.RewardItem>();
+		List<RewardScreenView.RewardItem> rewardItems = new List<RewardScreenView.RewardItem>();
 		foreach (string key in petTransaction.Keys)
 		{
 			int quantity = petTransaction[key];
@@ -213,9 +213,9 @@ public class PetAdventureViewController : MonoBehaviour
 					itemName = petItem.display_name;
 				}
 			}
-			list.Add(new RewardScreenView.RewardItem(spritePath, quantity, itemName, key));
+			rewardItems.Add(new RewardScreenView.RewardItem(spritePath, quantity, itemName, key));
 		}
-		RewardScreenView rewardScreenView = RewardScreenView.InstantiateWindowView(list, RewardScreenView.ScreenType.PetsLevelUp);
+		RewardScreenView rewardScreenView = RewardScreenView.InstantiateWindowView(rewardItems, RewardScreenView.ScreenType.PetsLevelUp);
 		rewardScreenView.Setup(delegate
 		{
 			// The items are credited only when the reward screen's callback runs, and the slot
