@@ -106,8 +106,7 @@ public class LikeTransitionView : TransitionView
 	{
 		string label = LM.Text("BP#Be first to hear about FREE CHERRY giveaways, exclusive promo codes, and more! Just \"Like\" the Bingo Pop page on Facebook to get updates.");
 
-        object obj = WindowController.InstantiateWindowController(ShareWindowView.windowPrefab, -1, WindowView.WindowTheme.Unset);
-		ShareWindowView shareWindowView = (ShareWindowView)obj;
+		ShareWindowView shareWindowView = (ShareWindowView)WindowController.InstantiateWindowController(ShareWindowView.windowPrefab, -1, WindowView.WindowTheme.Unset);
 		shareWindowView.Setup(label, "Sprites/Dialogs/Modals/facebookLike", true, "BP#Like us on Facebook", null, "BP#Later", null, true, 0.5f);
         OfflineWarningHelper.RegisterOnlineOnlyWindow(shareWindowView);
 

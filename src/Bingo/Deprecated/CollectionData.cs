@@ -290,11 +290,10 @@ namespace Bingo.Deprecated
 		[Obsolete]
 		public CollectionRewardData GetFinalMountainTier(int mountainNumber)
 		{
-			int mountain = mountainNumber;
 			CollectionRewardData collectionRewardData = null;
 			foreach (CollectionRewardData mountainReward in mountainRewards)
 			{
-				if (mountainReward.mountain == mountain && (collectionRewardData == null || mountainReward.tier > collectionRewardData.tier))
+				if (mountainReward.mountain == mountainNumber && (collectionRewardData == null || mountainReward.tier > collectionRewardData.tier))
 				{
 					collectionRewardData = mountainReward;
 				}
@@ -478,8 +477,7 @@ namespace Bingo.Deprecated
 			InventoryController inventory = BingoPop.Get().Inventory;
 			DauberItem dauberItem = inventory.GetItem(reward.ItemName) as DauberItem;
 			float constructionProgress = dauberItem.GetConstructionProgress();
-			float rewardFraction = dauberRewardFraction;
-			float newProgress = constructionProgress + rewardFraction;
+			float newProgress = constructionProgress + dauberRewardFraction;
 			// Clamped so progress never passes 1, e.g. 0.75 + 0.5 is stored as 1.
 			if (newProgress >= DauberItem.CompleteDauberProgress)
 			{

@@ -149,13 +149,11 @@ namespace Velrilix.Framework.Casual.Bingo.Logic
             List<KeyValuePair<int, float>> bingoPatterns = new List<KeyValuePair<int, float>>();
             foreach (string pattern in new List<string>(m_gameConfig.m_sbingoPatterns.Split(';')))
             {
-                string trimmedPattern = pattern;
-                trimmedPattern = trimmedPattern.Trim();
+                string trimmedPattern = pattern.Trim();
                 string finalString = string.Empty;
                 foreach (string cell in new List<string>(trimmedPattern.Split(',')))
                 {
-                    string trimmedCell = cell;
-                    trimmedCell = trimmedCell.Trim();
+                    string trimmedCell = cell.Trim();
                     finalString += trimmedCell;
                 }
                 finalString = finalString.Replace('X', '1').Replace('O', '0');
