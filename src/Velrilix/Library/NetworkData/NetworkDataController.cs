@@ -82,7 +82,16 @@ namespace Velrilix.Library.NetworkData
 			foreach( int objectEnumID in m_networkDataObjects.Keys )
 			{
 				// Each source's completion goes through OnQueryComplete, which drives both
-				// callbacks.
+				// callbacks. Counters are raised before QueryServer so a synchronous callback cannot
+				// drop them below zero too early; only OnQueryComplete lowers them, so only these
+				// queries are counted.
+				m_activeQueries++;
+
+				if ( m_networkDataObjects[ objectEnumID ].IsCritical() )
+				{
+					m_activeCriticalQueries++;
+				}
+
 				QueryDataSource( objectEnumID, OnQueryComplete );
 			}
 		}
@@ -92,19 +101,6 @@ namespace Velrilix.Library.NetworkData
 		/// </summary>
 		public void QueryDataSource( int dataObjectID, Action<NetworkDataObject, bool> onComplete )
 		{
-			// Counters are raised before QueryServer so a synchronous callback cannot drop them
-			// below zero too early.
-			// Only queries routed through OnQueryComplete are counted, since only it lowers the counters.
-			if ( onComplete == (Action<NetworkDataObject, bool>)OnQueryComplete )
-			{
-				m_activeQueries++;
-
-				if ( m_networkDataObjects[ dataObjectID ].IsCritical() )
-				{
-					m_activeCriticalQueries++;
-				}
-			}
-			
 			m_networkDataObjects[ dataObjectID ].QueryServer( onComplete );
 		}
 
