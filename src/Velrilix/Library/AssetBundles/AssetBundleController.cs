@@ -340,10 +340,8 @@ namespace Velrilix.Library.AssetBundles
 		}
 		
 		
-		private List<string> finalizedLoadingKeys = new List<string>();
 		private void ProcessLoadingQueue()
 		{
-			finalizedLoadingKeys.Clear();
 			// The loop walks a copy of the keys, so finished entries are removed before their
 			// callbacks run.
 			foreach(string bundleName in new List<string>(queuedForLoad.Keys))
@@ -403,12 +401,6 @@ namespace Velrilix.Library.AssetBundles
 						}
 					}
 				}
-			}
-			
-			// Remove done requests
-			foreach(string bundleName in finalizedLoadingKeys)
-			{
-				queuedForLoad.Remove(bundleName);
 			}
 		}
 		
