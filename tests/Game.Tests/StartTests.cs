@@ -50,14 +50,7 @@ public class StartTests
     {
         TestGame.WithServer(server =>
         {
-            GameObject gameObject = new GameObject("BingoPop");
-            gameObject.SetActive(false);
-            BingoPop game = gameObject.AddComponent<BingoPop>();
-            gameObject.SetActive(true);
-            GameObject rootObject = new GameObject("LoadRootViewController");
-            rootObject.SetActive(false);
-            rootObject.AddComponent<LoadRootViewController>().scene = "SplashScreenView";
-            rootObject.SetActive(true);
+            BingoPop game = TestGame.CreateStartUpScene(withAdjust: false);
 
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "SplashScreenView", 900));
             Assert.True(game.m_casualContentLoader.IsGameReady());

@@ -83,10 +83,10 @@ internal static class TestGame
         }
     }
 
-    // The StartUp scene's objects, as the host example makes them.
-    public static BingoPop CreateStartUpScene()
+    // The StartUp scene's objects, as the host example makes them (without its Adjust object if asked).
+    public static BingoPop CreateStartUpScene(bool withAdjust = true)
     {
-        BPAdjust adjust = new GameObject("Adjust").AddComponent<BPAdjust>();
+        BPAdjust adjust = withAdjust ? new GameObject("Adjust").AddComponent<BPAdjust>() : null;
         GameObject gameObject = new GameObject("BingoPop");
         gameObject.SetActive(false);
         BingoPop game = gameObject.AddComponent<BingoPop>();
