@@ -253,7 +253,7 @@ public class DownloadPackageTest : MonoBehaviour
 		form.AddBinaryData("asset_bundle", data);
 		byte[] dataPayload = form.data;
 		Dictionary<string, string> headers = form.headers;
-		headers["Authorization"] = "UPLOAD_AUTH_TOKEN";
+		headers["Authorization"] = System.Environment.GetEnvironmentVariable("BUNDLE_UPLOAD_TOKEN");
 		WWW www = new WWW("https://dev-tunnel.example/upload_bundle", dataPayload, headers);
 		while (!www.isDone && string.IsNullOrEmpty(www.error))
 		{
