@@ -553,14 +553,17 @@ public class GameSummaryData
 				}
 				// Every qualifying card adds the global bingo rewards plus the rewards for its
 				// tier.
+				int firstCardReward = allBingoRewards.Count;
 				allBingoRewards.AddRange(m_lastGameConfig.GetGlobalBingoRewards());
 				allBingoRewards.AddRange(m_lastGameConfig.GetTierBingoRewards(bingoType));
 				
+				// Marks copies of this card's rewards only; the config's reward objects are shared.
 				if (m_extraBingoCounts.ContainsKey(index) && m_extraBingoCounts[index] > 0)
 				{
-					foreach (GameRewardData reward in allBingoRewards)
+					for (int i = firstCardReward; i < allBingoRewards.Count; i++)
 					{ 
-					    reward.m_fromExtraCalls = true;
+					    allBingoRewards[i] = allBingoRewards[i].Clone();
+					    allBingoRewards[i].m_fromExtraCalls = true;
 					}
 				}
 			}
