@@ -200,4 +200,25 @@ public class ProgressTests
             Assert.False(goal.IsComplete);
         });
     }
+
+    // A daily goal scaled by the player's level keeps the level its save data holds when the goals
+    // are built again (GoalsController.OnDataUpdated), though the player has levelled up since.
+    [Fact]
+    public void RebuiltGoalKeepsItsSavedScaleLevel()
+    {
+        TestGame.WithGame(data =>
+        {
+            ((Newtonsoft.Json.Linq.JArray)data["M25_ScaleSets"]).Add(Newtonsoft.Json.Linq.JObject.Parse(@"{ ""reference"": ""goal_levels"", ""enabled"": true,
+                ""scaleSetEntries"": [ { ""lowerBound"": 1, ""upperBound"": 1, ""scalar"": 1.0 }, { ""lowerBound"": 2, ""upperBound"": 100, ""scalar"": 2.0 } ] }"));
+            data["M25_Goals"][0]["requirementScaleSetReference"] = "goal_levels";
+        }, (server, game) =>
+        {
+            Assert.Equal(3, game.goalsController.m_goalSetLookup["daily_goals"].CurrentGoal.m_requirement);
+            TestGame.Hold(game.Inventory, "xp", 50);
+            Assert.Equal(2, game.Inventory.Level);
+
+            game.goalsController.OnDataUpdated();
+            Assert.Equal(3, game.goalsController.m_goalSetLookup["daily_goals"].CurrentGoal.m_requirement);
+        });
+    }
 }

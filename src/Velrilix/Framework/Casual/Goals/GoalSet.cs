@@ -167,7 +167,7 @@ namespace Velrilix.Framework.Casual.Goals {
       // Only the single current goal is rescaled, to the player's present level. When inactive
       // goals are tracked, every goal keeps the data it was built with.
       if (!IsComplete && !m_isTrackingInactiveGoals) {
-        ScalableGoalData nextGoalScalableData = GetScalableDataForGoal(CurrentGoal.m_reference, CurrentGoal.m_iteration);
+        ScalableGoalData nextGoalScalableData = GetScalableDataForGoal(CurrentGoal.m_reference, CurrentGoal.m_iteration, m_goalsController.GetUserLevel());
         CurrentGoal.RefreshScalableData(nextGoalScalableData.Requirement, nextGoalScalableData.Rewards);
       }
 		}
@@ -189,7 +189,7 @@ namespace Velrilix.Framework.Casual.Goals {
       OnBeforeGoalSetCycle();
       for (int goalIndex = 0; goalIndex < m_goals.Length; goalIndex++) {
         Goal goal = m_goals[goalIndex];
-        ScalableGoalData scalableGoalData = GetScalableDataForGoal(goal.m_reference, goal.m_iteration);
+        ScalableGoalData scalableGoalData = GetScalableDataForGoal(goal.m_reference, goal.m_iteration, m_goalsController.GetUserLevel());
         goal.Cycle(scalableGoalData.Requirement, GetLatestStartTime, GetEndTime, scalableGoalData.Rewards);
       }
     }
@@ -220,7 +220,7 @@ namespace Velrilix.Framework.Casual.Goals {
 
 		protected virtual Goal CreateGoalFromReferenceData(string goalReference, GoalSet parentGoalSet, int positionInParentSet, int iteration, int scaleLevel) {
 			RDGoal data = m_goalsController.GetGoalData(goalReference);
-			ScalableGoalData scaledData = GetScalableDataForGoal(goalReference, iteration);
+			ScalableGoalData scaledData = GetScalableDataForGoal(goalReference, iteration, scaleLevel);
 			return new Goal(m_goalsController, 
 											data, 
 											parentGoalSet, 
@@ -276,7 +276,7 @@ namespace Velrilix.Framework.Casual.Goals {
 			}
 		}
 
-		protected ScalableGoalData GetScalableDataForGoal(string goalReference, int iterationInSet) {
+		protected ScalableGoalData GetScalableDataForGoal(string goalReference, int iterationInSet, int scaleLevel) {
 			RDGoal goalData = m_goalsController.GetGoalData(goalReference);
 			float setRequirementsScalar;
 			float setRewardsScalar;
@@ -285,13 +285,13 @@ namespace Velrilix.Framework.Casual.Goals {
 			GetSetScalars(iterationInSet, out setRequirementsScalar, out setRewardsScalar);
 			return 
 				new ScalableGoalData(
-          GetGoalRequirement(m_goalsController.GetUserLevel(),
+          GetGoalRequirement(scaleLevel,
 					                   goalData.baseRequirement,
 					                   goalData.requirementScaleSetReference,
 					                   setRequirementsScalar),
 
           GetGoalRewardsDictionary(GetGoalRewardGroups(goalReference,
-          		                                         m_goalsController.GetUserLevel(), 
+          		                                         scaleLevel, 
           		                                         setRewardsScalar))
         );
 		}
