@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Velrilix.Framework.Casual;
 using Velrilix.Framework.Casual.GachaBox;
@@ -180,6 +183,30 @@ public class BonusTests
             reopened.Setup("gacha_spinner", view, Vector3.zero);
             Assert.Equal(2, reopened.PurchasedSpinCount);
             Assert.Equal(20, reopened.Data.GetSpinCost(reopened.PurchasedSpinCount));
+        });
+    }
+
+    // A player whose saved inventory lacks the daily metadata items (they are not in the catalogue)
+    // claims each bonus once; the next claim time is stored.
+    [Fact]
+    public void DailyBonusesWithoutTheirMetadataItemsAreClaimedOnce()
+    {
+        TestGame.WithGame(game =>
+        {
+            string file = Velrilix.Library.Inventory.InventoryController.GetFileName(game.GetUserID());
+            JObject saved = JObject.Parse(File.ReadAllText(file));
+            saved["items"].Where(item => (string)item["ref"] == "daily_game_played" || (string)item["ref"] == "clubs_daily_bonus").ToList().ForEach(item => item.Remove());
+            File.WriteAllText(file, saved.ToString());
+            EngineLoop.Reset();
+            game = TestGame.LoadStartUp();
+            Assert.Null(game.Inventory.GetItem<MetadataItem>("daily_game_played"));
+
+            game.dailyGamePlayedController.SetGamePlayed(game);
+            Assert.True(game.dailyGamePlayedController.CollectBonus(game));
+            game.dailyGamePlayedController.SetGamePlayed(game);
+            Assert.False(game.dailyGamePlayedController.DailyGamePlayedPopupAvailable(game));
+            Assert.True(game.clubsDailyBonusController.ClaimClubBonus());
+            Assert.False(game.clubsDailyBonusController.CanCollectBonus());
         });
     }
 }
