@@ -88,6 +88,7 @@ public class GiftingWindowOpeningState : GiftingWindowState {
             this.rewardPrefabs = new List<OpenedGiftRewardView>();
 			int index = 0;
             foreach (var data in this.summedGiftData) {
+                if (this.openedGiftContainer == null) { break; }
                 OpenedGiftRewardView rewardView = InstantiateIconPrefab(data);
                 rewardView.Setup(data);
 

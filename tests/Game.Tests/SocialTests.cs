@@ -485,4 +485,21 @@ public class SocialTests
             Assert.Equal("sam", Assert.Single(requests).userId);
         });
     }
+
+    // The gifting window closed before its opened gifts are shown: the gifts are credited at once.
+    [Fact]
+    public void GiftsOpenedAfterTheWindowClosedAreCredited()
+    {
+        TestGame.WithGame(game =>
+        {
+            GiftingWindowOpeningState state = (GiftingWindowOpeningState)Built(typeof(GiftingWindowOpeningState));
+            int tokens = game.Inventory.Tokens;
+            state.AddGiftData(new List<ReceivedGiftData> { new ReceivedGiftData { currency = "tokens", amount = 5 }, new ReceivedGiftData { currency = "tokens", amount = 3 } });
+            UnityEngine.Object.Destroy(state.openedGiftContainer);
+
+            EngineLoop.RunFrames(60);
+
+            Assert.Equal(tokens + 8, game.Inventory.Tokens);
+        });
+    }
 }
