@@ -189,7 +189,7 @@ public class GlobalCollectionView : WindowController
 
 		UpdateProgressBar(false);
 
-        // Runs before the visualizer may exist; UpdateData dereferences it.
+        // Runs before the visualizer may exist; UpdateData then only sets the points text.
         UpdateData();
 
         bool showLeaderboards = BingoPop.Get().features.GetValue("show_collection_leaderboards") && data.hasLeaderboard;
@@ -274,6 +274,7 @@ public class GlobalCollectionView : WindowController
 
 		collectionText.SetText(pointsForCompletedTiers + " PTS");
 
+		if(visualizer == null) return;
 		visualizer.SetMainText("" + m_collection.mountainName + " " + (currentMountain + 1) + "/" + m_collection.GetNumberOfMountains());
 
 		var lastTierForMountain = m_collection.GetFinalTierInMountain(currentMountain);

@@ -361,4 +361,35 @@ public class EventTests
             Assert.Equal(2, stage.GetStarCount());
         });
     }
+
+    // The collection window set up while its visualizer prefab is still loading (here it never
+    // arrives): Setup runs to its end and shows the points.
+    [Fact]
+    public void CollectionWindowIsSetUpBeforeItsVisualizerLoads()
+    {
+        TestGame.WithGame(game =>
+        {
+            GlobalCollectionView view = new GameObject("CollectionView").AddComponent<GlobalCollectionView>();
+            view.m_backgroundImage = new GameObject("Background").AddComponent<UnityEngine.UI.Image>();
+            view.collectiblePrefab = new GameObject("Collectible");
+            CollectionImageView collectible = view.collectiblePrefab.AddComponent<CollectionImageView>();
+            collectible.backgroundImage = new GameObject("CollectibleBackground").AddComponent<UnityEngine.UI.Image>();
+            collectible.icon = new GameObject("CollectibleIcon").AddComponent<UnityEngine.UI.Image>();
+            collectible.pointsPrizeText = view.collectiblePrefab.AddComponent<BPText>();
+            view.titleText = new GameObject("Title").AddComponent<BPText>();
+            view.collectionText = new GameObject("Points").AddComponent<BPText>();
+            view.addButtonText = new GameObject("Add").AddComponent<BPText>();
+            view.helpButton = new GameObject("Help").AddComponent<BDCollectionHelp>();
+            view.progressLine = new GameObject("Progress").AddComponent<GlobalCollectionsProgressLineView>();
+            view.progressLine.fillDots = new GameObject[0];
+            view.progressLine.m_progressBar = view.progressLine.gameObject.AddComponent<UnityEngine.UI.Slider>();
+            view.leaderboardButton = new GameObject("Leaderboard");
+            view.GoToStageButton = new GameObject("GoToStage");
+
+            view.Setup(game.m_collectionEvents.Get("acorn_hunt"));
+
+            Assert.Equal("0 PTS", view.collectionText.localizedTag);
+            Assert.False(view.GoToStageButton.activeSelf);
+        });
+    }
 }
