@@ -69,7 +69,6 @@ public class DailyGamePlayedController : VelrilixController
 		if (transactionResult)
 		{
 			gamePlayed = false;
-			bingoPop.Inventory.FindOrCreateItem("daily_game_played");
 			MetadataItem mdi = bingoPop.Inventory.GetItem<MetadataItem>("daily_game_played");
 			DateTime nextClaimTime = GetNextClaimTime(bingoPop);
 			mdi.SetTraitValue(nextClaimTimeKey, nextClaimTime.Ticks.ToString());

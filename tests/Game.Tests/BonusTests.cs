@@ -186,8 +186,8 @@ public class BonusTests
         });
     }
 
-    // A player whose saved inventory lacks the daily metadata items (they are not in the catalogue)
-    // claims each bonus once; the next claim time is stored.
+    // A player whose saved inventory lacks the daily metadata items claims each bonus once; the
+    // next claim time is stored.
     [Fact]
     public void DailyBonusesWithoutTheirMetadataItemsAreClaimedOnce()
     {
@@ -199,7 +199,7 @@ public class BonusTests
             File.WriteAllText(file, saved.ToString());
             EngineLoop.Reset();
             game = TestGame.LoadStartUp();
-            Assert.Null(game.Inventory.GetItem<MetadataItem>("daily_game_played"));
+            Assert.Null(game.Inventory.GetItem("daily_game_played"));
 
             game.dailyGamePlayedController.SetGamePlayed(game);
             Assert.True(game.dailyGamePlayedController.CollectBonus(game));

@@ -36,7 +36,6 @@ namespace Velrilix.Library.Clubs {
 		}
 
 		public DateTime GetCurrentClaimTime() {
-			CasualGame.Get().m_inventory.FindOrCreateItem(ClubsDailyBonusMetadata);
 			MetadataItem metadata = CasualGame.Get().m_inventory.GetItem<MetadataItem>(ClubsDailyBonusMetadata);
 			// Stored ticks are re-tagged as UTC, because they were written from a UTC value in
 			// ClaimClubBonus.
